@@ -1,0 +1,7 @@
+/// <summary>
+/// Tells a line-shaped area-of-effect part from an area-shaped one.
+/// </summary>
+public enum AOEPartType{
+	Line,
+	Area
+}

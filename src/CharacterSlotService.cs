@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton with no members yet.
+/// </summary>
+public class CharacterSlotService : Singleton<CharacterSlotService> {
+}

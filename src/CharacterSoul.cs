@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class CharacterSoul : MonoBehaviour
+{
+	public PlayerCharacterUnit playerUnit;
+	
+	NetworkPlayer GetOwner()
+	{
+		return null;
+	}
+	
+    void CharacterMoved()
+    {
+	
+    }
+
+    void MoveCharacter()
+    {
+	    
+    }
+}

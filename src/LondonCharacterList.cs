@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+using LORLEVOFramework.UI.Components;
+
+public class LondonCharacterList : InventoryGrid
+{
+	public override string ItemPrefabName { get { return "CharacterButton"; } }
+
+	/// <summary>
+	/// Passes false where the equipment list passes true; the meaning of that flag lies in the
+	/// inventory service.
+	/// </summary>
+	protected override List<PlayerItemRO> GetSortedItemList(InventorySorting sorting)
+	{
+		return CSharpSingleton<InventoryService>.Instance.GetSortedCharacters (sorting, base.selectionFilter, false).Cast<PlayerItemRO> ().ToList();
+	}
+}

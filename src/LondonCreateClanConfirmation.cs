@@ -1,0 +1,27 @@
+/*
+ * Ribbon confirmation for creating a guild, loading the "DarkCreateClanConfirmDialog" content.
+ */
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class LondonCreateClanConfirmation : LondonRibbonDialog
+{
+	public static LondonCreateClanConfirmation Init(string contentPrefab = "")
+	{
+		return Init<LondonCreateClanConfirmation>(LondonRibbonDialog.layoutPrefabName, "DarkCreateClanConfirmDialog");
+	}
+	
+	/// <summary>
+	/// Inspector-assigned label; nothing in this class writes to it.
+	/// </summary>
+	public Text priceText;
+	
+	public override void InitializeDialog()
+	{
+		base.InitializeDialog ();
+		disableNButton = false;
+		
+	}
+}

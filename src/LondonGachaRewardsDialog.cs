@@ -1,0 +1,110 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using IF;
+using Object = UnityEngine.Object;
+
+public class LondonGachaRewardsDialog : LondonLevelRewardsDialog
+{
+    public static LondonGachaRewardsDialog Init()
+    {
+        return InfinityDialogAbstractClass.Init<LondonGachaRewardsDialog>(AppConfig.Instance.DialogSettings.simpleDialog, "GachaRewardsDialog");
+    }
+    
+    public void SetRewards()
+    {
+        for (int i = 0; i < Singleton<GachaEventService>.Instance.gachaRewards.Count; i++)
+        {
+            CharRewardResult rwd = new CharRewardResult();
+            rwd.charID = Singleton<GachaEventService>.Instance.gachaRewards[i].characterID;
+
+            if (Singleton<GachaEventService>.Instance.gachaRewards[i].rewardInfo == "new")
+            {
+                rwd.isNew = true;
+            }
+            else
+            {
+                rwd.isNew = false;
+            }
+            characterRewards.Add(rwd);
+        }
+    }
+
+    protected override void Showing()
+    {
+        base.Showing();
+        FillDialog();
+    }
+
+    public override void FillDialog()
+    {
+        EraseList(list.transform);
+        allScrolls.Clear();
+
+        scrollRewardsTitle.text = Util.GetWord("scroll_rewards", "Scroll Rewards");
+
+        if (characterRewards != null && characterRewards.Count > 0)
+        {
+            for (int i = 0; i < characterRewards.Count; i++)
+            {
+                CharBaseInfoVO baseVO = GameContentService.Instance.GetCharBaseInfo(characterRewards[i].charID);
+                ScrollRewardItem scrollRewardItem = ScrollRewardItem.CreateObject(list.transform);
+                scrollRewardItem.isNew = characterRewards[i].isNew;
+                
+                // fill scroll item with character portrait
+                scrollRewardItem.SetCharacter(baseVO);
+                scrollRewardItem.HideCharacter();
+                
+                allScrolls.Add(scrollRewardItem);
+            }
+            startOpen = true;
+        }
+        else
+        {
+            this.scrollRewardsObject.SetActive(false);
+        }
+
+        SetButton(this.continueButton, () => ReturnToWorldMap(), Util.GetWord("text_button_continue", string.Empty));
+        continueButton.interactable = false;
+    }
+
+    public override void StartOpeningChests()
+    {
+        countDown += Time.deltaTime;
+        if (startOpen && countDown > chestOpenInterval)
+        {
+            countDown = 0;
+
+            if (allScrolls[index].isNew)
+            {
+
+                Singleton<GachaEventService>.Instance.gachaRewards.Clear();
+                Singleton<GachaEventService>.Instance.currentRewardIndex = 0;
+
+                GachaReward gachaReward = new GachaReward();
+                gachaReward.characterID = characterRewards[index].charID;
+                Singleton<GachaEventService>.Instance.gachaRewards.Add(gachaReward);
+                Singleton<GachaEventService>.Instance.gachaEventType = GachaEventService.GachaEventType.Single;
+
+                SceneManager.Instance.SwitchScene(AppConfig.Scenes.SceneGachaResult, false);
+                startOpen = false;
+                Singleton<GachaEventService>.Instance.gachaDialogSet = dialogSet;
+            }
+            else
+            {
+                allScrolls[index].ShowCharacter();
+                index++;
+            }
+
+            if (index == allScrolls.Count)
+            {
+                startOpen = false;
+            }
+        }
+
+        if (index == allScrolls.Count)
+        {
+            EnableContinueButton();
+        }
+    }
+}

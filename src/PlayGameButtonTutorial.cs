@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// One step of the play_game lesson.
+/// </summary>
+public class PlayGameButtonTutorial : SingleTutorialController {
+
+	protected override void Init () {
+		SetSingleLessonKey(PlayFirstLevelTutorial.TutorialKey);
+		
+		base.Init();
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Special attack type: melee or ranged.
+/// </summary>
+public enum SpecialAttackType {
+	MeleeAttack = 0,
+	RangeAttack = 1,
+}
