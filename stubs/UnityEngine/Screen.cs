@@ -66,8 +66,19 @@ namespace UnityEngine
 		public static bool supportsVibration { get { return true; } }
 	}
 
+	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+
+	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+
 	public static class Handheld
 	{
 		public static void Vibrate() { }
+
+		// No screen here: the movie is logged as played and over at once.
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			Debug.Log("Handheld.PlayFullScreenMovie: " + path);
+			return true;
+		}
 	}
 }

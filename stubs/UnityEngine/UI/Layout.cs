@@ -12,6 +12,12 @@ namespace UnityEngine.UI
 		public float flexibleHeight { get; set; } = -1f;
 	}
 
+	public class GridLayoutGroup : EventSystems.UIBehaviour
+	{
+		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+		public Vector2 spacing { get; set; }
+	}
+
 	public class CanvasScaler : EventSystems.UIBehaviour
 	{
 		public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
