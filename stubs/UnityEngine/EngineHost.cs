@@ -19,6 +19,7 @@ namespace UnityEngine
 		static int s_PendingScene = -1;
 		static string s_PendingSceneName;
 		static AsyncOperation s_PendingOperation;
+		static bool s_QuitSent;
 
 		public static string DataPath { get; private set; } = Path.Combine(Path.GetTempPath(), "engine-data");
 		public static string ResourcesDir { get; private set; } = "Resources";
@@ -75,6 +76,20 @@ namespace UnityEngine
 			RunDestroys();
 			Input.EndFrame();
 			if (s_PendingScene >= 0 || s_PendingSceneName != null) LoadPendingScene();
+			if (Application.QuitRequested && !s_QuitSent)
+			{
+				s_QuitSent = true;
+				Send("OnApplicationQuit", null);
+			}
+		}
+
+		// Sends OnApplicationPause(paused) to every live MonoBehaviour, as when the app goes to the background and back.
+		public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
+
+		static void Send(string message, object value)
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (mb.IsAlive && mb.m_GameObject.activeInHierarchy) Messages.Send(mb, message, value);
 		}
 
 		// Runs frames for that much simulated (unscaled) time.
@@ -100,6 +115,8 @@ namespace UnityEngine
 			s_PendingScene = -1;
 			s_PendingSceneName = null;
 			s_PendingOperation = null;
+			s_QuitSent = false;
+			Application.QuitRequested = false;
 			ActiveSceneIndex = -1;
 			ActiveSceneName = "";
 			if (ResetAll != null) ResetAll();
@@ -270,8 +287,7 @@ namespace UnityEngine
 			foreach (GameObject go in created)
 				if (go.IsAlive) Lifecycle.Activate(go);
 			if (op != null) op.Complete();
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.IsAlive && mb.m_GameObject.activeInHierarchy) Messages.Send(mb, "OnLevelWasLoaded", index);
+			Send("OnLevelWasLoaded", index);
 			SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene());
 		}
 		#endregion

@@ -97,6 +97,7 @@ namespace UnityEngine
 				return m_Transform;
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Serialization.FillDefaults(c);
 			Attach(c);
 			Lifecycle.Added(c);
 			return c;

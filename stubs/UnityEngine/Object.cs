@@ -24,7 +24,7 @@ namespace UnityEngine
 	{
 		static int s_NextId;
 
-		[NonSerialized] readonly int m_InstanceID;
+		[NonSerialized] int m_InstanceID;
 		[NonSerialized] string m_Name;
 		[NonSerialized] internal bool m_Destroyed;
 		[NonSerialized] public HideFlags hideFlags;
@@ -51,6 +51,8 @@ namespace UnityEngine
 		}
 
 		public int GetInstanceID() { return m_InstanceID; }
+
+		internal void NewIdentity() { m_InstanceID = ++s_NextId; m_Destroyed = false; }
 
 		internal virtual bool IsAlive { get { return !m_Destroyed; } }
 
