@@ -59,6 +59,8 @@ namespace UnityEngine
 				Messages.Send(mb, "Start");
 			}
 			Time.inFixedTimeStep = true;
+			float frameDelta = Time.deltaTime;
+			Time.deltaTime = Time.fixedDeltaTime;
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
@@ -67,6 +69,7 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 			}
 			Time.inFixedTimeStep = false;
+			Time.deltaTime = frameDelta;
 			Call("Update", true);
 			Invokes.Run();
 			Coroutines.Resume(Coroutines.Phase.Update);
