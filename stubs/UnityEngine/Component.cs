@@ -7,6 +7,15 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		[NonSerialized] internal GameObject m_GameObject;
+		[NonSerialized] internal bool m_EngineAwoken;
+		[NonSerialized] internal bool m_EngineEnabled;
+
+		// For the engine's own components (not MonoBehaviours): called as Awake, OnEnable, OnDisable
+		// and OnDestroy would be.
+		internal virtual void OnEngineAwake() { }
+		internal virtual void OnEngineEnable() { }
+		internal virtual void OnEngineDisable() { }
+		internal virtual void OnEngineDestroy() { }
 
 		internal override bool IsAlive { get { return !m_Destroyed && (object)m_GameObject != null && !m_GameObject.m_Destroyed; } }
 

@@ -20,7 +20,15 @@ namespace UnityEngine
 		static void Wake(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null || !mb.IsAlive) return;
+			if (mb == null)
+			{
+				if (!c.IsAlive || c is Transform) return;
+				if (!c.m_EngineAwoken) { c.m_EngineAwoken = true; c.OnEngineAwake(); }
+				Behaviour b = c as Behaviour;
+				if ((b == null || b.m_Enabled) && !c.m_EngineEnabled && c.m_GameObject.activeInHierarchy) { c.m_EngineEnabled = true; c.OnEngineEnable(); }
+				return;
+			}
+			if (!mb.IsAlive) return;
 			if (!mb.m_Awoken)
 			{
 				mb.m_Awoken = true;
@@ -36,7 +44,11 @@ namespace UnityEngine
 		static void Sleep(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null) return;
+			if (mb == null)
+			{
+				if (c.m_EngineEnabled) { c.m_EngineEnabled = false; c.OnEngineDisable(); }
+				return;
+			}
 			if (mb.m_EnableSent)
 			{
 				mb.m_EnableSent = false;
@@ -75,10 +87,9 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
-			MonoBehaviour mb = b as MonoBehaviour;
-			if (mb == null || s_Suspended > 0 || !mb.IsAlive || !mb.m_GameObject.activeInHierarchy) return;
-			if (mb.m_Enabled) Wake(mb);
-			else Sleep(mb);
+			if (s_Suspended > 0 || !b.IsAlive || !b.m_GameObject.activeInHierarchy) return;
+			if (b.m_Enabled) Wake(b);
+			else Sleep(b);
 		}
 
 		// The tree under root, parents first; with activeOnly, subtrees switched off by activeSelf are skipped.
@@ -100,7 +111,12 @@ namespace UnityEngine
 		internal static void Destroying(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null) return;
+			if (mb == null)
+			{
+				Sleep(c);
+				if (c.m_EngineAwoken) c.OnEngineDestroy();
+				return;
+			}
 			Sleep(mb);
 			if (mb.m_Awoken) Messages.Send(mb, "OnDestroy");
 			Coroutines.Stop(mb, co => true);

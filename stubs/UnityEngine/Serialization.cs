@@ -69,7 +69,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(target.GetType()))
 			{
 				Type t = f.FieldType;
-				if (typeof(Object).IsAssignableFrom(t)) continue;
+				if (typeof(Object).IsAssignableFrom(t) || IsEngineType(f.DeclaringType)) continue;
 				object v = f.GetValue(target);
 				if (v != null)
 				{
