@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core;
-using DG.Tweening.Plugins.Options;
-using Quest42;
 
 /// <summary>
 /// Drives buff application for both boards across game states: collects units, stacks passive

@@ -1,4 +1,3 @@
-using Quest42;
 using UnityEngine;
 
 /// <summary>

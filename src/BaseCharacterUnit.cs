@@ -11,7 +11,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityExtensions;
 
 /// <summary>
 /// Subclasses must call Init after Awake has run and must supply the abstract source, revive,

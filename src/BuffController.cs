@@ -1,4 +1,3 @@
-using Quest42;
 using System.Collections.Generic;
 using UnityEngine;
 

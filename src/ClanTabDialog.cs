@@ -1,5 +1,3 @@
-using DarkTonic.MasterAudio;
-using Prime31;
 using UnityEngine;
 using UnityEngine.Events;
 

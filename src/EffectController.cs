@@ -4,9 +4,6 @@
  * and each spawner decides whether the unit applies.
  */
 using System.Collections.Generic;
-using SellaTra.TapWarsToGo2.Battle.EffectHandler;
-using SellaTra.TapWarsToGo2.Core;
-using SellaTra.TapWarsToGo2.Skins;
 using UnityEngine;
 
 public class EffectController : MonoBehaviour

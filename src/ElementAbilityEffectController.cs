@@ -6,7 +6,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SellaTra.TapWarsToGo2.Core;
 
 /// <summary>
 /// Plays the element ability effect above the target slot after a random delay

@@ -2,7 +2,6 @@
  * Distinguishes the gacha button that draws once from the one drawing several.
  */
 using UnityEngine;
-using Proyek.Custom;
 
 public enum GachaButtonType
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using LitJson;
 using System.Collections.Generic;
 using System.Linq;
-using CraftyUtilities;
 using CielaSpike;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CraftyUtilities;
 using LitJson;
 public class GameContentService : BaseGameContentService
 {

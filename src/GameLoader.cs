@@ -1,7 +1,5 @@
 using UnityEngine;
-using Facebook.MiniJSON;
 using Soomla.Store;
-using TalleRix;
 
 public class GameLoader : MonoBehaviour {
 	public ProgressBar progressBar;

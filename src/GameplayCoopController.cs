@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facebook.Unity;
 using LitJson;
 
 public class GameplayCoopController : MonoBehaviour

@@ -3,7 +3,6 @@
  * "LondonSimpleDarkDialog" layout, with or without a dialog set. It also owns a loader spinner
  * that ShowSpinner creates on first use and shows, and HideSpinner destroys.
  */
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

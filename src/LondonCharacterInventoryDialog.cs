@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using LORLEVOFramework.UI.Components;
 
-using DarkTonic.MasterAudio;
 
 using DG.Tweening;
 /// <summary>

@@ -8,11 +8,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using LOFPackage;
-using BestHTTP;
 
 public class LondonCharacterListDialog : InfinityGridList, ITutorialUIComponent {
 

@@ -5,11 +5,7 @@
  * and this Init does not set a hero, so the caller must call SetCharacter before showing.
  */
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
-using BestHTTP;
-using JsonFx.Json;
-using JsonFx.Html;
 using LOFPackage;
 
 public class LondonCharacterPreviewDialog : LondonCharacterDialog

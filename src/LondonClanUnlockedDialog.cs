@@ -3,7 +3,6 @@
  * button that goes back.
  */
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

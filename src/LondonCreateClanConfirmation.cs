@@ -2,7 +2,6 @@
  * Ribbon confirmation for creating a guild, loading the "DarkCreateClanConfirmDialog" content.
  */
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

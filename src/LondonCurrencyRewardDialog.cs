@@ -5,7 +5,6 @@
  * the whole chain: at once without a level up, otherwise when the level-up dialog closes.
  */
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

@@ -6,11 +6,8 @@
  * reports a change.
  */
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using BestHTTP;
-using JsonFx.Json;
 
 public class LondonDialogSettings : InfinityFrameDialog {
 	[Header("Setting Label")]

@@ -6,7 +6,6 @@
  * evolution is named. Each button hides this dialog and shows the matching dialog once hiding
  * finishes. SetData must run before Showing, which reads equipment without a null check.
  */
-using SimpleDialogs.Transition.Enum;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.Unity;
 using System.Linq;
 
 public class LondonIAPDialog : InfinityVerticalList

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using I2.Loc;
 
 public class LondonSelectAmountDialog : LondonRibbonDialog
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Other.Helpers;
 
 /// <summary>
 /// Turns mouse button 0 into start, continue and end events for slots on a single board. A press

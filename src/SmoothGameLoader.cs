@@ -10,13 +10,11 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using SRF;
 using CielaSpike;
 using LitJson;
 
