@@ -61,7 +61,23 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current { get; set; }
+		static readonly List<EventSystem> s_Systems = new List<EventSystem>();
+
+		public static EventSystem current
+		{
+			get { return s_Systems.Count > 0 ? s_Systems[0] : null; }
+			set
+			{
+				int i = s_Systems.IndexOf(value);
+				if (i < 0) return;
+				s_Systems.RemoveAt(i);
+				s_Systems.Insert(0, value);
+			}
+		}
+
+		protected virtual void OnEnable() { s_Systems.Add(this); }
+
+		protected virtual void OnDisable() { s_Systems.Remove(this); }
 
 		public GameObject currentSelectedGameObject { get; private set; }
 		public bool sendNavigationEvents { get; set; } = true;
@@ -80,6 +96,36 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return (h, e) => h.OnPointerDown((PointerEventData)e); } }
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, e) => h.OnPointerUp((PointerEventData)e); } }
 
+		public static EventFunction<IDragHandler> dragHandler { get { return (h, e) => h.OnDrag((PointerEventData)e); } }
+
+		// The first object from target up to the root that has an active handler of T.
+		public static GameObject GetEventHandler<T>(GameObject target) where T : IEventSystemHandler
+		{
+			if (target == null) return null;
+			for (Transform t = target.transform; t != null; t = t.parent)
+				if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+			return null;
+		}
+
+		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
+		{
+			if (go == null || !go.activeInHierarchy) return false;
+			foreach (T handler in go.GetComponents<T>())
+			{
+				Behaviour b = handler as Behaviour;
+				if (b == null || b.isActiveAndEnabled) return true;
+			}
+			return false;
+		}
+
+		// Runs the handlers of the first object from root upwards that has any; returns that object.
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			GameObject handler = GetEventHandler<T>(root);
+			if (handler != null) Execute(handler, eventData, callbackFunction);
+			return handler;
+		}
+
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
 			if (target == null || !target.activeInHierarchy) return false;
@@ -88,7 +134,14 @@ namespace UnityEngine.EventSystems
 			{
 				Behaviour b = handler as Behaviour;
 				if (b != null && !b.isActiveAndEnabled) continue;
-				functor(handler, eventData);
+				try
+				{
+					functor(handler, eventData);
+				}
+				catch (System.Exception e)
+				{
+					Debug.LogException(e);
+				}
 				any = true;
 			}
 			return any;

@@ -44,6 +44,34 @@ namespace UnityEngine.UI
 			}
 		}
 
+		// The character as the field's content type lets it be typed after text, or '\0' when refused.
+		internal char Validate(string text, char ch)
+		{
+			if (ch == '\n' || ch == '\r') return lineType == LineType.MultiLineNewline ? ch : '\0';
+			switch (contentType)
+			{
+				case ContentType.IntegerNumber:
+				case ContentType.Pin:
+					if (char.IsDigit(ch)) return ch;
+					return ch == '-' && text.Length == 0 ? ch : '\0';
+				case ContentType.DecimalNumber:
+					if (char.IsDigit(ch)) return ch;
+					if (ch == '-' && text.Length == 0) return ch;
+					return ch == '.' && !text.Contains(".") ? ch : '\0';
+				case ContentType.Alphanumeric:
+					return char.IsLetterOrDigit(ch) ? ch : '\0';
+				case ContentType.Name:
+					if (char.IsLetter(ch)) return text.Length == 0 || text[text.Length - 1] == ' ' ? char.ToUpperInvariant(ch) : ch;
+					return (ch == ' ' || ch == '\'') && text.Length > 0 && text[text.Length - 1] != ch ? ch : '\0';
+				case ContentType.EmailAddress:
+					if (char.IsLetterOrDigit(ch) || "!#$%&'*+-/=?^_`{|}~".IndexOf(ch) >= 0) return ch;
+					if (ch == '@') return text.Contains("@") ? '\0' : ch;
+					return ch == '.' && text.Length > 0 && text[text.Length - 1] != '.' ? ch : '\0';
+				default:
+					return ch;
+			}
+		}
+
 		public void ActivateInputField() { isFocused = true; }
 		public void DeactivateInputField() { isFocused = false; }
 	}

@@ -25,8 +25,16 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		public virtual void Select() { }
-		public virtual void OnPointerDown(PointerEventData eventData) { }
+		public virtual void Select()
+		{
+			if (EventSystem.current != null && IsActive()) EventSystem.current.SetSelectedGameObject(gameObject);
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) Select();
+		}
+
 		public virtual void OnPointerUp(PointerEventData eventData) { }
 	}
 
@@ -76,7 +84,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) m_OnClick.Invoke();
 		}
 	}
 
@@ -100,14 +108,19 @@ namespace UnityEngine.UI
 			{
 				if (m_IsOn == value) return;
 				m_IsOn = value;
-				if (value && m_Group != null) m_Group.NotifyToggleOn(this);
-				onValueChanged.Invoke(value);
+				// In a group that does not allow switching off, the last toggle on stays on.
+				if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+				{
+					m_IsOn = true;
+					m_Group.NotifyToggleOn(this);
+				}
+				onValueChanged.Invoke(m_IsOn);
 			}
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (IsActive() && IsInteractable()) isOn = !isOn;
+			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
 		}
 	}
 
@@ -118,7 +131,7 @@ namespace UnityEngine.UI
 		internal void NotifyToggleOn(Toggle toggle)
 		{
 			foreach (Toggle t in Object.FindObjectsOfType<Toggle>())
-				if (t != toggle && t.group == this) t.isOn = false;
+				if (t != toggle && t.group == this && t.isOn) t.isOn = false;
 		}
 
 		public bool AnyTogglesOn()
@@ -130,8 +143,11 @@ namespace UnityEngine.UI
 
 		public void SetAllTogglesOff()
 		{
+			bool oldAllowSwitchOff = allowSwitchOff;
+			allowSwitchOff = true;
 			foreach (Toggle t in Object.FindObjectsOfType<Toggle>())
 				if (t.group == this) t.isOn = false;
+			allowSwitchOff = oldAllowSwitchOff;
 		}
 	}
 }
