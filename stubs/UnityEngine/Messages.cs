@@ -29,6 +29,15 @@ namespace UnityEngine
 
 		internal static bool Has(MonoBehaviour target, string name) { return Find(target.GetType(), name).Length > 0; }
 
+		// The parameter type of the message the target has under that name (void for none), or null.
+		internal static Type ParameterType(MonoBehaviour target, string name)
+		{
+			MethodInfo[] methods = Find(target.GetType(), name);
+			if (methods.Length == 0) return null;
+			ParameterInfo[] ps = methods[0].GetParameters();
+			return ps.Length == 0 ? typeof(void) : ps[0].ParameterType;
+		}
+
 		// Calls the message; a returned IEnumerator is returned to the caller when asked for, else run as a coroutine.
 		internal static object Invoke(MonoBehaviour target, string name, object value, bool returnEnumerator)
 		{

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingLayerID { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		public Material material
 		{
