@@ -1,4 +1,22 @@
+using System;
+
 /// <summary>
-/// Callback that takes no arguments and returns nothing.
+/// A piece of work handed to a TaskExecutor to run on the main thread.
 /// </summary>
-public delegate void Task();
+public class Task
+{
+	private readonly Action action;
+
+	public Task(Action action)
+	{
+		this.action = action;
+	}
+
+	public void Execute()
+	{
+		if (action != null)
+		{
+			action();
+		}
+	}
+}
