@@ -5,7 +5,7 @@ using System.Linq;
 using LitJson;
 
 [RequireComponent(typeof(PromotionUIManager))]
-public class PromoService : ApiHandleService<PromoService> {
+public class PromoService : ApiHandleService<PromoService>, ILoadingOperation {
 	private const string localSaveFile = "promoService";
 	
 	private string promoCode;
@@ -24,6 +24,29 @@ public class PromoService : ApiHandleService<PromoService> {
 	}
 
 	private Dictionary<string, PromotionVO> pendingDisplayRewards = new Dictionary<string, PromotionVO>();
+
+	private bool loadingDone;
+
+	#region ILoadingOperation
+	public bool IsLoadingDone()
+	{
+		return loadingDone;
+	}
+
+	/// <summary>
+	/// A carrier promo that cannot be fetched does not stop loading.
+	/// </summary>
+	public Exception GetLoadingError()
+	{
+		return null;
+	}
+
+	public void StartLoading()
+	{
+		loadingDone = false;
+		GetCarrierSpecificPromo();
+	}
+	#endregion
 
 	public void SendPromoCode(string promoCode, Action[] callback){
 		Instance.requestCallbacks = callback;
@@ -159,6 +182,7 @@ public class PromoService : ApiHandleService<PromoService> {
 				ConsoleLog.LogWarning("OnGetCarrierSpecificPromoCompleted[Warning] > " + resultData);
 				break;
 		}
+		loadingDone = true;
 	}
 
 	private void LoadDisplayPendingRewards()

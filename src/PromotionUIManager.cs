@@ -38,7 +38,7 @@ public class PromotionUIManager : Singleton<PromotionUIManager>
 
         yield return StartCoroutine(WaitDialogAndTutorialInActive());
 
-        if (ApiHandleService<MobileOperatorPromoService>.Instance.HasPendingRewards)
+        if (ApiHandleService<PromoService>.Instance.HasPendingRewards)
         {
             ShowCarrierSpecificPromo();
         }
@@ -78,7 +78,7 @@ public class PromotionUIManager : Singleton<PromotionUIManager>
 
     public void ShowCarrierSpecificPromo()
     {
-        MobileOperatorPromotionVO reward = ApiHandleService<MobileOperatorPromoService>.Instance.GetPendingReward();
+        PromotionVO reward = ApiHandleService<PromoService>.Instance.GetPendingReward();
         if (reward == null)
         {
             return;
@@ -109,7 +109,7 @@ public class PromotionUIManager : Singleton<PromotionUIManager>
 
         // Removed from pending right away so the follow-up call picks the next reward and this one
         // is not shown twice.
-        ApiHandleService<MobileOperatorPromoService>.Instance.RemoveRewardFromPending(reward);
+        ApiHandleService<PromoService>.Instance.RemoveRewardFromPending(reward);
     }
 
     public void OpenOfferDialog(BaseOfferVO offer)

@@ -127,7 +127,7 @@ public class SmoothGameLoader : MonoBehaviour
         simultaneousJobs.Add (GetUserLevelProgress, 3);
         simultaneousJobs.Add (SetLeader, 3);
         simultaneousJobs.Add (() => OperationRoutine (DailyRewardService.Instance), 3);
-        simultaneousJobs.Add (() => OperationRoutine (ApiHandleService<MobileOperatorPromoService>.Instance), 3);
+        simultaneousJobs.Add (() => OperationRoutine (ApiHandleService<PromoService>.Instance), 3);
         simultaneousJobs.Add (InitFacebook, 5);
         simultaneousJobs.Add (GetMyClanInfo, 3);
         simultaneousJobs.Add (GetClaimedAchievements, 3);
