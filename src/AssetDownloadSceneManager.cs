@@ -28,6 +28,10 @@ public class AssetDownloadSceneManager : Singleton<AssetDownloadSceneManager>
 
 	void Start()
 	{
+		if (_instance != this)
+		{
+			return;
+		}
 		StartCoroutine(PrepareGame());
 	}
 
