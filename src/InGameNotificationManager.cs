@@ -42,8 +42,6 @@ public class InGameNotificationManager : Singleton<InGameNotificationManager>
 		GameObject label = new GameObject("NotificationMessage", typeof(RectTransform));
 		label.transform.SetParent(transform, false);
 		messageText = label.AddComponent<Text>();
-		messageText.alignment = TextAnchor.MiddleCenter;
-		messageText.raycastTarget = false;
 		label.SetActive(false);
 	}
 
