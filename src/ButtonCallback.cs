@@ -1,0 +1,4 @@
+/// <summary>
+/// Click handler of a button built by a context menu.
+/// </summary>
+public delegate void ButtonCallback();
