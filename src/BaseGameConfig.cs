@@ -43,6 +43,17 @@ public abstract class BaseGameConfig {
 	}
 
 	/// <summary>
+	/// Null when the key is missing or its value is not a whole number.
+	/// </summary>
+	public int? GetGameConfigInt(string key) {
+		int value;
+		if (gameConfigs.ContainsKey(key) && gameConfigs[key] != null && int.TryParse(gameConfigs[key].ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) {
+			return value;
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// Returns DateTime.MinValue when the text cannot be parsed.
 	/// </summary>
 	public DateTime GetDateConfig(string key, string defaultValue) {

@@ -313,7 +313,7 @@ public class GameplayTutorialController : MonoBehaviour
         // If the finger strays too far from the line, the unit snaps back to its slot instead of
         // following.
         if (distance > this.dragDistanceThreshold) {
-            newPos = unit.GetWorldSpaceSlotPosition(isLeftTeam:false);
+            newPos = unit.GetWorldSpaceSlotPosition();
         }
 
         return newPos;

@@ -114,7 +114,7 @@ public class LessonManager {
             // The close callback is wrapped so any closer, dialog or copied button, runs
             // BaseOnClose and advances the sequence.
             this.onClose = () => { BaseOnClose(onClose); };
-            if (lessonPart.lessonType == BaseLesson.LessonType.ok)
+            if (lessonPart.lessonType == BaseLesson.LessonType.TutorialButton)
             {
                 lessonPart.onClose = this.onClose;
                 int nextLessonIndex = currentLessonPart + 1;
@@ -167,7 +167,7 @@ public class LessonManager {
 
         // An ok lesson closes through its dialog, so the copy gets no click handler and only logs
         // a notice.
-        if (lessonParts[currentLessonPart].lessonType == BaseLesson.LessonType.ok || onClose == null)
+        if (lessonParts[currentLessonPart].lessonType == BaseLesson.LessonType.TutorialButton || onClose == null)
         {
             ConsoleLog.Log("You should not use buttonOK title, for action button on the " + lessonParts[currentLessonPart].name + " are not found in lesson #" + currentLessonPart);
         }

@@ -76,6 +76,19 @@ public class LevelResultManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Soft currency and trophies gained from chests, on top of the level's own reward.
+    /// </summary>
+    public int ChestSC1
+    {
+        get { return RewardBalance.SoftCurrency1; }
+    }
+
+    public int ChestTP
+    {
+        get { return Trophy; }
+    }
+
     public bool FirstTimeWin
     {
         get { return firstTimeWin; }

@@ -25,7 +25,7 @@ public class LondonLesson : BaseLesson
         dialog.title.text = title;
         // Only OK-type lessons get a yes button, and that button runs onClose; other types hide
         // the button row and must be closed from outside.
-        if (this.lessonType == LessonType.Ok)
+        if (this.lessonType == LessonType.TutorialButton)
         {
             dialog.yesButtonText.text = okButtonTitle;
             dialog.yesButton.onClick.AddListener(() => onClose());

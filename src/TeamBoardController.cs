@@ -400,6 +400,14 @@ public class TeamBoardController : MonoBehaviour
         float transX = gameObject.transform.TransformPoint(x, 0, 0).x;
         return transX;
     }
+    /// <summary>
+    /// The distortion shifts x in opposite directions on the first and last rows, so their average
+    /// is the column's undistorted x.
+    /// </summary>
+    public float GetWorldXByColumn(int col)
+    {
+        return (GetWorldX(col, 0) + GetWorldX(col, Dimension.y - 1)) * 0.5f;
+    }
     public float GetWorldZByRow(int row)
     {
         float z = board.GetLocalZByRow(row);
