@@ -413,7 +413,7 @@ public class FightResolver : MonoBehaviour
 		// With no units to resolve, reporting null still advances the state.
 		if (resolvingUnits != null && resolvingUnits.Count > 0)
 		{
-			resolvingUnits.First().Resolver.DoResolve();
+			StartCoroutine(resolvingUnits.First().Resolver.DoResolve());
 		}
 		else
 		{

@@ -521,6 +521,37 @@ public class UnitFactory : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Pickups have no model of their own: each is an object named after its type, under the
+	/// collectible's parent chosen by the caller, with a trigger collider so a running hero picks it
+	/// up.
+	/// </summary>
+	public T CreatePowerupUnit<T>() where T : BasePowerupUnit
+	{
+		GameObject powerupObject = new GameObject(typeof(T).Name);
+		BoxCollider collider = powerupObject.AddComponent<BoxCollider>();
+		collider.isTrigger = true;
+
+		T powerupUnit = powerupObject.AddComponent<T>();
+
+		return powerupUnit;
+	}
+
+	/// <summary>
+	/// Projectiles fly under projectileContainer and strike what their trigger collider meets.
+	/// </summary>
+	public ProjectileUnit CreateProjectileUnit()
+	{
+		GameObject projectileObject = new GameObject("ProjectileUnit");
+		projectileObject.transform.SetParent(projectileContainer.transform, false);
+
+		BoxCollider collider = projectileObject.AddComponent<BoxCollider>();
+		collider.isTrigger = true;
+		projectileObject.AddComponent<Rigidbody>().isKinematic = true;
+
+		return projectileObject.AddComponent<ProjectileUnit>();
+	}
+
+	/// <summary>
 	/// Instantiates the trail for the element as a child of the unit and hands that same
 	/// TrailRenderer to every given feedback. When the element has no trail prefab, nothing is
 	/// created and the feedbacks are left untouched.
