@@ -521,9 +521,8 @@ public class UnitFactory : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pickups have no model of their own: each is an object named after its type, under the
-	/// collectible's parent chosen by the caller, with a trigger collider so a running hero picks it
-	/// up.
+	/// Pickups have no model of their own: each is an object named after its type with a trigger
+	/// collider, so a running hero picks it up; the caller places and parents it.
 	/// </summary>
 	public T CreatePowerupUnit<T>() where T : BasePowerupUnit
 	{
