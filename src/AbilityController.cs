@@ -54,9 +54,9 @@ public class AbilityController : MonoBehaviour
 
     private void OnGameStateChanged(GameplayManager sender, GameStateEnum newState, GameStateEnum oldState)
     {
-        // Button handlers are hooked once, when the game leaves Intro; doing it on every state
+        // Button handlers are hooked once, when the game leaves Initializing; doing it on every state
         // change would stack duplicate subscriptions.
-        if (oldState == GameStateEnum.Intro)
+        if (oldState == GameStateEnum.Initializing)
         {
             SetAbilityButtonEvent();
         }

@@ -54,7 +54,7 @@ public class AbilitySlotService : ApiHandleService<AbilitySlotService> {
 	/// Callbacks are stored on the shared service, so a second call before the response arrives
 	/// replaces the first caller's callbacks.
 	/// </summary>
-	public void SetAbilityToSlot(PlayerAbilityClusterRO ability, PlayerCharacterRO playerCharacter, CharacterSlotAbilityRO slot, System.Action[] callbacks){
+	public void SetAbilityToSlot(PlayerAbilityClusterRO ability, PlayerCharacterRO playerCharacter, CharacterSlotAbilityRO slot, params System.Action[] callbacks){
 		this.requestCallbacks = callbacks;
 		APISaveAbilityToSlot apiCall = new APISaveAbilityToSlot(ability.ability.id, ability.source.IUID.ToString(), playerCharacter.IUID.ToString(), slot.slotInfo.id + string.Empty, OnEquipmentResponse);
 			

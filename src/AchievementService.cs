@@ -45,7 +45,7 @@ public class AchievementService : ApiHandleService<AchievementService>
     //fetch 2 lists
     //1. fetch list of claimed achievements
     //2. fetch property list
-    public void GetClaimedAchievements(Action[] callbacks)
+    public void GetClaimedAchievements(params Action[] callbacks)
     {
         // These fields are shared with ClaimAchievement, so a claim started mid-load replaces the
         // callbacks held here.

@@ -111,7 +111,7 @@ public class AutoCombatBot : MonoBehaviour
 
     private void SetCharacterPositions()
     {
-        Wave wave = wavesController.GetCurrentWave();
+        BaseWave wave = wavesController.GetCurrentWave();
         TeamBoardController enemyBoardController = wave.board;
         List<UnitSlot> enemySlots = enemyBoardController.GetSlots();
 

@@ -104,7 +104,7 @@ public class BaseWave : MonoBehaviour
 		SetElementWeight(elementWeight);
 		SetElementWeightWithoutNeutral(elementWeight);
 		int newSpawnLimit = spawnLimit;
-		if (spawnType == SpawnType.FirstInFirstOut)
+		if (spawnType == SpawnType.FIFO)
 		{
 			// In FIFO order a wave can never spawn more units than the list holds.
 			newSpawnLimit = Mathf.Min(newSpawnLimit, unitInfoList.Count);
@@ -125,7 +125,7 @@ public class BaseWave : MonoBehaviour
 
 		if (newSpawnLimit > 0)
 		{
-			if (spawnType == SpawnType.FirstInFirstOut)
+			if (spawnType == SpawnType.FIFO)
 			{
 				for (var i = 0; i < newSpawnLimit; i++)
 				{

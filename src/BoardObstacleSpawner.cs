@@ -249,7 +249,7 @@ public class BoardObstacleSpawner : MonoBehaviour
 
 		// Sequential picking wraps around. With three ids the picks are 0, 1, 2, 0, and so on. Any
 		// other sorting picks a uniform random index.
-		if(spawnSorting == SpawnType.Sequential){
+		if(spawnSorting == SpawnType.FIFO){
 			currentPatternIndex++;
 			if(currentPatternIndex >= patternIds.Length){
 				currentPatternIndex = 0;

@@ -56,7 +56,7 @@ public class CharacterSlotAbilityRO : CharacterSlotRO
 		get
 		{
             // A locked slot reports no source item, whatever ability_source_iuid holds.
-            if (this.slot_state == SlotState.LOCK)
+            if (this.slot_state == SlotState.Blocked)
 			{
 				return null;
 			}

@@ -139,7 +139,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// Get info for own clan from backend
     /// </summary>
 	/// <param name="callbacks">Callbacks</param>
-    public void GetMyClanInfo(string clanID, Action[] callbacks)
+    public void GetMyClanInfo(string clanID, params Action[] callbacks)
     {
 		GetClanInfo(clanID, callbacks);
 		// SetMyClan is attached for this one request only, because GetClanInfoCallback drops all
@@ -225,7 +225,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// Create Clan for this player
     /// </summary>
 	/// <param name="Callbacks">Callbacks</param>
-    public void CreateClan(ClanVO clanInfo, Action[] callbacks)
+    public void CreateClan(ClanVO clanInfo, params Action[] callbacks)
     {
         requestCallbacks = callbacks;
 		
@@ -354,7 +354,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Join a clan immediately
     /// </summary>
-    public void JoinClanImmediately(ClanVO clan, Action[] callbacks)
+    public void JoinClanImmediately(ClanVO clan, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		// Stashed so the callback can pass this clan to SetMyClan on success; the failure delegate
@@ -383,7 +383,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Send a request to join a clan
     /// </summary>
-    public void JoinClanRequest(ClanVO clan, Action[] callbacks)
+    public void JoinClanRequest(ClanVO clan, params Action[] callbacks)
     {
 		// A second request to the same clan is refused locally: the error handler and a Fail
 		// result run, and nothing is sent.
@@ -487,7 +487,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Edit clan information ( for the clans which the user is owner of)
     /// </summary>
-    public void EditClan(ClanVO clanInfo, Action[] callbacks)
+    public void EditClan(ClanVO clanInfo, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		// The edits reach myClan only through EditClanCallback, after the backend accepts them.
@@ -515,7 +515,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Change a clan member's role
     /// </summary>
-    public void ChangeMemberRole(string uuid, int oldRoleID, int newRoleID, string username, Action[] callbacks)
+    public void ChangeMemberRole(string uuid, int oldRoleID, int newRoleID, string username, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		waitingCallbacks = 2;
@@ -557,7 +557,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// The member leaves clan
     /// </summary>
-    public void LeaveClan(Action[] callbacks)
+    public void LeaveClan(params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		// Leaving uses the same backend call as kicking, with the player as the removed member.
@@ -591,7 +591,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Exclude a member from the clan ( For clan owner  )
     /// </summary>
-    public void KickFromClan(string uuid, Action[] callbacks)
+    public void KickFromClan(string uuid, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		// The username comes from the member dictionary, so uuid must be a current member key.
@@ -629,7 +629,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Accept a member request to join this clan ( For clans which the user is owner of ) 
     /// </summary>
-    public void AcceptJoinRequest(string uuid, string timestamp, Action[] callbacks)
+    public void AcceptJoinRequest(string uuid, string timestamp, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		
@@ -664,7 +664,7 @@ public class ClanService : ApiHandleService<ClanService>
     /// <summary>
     /// Reject a member request to join this clan ( For clans which the user is owner of ) 
     /// </summary>
-    public void RejectJoinRequest(string uuid, string timestamp, Action[] callbacks)
+    public void RejectJoinRequest(string uuid, string timestamp, params Action[] callbacks)
     {
 		requestCallbacks = callbacks;
 		

@@ -1,5 +1,5 @@
 /*
- * Listens to the fight resolver and, when the state turns to Victory, walks the units of the
+ * Listens to the fight resolver and, when the state turns to FightingEnded, walks the units of the
  * current wave. Each collectible unit without slots fades out through its DissolveEffect, and each
  * of its ParticleFadingEffect components lerps to black. Registration is limited to collectibles
  * before it is passed to the base spawner.
@@ -38,8 +38,8 @@ public class CollectibleDissolver : BaseEffectSpawner
 
     private void OnFightStateChanging(FightResolver sender, FightingStateEnum newState, FightingStateEnum oldState)
     {
-        // Only a change into Victory triggers the dissolve; the old state is ignored.
-        if (newState == FightingStateEnum.Victory)
+        // Only a change into FightingEnded triggers the dissolve; the old state is ignored.
+        if (newState == FightingStateEnum.FightingEnded)
         {
             DoDissolve();
         }

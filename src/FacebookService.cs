@@ -78,7 +78,7 @@ public class FacebookService : ApiHandleService<FacebookService>
     /// When not logged in, this reports success at once without touching the network; otherwise it
     /// fetches friends, then saves their IDs, and reports through RunCallback.
     /// </summary>
-    public void LoadFacebookBackendData(System.Action[] callbacks)
+    public void LoadFacebookBackendData(params System.Action[] callbacks)
     {
         // Set on Instance rather than this, so RunCallback reaches the singleton's callbacks even
         // when called through another reference.

@@ -3,44 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum FightingStateEnum
-{
-	/// <summary>
-	/// No Fight
-	/// </summary>
-	NonFighting,
-
-	/// <summary>
-	/// pick the player action
-	/// </summary>
-	PlayerAction,
-
-	/// <summary>
-	/// remove opponent corpses
-	/// </summary>
-	OpponentDying,
-
-	/// <summary>
-	/// pick the opponent action
-	/// </summary>
-	OpponentAction,
-
-	/// <summary>
-	/// remove player corpses
-	/// </summary>
-	PlayerDying,
-
-	/// <summary>
-	/// apply status effects to all living units
-	/// </summary>
-	ApplyStatusEffect,
-
-	/// <summary>
-	/// when the battle finished
-	/// </summary>
-	FightingEnded
-}
-
 /// <summary>
 /// Drives one combat round as a chain of states; each state change raises OnFightStateChanged,
 /// which runs that state's work through ResolveFightState.

@@ -136,7 +136,7 @@ public class InboxService : ApiHandleService<InboxService> {
         refreshBlockingCount--;
     }
 
-    public void RefreshInboxData(Action callback) {
+    public void RefreshInboxData(Action callback = null) {
         // No refresh while a refresh, any claim or a block is active, so a reply can't overwrite
         // claim state; callback is never invoked.
         if(RefreshRequest != null || RequestManager.HasPendingClaimRequest || refreshBlockingCount > 0) {

@@ -106,7 +106,7 @@ public class InboxUIItem : MonoBehaviour, ILoopScrollable
     {
         Button button = null;
 
-        if (this.entry.action_type == InboxActionType.Claimable)
+        if (this.entry.action_type == ActionType.Claim)
         {
             this.claimButton.gameObject.SetActive(true);
             this.sendButton.gameObject.SetActive(false);

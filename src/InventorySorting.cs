@@ -3,23 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Linq;
 
-public enum SortingDirection
-{
-	Ascending		= 0, //up
-	Descending		= 1, //down
-}
-
-public enum CharacterSortingOptions
-{
-	sort_level		= 0,
-	sort_attack		= 1,
-	sort_defense	= 2,
-	sort_element	= 3,
-	sort_health		= 4,
-	sort_star		= 5,
-	sort_acquired_date,
-}
-
 public class InventorySorting : MonoBehaviour
 {
 	public event System.Action<InventorySorting> OnSortingChanged;

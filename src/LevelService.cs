@@ -173,7 +173,7 @@ public class LevelService : ApiHandleService<LevelService>
     /// Queues a named load and starts it right away unless another load is in progress. Only
     /// "LoadFriendsLevel" and "LoadLevelProgress" are ever run.
     /// </summary>
-    public void RunApi(string apiName, System.Action[] callbacks)
+    public void RunApi(string apiName, params System.Action[] callbacks)
     {
         APIsToRun.Add(apiName, callbacks);
         this.RunNextApi();
@@ -284,7 +284,7 @@ public class LevelService : ApiHandleService<LevelService>
     public void LoadFriends(System.Action[] callbacks)
     {
         this.requestCallbacks = callbacks;
-        Singleton<FacebookSocialService>.Instance.GetFriendsInfo(SetFrindsLevel);
+        Singleton<FacebookSocialService>.Instance.GetFriendsInfo(SetFrindsLevel, () => { this.RunCallback(APIRequestClass.BackendResult.Fail); ApiFinishedWorking(); });
     }
 
     /// <summary>
@@ -511,7 +511,7 @@ public class LevelService : ApiHandleService<LevelService>
     /// Sends the result and copies the returned characters and equipment to GachaService as rewards
     /// before updating the player.
     /// </summary>
-    public void FinishLevel(string levelId, string rewardItemJson, string balanceJson, int score, string statJson, int battleWin, int usedFriendsHelper, System.Action[] callbacks)
+    public void FinishLevel(string levelId, string rewardItemJson, string balanceJson, int score, string statJson, int battleWin, int usedFriendsHelper, params System.Action[] callbacks)
     {
         ApiHandleService<LevelService>.Instance.requestCallbacks = callbacks;
         APIFinishLevel api = new APIFinishLevel(levelId, rewardItemJson, balanceJson, score, statJson, battleWin, usedFriendsHelper, OnFinishCallBacked);
@@ -536,7 +536,7 @@ public class LevelService : ApiHandleService<LevelService>
         this.RunCallback(backendResult);
     }
 
-    public void ContinueLevel(System.Action[] callbacks)
+    public void ContinueLevel(params System.Action[] callbacks)
     {
         ApiHandleService<LevelService>.Instance.requestCallbacks = callbacks;
         APIContinueLevel api = new APIContinueLevel(OnContinueCallBacked);

@@ -50,7 +50,7 @@ public class LondonChestRewardsDialog : InfinityGridList
             for (int i = 0; i < 9; i++)
             {
                 ChestReward chest = new ChestReward();
-                chest.chestType = ChestTypeEnum.SC1Chest;
+                chest.chestType = ChestTypeEnum.SoftCurrency1Chest;
                 chest.rewardAmount = 50;
                 allChestsRewards.Add(chest);
             }

@@ -169,7 +169,7 @@ public class LondonFriendsDialog : TabBaseDialogClass
 				else if (!ApiHandleService<PlayerService>.Instance.player.user.facebook_id.Equals(Singleton<FacebookHelper>.Instance.GetFacebookUserData().fbId))
 				{
 					ConsoleLog.LogFormat("LondonFriendsDialog >> PlayerService.Instance.player.user.fb_id is empty");
-					Singleton<FacebookManager>.Instance.ClearUserAndKick();
+					Singleton<FacebookManager>.Instance.ClearUserAndKick(false);
 					CloseLoadingDialog();
 				}
 				else

@@ -105,7 +105,7 @@ public class LondonIAPDialog : InfinityVerticalList
 		{
 			var list = IAPService.Instance.GetIAPCurrencyPackList(IAPOfferType.Normal, offerId);
 
-			if (dialogScene == IAPDialogScene.Normal)
+			if (dialogScene == IAPDialogScene.Worldmap)
 			{
 				if (!FB.IsLoggedIn)
 				{
@@ -171,7 +171,7 @@ public class LondonIAPDialog : InfinityVerticalList
 
 	private void CreateExchangeList()
 	{
-		if (dialogScene == IAPDialogScene.Normal)
+		if (dialogScene == IAPDialogScene.Worldmap)
 		{
 			if (!FB.IsLoggedIn)
 			{
@@ -205,7 +205,7 @@ public class LondonIAPDialog : InfinityVerticalList
 		{
 			InGameNotificationManager.Instance.ShowMessage(IAPService.Instance.CurrentErrorMessage, InGameNotificationManager.MessageColor.Red);
 		}
-        ApiHandleService<TopupMilestoneService>.Instance.GetMileStone();
+        ApiHandleService<TopupMilestoneService>.Instance.GetMileStone(null, null);
         CloseLoadingDialog();
 		DestroyDialog();
 	}

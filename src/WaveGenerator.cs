@@ -223,13 +223,13 @@ public class WaveGenerator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Leaving the None state starts wave creation and fills the first wave; the coroutine guard
+    /// Leaving the Initializing state starts wave creation and fills the first wave; the coroutine guard
     /// keeps a repeat transition from starting a second routine.
     /// </summary>
     private void OnGameStateChanged(GameplayManager sender, GameStateEnum newState, GameStateEnum oldState)
     {
         // After choosing the team of characters
-        if (oldState == GameStateEnum.None)
+        if (oldState == GameStateEnum.Initializing)
         {
             // Start creating waves
             InitWaveCreation();

@@ -255,7 +255,7 @@ public class WavesController : MonoBehaviour, ITroopController {
             UpdateKilledCount(currentWave);
 
             // Check whether every opponent is killed if it's a quota spawn type
-            if (spawnType == SpawnType.Quota)
+            if (spawnType == SpawnType.FIFO)
             {
                 if (this.killedOpponent >= this.totalOpponent)
                 {
@@ -334,12 +334,12 @@ public class WavesController : MonoBehaviour, ITroopController {
         // Boss only has one unit
         BossUnit bossUnit = sourceWave.waveUnits.Where(unit => unit is BossUnit)
             .Select(unit => unit as BossUnit).FirstOrDefault();
-        // The boss moves first with skipOverwriteCheck so it gets its slot before regular
+        // The boss moves first with allowReplace so it gets its slot before regular
         // opponents fill the board.
         if (bossUnit != null && !bossUnit.IsDead && bossUnit.gameObject != null)
         {
             // First try to migrate to the original position
-            destinationWave.AddUnitToSlots(bossUnit, skipOverwriteCheck: true);
+            destinationWave.AddUnitToSlots(bossUnit, bossUnit.unitPosition, allowReplace: true, teleportPosition: false);
 
             // Then remove it from current wave
             sourceWave.waveUnits.Remove(bossUnit);
@@ -360,7 +360,7 @@ public class WavesController : MonoBehaviour, ITroopController {
             OpponentUnit opponentUnit = sourceWave.waveUnits[i] as OpponentUnit;
             if (opponentUnit != null && !opponentUnit.IsDead && opponentUnit.gameObject != null)
             {
-                destinationWave.AddUnitToSlots(opponentUnit, migrate: false);
+                destinationWave.AddUnitToSlots(opponentUnit, opponentUnit.unitPosition, allowReplace: false, teleportPosition: true);
             }
         }
     }

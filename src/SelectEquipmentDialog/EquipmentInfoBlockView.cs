@@ -95,7 +95,7 @@ namespace SelectEquipmentDialog
             // equipmentIcon must already exist, which is why InstantiateEquipmentIcon runs first
             // in Awake.
             equipmentIcon.SetItem(equipment);
-            equipmentIcon.sortingType = EquipmentSortingManager.SortingType.GRADE;
+            equipmentIcon.sortingType = (int)EquipmentSortingOptions.sort_star;
         }
 
         private AbilityVO GetAbility(PlayerEquipmentRO equipment)
