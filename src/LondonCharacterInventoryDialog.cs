@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 
 using UnityEngine;
+using LanmeTra.Inventory.Filter;
 using UnityEngine.UI;
 
 using LORLEVOFramework.UI.Components;

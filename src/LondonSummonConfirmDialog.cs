@@ -232,7 +232,7 @@ public class LondonSummonConfirmDialog : LondonRibbonDialog, ITutorialUIComponen
 		{
 			ApiHandleService<GachaService>.Instance.SingleGacha(gachaEventID, delegate()
 			                                                    {
-				Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(GameConfig.Instance.GachaSinglePrice, gachaEventID);
+				Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(gachaEvent.currency_price, gachaEventID);
 				loaderDialog.DestroyDialog();
 				OpenGachaScene();
 			}
@@ -249,7 +249,7 @@ public class LondonSummonConfirmDialog : LondonRibbonDialog, ITutorialUIComponen
 			ApiHandleService<GachaService>.Instance.SingleGacha(gachaEventID, delegate()
 			                                                    {
 				Back();
-				Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(GameConfig.Instance.GachaSinglePrice, gachaEventID);
+				Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(gachaEvent.currency_price, gachaEventID);
 				ApiHandleService<TutorialService>.Instance.FinishLesson(PlayGachaTutorial.TutorialKey);
 				ApiHandleService<TutorialService>.Instance.UnBlockScreen();
 				loaderDialog.DestroyDialog();
@@ -268,7 +268,7 @@ public class LondonSummonConfirmDialog : LondonRibbonDialog, ITutorialUIComponen
 		LondonLoaderModal loaderDialog = ShowLoader();
 		ApiHandleService<GachaService>.Instance.MultipleGacha(gachaEventID, delegate()
 		                                                      {
-			Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(GameConfig.Instance.GachaMultiplePrice, gachaEventID);
+			Singleton<AnalyticsEventReporter>.Instance.HardCurrency1SinkInGacha(gachaEvent.currency_price_multi, gachaEventID);
 			loaderDialog.DestroyDialog();
 			OpenGachaScene();
 		}

@@ -31,7 +31,7 @@ namespace Unity
 
 		public static void _WriteStructLobbyPlayerCharacters_LobbyPlayer(NetworkWriter writer, UnityStandardAssets.Network.LobbyPlayer.LobbyPlayerCharacters value)
 		{
-			ushort count = value.Count;
+			ushort count = (ushort)value.Count;
 			writer.Write (count);
 			for (ushort num = 0; num < count; num += 1)
 			{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace UnityStandardAssets.Network
 {
@@ -10,7 +9,7 @@ namespace UnityStandardAssets.Network
     public abstract class LobbyHook : MonoBehaviour
     {
         // Used to apply settings from the lobby player object to the game player object
-        public virtual void OnLobbyServerSceneLoadedForPlayer(NetworkManager manager, GameObject lobbyPlayer, GameObject gamePlayer)
+        public virtual void OnLobbyServerSceneLoadedForPlayer(UnityEngine.Networking.NetworkManager manager, GameObject lobbyPlayer, GameObject gamePlayer)
         {
         }
     }
