@@ -357,7 +357,7 @@ public class SmoothGameLoader : MonoBehaviour
             {
                 error = new Exception(request.ErrorMessage);
             }
-            else if (result != APIRequestClass.BackendResult.COMPLETED)
+            else if (result != APIRequestClass.BackendResult.Success)
             {
                 error = new Exception("OnGetAllConfigsCallbacked:Unknown Error");
             }
