@@ -1,7 +1,7 @@
 using GooglePlayGames;
 
 /// <summary>
-/// Signs the player in to Google Play Games, where the game's achievements are shown.
+/// Reports the game's achievements to Google Play Games when the player is signed in there.
 /// </summary>
 public class GoogleAchievementsReporter : Singleton<GoogleAchievementsReporter>
 {
@@ -15,10 +15,13 @@ public class GoogleAchievementsReporter : Singleton<GoogleAchievementsReporter>
 		}
 		initialized = true;
 
-		PlayGamesPlatform.Activate();
-		PlayGamesPlatform.Instance.Authenticate(success =>
+		if (PlayGamesPlatform.Instance.IsAuthenticated())
 		{
-			ConsoleLog.LogFormat("GoogleAchievementsReporter >> Play Games sign-in {0}", success ? "succeeded" : "failed");
-		});
+			ConsoleLog.Log("GoogleAchievementsReporter >> signed in to Play Games");
+		}
+		else
+		{
+			ConsoleLog.Log("GoogleAchievementsReporter >> not signed in to Play Games; achievements are kept in the game only");
+		}
 	}
 }
