@@ -10,10 +10,15 @@ public static class Util
 	private static string dataPath;
 
 	/// <summary>
-	/// The word for the key in the current language, or the default when there is none.
+	/// The word for the key in the current language, or the default (the key itself when none is
+	/// given) when there is none.
 	/// </summary>
-	public static string GetWord(string key, string defaultWord)
+	public static string GetWord(string key, string defaultWord = null)
 	{
+		if (defaultWord == null)
+		{
+			defaultWord = key;
+		}
 		if (string.IsNullOrEmpty(key))
 		{
 			return defaultWord;
