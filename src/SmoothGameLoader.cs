@@ -125,7 +125,7 @@ public class SmoothGameLoader : MonoBehaviour
         simultaneousJobs.Add (GetUserLevelProgress, 3);
         simultaneousJobs.Add (SetLeader, 3);
         simultaneousJobs.Add (() => OperationRoutine (DailyRewardService.Instance), 3);
-        simultaneousJobs.Add (() => OperationRoutine (ApiHandleService<MobileOperatorPromoService>.Instance), 3);
+        simultaneousJobs.Add (() => OperationRoutine (ApiHandleService<PromoService>.Instance), 3);
         simultaneousJobs.Add (InitFacebook, 5);
         simultaneousJobs.Add (GetMyClanInfo, 3);
         simultaneousJobs.Add (GetClaimedAchievements, 3);
@@ -355,7 +355,7 @@ public class SmoothGameLoader : MonoBehaviour
             {
                 error = new Exception(request.ErrorMessage);
             }
-            else if (result != APIRequestClass.BackendResult.COMPLETED)
+            else if (result != APIRequestClass.BackendResult.Success)
             {
                 error = new Exception("OnGetAllConfigsCallbacked:Unknown Error");
             }
