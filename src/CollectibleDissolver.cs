@@ -5,7 +5,6 @@
  * before it is passed to the base spawner.
  */
 using UnityEngine;
-using SellaTra.TapWarsToGo2.Core;
 
 /// <summary>
 /// Plays the collectible dissolve effect (black) on free collectibles of the current wave when the fight is won
