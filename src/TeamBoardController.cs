@@ -199,6 +199,10 @@ public class TeamBoardController : MonoBehaviour
         }
         return result;
     }
+    public IntVector2 ClampToBoardSize(BaseGameUnit unit, int x, int y)
+    {
+        return ClampToBoardSize(unit, new IntVector2(x, y));
+    }
     /// <summary>
     /// Shifts the position so every spanned cell falls within the rows and then within the hive
     /// bounds. Rows are clamped first because the column bounds depend on the row. The bounds use
