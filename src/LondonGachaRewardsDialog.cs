@@ -13,12 +13,12 @@ public class LondonGachaRewardsDialog : LondonLevelRewardsDialog
     
     public void SetRewards()
     {
-        for (int i = 0; i < Singleton<GachaEventService>.Instance.gachaRewards.Count; i++)
+        for (int i = 0; i < ApiHandleService<GachaService>.Instance.rewardCharacters.Count; i++)
         {
             CharRewardResult rwd = new CharRewardResult();
-            rwd.charID = Singleton<GachaEventService>.Instance.gachaRewards[i].characterID;
+            rwd.charID = ApiHandleService<GachaService>.Instance.rewardCharacters[i].characterInfo.id;
 
-            if (Singleton<GachaEventService>.Instance.gachaRewards[i].rewardInfo == "new")
+            if (CSharpSingleton<InventoryService>.Instance.GetCharacters().FindAll(c => c.characterInfo.id == rwd.charID).Count == 1)
             {
                 rwd.isNew = true;
             }
@@ -78,17 +78,11 @@ public class LondonGachaRewardsDialog : LondonLevelRewardsDialog
             if (allScrolls[index].isNew)
             {
 
-                Singleton<GachaEventService>.Instance.gachaRewards.Clear();
-                Singleton<GachaEventService>.Instance.currentRewardIndex = 0;
+                ApiHandleService<GachaService>.Instance.rewardCharacters = ApiHandleService<GachaService>.Instance.rewardCharacters.FindAll(c => c.characterInfo.id == characterRewards[index].charID);
+                ApiHandleService<GachaService>.Instance.rewardEquipments = null;
 
-                GachaReward gachaReward = new GachaReward();
-                gachaReward.characterID = characterRewards[index].charID;
-                Singleton<GachaEventService>.Instance.gachaRewards.Add(gachaReward);
-                Singleton<GachaEventService>.Instance.gachaEventType = GachaEventService.GachaEventType.Single;
-
-                SceneManager.Instance.SwitchScene(AppConfig.Scenes.SceneGachaResult, false);
+                SceneManager.Instance.SwitchScene(AppConfig.Scenes.SceneGacha, false);
                 startOpen = false;
-                Singleton<GachaEventService>.Instance.gachaDialogSet = dialogSet;
             }
             else
             {

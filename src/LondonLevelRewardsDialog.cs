@@ -133,17 +133,11 @@ public class LondonLevelRewardsDialog : InfinityGridList
             if (allScrolls[index].isNew)
             {
                 
-                Singleton<GachaEventService>.Instance.gachaRewards.Clear();
-                Singleton<GachaEventService>.Instance.currentRewardIndex = 0;
+                ApiHandleService<GachaService>.Instance.rewardCharacters = ApiHandleService<GachaService>.Instance.rewardCharacters.FindAll(c => c.characterInfo.id == characterRewards[index].charID);
+                ApiHandleService<GachaService>.Instance.rewardEquipments = null;
 
-                GachaReward gachaReward = new GachaReward();
-                gachaReward.characterID = characterRewards[index].charID;
-                Singleton<GachaEventService>.Instance.gachaRewards.Add(gachaReward);
-                Singleton<GachaEventService>.Instance.gachaEventType = GachaEventService.GachaEventType.LevelChests;
-
-                SceneManager.Instance.SwitchScene(AppConfig.Scenes.SceneGachaResult, false);
+                SceneManager.Instance.SwitchScene(AppConfig.Scenes.SceneGacha, false);
                 startOpen = false;
-                Singleton<GachaEventService>.Instance.gachaDialogSet = dialogSet;
             }
             else
             {
