@@ -18,9 +18,8 @@ public class FacebookHelper : Singleton<FacebookHelper>
 		public Texture ProfileTexture;
 
 		/// <summary>
-		/// Answers with the loaded texture unless forceReload; otherwise downloads the picture (its URL
-		/// is asked from Facebook when the user data did not carry it). A failed download answers
-		/// null.
+		/// Answers with the loaded texture unless forceReload; otherwise downloads the picture from the
+		/// user data's URL, or asks Facebook for it. A failed download answers the texture held.
 		/// </summary>
 		public void GetPictureTexture(bool forceReload, Action<string, Texture> callback)
 		{
@@ -34,27 +33,17 @@ public class FacebookHelper : Singleton<FacebookHelper>
 				FacebookHelper.Instance.StartCoroutine(DownloadPicture(callback));
 				return;
 			}
-			FB.API(string.Format("/{0}/picture?width={1}&height={1}&redirect=false", fbId, pictureSize), HttpMethod.GET, result =>
+			FB.API(string.Format("/{0}/picture?width={1}&height={1}", fbId, pictureSize), HttpMethod.GET, result =>
 			{
-				try
+				if (result.Error == null && result.Texture != null)
 				{
-					if (result.Error == null)
-					{
-						pictureUrl = JsonMapper.ToObject(result.Text)["data"]["url"].ToString();
-					}
-				}
-				catch (Exception e)
-				{
-					ConsoleLog.LogError("FacebookUser >> GetPictureTexture >> " + e.Message);
-				}
-				if (string.IsNullOrEmpty(pictureUrl))
-				{
-					callback(fbId, null);
+					ProfileTexture = result.Texture;
 				}
 				else
 				{
-					FacebookHelper.Instance.StartCoroutine(DownloadPicture(callback));
+					ConsoleLog.LogWarning("FacebookUser >> GetPictureTexture >> " + result.Error);
 				}
+				callback(fbId, ProfileTexture);
 			});
 		}
 
