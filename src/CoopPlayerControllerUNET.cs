@@ -14,9 +14,9 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 		get { return ownerID; }
 	}
 
-	public void Setup(int ownerID)
+	public override void OnStartLocalPlayer()
 	{
-		this.ownerID = ownerID;
+		LobbyManager.Instance.LocalPlayerStarted(this);
 	}
 
 	#region Units
@@ -66,6 +66,23 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 
 	#region Commands
 
+	/// <summary>
+	/// The player's object says whose it is: the server counts the player in and tells every copy.
+	/// </summary>
+	[Command]
+	public void CmdSetOwner(int uuid)
+	{
+		ownerID = uuid;
+		LobbyManager.Instance.PlayerJoined(this);
+		CallRpcSetOwner(uuid);
+	}
+
+	[ClientRpc]
+	public void RpcSetOwner(int uuid)
+	{
+		ownerID = uuid;
+	}
+
 	[Command]
 	public void CmdSetCoordinates(string iuid, int x, int y)
 	{
@@ -105,6 +122,66 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 	#endregion
 
 	#region UNetVersionStuff
+
+	protected static void InvokeCmdCmdSetOwner(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("Command CmdSetOwner called on client.");
+		}
+		else
+			((CoopPlayerControllerUNET) obj).CmdSetOwner((int) reader.ReadPackedUInt32());
+	}
+
+	public void CallCmdSetOwner(int uuid)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("Command function CmdSetOwner called on server.");
+		}
+		else if (isServer)
+		{
+			CmdSetOwner(uuid);
+		}
+		else
+		{
+			var networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)5);
+			networkWriter.WritePackedUInt32((uint)kCmdCmdSetOwner);
+			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+			networkWriter.WritePackedUInt32((uint)uuid);
+			SendCommandInternal(networkWriter, 0, "CmdSetOwner");
+		}
+	}
+
+	protected static void InvokeRpcRpcSetOwner(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSetOwner called on server.");
+		}
+		else
+			((CoopPlayerControllerUNET) obj).RpcSetOwner((int) reader.ReadPackedUInt32());
+	}
+
+	public void CallRpcSetOwner(int uuid)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSetOwner called on client.");
+		}
+		else
+		{
+			var networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)kRpcRpcSetOwner);
+			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+			networkWriter.WritePackedUInt32((uint)uuid);
+			SendRPCInternal(networkWriter, 0, "RpcSetOwner");
+		}
+	}
 
 	protected static void InvokeCmdCmdSetCoordinates(NetworkBehaviour obj, NetworkReader reader)
 	{
@@ -287,6 +364,10 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 
 	static CoopPlayerControllerUNET()
 	{
+		kCmdCmdSetOwner = -1280473116;
+		NetworkBehaviour.RegisterCommandDelegate(typeof(CoopPlayerControllerUNET), kCmdCmdSetOwner, InvokeCmdCmdSetOwner);
+		kRpcRpcSetOwner = 902716483;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(CoopPlayerControllerUNET), kRpcRpcSetOwner, InvokeRpcRpcSetOwner);
 		kCmdCmdSetCoordinates = 1650837563;
 		NetworkBehaviour.RegisterCommandDelegate(typeof(CoopPlayerControllerUNET), kCmdCmdSetCoordinates, InvokeCmdCmdSetCoordinates);
 		kCmdCmdReadyToAttack = -518374210;
@@ -302,6 +383,8 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 		NetworkCRC.RegisterBehaviour("CoopPlayerControllerUNET", 0);
 	}
 
+	private static int kCmdCmdSetOwner;
+	private static int kRpcRpcSetOwner;
 	private static int kCmdCmdSetCoordinates;
 	private static int kCmdCmdReadyToAttack;
 	private static int kRpcRpcSetCoordinates;

@@ -3,16 +3,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// The co-op lobby and battle controller. It sits in the world map: creating or joining a lobby
 /// opens the room dialog, whose slots it fills from the lobby's members. When the lobby starts, it
-/// starts the level, keeps itself across the scene load and runs the battle's network session: the
-/// players' network objects, the owners of the characters and what the players tell each other.
+/// starts the level, keeps itself across the scene load and runs the battle's network session (the
+/// host hosts it, a guest joins it as a client): the players' network objects, the owners of the
+/// characters and what the players tell each other.
 /// Instance is null where no world map has put one (a single-player battle), and a world map's own
 /// replaces the one that came back from a battle.
 /// </summary>
-public class LobbyManager : MonoBehaviour
+public class LobbyManager : UnityEngine.Networking.NetworkManager
 {
 	public enum GameMode
 	{
@@ -31,7 +33,7 @@ public class LobbyManager : MonoBehaviour
 
 	public bool isHost;
 	public GameMode gameMode;
-	public CoopGameplayController gameplayController;
+	public CoopGameplayController gameplayController { get; set; }
 	public CoopReviveController reviveController = new CoopReviveController();
 	public List<PlayerCharacterUnit> characterUnits = new List<PlayerCharacterUnit>();
 
@@ -43,6 +45,7 @@ public class LobbyManager : MonoBehaviour
 	private MultiPlayerLobbyDialog lobbyDialog;
 
 	private CoopPlayerControllerUNET localPlayer;
+	private CoopPlayerControllerUNET spawnedLocalPlayer;
 	private List<CoopPlayerControllerUNET> players = new List<CoopPlayerControllerUNET>();
 	private Dictionary<int, CoopCharacterController> characterControllers = new Dictionary<int, CoopCharacterController>();
 	private Dictionary<string, CoopCharacterCoordinates> characterCoordinates = new Dictionary<string, CoopCharacterCoordinates>();
@@ -52,6 +55,7 @@ public class LobbyManager : MonoBehaviour
 
 	void Awake()
 	{
+		dontDestroyOnLoad = false;
 		if (Instance != null && Instance != this)
 		{
 			Destroy(Instance.gameObject);
@@ -390,15 +394,35 @@ public class LobbyManager : MonoBehaviour
 	#region Network session
 
 	/// <summary>
-	/// Builds the battle once every player has the level loaded and the host's random seed.
+	/// Starts the session (hosting it or joining it); each player's object, once up, joins the
+	/// players the barriers wait for. The battle is built once every player has the level loaded
+	/// and the host's random seed.
 	/// </summary>
 	private IEnumerator StartNetworkSession()
 	{
 		yield return null;
 
-		Singleton<CoopNetworkService>.Instance.Initialize(isHost);
-		int uuid = ApiHandleService<PlayerService>.Instance.player.user.uuid;
-		localPlayer = CreatePlayer(uuid);
+		playerPrefab = new GameObject("CoopPlayer");
+		playerPrefab.AddComponent<NetworkIdentity>();
+		playerPrefab.AddComponent<CoopPlayerControllerUNET>();
+		if (isHost)
+		{
+			StartHost();
+		}
+		else
+		{
+			StartClient();
+		}
+		Singleton<CoopNetworkService>.Instance.Initialize(NetworkServer.active);
+
+		while (spawnedLocalPlayer == null)
+		{
+			yield return null;
+		}
+		localPlayer = spawnedLocalPlayer;
+		localPlayer.CallCmdSetOwner(ApiHandleService<PlayerService>.Instance.player.user.uuid);
+		localPlayer.InitNetworkCommands();
+		localPlayer.UnetController.InitSingleNetworkCommands(localPlayer.isLocalPlayer);
 
 		Singleton<ClientWaitService>.Instance.WaitPlayers(WaitState.LoadLevel, delegate
 		{
@@ -411,29 +435,55 @@ public class LobbyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The player's network object: on the server it joins the players the barriers wait for; the
-	/// local one sends this player's states and, on the host, broadcasts the barriers' results.
+	/// This player's object is up; the session takes it over once the network service is ready.
 	/// </summary>
-	private CoopPlayerControllerUNET CreatePlayer(int uuid)
+	public void LocalPlayerStarted(CoopPlayerControllerUNET player)
 	{
-		GameObject playerObject = new GameObject("CoopPlayer " + uuid);
-		CoopPlayerControllerUNET player = AddNetworkPlayer(playerObject);
-		player.Setup(uuid);
-		players.Add(player);
+		spawnedLocalPlayer = player;
+	}
 
+	/// <summary>
+	/// Server side: a player's object has said whose it is.
+	/// </summary>
+	public void PlayerJoined(CoopPlayerControllerUNET player)
+	{
+		if (!players.Contains(player))
+		{
+			players.Add(player);
+		}
 		List<string> charactersIuid = new List<string>();
-		if (lobby != null && lobby.m.ContainsKey(uuid.ToString()))
+		string uuid = player.OwnerID.ToString();
+		if (lobby != null && lobby.m.ContainsKey(uuid))
 		{
-			charactersIuid = lobby.m[uuid.ToString()].c.Select(character => character.iuid).ToList();
+			charactersIuid = lobby.m[uuid].c.Select(character => character.iuid).ToList();
 		}
-		if (player.isServer)
+		player.InitNetworkPlayer(charactersIuid);
+		Singleton<CoopNetworkService>.Instance.OverrideCharacters(player.OwnerID, charactersIuid);
+	}
+
+	public override void OnServerDisconnect(NetworkConnection conn)
+	{
+		foreach (CoopPlayerControllerUNET player in players.ToArray())
 		{
-			player.InitNetworkPlayer(charactersIuid);
-			Singleton<CoopNetworkService>.Instance.OverrideCharacters(uuid, charactersIuid);
+			if (player != null && player.connectionToClient == conn)
+			{
+				players.Remove(player);
+				PlayerDisconnected(player.OwnerID);
+			}
 		}
-		player.InitNetworkCommands();
-		player.UnetController.InitSingleNetworkCommands(player.isLocalPlayer);
-		return player;
+		base.OnServerDisconnect(conn);
+	}
+
+	/// <summary>
+	/// A guest has lost the host.
+	/// </summary>
+	public override void OnClientDisconnect(NetworkConnection conn)
+	{
+		base.OnClientDisconnect(conn);
+		if (!isHost && gameplayController != null)
+		{
+			gameplayController.Disconnect();
+		}
 	}
 
 	private void StopNetworkSession()
@@ -446,8 +496,23 @@ public class LobbyManager : MonoBehaviour
 			}
 		}
 		players.Clear();
+		if (localPlayer != null)
+		{
+			Destroy(localPlayer.gameObject);
+		}
 		localPlayer = null;
-		StopNetwork();
+		spawnedLocalPlayer = null;
+		if (isNetworkActive)
+		{
+			if (isHost)
+			{
+				StopHost();
+			}
+			else
+			{
+				StopClient();
+			}
+		}
 	}
 
 	public CoopPlayerControllerUNET GetLocalPlayer()
@@ -493,7 +558,7 @@ public class LobbyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A player has left the battle: the barriers stop waiting for them, and the others are told.
+	/// A guest has left the battle: the barriers stop waiting for them, and the host is told.
 	/// </summary>
 	private void PlayerDisconnected(int uuid)
 	{
@@ -504,14 +569,7 @@ public class LobbyManager : MonoBehaviour
 		}
 		if (gameplayController != null)
 		{
-			if (lobby != null && lobby.u == uuid.ToString())
-			{
-				gameplayController.Disconnect();
-			}
-			else
-			{
-				gameplayController.PlayerLeftTheGame(GetPlayerName(uuid));
-			}
+			gameplayController.PlayerLeftTheGame(GetPlayerName(uuid));
 		}
 	}
 
