@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public static class EngineHost
+	public static partial class EngineHost
 	{
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
@@ -19,6 +19,7 @@ namespace UnityEngine
 		static int s_PendingScene = -1;
 		static string s_PendingSceneName;
 		static AsyncOperation s_PendingOperation;
+		static bool s_QuitSent;
 
 		public static string DataPath { get; private set; } = Path.Combine(Path.GetTempPath(), "engine-data");
 		public static string ResourcesDir { get; private set; } = "Resources";
@@ -58,6 +59,8 @@ namespace UnityEngine
 				Messages.Send(mb, "Start");
 			}
 			Time.inFixedTimeStep = true;
+			float frameDelta = Time.deltaTime;
+			Time.deltaTime = Time.fixedDeltaTime;
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
@@ -66,6 +69,7 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 			}
 			Time.inFixedTimeStep = false;
+			Time.deltaTime = frameDelta;
 			Call("Update", true);
 			Invokes.Run();
 			Coroutines.Resume(Coroutines.Phase.Update);
@@ -75,6 +79,20 @@ namespace UnityEngine
 			RunDestroys();
 			Input.EndFrame();
 			if (s_PendingScene >= 0 || s_PendingSceneName != null) LoadPendingScene();
+			if (Application.QuitRequested && !s_QuitSent)
+			{
+				s_QuitSent = true;
+				Send("OnApplicationQuit", null);
+			}
+		}
+
+		// Sends OnApplicationPause(paused) to every live MonoBehaviour, as when the app goes to the background and back.
+		public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
+
+		static void Send(string message, object value)
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (mb.IsAlive && mb.m_GameObject.activeInHierarchy) Messages.Send(mb, message, value);
 		}
 
 		// Runs frames for that much simulated (unscaled) time.
@@ -100,6 +118,8 @@ namespace UnityEngine
 			s_PendingScene = -1;
 			s_PendingSceneName = null;
 			s_PendingOperation = null;
+			s_QuitSent = false;
+			Application.QuitRequested = false;
 			ActiveSceneIndex = -1;
 			ActiveSceneName = "";
 			if (ResetAll != null) ResetAll();
@@ -270,8 +290,7 @@ namespace UnityEngine
 			foreach (GameObject go in created)
 				if (go.IsAlive) Lifecycle.Activate(go);
 			if (op != null) op.Complete();
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.IsAlive && mb.m_GameObject.activeInHierarchy) Messages.Send(mb, "OnLevelWasLoaded", index);
+			Send("OnLevelWasLoaded", index);
 			SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene());
 		}
 		#endregion
