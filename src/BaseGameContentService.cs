@@ -21,6 +21,7 @@ public abstract class BaseGameContentService {
 		BaseGameConfig.ClearConfigs();
 		ApiHandleService<ExchangeCurrencyService>.Instance.Clear();
 		CSharpSingleton<GameWordService>.Instance.Clear();
+		CSharpSingleton<CMSinfoService>.Instance.ResetLoading();
 	}
 
 	/// <summary>

@@ -275,13 +275,13 @@ public abstract class BaseUserService
         // The list is assumed sorted by exp_required ascending. The answer is the level before the
         // first threshold above exp. Example: thresholds 0, 100, 250 and exp 120 give the second
         // level. Exp below the first threshold would index -1, and exp at or above the last
-        // threshold returns null.
+        // threshold gives the last level.
         for (int i = 0; i < UserLevelList.Count; i++) {
             if (exp < UserLevelList [i].exp_required) {
                 return UserLevelList [i - 1];
             }
         }
-        return null;
+        return UserLevelList [UserLevelList.Count - 1];
     }
 
     public List<UserLevelVO> GetUserLevelList () {

@@ -33,6 +33,7 @@ public class EnvironmentController : MonoBehaviour {
 		{
 		// Unknown themes leave prefabNames empty, so the split yields one empty name.
 		case "hill":
+		case "hills":
 			prefabNames = "Hill_1,Hill_2,Hill_3,Hill_4,Hill_5";
 			break;
 		case "volcano":

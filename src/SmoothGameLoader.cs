@@ -163,6 +163,7 @@ public class SmoothGameLoader : MonoBehaviour
         
         // The version check runs before any download, so a client that must update downloads
         // nothing.
+        NetworkManager.Instance.StandbyForNewRequest ();
         yield return StartCoroutine (CheckLatestVersion ());
         if (needUpdate)
         {

@@ -46,7 +46,7 @@ public class TeamController : MonoBehaviour, ITroopController
 
 	public event RewardCollectedHandler OnRewardCollected;
 
-	public int TeamHP => teamHP;
+	public int TeamHP => GetTeamCurrentHP();
 
 	public int MaxHP => maxHP;
 
