@@ -29,6 +29,7 @@ namespace UnityEngine
 		internal static event Action FixedStep;
 		internal static event Action AfterUpdate;
 		internal static event Action ResetAll;
+		internal static event Action FrameStart;
 
 		internal static string[] ScenesInBuild { get { return s_ScenesInBuild; } }
 		internal static int ActiveSceneIndex = -1;
@@ -52,6 +53,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.Advance();
+			if (FrameStart != null) FrameStart();
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (mb.m_Started || !mb.isActiveAndEnabled) continue;
