@@ -1,7 +1,9 @@
-// Stand-in for UnityEngine.Networking.NetworkBehaviour, NetworkIdentity, NetworkServer and
-// NetworkClient (declarations and the command/RPC tables; host mode is another part's).
+// Stand-in for UnityEngine.Networking.NetworkBehaviour and NetworkIdentity: the command/RPC tables
+// that the weaver's code registers into, and an object's network identity once spawned (see
+// HostMode.cs for how commands and RPCs travel).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Networking
 {
@@ -10,26 +12,35 @@ namespace UnityEngine.Networking
 	{
 		static uint s_NextNetId;
 
-		internal NetworkInstanceId m_NetId;
+		[NonSerialized] internal NetworkInstanceId m_NetId;
+		[NonSerialized] internal bool m_IsServer;
+		[NonSerialized] internal bool m_IsClient;
 
-		public NetworkInstanceId netId
+		public NetworkInstanceId netId { get { return m_NetId; } }
+		public bool isServer { get { return m_IsServer && NetworkServer.active; } }
+		public bool isClient { get { return m_IsClient && NetworkClient.active; } }
+		[field: NonSerialized] public bool isLocalPlayer { get; internal set; }
+		[field: NonSerialized] public bool hasAuthority { get; internal set; }
+		public bool localPlayerAuthority { get; set; }
+		public bool serverOnly { get; set; }
+		[field: NonSerialized] public NetworkConnection connectionToServer { get; internal set; }
+		[field: NonSerialized] public NetworkConnection connectionToClient { get; internal set; }
+		[field: NonSerialized] public short playerControllerId { get; internal set; } = -1;
+
+		internal static NetworkInstanceId NextId() { return new NetworkInstanceId(++s_NextNetId); }
+
+		internal NetworkBehaviour[] Behaviours { get { return GetComponents<NetworkBehaviour>(); } }
+
+		internal void ForEach(Action<NetworkBehaviour> call)
 		{
-			get
+			foreach (NetworkBehaviour b in Behaviours)
 			{
-				if (m_NetId.IsEmpty()) m_NetId = new NetworkInstanceId(++s_NextNetId);
-				return m_NetId;
+				try { call(b); }
+				catch (Exception e) { Debug.LogException(e, b); }
 			}
 		}
 
-		public bool isServer { get { return NetworkServer.active; } }
-		public bool isClient { get { return NetworkClient.active; } }
-		public bool isLocalPlayer { get; internal set; }
-		public bool hasAuthority { get; internal set; }
-		public bool localPlayerAuthority { get; set; }
-		public bool serverOnly { get; set; }
-		public NetworkConnection connectionToServer { get; internal set; }
-		public NetworkConnection connectionToClient { get; internal set; }
-		public short playerControllerId { get; internal set; } = -1;
+		void OnDestroy() { HostMode.Destroyed(this); }
 	}
 
 	[RequireComponent(typeof(NetworkIdentity))]
@@ -42,7 +53,7 @@ namespace UnityEngine.Networking
 		static readonly Dictionary<int, KeyValuePair<Type, CmdDelegate>> s_Commands = new Dictionary<int, KeyValuePair<Type, CmdDelegate>>();
 		static readonly Dictionary<int, KeyValuePair<Type, CmdDelegate>> s_Rpcs = new Dictionary<int, KeyValuePair<Type, CmdDelegate>>();
 
-		uint m_SyncVarDirtyBits;
+		[NonSerialized] uint m_SyncVarDirtyBits;
 
 		NetworkIdentity Identity { get { return GetComponent<NetworkIdentity>() ?? gameObject.AddComponent<NetworkIdentity>(); } }
 
@@ -56,30 +67,44 @@ namespace UnityEngine.Networking
 		public NetworkConnection connectionToClient { get { return Identity.connectionToClient; } }
 		public short playerControllerId { get { return Identity.playerControllerId; } }
 		protected uint syncVarDirtyBits { get { return m_SyncVarDirtyBits; } }
-		protected bool syncVarHookGuard { get; set; }
+		[field: NonSerialized] protected bool syncVarHookGuard { get; set; }
 
 		protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { s_Commands[cmdHash] = new KeyValuePair<Type, CmdDelegate>(invokeClass, func); }
 		protected static void RegisterRpcDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { s_Rpcs[cmdHash] = new KeyValuePair<Type, CmdDelegate>(invokeClass, func); }
 
 		internal static bool TryGetCommand(int hash, out CmdDelegate func)
 		{
+			Type t;
+			return TryGetCommand(hash, out t, out func);
+		}
+
+		internal static bool TryGetCommand(int hash, out Type invokeClass, out CmdDelegate func)
+		{
 			KeyValuePair<Type, CmdDelegate> kv;
 			bool found = s_Commands.TryGetValue(hash, out kv);
+			invokeClass = kv.Key;
 			func = kv.Value;
 			return found;
 		}
 
 		internal static bool TryGetRpc(int hash, out CmdDelegate func)
 		{
+			Type t;
+			return TryGetRpc(hash, out t, out func);
+		}
+
+		internal static bool TryGetRpc(int hash, out Type invokeClass, out CmdDelegate func)
+		{
 			KeyValuePair<Type, CmdDelegate> kv;
 			bool found = s_Rpcs.TryGetValue(hash, out kv);
+			invokeClass = kv.Key;
 			func = kv.Value;
 			return found;
 		}
 
-		// The host-mode transport; another part of the stand-in sets it.
-		internal static Action<NetworkBehaviour, NetworkWriter, int, string> s_SendCommand;
-		internal static Action<NetworkBehaviour, NetworkWriter, int, string> s_SendRpc;
+		// The host-mode transport (HostMode.cs).
+		internal static Action<NetworkBehaviour, NetworkWriter, int, string> s_SendCommand = HostMode.SendCommand;
+		internal static Action<NetworkBehaviour, NetworkWriter, int, string> s_SendRpc = HostMode.SendRpc;
 
 		protected void SendCommandInternal(NetworkWriter writer, int channelId, string cmdName)
 		{
@@ -91,7 +116,15 @@ namespace UnityEngine.Networking
 			if (s_SendRpc != null) s_SendRpc(this, writer, channelId, rpcName);
 		}
 
-		protected void SendTargetRPCInternal(NetworkConnection conn, NetworkWriter writer, int channelId, string rpcName) { SendRPCInternal(writer, channelId, rpcName); }
+		protected void SendTargetRPCInternal(NetworkConnection conn, NetworkWriter writer, int channelId, string rpcName)
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogWarning("TargetRpc call on un-spawned object");
+				return;
+			}
+			HostMode.SendTargetRpc(this, conn, writer, rpcName);
+		}
 
 		public void SetDirtyBit(uint dirtyBit) { m_SyncVarDirtyBits |= dirtyBit; }
 		public void ClearAllDirtyBits() { m_SyncVarDirtyBits = 0; }
@@ -107,24 +140,5 @@ namespace UnityEngine.Networking
 		public virtual void OnStopAuthority() { }
 		public virtual int GetNetworkChannel() { return Channels.DefaultReliable; }
 		public virtual float GetNetworkSendInterval() { return 0.1f; }
-	}
-
-	public static class NetworkServer
-	{
-		public static bool active { get; internal set; }
-		public static bool localClientActive { get; internal set; }
-		public static List<NetworkConnection> connections { get; } = new List<NetworkConnection>();
-
-		public static void Spawn(GameObject obj) { }
-		public static void Destroy(GameObject obj) { Object.Destroy(obj); }
-		public static void Shutdown() { active = false; }
-	}
-
-	public class NetworkClient
-	{
-		public static bool active { get; internal set; }
-
-		public NetworkConnection connection { get; internal set; }
-		public bool isConnected { get; internal set; }
 	}
 }

@@ -1,5 +1,11 @@
-// Stand-in for UnityEngine.Networking.NetworkManager and the lobby classes (declarations).
+// Stand-in for UnityEngine.Networking.NetworkManager and the lobby player: host mode in this
+// process (HostMode.cs). StartHost starts the server and its local client; the connection's
+// callbacks (OnServerConnect, OnClientConnect, then by default Ready and AddPlayer, OnServerReady,
+// OnServerAddPlayer spawning playerPrefab as the local player) come after Update in the same frame.
+// StartClient joins a server that this process runs; with none, the connection fails as with an
+// unreachable host (OnClientDisconnect). onlineScene is not switched to.
 using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine.Networking
 {
@@ -13,30 +19,161 @@ namespace UnityEngine.Networking
 		public GameObject playerPrefab;
 		public List<GameObject> spawnPrefabs = new List<GameObject>();
 		public bool dontDestroyOnLoad = true;
+		public bool autoCreatePlayer = true;
 		public string onlineScene = "";
 		public string offlineScene = "";
-		public NetworkClient client;
+		[System.NonSerialized] public NetworkClient client;
 
-		public bool isNetworkActive { get; internal set; }
+		[field: System.NonSerialized] public bool isNetworkActive { get; internal set; }
 		public static string networkSceneName { get; internal set; } = "";
 
-		public virtual NetworkClient StartHost() { isNetworkActive = true; NetworkServer.active = true; NetworkClient.active = true; client = new NetworkClient { isConnected = true, connection = new NetworkConnection() }; return client; }
-		public virtual void StopHost() { isNetworkActive = false; NetworkServer.active = false; NetworkClient.active = false; }
-		public NetworkClient StartClient() { return StartHost(); }
-		public void StopClient() { StopHost(); }
-		public bool StartServer() { NetworkServer.active = true; isNetworkActive = true; return true; }
-		public void StopServer() { NetworkServer.active = false; }
-		public virtual void ServerChangeScene(string newSceneName) { networkSceneName = newSceneName; SceneManagement.SceneManager.LoadScene(newSceneName); }
+		public int numPlayers
+		{
+			get
+			{
+				int n = 0;
+				foreach (NetworkConnection c in NetworkServer.connections)
+					foreach (PlayerController p in c.playerControllers)
+						if (p.gameObject != null) n++;
+				return n;
+			}
+		}
 
+		void Awake() { InitializeSingleton(); }
+
+		void InitializeSingleton()
+		{
+			if (singleton == this) return;
+			if (dontDestroyOnLoad)
+			{
+				if (singleton != null)
+				{
+					Debug.Log("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will not be used.");
+					Destroy(gameObject);
+					return;
+				}
+				singleton = this;
+				if (transform.parent == null) DontDestroyOnLoad(gameObject);
+			}
+			else singleton = this;
+		}
+
+		#region Start and stop
+		public virtual NetworkClient StartHost()
+		{
+			OnStartHost();
+			if (!StartServer()) return null;
+			client = HostMode.ConnectLocalClient(this);
+			OnStartClient(client);
+			return client;
+		}
+
+		public bool StartServer()
+		{
+			InitializeSingleton();
+			if (NetworkServer.active) return false;
+			OnStartServer();
+			NetworkServer.active = true;
+			isNetworkActive = true;
+			NetworkServer.SpawnObjects();
+			return true;
+		}
+
+		public NetworkClient StartClient()
+		{
+			InitializeSingleton();
+			client = NetworkServer.active && !NetworkServer.localClientActive ? HostMode.ConnectLocalClient(this) : HostMode.FailingClient(this);
+			isNetworkActive = true;
+			OnStartClient(client);
+			return client;
+		}
+
+		public virtual void StopHost()
+		{
+			OnStopHost();
+			StopServer();
+			StopClient();
+		}
+
+		public void StopServer()
+		{
+			if (!NetworkServer.active) return;
+			OnStopServer();
+			NetworkServer.Shutdown();
+			isNetworkActive = NetworkClient.active;
+			if (!NetworkClient.active) GoOffline();
+		}
+
+		public void StopClient()
+		{
+			OnStopClient();
+			HostMode.StopLocalClient();
+			client = null;
+			isNetworkActive = NetworkServer.active;
+			if (!NetworkServer.active) GoOffline();
+		}
+
+		void GoOffline()
+		{
+			if (!string.IsNullOrEmpty(offlineScene) && offlineScene != SceneManager.GetActiveScene().name) SceneManager.LoadScene(offlineScene);
+		}
+
+		public virtual void ServerChangeScene(string newSceneName)
+		{
+			networkSceneName = newSceneName;
+			SceneManager.LoadScene(newSceneName);
+		}
+		#endregion
+
+		#region Server callbacks
 		public virtual void OnServerConnect(NetworkConnection conn) { }
-		public virtual void OnServerDisconnect(NetworkConnection conn) { }
-		public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId) { }
+
+		public virtual void OnServerDisconnect(NetworkConnection conn) { NetworkServer.DestroyPlayersForConnection(conn); }
+
+		public virtual void OnServerReady(NetworkConnection conn) { NetworkServer.SetClientReady(conn); }
+
+		public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
+		{
+			if (playerPrefab == null)
+			{
+				Debug.LogError("The PlayerPrefab is empty on the NetworkManager. Please setup a PlayerPrefab object.");
+				return;
+			}
+			if (playerPrefab.GetComponent<NetworkIdentity>() == null)
+			{
+				Debug.LogError("The PlayerPrefab does not have a NetworkIdentity. Please add a NetworkIdentity to the player prefab.");
+				return;
+			}
+			GameObject player = (GameObject)Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
+			NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
+		}
+
 		public virtual void OnServerSceneChanged(string sceneName) { }
-		public virtual void OnClientConnect(NetworkConnection conn) { }
-		public virtual void OnClientDisconnect(NetworkConnection conn) { }
-		public virtual void OnClientSceneChanged(NetworkConnection conn) { }
+		#endregion
+
+		#region Client callbacks
+		public virtual void OnClientConnect(NetworkConnection conn)
+		{
+			if (string.IsNullOrEmpty(onlineScene) || onlineScene == offlineScene)
+			{
+				ClientScene.Ready(conn);
+				if (autoCreatePlayer) ClientScene.AddPlayer(0);
+			}
+		}
+
+		public virtual void OnClientDisconnect(NetworkConnection conn) { StopClient(); }
+
+		public virtual void OnClientSceneChanged(NetworkConnection conn)
+		{
+			ClientScene.Ready(conn);
+			if (autoCreatePlayer) ClientScene.AddPlayer(0);
+		}
+		#endregion
+
 		public virtual void OnStartHost() { }
 		public virtual void OnStopHost() { }
+		public virtual void OnStartServer() { }
+		public virtual void OnStopServer() { }
 		public virtual void OnStartClient(NetworkClient client) { }
 		public virtual void OnStopClient() { }
 	}
@@ -48,9 +185,9 @@ namespace UnityEngine.Networking
 		public bool readyToBegin { get; set; }
 		public byte slot { get; set; }
 
-		public void SendReadyToBeginMessage() { readyToBegin = true; }
-		public void SendNotReadyToBeginMessage() { readyToBegin = false; }
-		public void RemovePlayer() { }
+		public void SendReadyToBeginMessage() { readyToBegin = true; OnClientReady(true); }
+		public void SendNotReadyToBeginMessage() { readyToBegin = false; OnClientReady(false); }
+		public void RemovePlayer() { if (isServer) NetworkServer.Destroy(gameObject); }
 
 		public virtual void OnClientEnterLobby() { }
 		public virtual void OnClientExitLobby() { }
