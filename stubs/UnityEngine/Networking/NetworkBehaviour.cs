@@ -3,7 +3,6 @@
 // HostMode.cs for how commands and RPCs travel).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.Networking
 {

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Networking.SyncList<T> and SyncListStruct<T>: a list that tells its
 // Callback of each change and writes and reads its items through the subclass's SerializeItem and
 // DeserializeItem (host mode shares the server's list with the local client, so nothing is sent).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
