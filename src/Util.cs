@@ -58,10 +58,10 @@ public static class Util
 		return Object.Instantiate(prefab, parent, instantiateInWorldSpace);
 	}
 
-	public static T CreatePrefab<T>(string prefabName, Transform parent = null, bool instantiateInWorldSpace = false) where T : Component
+	public static T CreatePrefab<T>(string prefabName, Transform parent = null, bool instantiateInWorldSpace = false)
 	{
 		GameObject obj = CreatePrefab(prefabName, parent, instantiateInWorldSpace);
-		return obj == null ? null : obj.GetComponent<T>();
+		return obj == null ? default(T) : obj.GetComponent<T>();
 	}
 
 	public static T CreatePrefab<T>(GameObject prefab, Transform parent, bool instantiateInWorldSpace = false) where T : Component
