@@ -174,6 +174,25 @@ public class LevelVO {
 	public Dictionary<PlayerRO, FriendPlayedLevelVO> friendsStack = new Dictionary<PlayerRO, FriendPlayedLevelVO>();
 	public String fake_friend_src;
 
+	/// <summary>
+	/// The best scores of the friends who played this level, built anew on each read.
+	/// </summary>
+	public List<FriendScoreVO> friendScore
+	{
+		get
+		{
+			List<FriendScoreVO> scores = new List<FriendScoreVO>();
+			foreach (KeyValuePair<PlayerRO, FriendPlayedLevelVO> friend in friendsPlayed)
+			{
+				FriendScoreVO score = new FriendScoreVO();
+				score.fbid = friend.Key.user != null ? friend.Key.user.facebook_id : null;
+				score.score = friend.Value.max_score;
+				scores.Add(score);
+			}
+			return scores;
+		}
+	}
+
 	public Vector3 worldPosition;
 
     /// <summary>

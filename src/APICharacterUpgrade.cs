@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+public class APICharacterUpgrade : APIRequestClass
+{
+	private string cuid;
+
+	public APICharacterUpgrade(string cuid, ServiceCallbackAction OnServiceCallbacked)
+		: base("APICharacterUpgrade", RequestType.Actual, RequestMethod.POST, ServerSpecification.Generic, OnServiceCallbacked)
+	{
+		this.cuid = cuid;
+		basicParam = GetBasicParameter();
+	}
+
+	protected override APIParameter[] GetBasicParameter()
+	{
+		List<APIParameter> param = new List<APIParameter>();
+		param.Add(new APIParameter("cuid", cuid));
+		return param.ToArray();
+	}
+
+	public override string DoLogic()
+	{
+		return string.Empty;
+	}
+}

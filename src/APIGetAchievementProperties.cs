@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+public class APIGetAchievementProperties : APIRequestClass
+{
+	public APIGetAchievementProperties(ServiceCallbackAction OnServiceCallbacked)
+		: base("APIGetAchievementProperties", RequestType.Actual, RequestMethod.GET, ServerSpecification.Generic, OnServiceCallbacked)
+	{
+		basicParam = GetBasicParameter();
+	}
+
+	protected override APIParameter[] GetBasicParameter()
+	{
+		List<APIParameter> param = new List<APIParameter>();
+		return param.ToArray();
+	}
+
+	public override string DoLogic()
+	{
+		return string.Empty;
+	}
+}

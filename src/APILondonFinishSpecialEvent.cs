@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+public class APILondonFinishSpecialEvent : APIRequestClass
+{
+	private string levelId;
+	private int score;
+	private int chestSC1;
+	private int chestTP;
+	private int totalEnemiesDefeated;
+	private int highestDamage;
+	private string chestCharacterMap;
+
+	public APILondonFinishSpecialEvent(string levelId, int score, int chestSC1, int chestTP, int totalEnemiesDefeated, int highestDamage, string chestCharacterMap, ServiceCallbackAction OnServiceCallbacked)
+		: base("APILondonFinishSpecialEvent", RequestType.Actual, RequestMethod.POST, ServerSpecification.Generic, OnServiceCallbacked)
+	{
+		this.levelId = levelId;
+		this.score = score;
+		this.chestSC1 = chestSC1;
+		this.chestTP = chestTP;
+		this.totalEnemiesDefeated = totalEnemiesDefeated;
+		this.highestDamage = highestDamage;
+		this.chestCharacterMap = chestCharacterMap;
+		basicParam = GetBasicParameter();
+	}
+
+	protected override APIParameter[] GetBasicParameter()
+	{
+		List<APIParameter> param = new List<APIParameter>();
+		param.Add(new APIParameter("level_id", levelId));
+		param.Add(new APIParameter("score", score.ToString()));
+		param.Add(new APIParameter("chest_sc1", chestSC1.ToString()));
+		param.Add(new APIParameter("chest_tp", chestTP.ToString()));
+		param.Add(new APIParameter("total_enemies_defeated", totalEnemiesDefeated.ToString()));
+		param.Add(new APIParameter("highest_damage", highestDamage.ToString()));
+		param.Add(new APIParameter("chest_characters", chestCharacterMap));
+		return param.ToArray();
+	}
+
+	public override string DoLogic()
+	{
+		return string.Empty;
+	}
+}

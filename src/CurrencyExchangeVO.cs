@@ -1,0 +1,6 @@
+/// <summary>
+/// A currency exchange the player made (ExchangeCurrencyService keeps them).
+/// </summary>
+public class CurrencyExchangeVO
+{
+}
