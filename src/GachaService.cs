@@ -118,9 +118,8 @@ public class GachaEventService : Singleton<GachaEventService>
 			// in case that all_day = true, set endDate.
 			if (gachaVO.allDay)
 			{
-				// Rounds an all-day end up to the next midnight; TimeOfDay.Seconds is only the
-				// seconds component, not the total.
-				if (gachaVO.endDate.TimeOfDay.Seconds > 0 || gachaVO.endDate <= gachaVO.StartDate)
+				// Rounds an all-day end up to the next midnight.
+				if (gachaVO.endDate.TimeOfDay.TotalSeconds > 0 || gachaVO.endDate <= gachaVO.StartDate)
 				{
 					gachaVO.endDate = gachaVO.endDate.Date.AddDays(1);
 				}

@@ -100,7 +100,7 @@ public class LondonGachaEventsDialog : InfinityVerticalList, ITutorialUIComponen
                 // An event is removed from the available set once its end date passes the game
                 // time, and then the list is rebuilt.
                 timeDiff = gachaEventItemList[i].gachaEvent.endDate - TimeManager.Instance.GetGameTime();
-                if (timeDiff.Milliseconds < 0)
+                if (timeDiff.TotalMilliseconds < 0)
                 {
                     GachaEventService.Instance.GetAvailableGachaEvents().Remove(gachaEventItemList[i].gachaEvent.event_id);
                     RefreshDialog();
@@ -189,10 +189,10 @@ public class LondonGachaEventsDialog : InfinityVerticalList, ITutorialUIComponen
 
             var endDateTime = gachaEvent.endDate;
 
-            // An end time landing on a whole second and differing from the start counts as an
-            // exclusive midnight, so the shown last day moves back one. For example, an end at
-            // 00:00:00 on the 10th shows as the 9th.
-            if (endDateTime.TimeOfDay.Seconds == 0 && endDateTime != gachaEvent.StartDate)
+            // An end at midnight that differs from the start counts as an exclusive midnight, so
+            // the shown last day moves back one. For example, an end at 00:00:00 on the 10th
+            // shows as the 9th.
+            if (endDateTime.TimeOfDay.TotalSeconds == 0 && endDateTime != gachaEvent.StartDate)
             {
                 endDateTime = endDateTime.AddDays(-1);
             }

@@ -27,10 +27,9 @@ public class LondonSpecialEventsDialogController : MonoBehaviour
             for (int i = 0; i < eventItemList.Count; i++)
             {
                 eventItemList[i].evetTimeRemaining.text = TimeManager.Instance.SecToTime(GetTimeDifference(eventItemList[i].specialEvent.timeDiff), true) + " " + Util.GetWord("time_left", "left");
-                // Only the milliseconds component of the span is tested, not its total. A refresh
-                // is requested once per expired item per update, so several expired items invoke
+                // A refresh is requested once per expired item per update, so several expired items invoke
                 // the listeners several times in one frame.
-                if (eventItemList[i].specialEvent.timeDiff.Milliseconds < 0)
+                if (eventItemList[i].specialEvent.timeDiff.TotalMilliseconds < 0)
                 {
                     RefreshDialog();
                 }
@@ -39,7 +38,7 @@ public class LondonSpecialEventsDialogController : MonoBehaviour
             // Scheduled items get no label, only the expiry check that triggers a rebuild.
             for (int i = 0; i < eventItemScheduleList.Count; i++)
             {
-                if (eventItemScheduleList[i].specialEvent.timeDiff.Milliseconds < 0)
+                if (eventItemScheduleList[i].specialEvent.timeDiff.TotalMilliseconds < 0)
                 {
                     RefreshDialog();
                 }

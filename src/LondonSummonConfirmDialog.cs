@@ -191,7 +191,7 @@ public class LondonSummonConfirmDialog : LondonRibbonDialog, ITutorialUIComponen
 			
 			if (currencyType.Equals("soft_currency1") && Singleton<BalanceService>.Instance.GetSoftCurrency1() < cost)
 			{
-				ShowNotEnoughFameDialog();
+				ShowNotEnoughCoinDialog();
 				return;
 			}
 			
@@ -215,7 +215,7 @@ public class LondonSummonConfirmDialog : LondonRibbonDialog, ITutorialUIComponen
 			
 			if (currencyType.Equals("soft_currency1") && Singleton<BalanceService>.Instance.GetSoftCurrency1() < cost)
 			{
-				ShowNotEnoughFameDialog();
+				ShowNotEnoughCoinDialog();
 				return;
 			}
 			

@@ -315,13 +315,13 @@ public class SpecialEventService : Singleton<SpecialEventService>
     /// </summary>
     public int GetUniqueID(SpecialEventsVO specialVO)
     {
-        return ((specialVO.id + specialVO.start_date).GetHashCode());
+        return System.Linq.Enumerable.Aggregate(specialVO.id + specialVO.start_date, 17, (hash, c) => hash * 31 + c);
     }
 
     public int GetBadgeID(SpecialEventsVO specialVO)
     {
         // The "_Badge" suffix keeps the badge key apart from the reminder key of the same event.
-        return ((specialVO.id + specialVO.start_date + "_Badge").GetHashCode());
+        return System.Linq.Enumerable.Aggregate(specialVO.id + specialVO.start_date + "_Badge", 17, (hash, c) => hash * 31 + c);
     }
 
     public string GetNotificationMessage(SpecialEventsVO specialVO)
