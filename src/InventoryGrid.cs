@@ -304,15 +304,14 @@ public abstract class InventoryGrid : BaseInventoryGridView
     }
 
     /// <summary>
-    /// Each placeholder here is a fresh object, so list.Remove only matches them if
-    /// SelectableItemTO defines equality.
+    /// Removes as many placeholders as GetFirstEmptySlots adds.
     /// </summary>
     protected void RemoveFirstEmptySlotsFromList(List<SelectableItemTO> list)
     {
         List<SelectableItemTO> firstEmptySlots = GetFirstEmptySlots();
         foreach (SelectableItemTO slot in firstEmptySlots)
         {
-            list.Remove(slot);
+            list.Remove(list.Find(entry => entry.isInvisible && entry.item == null));
         }
     }
 

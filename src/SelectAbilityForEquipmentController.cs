@@ -23,7 +23,7 @@ public class SelectAbilityForEquipmentController : MonoBehaviour {
 
 	AbilityVO.AbilityType abilityType { get { 
 			if (abilitySlot != null)
-				return abilitySlot.abilityInfo.type;
+				return abilitySlot.slotInfo.ability_type;
 			return AbilityVO.AbilityType.None;
 		}
 	}
@@ -57,13 +57,13 @@ public class SelectAbilityForEquipmentController : MonoBehaviour {
 		// Slot is found by the ability type of the currently equipped item first.
 		if ((charSlot != null) && (charSlot.slot_state == CharacterSlotRO.SlotState.Fill) && (charSlot.Equipment.Ability != null)) {  
 			var oldAbility = charSlot.Equipment.Ability;
-			abilitySlot = character.abilitySlots.Find (a => a.abilityInfo.type == oldAbility.ability.type);
+			abilitySlot = character.abilitySlots.Find (a => a.slotInfo.ability_type == oldAbility.ability.type);
 		}
 
 		// Only if no slot was found is the new item's ability type used.
 		if ((abilitySlot == null) && (newEquipment != null) && (newEquipment.Ability != null)) {
 			var oldAbility = newEquipment.Ability;
-			abilitySlot = character.abilitySlots.Find (a => a.abilityInfo.type == oldAbility.ability.type);
+			abilitySlot = character.abilitySlots.Find (a => a.slotInfo.ability_type == oldAbility.ability.type);
 		}
 	}
 
