@@ -46,16 +46,27 @@ public class BaseContextMenu : MonoBehaviour
         return button;
     }
 
-    void Update()
+    int tapFrame = -1;
+
+    void OnEnable()
     {
-        if (Input.GetMouseButtonUp(0) && !IsPointerOverMenu())
-        {
-            DestroyContextMenu(false);
-        }
+        tapFrame = -1;
     }
 
-    bool IsPointerOverMenu()
+    /// <summary>
+    /// A tap closes the menu one frame later, so a tap on one of its buttons is handled (and closes
+    /// it as a button tap) first.
+    /// </summary>
+    void Update()
     {
-        return RectTransformUtility.RectangleContainsScreenPoint(GetComponent<RectTransform>(), Input.mousePosition, null);
+        if (tapFrame >= 0 && Time.frameCount > tapFrame)
+        {
+            tapFrame = -1;
+            DestroyContextMenu(false);
+        }
+        if (Input.GetMouseButtonDown(0))
+        {
+            tapFrame = Time.frameCount;
+        }
     }
 }

@@ -24,21 +24,13 @@ public class LoopVerticalScrollRect : LoopScrollRect
     }
 
     /// <summary>
-    /// Height of all rows with the grid's padding and spacing.
+    /// Height of all rows with the spacing between them.
     /// </summary>
     public float GetTotalHeight()
     {
         int rows = RowCount();
         float height = rows * RowHeight() - RowSpacing();
-        if (rows == 0)
-        {
-            height = 0;
-        }
-        if (Grid != null)
-        {
-            height += Grid.padding.top + Grid.padding.bottom;
-        }
-        return height;
+        return rows == 0 ? 0 : height;
     }
 
     public IEnumerator MoveToTop(float duration)
@@ -57,7 +49,7 @@ public class LoopVerticalScrollRect : LoopScrollRect
             ILoopScrollable scrollable = entry.GetComponent<ILoopScrollable>();
             index = scrollable != null ? scrollable.ScrollIndex : 0;
         }
-        float rowTop = TopPadding() + index / Columns() * RowHeight();
+        float rowTop = index / Columns() * RowHeight();
         float rowBottom = rowTop + RowHeight() - RowSpacing();
         float offset = ScrollOffset();
         float viewHeight = ViewHeight();
@@ -95,7 +87,7 @@ public class LoopVerticalScrollRect : LoopScrollRect
         {
             return 0;
         }
-        int row = Mathf.FloorToInt(Mathf.Max(0, ScrollOffset() - TopPadding()) / rowHeight);
+        int row = Mathf.FloorToInt(Mathf.Max(0, ScrollOffset()) / rowHeight);
         return row * Columns();
     }
 
@@ -113,11 +105,7 @@ public class LoopVerticalScrollRect : LoopScrollRect
         {
             return 1;
         }
-        if (Grid.constraint == GridLayoutGroup.Constraint.FixedColumnCount)
-        {
-            return Mathf.Max(1, Grid.constraintCount);
-        }
-        float width = content.rect.width - Grid.padding.left - Grid.padding.right;
+        float width = content.rect.width;
         return Mathf.Max(1, Mathf.FloorToInt((width + Grid.spacing.x) / (Grid.cellSize.x + Grid.spacing.x)));
     }
 
@@ -143,11 +131,6 @@ public class LoopVerticalScrollRect : LoopScrollRect
     float RowSpacing()
     {
         return Grid != null ? Grid.spacing.y : 0;
-    }
-
-    float TopPadding()
-    {
-        return Grid != null ? Grid.padding.top : 0;
     }
 
     float ScrollOffset()
