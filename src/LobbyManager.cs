@@ -402,9 +402,6 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	{
 		yield return null;
 
-		playerPrefab = new GameObject("CoopPlayer");
-		playerPrefab.AddComponent<NetworkIdentity>();
-		playerPrefab.AddComponent<CoopPlayerControllerUNET>();
 		if (isHost)
 		{
 			StartHost();
@@ -440,6 +437,17 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	public void LocalPlayerStarted(CoopPlayerControllerUNET player)
 	{
 		spawnedLocalPlayer = player;
+	}
+
+	/// <summary>
+	/// Each connection's player is a co-op player object.
+	/// </summary>
+	public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
+	{
+		GameObject player = new GameObject("CoopPlayer");
+		player.AddComponent<NetworkIdentity>();
+		player.AddComponent<CoopPlayerControllerUNET>();
+		NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
 	}
 
 	/// <summary>
