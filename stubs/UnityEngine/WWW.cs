@@ -3,7 +3,8 @@
 // frame (the frame waits for the answer, up to EngineHost.HttpWaitSeconds of real time, so that
 // simulated time does not run past a request). Host names go through EngineHost.HostMap like a
 // hosts file ("name" -> "127.0.0.1:port" or another name); only this machine is reached: any other
-// host fails as an unreachable one does. Redirects are followed through the same map.
+// host fails as an unreachable one does; a name mapped to this machine is asked over plain HTTP,
+// as the stand-in servers speak. Redirects are followed through the same map.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -123,6 +124,7 @@ namespace UnityEngine
 					b.Port = port;
 				}
 				else b.Host = to;
+				if (IsLocal(b.Host)) b.Scheme = "http";
 				uri = b.Uri;
 			}
 			return null;

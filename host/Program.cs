@@ -1,0 +1,148 @@
+// The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
+// frames; standard input is the touch screen, one command a line:
+//   click <object path> | type <object path> <text> | wait <seconds> | screen | quit
+// usage: Host [data folder]   (default: ~/.london, or a temp folder)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStub;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameHost
+{
+	public static class Program
+	{
+		// Seconds of play after a touch, for what it opens to settle.
+		const float Settle = 1f;
+
+		public static int Main(string[] args)
+		{
+			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+			string dataPath = args.Length > 0 ? args[0] : Path.Combine(string.IsNullOrEmpty(home) ? Path.GetTempPath() : home, ".london");
+			using (GameServer server = GameServer.Start())
+			{
+				Player.Start(dataPath, server);
+				RunBoot();
+				string line;
+				while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+				{
+					string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 0) continue;
+					string rest = words.Length > 1 ? words[1] : "";
+					switch (words[0])
+					{
+					case "click":
+						Console.WriteLine(EngineHost.Click(Resolve(rest)) ? "> clicked " + rest : "> nothing to click at " + rest);
+						EngineHost.Run(Settle);
+						break;
+					case "type":
+						int space = rest.IndexOf(' ');
+						string path = space < 0 ? rest : rest.Substring(0, space);
+						Console.WriteLine(EngineHost.Type(Resolve(path), space < 0 ? "" : rest.Substring(space + 1)) ? "> typed into " + path : "> no input field at " + path);
+						EngineHost.Run(Settle);
+						break;
+					case "wait":
+						float seconds;
+						EngineHost.Run(float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
+						break;
+					case "screen":
+						Console.Write(ScreenText());
+						break;
+					case "quit":
+						return 0;
+					default:
+						Console.WriteLine("> commands: click <path>, type <path> <text>, wait <seconds>, screen, quit");
+						break;
+					}
+				}
+			}
+			return 0;
+		}
+
+		// Runs the loaders until they hand over to a playing scene or show a dialog (at most ten minutes of play).
+		static void RunBoot()
+		{
+			for (int second = 0; second < 600; second++)
+			{
+				string scene = Application.loadedLevelName;
+				if (scene != Scenes.InBuild[0] && scene != "GameLoader" && scene != "") return;
+				if (second > 0 && Dialogs().Any()) return;
+				EngineHost.Run(1f);
+			}
+		}
+
+		#region Screen
+		static IEnumerable<MonoBehaviour> Dialogs()
+		{
+			return Objects().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(IsDialog);
+		}
+
+		static bool IsDialog(MonoBehaviour mb)
+		{
+			for (Type t = mb.GetType(); t != null; t = t.BaseType)
+				if (t.Name == "InfinityDialogAbstractClass") return mb.isActiveAndEnabled;
+			return false;
+		}
+
+		static IEnumerable<GameObject> Objects()
+		{
+			Stack<Transform> open = new Stack<Transform>(EngineHost.Roots.Select(go => go.transform).Reverse());
+			while (open.Count > 0)
+			{
+				Transform t = open.Pop();
+				if (!t.gameObject.activeInHierarchy) continue;
+				yield return t.gameObject;
+				for (int i = t.childCount - 1; i >= 0; i--) open.Push(t.GetChild(i));
+			}
+		}
+
+		// The scene, the open dialogs, then each active text and each control that a touch reaches, by path.
+		public static string ScreenText()
+		{
+			System.Text.StringBuilder s = new System.Text.StringBuilder();
+			s.AppendLine("scene " + Application.loadedLevelName);
+			foreach (MonoBehaviour dialog in Dialogs()) s.AppendLine("dialog " + dialog.GetType().Name + " " + PathOf(dialog.transform));
+			foreach (GameObject go in Objects())
+			{
+				Text text = go.GetComponent<Text>();
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) s.AppendLine("text   " + PathOf(go.transform) + " \"" + text.text.Replace("\n", "\\n") + "\"");
+				Selectable control = go.GetComponent<Selectable>();
+				if (control == null || !control.enabled || !control.IsInteractable() || !EngineHost.CanTouch(go)) continue;
+				if (control is InputField) s.AppendLine("input  " + PathOf(go.transform) + " \"" + ((InputField)control).text + "\"");
+				else if (control is Toggle) s.AppendLine("toggle " + PathOf(go.transform) + (((Toggle)control).isOn ? " on" : " off"));
+				else s.AppendLine((control is Button ? "button " : "slider ") + PathOf(go.transform));
+			}
+			return s.ToString();
+		}
+
+		// Root/Child/Child; a name that siblings share gets its number among them: Row[1].
+		static string PathOf(Transform t)
+		{
+			string part = t.name;
+			IEnumerable<Transform> siblings = t.parent != null ? Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild) : EngineHost.Roots.Select(go => go.transform);
+			List<Transform> same = siblings.Where(x => x.name == t.name).ToList();
+			if (same.Count > 1) part += "[" + same.IndexOf(t) + "]";
+			return t.parent != null ? PathOf(t.parent) + "/" + part : part;
+		}
+
+		static GameObject Resolve(string path)
+		{
+			IEnumerable<Transform> level = EngineHost.Roots.Select(go => go.transform);
+			Transform found = null;
+			foreach (string part in path.Trim().Trim('/').Split('/'))
+			{
+				string name = part;
+				int index = 0, open = part.LastIndexOf('[');
+				if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) name = part.Substring(0, open);
+				found = level.Where(x => x.name == name).Skip(index).FirstOrDefault();
+				if (found == null) return null;
+				Transform parent = found;
+				level = Enumerable.Range(0, parent.childCount).Select(parent.GetChild);
+			}
+			return found == null ? null : found.gameObject;
+		}
+		#endregion
+	}
+}
