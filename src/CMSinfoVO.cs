@@ -22,6 +22,7 @@ public class CMSinfoVO
     public List<AssetTypeVO> asset_type;
     public List<LevelVO> levels;
     public List<LevelsDropListVO> levels_drop_list;
+    public List<ObstaclePatternVO> obstacle_patterns;
     public List<EquipmentSlotInfoVO> equipment_slot;
     public List<AbilitySlotInfoVO> ability_slot;
     public List<WordVO> element_abilities_name;

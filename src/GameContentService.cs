@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 public class GameContentService : BaseGameContentService
@@ -21,6 +22,42 @@ public class GameContentService : BaseGameContentService
         {
             return Nested.instance;
         }
+    }
+
+    /// <summary>
+    /// Null when the CMS holds no pattern with that id.
+    /// </summary>
+    public ObstaclePatternVO GetObstaclePattern(string patternId)
+    {
+        List<ObstaclePatternVO> patterns = CSharpSingleton<CMSinfoService>.Instance.cmsInfo.obstacle_patterns;
+        if (patterns == null)
+        {
+            return null;
+        }
+        return patterns.Find(pattern => pattern.id == patternId);
+    }
+
+    /// <summary>
+    /// The base information of a CMS character: its look, element and what evolving it takes
+    /// (the maximum grade and level). Null for an unknown id.
+    /// </summary>
+    public CharBaseInfoVO GetCharBaseInfo(string charId)
+    {
+        CharacterInfoVO character = CSharpSingleton<CMSinfoService>.Instance.cmsInfo.characters.Find(c => c.id == charId);
+        if (character == null)
+        {
+            return null;
+        }
+
+        CharBaseInfoVO baseInfo = new CharBaseInfoVO();
+        baseInfo.id = character.id;
+        baseInfo.src = character.src;
+        baseInfo.element_type = character.elemental;
+        baseInfo.max_level = character.max_level;
+        baseInfo.grade_required_for_evolution = character.max_stars;
+        baseInfo.sc1_required_for_evolution = character.sc1_required_for_evolution;
+        baseInfo.next_evolution = character.next_evolution;
+        return baseInfo;
     }
 
     /// <summary>
