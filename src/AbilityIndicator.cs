@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AbilityIndicator : MonoBehaviour
 {
-	public SpriteRenderer icon;
+	public SpriteRenderer spriteRenderer;
 
 	private string iconSrc;
 
@@ -18,9 +18,9 @@ public class AbilityIndicator : MonoBehaviour
 	{
 		iconSrc = src;
 
-		if (icon != null)
+		if (spriteRenderer != null)
 		{
-			icon.sprite = SpriteManager.Instance.GetImage(src);
+			spriteRenderer.sprite = SpriteManager.Instance.GetImage(src);
 		}
 	}
 }
