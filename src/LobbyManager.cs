@@ -381,11 +381,23 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 		}
 	}
 
+	/// <summary>
+	/// The battle scene starts the session; any other scene after it ends the co-op game, and the
+	/// scene's own LobbyManager (if it has one) takes over.
+	/// </summary>
 	void OnLevelWasLoaded(int level)
 	{
-		if (isMultiplayer && Application.loadedLevelName == AppConfig.Scenes.SceneGamePlay.sceneName)
+		if (!isMultiplayer)
+		{
+			return;
+		}
+		if (Application.loadedLevelName == AppConfig.Scenes.SceneGamePlay.sceneName)
 		{
 			StartCoroutine(StartNetworkSession());
+		}
+		else
+		{
+			Destroy(gameObject);
 		}
 	}
 
