@@ -10,10 +10,15 @@ public static class Util
 	private static string dataPath;
 
 	/// <summary>
-	/// The word for the key in the current language, or the default when there is none.
+	/// The word for the key in the current language, or the default (the key itself when none is
+	/// given) when there is none.
 	/// </summary>
-	public static string GetWord(string key, string defaultWord)
+	public static string GetWord(string key, string defaultWord = null)
 	{
+		if (defaultWord == null)
+		{
+			defaultWord = key;
+		}
 		if (string.IsNullOrEmpty(key))
 		{
 			return defaultWord;
@@ -53,10 +58,10 @@ public static class Util
 		return Object.Instantiate(prefab, parent, instantiateInWorldSpace);
 	}
 
-	public static T CreatePrefab<T>(string prefabName, Transform parent = null, bool instantiateInWorldSpace = false) where T : Component
+	public static T CreatePrefab<T>(string prefabName, Transform parent = null, bool instantiateInWorldSpace = false)
 	{
 		GameObject obj = CreatePrefab(prefabName, parent, instantiateInWorldSpace);
-		return obj == null ? null : obj.GetComponent<T>();
+		return obj == null ? default(T) : obj.GetComponent<T>();
 	}
 
 	public static T CreatePrefab<T>(GameObject prefab, Transform parent, bool instantiateInWorldSpace = false) where T : Component
