@@ -271,7 +271,7 @@ public class FacebookHelper : Singleton<FacebookHelper>
 	{
 		FacebookUser parsed = new FacebookUser();
 		parsed.fbId = data["id"].ToString();
-		if (data.Keys.Contains("picture") && data["picture"].Keys.Contains("data"))
+		if (data.Keys.Contains("picture") && data["picture"].Keys.Contains("data") && data["picture"]["data"].Keys.Contains("url") && data["picture"]["data"]["url"] != null)
 		{
 			parsed.pictureUrl = data["picture"]["data"]["url"].ToString();
 		}
