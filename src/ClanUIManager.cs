@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Infinity;
 
 /// <summary>
 /// Script that controls the main Clan UI button sprite and open/close clan dialogs

@@ -10,7 +10,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using LOFPackage;
 
 public class LondonCharacterDialog : LondonBaseDarkDialog, ITutorialUIComponent, ITutorialUIWithListenerOfFinishEvent {
 	public delegate void TutorialHandler();

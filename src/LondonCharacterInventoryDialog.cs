@@ -5,7 +5,6 @@ using UnityEngine;
 using LanmeTra.Inventory.Filter;
 using UnityEngine.UI;
 
-using LORLEVOFramework.UI.Components;
 
 
 using DG.Tweening;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-using LORLEVOFramework.UI.Components;
 
 public class LondonCharacterList : InventoryGrid
 {

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using LOFPackage;
 
 public class LondonCharacterListDialog : InfinityGridList, ITutorialUIComponent {
 

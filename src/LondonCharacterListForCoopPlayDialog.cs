@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using LOFPackage;
 
 public class LondonCharacterListForCoopPlayDialog : LondonCharacterListDialog
 {

@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using LOFPackage;
 
 public class LondonCharacterPreviewDialog : LondonCharacterDialog
 {

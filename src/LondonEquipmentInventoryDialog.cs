@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using LORLEVOFramework.UI.Components;
 
 /// <summary>
 /// Equipment inventory split by item-type tabs; it has no team, so Switching behaves as Idle.

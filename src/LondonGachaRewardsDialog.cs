@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using IF;
 using Object = UnityEngine.Object;
 
 public class LondonGachaRewardsDialog : LondonLevelRewardsDialog

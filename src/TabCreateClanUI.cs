@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Infinity;
 using UnityEngine;
 using UnityEngine.UI;
 
