@@ -137,7 +137,7 @@ public abstract class BaseUnitFeedback : MonoBehaviour
         }
     }
 
-    protected IEnumerator DashToPosition(Vector3 from, Vector3 to, float delay, float duration, bool isWayBack, bool isSlowMoEffect = false)
+    protected IEnumerator DashToPosition(Vector3 from, Vector3 to, float delay, float duration, bool isWayBack = false, bool isSlowMoEffect = false)
     {
         if (delay > 0f)
         {

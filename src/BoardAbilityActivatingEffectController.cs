@@ -35,7 +35,7 @@ public class BoardAbilityActivatingEffectController : MonoBehaviour
             return;
         }
 
-        UnitSlot[] slots = board.GetSlots();
+        var slots = board.GetSlots();
         foreach (UnitSlot slot in slots)
         {
             UpdateSlot(slot);

@@ -40,9 +40,9 @@ public class BoardElementEffectController : MonoBehaviour
       unit = slot.ContentUnit as BaseCharacterUnit;
     }
 
-    // Empty and RandomElement have no highlight colour of their own, so those slots are cleared
+    // None and RandomElement have no highlight colour of their own, so those slots are cleared
     // like empty ones.
-    if (unit != null && unit.Element != ElementalTypes.Empty && unit.Element != ElementalTypes.RandomElement)
+    if (unit != null && unit.Element != ElementalTypes.None && unit.Element != ElementalTypes.RandomElement)
     {
       slot.Appearance.DoElementHighlight(unit.Element);
     }

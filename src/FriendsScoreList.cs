@@ -71,7 +71,7 @@ public class FriendsScoreList : MonoBehaviour
             }
             else if(Singleton<FacebookHelper>.Instance.GetFacebookUserData().fbId == item.fbid)
             {
-                name = BaseUserService.username;
+                name = ApiHandleService<PlayerService>.Instance.player.user.username;
             }
             else
             {

@@ -30,9 +30,9 @@ public class FriendsScoreListNotLogIn : MonoBehaviour
 
     private void SetUserName()
     {
-        string name = string.IsNullOrEmpty(BaseUserService.username) ?
+        string name = string.IsNullOrEmpty(ApiHandleService<PlayerService>.Instance.player.user.username) ?
                 Util.GetWord("friend_score_not_login_username", "Your friend") :
-                    BaseUserService.username;
+                    ApiHandleService<PlayerService>.Instance.player.user.username;
 
         userNameText.text = name ;
     }

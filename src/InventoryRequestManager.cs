@@ -42,7 +42,7 @@ public class InventoryRequestManager
 
 	public bool SellItems()
 	{
-		if (sellRequest != null)
+		if (this.sellRequest != null)
 		{
 			ConsoleLog.LogError("InventoryRequestManager: Has pending APISellItems");
 			return false;
@@ -78,7 +78,7 @@ public class InventoryRequestManager
 
 	public bool ExpandCharacterInventory()
 	{
-		if (expandCharacterRequest != null)
+		if (this.expandCharacterRequest != null)
 		{
 			ConsoleLog.LogError("InventoryRequestManager: Has pending APIExpandCharacterSlot");
 			return false;
@@ -92,7 +92,7 @@ public class InventoryRequestManager
 
 	public bool ExpandEquipmentInventory()
 	{
-		if (expandEquipmentRequest != null)
+		if (this.expandEquipmentRequest != null)
 		{
 			ConsoleLog.LogError("InventoryRequestManager: Has pending APIExpandEquipmentSlot");
 			return false;

@@ -207,7 +207,7 @@ public class LondonGachaEventsDialog : InfinityVerticalList, ITutorialUIComponen
 
             foreach (var character in gachaEvent.characterInfoList)
             {
-                var playerCharacter = CharacterUtil.GetPlayerCharacter(character.char_id);
+                var playerCharacter = CharacterUtil.GetPlayerCharacter(character.char_id, 1);
                 var src = playerCharacter.characterInfo.src;
                 var elemental = playerCharacter.characterInfo.elemental;
 

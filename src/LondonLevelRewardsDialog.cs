@@ -112,7 +112,7 @@ public class LondonLevelRewardsDialog : InfinityGridList
 
     void ShowTrophySection(LevelVO level)
     {
-        if (level.is_event != 1)
+        if (!level.IsEvent)
         {
             this.trophyObject.SetActive(false);
         }

@@ -46,7 +46,7 @@ public class LondonRibbonDialog : InfinityBaseDialogClass
   /// Yes/no modal. Each callback may be null. The modal always closes after its callback runs, even
   /// if a callback is null.
   /// </summary>
-  public static void OpenConfirmationModal(string modalText, System.Action yesCallback, System.Action noCallback, string title = ""){
+  public static void OpenConfirmationModal(string modalText, System.Action yesCallback, System.Action noCallback = null, string title = ""){
     LondonRibbonDialog modalYN = LondonRibbonDialog.Init();
     modalYN.title.text = title;
     modalYN.content.text = modalText;

@@ -20,7 +20,7 @@ public class SimpleMessageDialog
 	/// Shows a one-button message. The background does not react to taps, so OK is the only way
 	/// out; OK closes the dialog before the callback runs, and a null callback only closes it.
 	/// </summary>
-	public static LondonRibbonDialog ShowDialog(string title, string description, UnityEngine.Events.UnityAction callback)
+	public static LondonRibbonDialog ShowDialog(string title, string description, UnityEngine.Events.UnityAction callback = null)
     {
         LondonRibbonDialog modal = LondonRibbonDialog.Init(string.Empty);
         modal.dialogSet.dialogsBackground.interactable = false;

@@ -129,7 +129,7 @@ public abstract class TabBaseDialogClass : InfinityBaseDialogClass
         return true;
     }
 
-    public void HideButtons(int[] indexes)
+    public void HideButtons(params int[] indexes)
     {
         ConsoleLog.Log(">>> hide buttons!" + indexes);
 

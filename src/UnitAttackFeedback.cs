@@ -104,7 +104,7 @@ public class UnitAttackFeedback : BaseUnitFeedback
             
         StartCoroutine(DoLerpRotate(targetRotationInverse, rotateDuration));
         unitCharacter.animationController.PlayRun();
-        yield return StartCoroutine(DashToPosition(targetPosition, startPosition, 0f, moveBackDuration, isMoveBack: true));
+        yield return StartCoroutine(DashToPosition(targetPosition, startPosition, 0f, moveBackDuration, isWayBack: true));
             
         unitCharacter.animationController.PlayIdle();
         yield return StartCoroutine(DoLerpRotate(originalRotation, rotateDuration));

@@ -72,8 +72,8 @@ public class UnitCastFeedback : BaseUnitCastFeedback
 
 			affectedSlots = abilityController.GetAffectedSlots(casterUnit, ability);
 			affectedUnits.Clear();
-			// Empty slots are included when collecting affected units.
-			affectedUnits = abilityController.GetAffectedUnits(affectedSlots, ability, includeEmptySlots: true);
+			// Immune units are left out when collecting affected units.
+			affectedUnits = abilityController.GetAffectedUnits(affectedSlots, ability, checkImmunities: true);
 
 			foreach (BaseCharacterUnit unit in affectedUnits)
 			{
