@@ -73,8 +73,9 @@ public class PlayerMerger: CSharpSingleton<PlayerMerger> {
             CSharpSingleton<PlayerEventService>.Instance.RaiseTrophiesChanged(oldClone, currentPlayer.user);
         }
         
-        // Experience is merged without raising any event.
+        // Experience and equipment capacity are merged without raising any event.
         UpdateIfChanged<int>(currentPlayer.user.exp, newPlayer.user.exp, out currentPlayer.user.exp);
+        UpdateIfChanged<int>(currentPlayer.user.equipment_capacity, newPlayer.user.equipment_capacity, out currentPlayer.user.equipment_capacity);
 
         // This field always should be updated by server
         if (newPlayer.user.teams != null) {
