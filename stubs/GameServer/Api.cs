@@ -100,7 +100,7 @@ namespace GameServerStub
 					}
 					else return Error(404, "Unknown endpoint " + name);
 					JsonNode reply = handler(call);
-					return new HttpResponse(200, reply == null ? "{}" : reply.ToJsonString());
+					return new HttpResponse(200, reply == null ? "{}" : reply.ToJsonString(State.Json));
 				}
 			}
 			catch (ApiError e) { return Error(e.Status, e.Message); }
@@ -108,7 +108,7 @@ namespace GameServerStub
 
 		static HttpResponse Error(int status, string message)
 		{
-			return new HttpResponse(status, new JsonObject { ["error"] = message }.ToJsonString());
+			return new HttpResponse(status, new JsonObject { ["error"] = message }.ToJsonString(State.Json));
 		}
 
 		static string Compress(string text)
@@ -210,7 +210,15 @@ namespace GameServerStub
 				state.SetStamina(c.P, state.CurrentStamina(c.P) + amount);
 				c.C.user["stamina"] = c.P.stamina; c.C.user["stamina_timestamp"] = c.P.stamina_timestamp;
 				return;
-			case "exp": c.P.exp += amount; c.C.user["exp"] = c.P.exp; return;
+			case "exp":
+				int before = state.Level(c.P.exp);
+				c.C.user["exp"] = c.P.exp += amount;
+				if (state.Level(c.P.exp) > before)
+				{
+					state.SetStamina(c.P, Math.Max(state.CurrentStamina(c.P), state.MaxStamina(c.P)));
+					c.C.user["stamina"] = c.P.stamina; c.C.user["stamina_timestamp"] = c.P.stamina_timestamp;
+				}
+				return;
 			case "trophies": case "tp": c.P.trophies += amount; c.C.user["trophies"] = c.P.trophies; return;
 			case "fame": c.P.trophies += amount; c.C.user["trophies"] = c.P.trophies; return;
 			}

@@ -129,7 +129,7 @@ namespace GameServerStub
 
 		static void Send(Client client, JsonObject message)
 		{
-			try { client.writer.WriteLine(message.ToJsonString()); }
+			try { client.writer.WriteLine(message.ToJsonString(State.Json)); }
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
 		}

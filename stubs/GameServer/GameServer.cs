@@ -20,7 +20,7 @@ namespace GameServerStub
 		public int httpPort = 8083;
 		public int chatPort = 5000;
 		public int lobbyPort = 3000;
-		// Relative paths are taken from the settings file's folder (else the program's).
+		// Relative paths are taken from the settings file's folder, else the program's.
 		public string cmsFile = "cms.json";
 		public string facebookFile = "facebook.json";
 		public string clientVersion = "1.2.0";
@@ -44,7 +44,12 @@ namespace GameServerStub
 			return s;
 		}
 
-		public string PathOf(string file) { return Path.IsPathRooted(file) ? file : Path.Combine(baseDir, file); }
+		public string PathOf(string file)
+		{
+			if (Path.IsPathRooted(file)) return file;
+			string path = Path.Combine(baseDir, file);
+			return File.Exists(path) ? path : Path.Combine(AppContext.BaseDirectory, file);
+		}
 	}
 
 	public class GameServer : IDisposable
@@ -86,7 +91,7 @@ namespace GameServerStub
 				["cmsVersion"] = "3",
 				["cmsGameVersion"] = Settings.clientVersion,
 				["lobbySocketPort"] = LobbyPort,
-			}.ToJsonString();
+			}.ToJsonString(State.Json);
 		}
 
 		public static int FreePort(IPAddress address, int port)

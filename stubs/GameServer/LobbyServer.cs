@@ -34,10 +34,10 @@ namespace GameServerStub
 				string token = Context.QueryString["token"];
 				Player p;
 				lock (server.state.Lock) p = server.state.ByToken(token);
-				Send("0" + new JsonObject { ["sid"] = ID, ["upgrades"] = new JsonArray(), ["pingInterval"] = 25000, ["pingTimeout"] = 60000 }.ToJsonString());
+				Send("0" + new JsonObject { ["sid"] = ID, ["upgrades"] = new JsonArray(), ["pingInterval"] = 25000, ["pingTimeout"] = 60000 }.ToJsonString(GameServerStub.State.Json));
 				if (p == null || p.uuid.ToString() != uuid)
 				{
-					Send("44" + new JsonObject { ["message"] = "unauthorized" }.ToJsonString());
+					Send("44" + new JsonObject { ["message"] = "unauthorized" }.ToJsonString(GameServerStub.State.Json));
 					Context.WebSocket.Close();
 					return;
 				}
@@ -71,14 +71,14 @@ namespace GameServerStub
 
 			public void Emit(string ev, JsonNode payload)
 			{
-				Sessions.SendTo("42" + new JsonArray(ev, payload == null ? null : payload.DeepClone()).ToJsonString(), ID);
+				Sessions.SendTo("42" + new JsonArray(ev, payload == null ? null : payload.DeepClone()).ToJsonString(GameServerStub.State.Json), ID);
 			}
 
 			public void EmitTo(string session, string ev, JsonNode payload)
 			{
 				IWebSocketSession s;
 				if (Sessions.TryGetSession(session, out s))
-					Sessions.SendTo("42" + new JsonArray(ev, payload == null ? null : payload.DeepClone()).ToJsonString(), session);
+					Sessions.SendTo("42" + new JsonArray(ev, payload == null ? null : payload.DeepClone()).ToJsonString(GameServerStub.State.Json), session);
 			}
 		}
 

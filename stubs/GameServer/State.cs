@@ -81,6 +81,7 @@ namespace GameServerStub
 			if (File.Exists(fb)) AddFacebookFriends(JsonNode.Parse(File.ReadAllText(fb)));
 		}
 
+		public static readonly System.Text.Json.JsonSerializerOptions Json = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 		public int Random(int max) { lock (random) return random.Next(max); }
 		public string NextId(string prefix) { return prefix + (nextId++); }
