@@ -199,6 +199,10 @@ public class TeamBoardController : MonoBehaviour
         }
         return result;
     }
+    public IntVector2 ClampToBoardSize(BaseGameUnit unit, int x, int y)
+    {
+        return ClampToBoardSize(unit, new IntVector2(x, y));
+    }
     /// <summary>
     /// Shifts the position so every spanned cell falls within the rows and then within the hive
     /// bounds. Rows are clamped first because the column bounds depend on the row. The bounds use
@@ -399,6 +403,14 @@ public class TeamBoardController : MonoBehaviour
         float x = board.GetLocalX(col, row);
         float transX = gameObject.transform.TransformPoint(x, 0, 0).x;
         return transX;
+    }
+    /// <summary>
+    /// The distortion shifts x in opposite directions on the first and last rows, so their average
+    /// is the column's undistorted x.
+    /// </summary>
+    public float GetWorldXByColumn(int col)
+    {
+        return (GetWorldX(col, 0) + GetWorldX(col, Dimension.y - 1)) * 0.5f;
     }
     public float GetWorldZByRow(int row)
     {
