@@ -327,9 +327,17 @@ namespace GameServerStub
 					State.Int(stat, "total_enemies_defeated"), State.Int(stat, "highest_damage"), rewards);
 			};
 			authed["APILondonFinishNormalLevel"] = c => FinishLevel(c, c.Need("level_id"), c.I("score"), true, Int(c, "chest_sc1"), 0,
-				Int(c, "total_enemies_defeated"), Int(c, "highest_damage"), Strings(c.S("chest_characters") == null ? null : c.J("chest_characters")).Select(s => new KeyValuePair<string, int>(s, 1)).ToList());
+				Int(c, "total_enemies_defeated"), Int(c, "highest_damage"), ChestCharacters(c));
 			authed["APILondonFinishSpecialEvent"] = c => FinishLevel(c, c.Need("level_id"), c.I("score"), true, Int(c, "chest_sc1"), 0,
-				Int(c, "total_enemies_defeated"), Int(c, "highest_damage"), Strings(c.S("chest_characters") == null ? null : c.J("chest_characters")).Select(s => new KeyValuePair<string, int>(s, 1)).Concat(new[] { new KeyValuePair<string, int>("trophies", Int(c, "chest_tp")) }).ToList());
+				Int(c, "total_enemies_defeated"), Int(c, "highest_damage"), ChestCharacters(c).Concat(new[] { new KeyValuePair<string, int>("trophies", Int(c, "chest_tp")) }).ToList());
+		}
+
+		// chest_characters: a map of character id to count, or a list of ids.
+		static List<KeyValuePair<string, int>> ChestCharacters(Call c)
+		{
+			JsonNode chests = string.IsNullOrEmpty(c.S("chest_characters")) ? null : c.J("chest_characters");
+			if (chests is JsonObject map) return map.Select(kv => new KeyValuePair<string, int>(kv.Key, State.Int(map, kv.Key, 1))).ToList();
+			return Strings(chests).Select(id => new KeyValuePair<string, int>(id, 1)).ToList();
 		}
 
 		static bool Bool(string s) { return s != null && (s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase)); }

@@ -127,6 +127,7 @@ namespace GameServerStub
 			authed["APIDestroyLobby"] = c => {
 				string id = c.Need("lobby_id");
 				if (!state.Lobbies.Remove(id)) throw new ApiError(404, "Lobby not found");
+				server.Chat.RemoveSaved(c.S("clan_id"), c.S("timestamp"));
 				return new JsonObject { ["lobby_id"] = id };
 			};
 		}
@@ -272,6 +273,7 @@ namespace GameServerStub
 				Player p = state.ByUuid(c.Need("uuid"));
 				if (p == null || !clan.requests.Any(r => r.Key == p.uuid)) throw new ApiError(441, "No such join request");
 				clan.requests.RemoveAll(r => r.Key == p.uuid);
+				server.Chat.RemoveSaved(clan.id, c.S("timestamp"));
 				Join(clan, p);
 				return new JsonObject { ["clan_members"] = Members(clan) };
 			};
@@ -280,6 +282,7 @@ namespace GameServerStub
 				Role(c, clan, 3);
 				Player p = state.ByUuid(c.Need("uuid"));
 				if (p == null || clan.requests.RemoveAll(r => r.Key == p.uuid) == 0) throw new ApiError(441, "No such join request");
+				server.Chat.RemoveSaved(clan.id, c.S("timestamp"));
 				return new JsonObject { ["clan_id"] = clan.id };
 			};
 		}

@@ -59,6 +59,7 @@ namespace GameServerStub
 		public int HttpPort { get { return http.Port; } }
 		public int ChatPort { get { return chat.Port; } }
 		public int LobbyPort { get { return lobby.Port; } }
+		public ChatServer Chat { get { return chat; } }
 
 		HttpServer http;
 		ChatServer chat;
