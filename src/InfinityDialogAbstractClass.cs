@@ -31,6 +31,8 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
     public GameObject container;
     public Animator animator;
     public DialogSize dialogSize;
+    [Tooltip("Background of the dialog that takes the taps meant for what lies behind it")]
+    public Image dialogBlocker;
 
     [HideInInspector]
     public string closeAnim = string.Empty;
@@ -396,6 +398,14 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
     public void MakeButtonFirst(Button button)
     {
         button.transform.SetAsFirstSibling();
+    }
+
+    /// <summary>
+    /// Puts the sprite named spriteName on the target's Image.
+    /// </summary>
+    public void SetSprite(GameObject target, string spriteName)
+    {
+        target.GetComponent<Image>().sprite = SpriteManager.Instance.GetImage(spriteName, true);
     }
 
     public void FitToParent(RectTransform rect)

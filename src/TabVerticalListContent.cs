@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Tab content that exposes one list object for layout.
@@ -6,4 +7,13 @@ using UnityEngine;
 public class TabVerticalListContent : TabContent
 {
     public GameObject list;
+    public float itemHeight = 100f;
+
+    /// <summary>
+    /// Gives a row of the list the list's row height.
+    /// </summary>
+    protected void SetItemHeight(GameObject item)
+    {
+        item.transform.GetOrAddComponent<LayoutElement>().preferredHeight = itemHeight;
+    }
 }
