@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using LanmeTra;
 using LitJson;
-using LanmeTra.Network.Sprites;
 
 /// <summary>
 /// Loads inbox messages, counts unread ones, and forwards claim results.

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LanmeTra.Network.Sprites;
 using LanmeTra;
-using LanmeTra.Network;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using LanmeTra;
 using LitJson;
-using LanmeTra.Network;
 
 /// <summary>
 /// Sends friend id updates and friend fetches to the game server; each kind keeps one pending

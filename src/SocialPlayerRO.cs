@@ -1,5 +1,4 @@
 using UnityEngine;
-using LanmeTra.Network.Sprites;
 
 /// <summary>
 /// Common social player data; avatar sprite is cached on first access.
