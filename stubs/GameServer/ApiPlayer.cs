@@ -16,7 +16,7 @@ namespace GameServerStub
 		{
 			authed["APIProlongSession"] = c => new JsonObject { ["currentTime"] = State.Now };
 			authed["APISaveLoginDays"] = c => {
-				c.P.consecutive_login_days = (int)double.Parse(c.Need("consecutive_login_days"), CultureInfo.InvariantCulture);
+				c.P.stat["consecutive_login_days"] = c.P.consecutive_login_days = (int)double.Parse(c.Need("consecutive_login_days"), CultureInfo.InvariantCulture);
 				c.P.stat["total_login_days"] = c.P.total_login_days = (int)double.Parse(c.Need("total_login_days"), CultureInfo.InvariantCulture);
 				return new JsonObject { ["stat"] = c.P.stat.DeepClone() };
 			};
@@ -359,6 +359,8 @@ namespace GameServerStub
 			played["max_score"] = Math.Max(score, State.Int(played, "max_score"));
 			string prefix = isEvent ? "event_" : "stage_";
 			c.P.stat[prefix + (win ? "win_count" : "lose_count")] = State.Int(c.P.stat, prefix + (win ? "win_count" : "lose_count")) + 1;
+			int won = State.Int(c.P.stat, prefix + "win_count");
+			c.P.stat[prefix + "win_percentage"] = (double)won / (won + State.Int(c.P.stat, prefix + "lose_count"));
 			c.P.stat["total_enemies_defeated"] = State.Int(c.P.stat, "total_enemies_defeated") + Math.Max(0, enemies);
 			c.P.stat["highest_damage"] = Math.Max(State.Int(c.P.stat, "highest_damage"), damage);
 			if (win)

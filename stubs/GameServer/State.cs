@@ -136,7 +136,7 @@ namespace GameServerStub
 			p.equipment_capacity = Config("EQUIP_INV_INITIAL_CAPACITY", 50);
 			p.stamina = MaxStamina(p);
 			p.stamina_timestamp = Now;
-			foreach (string key in new[] { "stage_win_count", "stage_lose_count", "event_win_count", "event_lose_count", "highest_damage", "total_enemies_defeated", "total_login_days" })
+			foreach (string key in new[] { "stage_win_count", "stage_lose_count", "stage_win_percentage", "event_win_count", "event_lose_count", "event_win_percentage", "highest_damage", "total_enemies_defeated", "consecutive_login_days", "total_login_days" })
 				p.stat[key] = 0;
 			Players[p.uuid] = p;
 			List<Item> team = new List<Item>();
