@@ -35,7 +35,7 @@ namespace GameServerStub
 
 		public static ServerSettings Load(string path = null)
 		{
-			path = path ?? Path.Combine(AppContext.BaseDirectory, "settings.json");
+			if (path == null || !File.Exists(path)) path = Path.Combine(AppContext.BaseDirectory, path ?? "GameServer.settings.json");
 			ServerSettings s = new ServerSettings();
 			JsonObject o = JsonNode.Parse(File.ReadAllText(path)).AsObject();
 			foreach (var f in typeof(ServerSettings).GetFields())
@@ -117,8 +117,10 @@ namespace GameServerStub
 
 		public static int Main(string[] args)
 		{
-			ServerSettings settings = ServerSettings.Load(args.Length > 0 ? args[0] : null);
-			for (int i = 1; i + 1 < args.Length; i += 2)
+			// [settings file] then field/value pairs, e.g. "httpPort 0 chatPort 0".
+			int first = args.Length % 2;
+			ServerSettings settings = ServerSettings.Load(first == 1 ? args[0] : null);
+			for (int i = first; i + 1 < args.Length; i += 2)
 			{
 				var f = typeof(ServerSettings).GetField(args[i].TrimStart('-'));
 				if (f != null) f.SetValue(settings, Convert.ChangeType(args[i + 1], f.FieldType));
