@@ -113,15 +113,30 @@ namespace GameServerStub
 				int c = line.IndexOf(':');
 				if (c > 0) request.Headers[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
 			}
-			string length;
-			if (request.Headers.TryGetValue("Content-Length", out length) && int.Parse(length) > 0)
+			string length, encoding;
+			if (request.Headers.TryGetValue("Transfer-Encoding", out encoding) && encoding.Contains("chunked"))
 			{
-				byte[] body = new byte[int.Parse(length)];
-				int read = 0, n;
-				while (read < body.Length && (n = stream.Read(body, read, body.Length - read)) > 0) read += n;
-				ParseForm(Encoding.UTF8.GetString(body, 0, read), request.Fields);
+				MemoryStream body = new MemoryStream();
+				int size;
+				while ((size = Convert.ToInt32((ReadLine(stream) ?? "0").Split(';')[0].Trim(), 16)) > 0)
+				{
+					body.Write(ReadBytes(stream, size));
+					ReadLine(stream);
+				}
+				ReadLine(stream);
+				ParseForm(Encoding.UTF8.GetString(body.ToArray()), request.Fields);
 			}
+			else if (request.Headers.TryGetValue("Content-Length", out length) && int.Parse(length) > 0)
+				ParseForm(Encoding.UTF8.GetString(ReadBytes(stream, int.Parse(length))), request.Fields);
 			return request;
+		}
+
+		static byte[] ReadBytes(Stream stream, int count)
+		{
+			byte[] bytes = new byte[count];
+			int read = 0, n;
+			while (read < count && (n = stream.Read(bytes, read, count - read)) > 0) read += n;
+			return read == count ? bytes : bytes.AsSpan(0, read).ToArray();
 		}
 
 		static string ReadLine(Stream stream)
