@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using GameServerStub;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace GameHost
 {
@@ -34,9 +33,9 @@ namespace GameHost
 		public static void Start(string dataPath, GameServer server)
 		{
 			EngineHost.Init(dataPath, ResourcesDir, HostMap(server), Scenes.InBuild, Scenes.RootsOf);
-			SceneManager.sceneLoaded -= Scenes.NameRoots;
-			SceneManager.sceneLoaded += Scenes.NameRoots;
-			SceneManager.LoadScene(Scenes.InBuild[0]);
+			EngineHost.SceneRootsCreated -= Scenes.SetUp;
+			EngineHost.SceneRootsCreated += Scenes.SetUp;
+			UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.InBuild[0]);
 			EngineHost.Frame();
 		}
 	}

@@ -1,11 +1,13 @@
 // The scenes of the build, in place of the scene files: the build list (a scene's index is its
 // number in AppConfig.Scenes) and each scene's root objects, one line an object:
-// "Name #Tag: ComponentType ...". The engine stand-in wires the reference fields that are left.
+// "Name #Tag: ComponentType ... ComponentType.field=value". The engine stand-in wires the
+// reference fields that are left.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace GameHost
 {
@@ -33,6 +35,9 @@ namespace GameHost
 				"AchievementBadge: AchievementNotification",
 				"SpecialEventsBadge #SpecialEventsBadge: SpecialEventsNotification",
 				"LevelComponent: LevelComponent",
+				"selectLevelButton: Button LevelEvent LevelEvent.levelIndex=1",
+				"Level 1-2: Button LevelEvent LevelEvent.levelIndex=2",
+				"Level 1-3: Button LevelEvent LevelEvent.levelIndex=3",
 				"WorldMapSoundController: WorldMapSoundController" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
@@ -71,26 +76,35 @@ namespace GameHost
 		// The component types of each root object of the scene (the engine's scene-roots callback).
 		public static IList<Type[]> RootsOf(string scene)
 		{
-			string[] lines;
-			if (!Roots.TryGetValue(scene, out lines)) return new List<Type[]>();
-			return Common.Concat(lines).Select(line => Parse(line).Item3).ToList();
+			return Lines(scene).Select(line => Parse(line).Item3).ToList();
 		}
 
-		// Names and tags the root objects as the scene file does; runs when a scene has loaded, before any Start.
-		public static void NameRoots(Scene scene, LoadSceneMode mode)
+		// Names, tags and sets the new root objects as the scene file does, before the engine wires them.
+		public static void SetUp(string scene, IList<GameObject> roots)
 		{
-			string[] lines;
-			if (!Roots.TryGetValue(scene.name, out lines)) lines = new string[0];
-			List<GameObject> roots = EngineHost.Roots.ToList();
-			foreach (Tuple<string, string, Type[]> root in Common.Concat(lines).Select(Parse))
+			IEnumerator<GameObject> next = roots.GetEnumerator();
+			foreach (string line in Lines(scene))
 			{
-				if (root.Item3.Length == 0) continue;
-				GameObject go = roots.LastOrDefault(r => r.name == root.Item3[0].Name && r.GetComponent(root.Item3[0]) != null);
-				if (go == null) continue;
-				roots.Remove(go);
+				Tuple<string, string, Type[]> root = Parse(line);
+				if (root.Item3.Length == 0 || !next.MoveNext()) continue;
+				GameObject go = next.Current;
 				go.name = root.Item1;
 				if (root.Item2 != null) go.tag = root.Item2;
+				foreach (string value in line.Substring(line.IndexOf(':') + 1).Split(' ').Where(w => w.Contains("=")))
+				{
+					string[] parts = value.Split('=');
+					string[] field = parts[0].Split('.');
+					Type type = Find(field[0]);
+					FieldInfo f = type == null ? null : type.GetField(field[1]);
+					if (f != null) f.SetValue(go.GetComponent(type), Convert.ChangeType(parts[1], f.FieldType, CultureInfo.InvariantCulture));
+				}
 			}
+		}
+
+		static IEnumerable<string> Lines(string scene)
+		{
+			string[] lines;
+			return Roots.TryGetValue(scene, out lines) ? Common.Concat(lines) : Enumerable.Empty<string>();
 		}
 
 		static Tuple<string, string, Type[]> Parse(string line)
@@ -98,7 +112,7 @@ namespace GameHost
 			string[] parts = line.Split(':');
 			string[] head = parts[0].Split('#');
 			string tag = head.Length > 1 ? head[1].Trim() : null;
-			Type[] types = parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Find).Where(t => t != null).ToArray();
+			Type[] types = parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(w => !w.Contains("=")).Select(Find).Where(t => t != null).ToArray();
 			return Tuple.Create(head[0].Trim(), tag, types);
 		}
 

@@ -25,6 +25,10 @@ namespace UnityEngine
 		public static string ResourcesDir { get; private set; } = "Resources";
 		public static IDictionary<string, string> HostMap { get; private set; } = new Dictionary<string, string>();
 
+		// Raised with a new scene's name and root objects (one for each non-empty list of types), before
+		// their fields are wired and they wake up: the host names, tags and sets them as a scene file would.
+		public static event Action<string, IList<GameObject>> SceneRootsCreated;
+
 		// Hooks for the other parts of the stand-in (physics, animators...).
 		internal static event Action FixedStep;
 		internal static event Action AfterUpdate;
@@ -283,6 +287,7 @@ namespace UnityEngine
 				if (roots != null)
 					foreach (Type[] types in roots)
 						if (types != null && types.Length > 0) created.Add(ViewLoader.CreateSceneRoot(types));
+				if (SceneRootsCreated != null) SceneRootsCreated(name, created);
 				ViewLoader.WireScene(created);
 			}
 			finally

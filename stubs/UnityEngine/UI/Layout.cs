@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's layout components and CanvasScaler: settings as state.
+// Stand-in for UnityEngine.UI's layout components, AspectRatioFitter and CanvasScaler: settings as state.
 namespace UnityEngine.UI
 {
 	public class LayoutElement : EventSystems.UIBehaviour
@@ -10,6 +10,10 @@ namespace UnityEngine.UI
 		public float preferredHeight { get; set; } = -1f;
 		public float flexibleWidth { get; set; } = -1f;
 		public float flexibleHeight { get; set; } = -1f;
+	}
+
+	public class AspectRatioFitter : EventSystems.UIBehaviour
+	{
 	}
 
 	public class GridLayoutGroup : EventSystems.UIBehaviour
