@@ -1,12 +1,10 @@
 // The scenes of the build, in place of the scene files: the build list (a scene's index is its
-// number in AppConfig.Scenes) and each scene's root objects, one line an object:
-// "Name #Tag: ComponentType ... ComponentType.field=value". The engine stand-in wires the
-// reference fields that are left.
+// number in AppConfig.Scenes), each scene's root objects, one line an object ("Name #Tag:
+// ComponentType ..."), and the values the scene gives their fields ("Name/ComponentType.field",
+// JSON as in a view's "fields"). The engine stand-in wires the reference fields that are left.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace GameHost
@@ -35,9 +33,9 @@ namespace GameHost
 				"AchievementBadge: AchievementNotification",
 				"SpecialEventsBadge #SpecialEventsBadge: SpecialEventsNotification",
 				"LevelComponent: LevelComponent",
-				"selectLevelButton: Button LevelEvent LevelEvent.levelIndex=1",
-				"Level 1-2: Button LevelEvent LevelEvent.levelIndex=2",
-				"Level 1-3: Button LevelEvent LevelEvent.levelIndex=3",
+				"selectLevelButton: Button LevelEvent",
+				"Level 1-2: Button LevelEvent",
+				"Level 1-3: Button LevelEvent",
 				"WorldMapSoundController: WorldMapSoundController" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
@@ -71,6 +69,20 @@ namespace GameHost
 				"GachaUI: Canvas GachaUIController" } },
 		};
 
+		static readonly Dictionary<string, string> Values = new Dictionary<string, string>
+		{
+			{ "FontManager/FontManager.fontObjects", """
+				[ { "language": "English", "font": "Fonts/en_us", "sizeMultiplier": 1 },
+				  { "language": "Thai", "font": "Fonts/th_th", "sizeMultiplier": 1 },
+				  { "language": "Spanish", "font": "Fonts/es_mx", "sizeMultiplier": 1 },
+				  { "language": "Indonesian", "font": "Fonts/id_id", "sizeMultiplier": 1 },
+				  { "language": "Vietnamese", "font": "Fonts/vi_vi", "sizeMultiplier": 1 } ]
+				""" },
+			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
+			{ "Level 1-2/LevelEvent.levelIndex", "2" },
+			{ "Level 1-3/LevelEvent.levelIndex", "3" },
+		};
+
 		static Dictionary<string, Type> s_Types;
 
 		// The component types of each root object of the scene (the engine's scene-roots callback).
@@ -90,13 +102,11 @@ namespace GameHost
 				GameObject go = next.Current;
 				go.name = root.Item1;
 				if (root.Item2 != null) go.tag = root.Item2;
-				foreach (string value in line.Substring(line.IndexOf(':') + 1).Split(' ').Where(w => w.Contains("=")))
+				foreach (KeyValuePair<string, string> value in Values.Where(v => v.Key.StartsWith(go.name + "/", StringComparison.Ordinal)))
 				{
-					string[] parts = value.Split('=');
-					string[] field = parts[0].Split('.');
-					Type type = Find(field[0]);
-					FieldInfo f = type == null ? null : type.GetField(field[1]);
-					if (f != null) f.SetValue(go.GetComponent(type), Convert.ChangeType(parts[1], f.FieldType, CultureInfo.InvariantCulture));
+					string[] field = value.Key.Substring(go.name.Length + 1).Split('.');
+					Component c = go.GetComponent(Find(field[0]));
+					if (c != null) EngineHost.SetField(c, field[1], value.Value);
 				}
 			}
 		}
@@ -112,7 +122,7 @@ namespace GameHost
 			string[] parts = line.Split(':');
 			string[] head = parts[0].Split('#');
 			string tag = head.Length > 1 ? head[1].Trim() : null;
-			Type[] types = parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(w => !w.Contains("=")).Select(Find).Where(t => t != null).ToArray();
+			Type[] types = parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Find).Where(t => t != null).ToArray();
 			return Tuple.Create(head[0].Trim(), tag, types);
 		}
 

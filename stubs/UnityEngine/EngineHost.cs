@@ -29,6 +29,9 @@ namespace UnityEngine
 		// their fields are wired and they wake up: the host names, tags and sets them as a scene file would.
 		public static event Action<string, IList<GameObject>> SceneRootsCreated;
 
+		// Sets a field of a scene object from a JSON value written as in a view's "fields".
+		public static void SetField(Component component, string field, string json) { ViewLoader.SetField(component, field, json); }
+
 		// Hooks for the other parts of the stand-in (physics, animators...).
 		internal static event Action FixedStep;
 		internal static event Action AfterUpdate;
@@ -276,6 +279,7 @@ namespace UnityEngine
 				if (!root.m_DontDestroyOnLoad) DestroyNow(root);
 			RunDestroys();
 
+			bool first = ActiveSceneIndex < 0;
 			ActiveSceneIndex = index;
 			ActiveSceneName = name;
 			Time.LevelLoadTime = Time.time;
@@ -297,7 +301,8 @@ namespace UnityEngine
 			foreach (GameObject go in created)
 				if (go.IsAlive) Lifecycle.Activate(go);
 			if (op != null) op.Complete();
-			Send("OnLevelWasLoaded", index);
+			// As in Unity, the first scene that the player loads gets no OnLevelWasLoaded.
+			if (!first) Send("OnLevelWasLoaded", index);
 			SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene());
 		}
 		#endregion
