@@ -1,7 +1,9 @@
 // The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
 // frames; standard input is the touch screen, one command a line:
 //   click <object path> | type <object path> <text> | wait <seconds> | screen | quit
-// usage: Host [data folder]   (default: ~/.london, or a temp folder)
+// usage: Host [--tutorial-done] [data folder]   (default: ~/.london, or a temp folder);
+// --tutorial-done: the stand-in server holds a player who has finished the tutorial, and this
+// device logs in as that player (else the device's player, or a new one).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,32 +22,34 @@ namespace GameHost
 		public static int Main(string[] args)
 		{
 			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-			string dataPath = args.Length > 0 ? args[0] : Path.Combine(string.IsNullOrEmpty(home) ? Path.GetTempPath() : home, ".london");
-			using (GameServer server = GameServer.Start())
+			bool tutorialDone = args.Contains("--tutorial-done");
+			string[] given = args.Where(a => a != "--tutorial-done").ToArray();
+			string dataPath = given.Length > 0 ? given[0] : Path.Combine(string.IsNullOrEmpty(home) ? Path.GetTempPath() : home, ".london");
+			using (GameServer server = GameServer.Start(Boot.ServerSettings()))
 			{
-				Player.Start(dataPath, server);
+				Boot.Start(dataPath, server, tutorialDone ? Boot.PlayerWithTutorialDone(server) : -1);
 				RunBoot();
 				string line;
 				while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
 				{
 					string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 					if (words.Length == 0) continue;
-					string rest = words.Length > 1 ? words[1] : "";
+					string arg = words.Length > 1 ? words[1] : "";
 					switch (words[0])
 					{
 					case "click":
-						Console.WriteLine(EngineHost.Click(Resolve(rest)) ? "> clicked " + rest : "> nothing to click at " + rest);
+						Console.WriteLine(EngineHost.Click(Resolve(arg)) ? "> clicked " + arg : "> nothing to click at " + arg);
 						EngineHost.Run(Settle);
 						break;
 					case "type":
-						int space = rest.IndexOf(' ');
-						string path = space < 0 ? rest : rest.Substring(0, space);
-						Console.WriteLine(EngineHost.Type(Resolve(path), space < 0 ? "" : rest.Substring(space + 1)) ? "> typed into " + path : "> no input field at " + path);
+						int space = arg.IndexOf(' ');
+						string path = space < 0 ? arg : arg.Substring(0, space);
+						Console.WriteLine(EngineHost.Type(Resolve(path), space < 0 ? "" : arg.Substring(space + 1)) ? "> typed into " + path : "> no input field at " + path);
 						EngineHost.Run(Settle);
 						break;
 					case "wait":
 						float seconds;
-						EngineHost.Run(float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
+						EngineHost.Run(float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
 						break;
 					case "screen":
 						Console.Write(ScreenText());
@@ -61,14 +65,15 @@ namespace GameHost
 			return 0;
 		}
 
-		// Runs the loaders until they hand over to a playing scene or show a dialog (at most ten minutes of play).
+		// Runs the loaders until they hand over to a playing scene or ask something (a dialog other than
+		// a loader), at most ten minutes of play.
 		static void RunBoot()
 		{
 			for (int second = 0; second < 600; second++)
 			{
 				string scene = Application.loadedLevelName;
 				if (scene != Scenes.InBuild[0] && scene != "GameLoader" && scene != "") return;
-				if (second > 0 && Dialogs().Any()) return;
+				if (Dialogs().Any(d => !Is(d, "InfinityBaseLoaderModal"))) return;
 				EngineHost.Run(1f);
 			}
 		}
@@ -76,13 +81,14 @@ namespace GameHost
 		#region Screen
 		static IEnumerable<MonoBehaviour> Dialogs()
 		{
-			return Objects().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(IsDialog);
+			return Objects().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(mb => mb.isActiveAndEnabled && Is(mb, "InfinityDialogAbstractClass"));
 		}
 
-		static bool IsDialog(MonoBehaviour mb)
+		// The host names the game's classes instead of using them, so that it builds whatever the game leaves out.
+		static bool Is(MonoBehaviour mb, string typeName)
 		{
 			for (Type t = mb.GetType(); t != null; t = t.BaseType)
-				if (t.Name == "InfinityDialogAbstractClass") return mb.isActiveAndEnabled;
+				if (t.Name == typeName) return true;
 			return false;
 		}
 

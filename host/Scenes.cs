@@ -25,6 +25,11 @@ namespace GameHost
 			{ "WorldMap", new[] {
 				"UIManager #UIManager: Canvas UIManager",
 				"UIController: UIController",
+				"topBars: RectTransform UIAnimationEventHandler AnimationMoveOutController",
+				"topMenu: RectTransform AnimationMoveOutController",
+				"bottomMenu: RectTransform UIAnimationEventHandler AnimationMoveOutController",
+				"bodyBlock: RectTransform",
+				"SocketIO: SocketIOComponent",
 				"UITutorialManager: UITutorialManager",
 				"MapScroller: TouchCameraControl",
 				"KeyListener: InputKeyListener",

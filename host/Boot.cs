@@ -3,14 +3,25 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using GameServerStub;
 using UnityEngine;
 
 namespace GameHost
 {
-	public static class Player
+	public static class Boot
 	{
 		public static readonly string ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		// The stand-in servers' settings, with the remote config handing out their address: the game's
+		// sockets look names up in DNS, which the host map does not reach.
+		public static ServerSettings ServerSettings()
+		{
+			ServerSettings settings = GameServerStub.ServerSettings.Load();
+			settings.hostName = settings.bindAddress;
+			return settings;
+		}
 
 		// The API keeps the port its URL names (the remote config hands out the server's own); the
 		// remote config and the assets are asked of the API's port.
@@ -30,9 +41,28 @@ namespace GameHost
 			return map;
 		}
 
-		public static void Start(string dataPath, GameServer server)
+		// A player on the stand-in server who has finished the tutorial: every lesson of the CMS, the
+		// tutorial level and the last tutorial step.
+		public static int PlayerWithTutorialDone(GameServer server)
+		{
+			State state = server.State;
+			lock (state.Lock)
+			{
+				Player p = state.NewPlayer(null);
+				p.new_user = false;
+				foreach (JsonNode lesson in state.List("tutorial")) p.lessons.Add(State.Str(lesson, "key"));
+				p.lessons.Add(state.ConfigString("LAST_TUTORIAL_ID", null));
+				p.lessons.Add(state.ConfigString("PLAYER_TUTORIAL_LEVEL", null));
+				p.lessons.Remove(null);
+				return p.uuid;
+			}
+		}
+
+		// Loads the first scene; uuid, when given, is stored on this device as its player's.
+		public static void Start(string dataPath, GameServer server, int uuid = -1)
 		{
 			EngineHost.Init(dataPath, ResourcesDir, HostMap(server), Scenes.InBuild, Scenes.RootsOf);
+			if (uuid > 0) ClientSetting.Instance.InitialUUID = uuid;
 			EngineHost.SceneRootsCreated -= Scenes.SetUp;
 			EngineHost.SceneRootsCreated += Scenes.SetUp;
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.InBuild[0]);
