@@ -159,7 +159,7 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
                 continue;
             }
             object value = field.GetValue(source);
-            if (ReferenceEquals(value, source) || ReferenceEquals(value, skip))
+            if (value != null && (ReferenceEquals(value, source) || ReferenceEquals(value, skip)))
             {
                 value = target;
             }
