@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one per process: tests that run it take turns.
+[CollectionDefinition("Engine", DisableParallelization = true)]
+public class EngineCollection
+{
+}
+
+// The boot through the host's scenes and the game's own loaders, against the stand-in servers.
+[Collection("Engine")]
+public class BootTests : IDisposable
+{
+	// One folder for every boot: the game keeps the first data path it reads.
+	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-boot-tests");
+
+	readonly GameServer server;
+
+	public BootTests()
+	{
+		EngineHost.Reset();
+		ServerSettings settings = Boot.ServerSettings();
+		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		server = GameServer.Start(settings);
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		server.Dispose();
+	}
+
+	static void RunUntilScene(string scene)
+	{
+		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
+	}
+
+	[Fact]
+	public void NewPlayerGoesToTheTutorialLevel()
+	{
+		Boot.Start(DataPath, server);
+		ClientSetting.Instance.InitialUUID = -1;
+		RunUntilScene("GamePlay");
+
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.Equal("tutorial_1", ApiHandleService<LevelService>.Instance.playLevelId);
+		Assert.True(ApiHandleService<PlayerService>.Instance.player.user.new_user);
+	}
+
+	[Fact]
+	public void PlayerWithTutorialDoneGoesToTheWorldMapWithTheirData()
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		GameServerStub.Player onServer = server.State.Players[uuid];
+		onServer.soft1 = 1234;
+		onServer.exp = 250;
+		Boot.Start(DataPath, server, uuid);
+		RunUntilScene("WorldMap");
+		EngineHost.Run(1f);
+
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		PlayerRO player = ApiHandleService<PlayerService>.Instance.player;
+		Assert.Equal(uuid, player.user.uuid);
+		Assert.Equal(onServer.username, player.user.username);
+		Assert.Equal(1234, player.balance.SoftCurrency1);
+		Assert.Equal(onServer.items.Count(i => i.isCharacter), player.characters.Count);
+		Assert.Equal(UserService.Instance.GetUserLevelVOByExp(250).user_level.ToString(), GameObject.Find("/UserLevel/userLevel").GetComponent<UnityEngine.UI.Text>().text);
+	}
+}
