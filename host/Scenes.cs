@@ -47,7 +47,7 @@ namespace GameHost
 				"Waves: WaveGenerator WavesController",
 				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController",
 				"GameplayTutorialController: GameplayTutorialController",
-				"TeamBoard: TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
+				"TeamBoard: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
 				"TimeStopController: TimeStopController",
 				"GameplayUI: Canvas GameplayUIController InputKeyListener MainDialogsSet",
 				"AbilityController: AbilityController",
