@@ -39,23 +39,23 @@ public class ClientSetting : BaseClientSetting
 		object boxed = value;
 		if (boxed is int)
 		{
-			SetClientSetting(key, (int)boxed);
+			base.SetClientSetting(key, (int)boxed);
 		}
 		else if (boxed is float)
 		{
-			SetClientSetting(key, (float)boxed);
+			base.SetClientSetting(key, (float)boxed);
 		}
 		else if (boxed is double)
 		{
-			SetClientSetting(key, (double)boxed);
+			base.SetClientSetting(key, (double)boxed);
 		}
 		else if (boxed is bool)
 		{
-			SetClientSetting(key, (bool)boxed);
+			base.SetClientSetting(key, (bool)boxed);
 		}
 		else
 		{
-			SetClientSetting(key, Convert.ToString(boxed, System.Globalization.CultureInfo.InvariantCulture));
+			base.SetClientSetting(key, Convert.ToString(boxed, System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 
