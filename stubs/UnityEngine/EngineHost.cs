@@ -25,6 +25,13 @@ namespace UnityEngine
 		public static string ResourcesDir { get; private set; } = "Resources";
 		public static IDictionary<string, string> HostMap { get; private set; } = new Dictionary<string, string>();
 
+		// Raised with a new scene's name and root objects (one for each non-empty list of types), before
+		// their fields are wired and they wake up: the host names, tags and sets them as a scene file would.
+		public static event Action<string, IList<GameObject>> SceneRootsCreated;
+
+		// Sets a field of a scene object from a JSON value written as in a view's "fields".
+		public static void SetField(Component component, string field, string json) { ViewLoader.SetField(component, field, json); }
+
 		// Hooks for the other parts of the stand-in (physics, animators...).
 		internal static event Action FixedStep;
 		internal static event Action AfterUpdate;
@@ -272,6 +279,7 @@ namespace UnityEngine
 				if (!root.m_DontDestroyOnLoad) DestroyNow(root);
 			RunDestroys();
 
+			bool first = ActiveSceneIndex < 0;
 			ActiveSceneIndex = index;
 			ActiveSceneName = name;
 			Time.LevelLoadTime = Time.time;
@@ -283,6 +291,7 @@ namespace UnityEngine
 				if (roots != null)
 					foreach (Type[] types in roots)
 						if (types != null && types.Length > 0) created.Add(ViewLoader.CreateSceneRoot(types));
+				if (SceneRootsCreated != null) SceneRootsCreated(name, created);
 				ViewLoader.WireScene(created);
 			}
 			finally
@@ -292,7 +301,8 @@ namespace UnityEngine
 			foreach (GameObject go in created)
 				if (go.IsAlive) Lifecycle.Activate(go);
 			if (op != null) op.Complete();
-			Send("OnLevelWasLoaded", index);
+			// As in Unity, the first scene that the player loads gets no OnLevelWasLoaded.
+			if (!first) Send("OnLevelWasLoaded", index);
 			SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene());
 		}
 		#endregion
