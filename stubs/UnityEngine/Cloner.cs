@@ -113,7 +113,16 @@ namespace UnityEngine
 			Type t = v.GetType();
 			if (t.IsPrimitive || t.IsEnum || v is string) return v;
 			if (v is Delegate) { ok = false; return null; }
-			if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+			if (v is UnityEventBase)
+			{
+				UnityEventBase e = (UnityEventBase)Activator.CreateInstance(t, true);
+				foreach (PersistentCall call in ((UnityEventBase)v).m_PersistentCalls)
+				{
+					Object target;
+					e.m_PersistentCalls.Add(new PersistentCall { target = call.target != null && map.TryGetValue(call.target, out target) ? target : call.target, method = call.method, argument = call.argument, state = call.state });
+				}
+				return e;
+			}
 			if (t.IsArray)
 			{
 				Array a = (Array)v;

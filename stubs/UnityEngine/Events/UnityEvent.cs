@@ -1,6 +1,11 @@
-// Stand-in for UnityEngine.Events: events with runtime listeners, invoked in the order added.
+// Stand-in for UnityEngine.Events: events with persistent calls (those a view or scene sets: a
+// target object, a method of its by name, an optional argument), then runtime listeners, invoked
+// in the order added.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -17,16 +22,58 @@ namespace UnityEngine.Events
 		RuntimeOnly = 2
 	}
 
+	// One call that a view or scene sets: "target" (an object; a component's game object's
+	// MonoBehaviours are asked in turn), "method" by name, "argument" for a method that takes one.
+	[Serializable]
+	public sealed class PersistentCall
+	{
+		public Object target;
+		public string method;
+		public string argument;
+		public UnityEventCallState state = UnityEventCallState.RuntimeOnly;
+	}
+
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		[NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
+		[SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		public int GetPersistentEventCount() { return 0; }
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
 		public void RemoveAllListeners() { m_Listeners.Clear(); }
 
-		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+		public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentCalls[index].state = state; }
+
+		// Runs the persistent calls; the event's own arguments go to a method that takes them when no argument is set.
+		internal void InvokePersistent(params object[] args)
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+			{
+				if (call.state == UnityEventCallState.Off || call.target == null || string.IsNullOrEmpty(call.method)) continue;
+				GameObject go = call.target as GameObject ?? (call.target is Component ? ((Component)call.target).gameObject : null);
+				IEnumerable<object> targets = go != null && !(call.target is MonoBehaviour) ? go.GetComponents<MonoBehaviour>() : new object[] { call.target };
+				foreach (object target in targets)
+				{
+					MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+						.Where(x => x.Name == call.method).OrderBy(x => x.GetParameters().Length == (call.argument != null ? 1 : args.Length) ? 0 : 1).FirstOrDefault();
+					if (m == null) continue;
+					ParameterInfo[] ps = m.GetParameters();
+					object[] values = ps.Length == 0 ? new object[0]
+						: call.argument != null ? new object[] { Convert.ChangeType(call.argument, ps[0].ParameterType, CultureInfo.InvariantCulture) }
+						: ps.Select((p, i) => i < args.Length ? args[i] : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+					try
+					{
+						m.Invoke(target, values);
+					}
+					catch (TargetInvocationException e)
+					{
+						Debug.LogException(e.InnerException);
+					}
+					break;
+				}
+			}
+		}
 
 		internal void AddDelegate(Delegate d) { if (d != null) m_Listeners.Add(d); }
 
@@ -48,6 +95,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate d in m_Listeners.ToArray())
 			{
 				try
@@ -69,6 +117,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(arg0);
 			foreach (Delegate d in m_Listeners.ToArray())
 			{
 				try
@@ -90,6 +139,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0, T1 arg1)
 		{
+			InvokePersistent(arg0, arg1);
 			foreach (Delegate d in m_Listeners.ToArray())
 			{
 				try
@@ -111,6 +161,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
 		{
+			InvokePersistent(arg0, arg1, arg2);
 			foreach (Delegate d in m_Listeners.ToArray())
 			{
 				try
