@@ -41,7 +41,7 @@ namespace GameHost
 		}
 
 		// A player on the stand-in server who has finished the tutorial: every lesson of the CMS, the
-		// tutorial level and the last tutorial step.
+		// tutorial level, the tutorial summon and the last tutorial step.
 		public static int PlayerWithTutorialDone(GameServer server)
 		{
 			State state = server.State;
@@ -52,6 +52,7 @@ namespace GameHost
 				foreach (JsonNode lesson in state.List("tutorial")) p.lessons.Add(State.Str(lesson, "key"));
 				p.lessons.Add(state.ConfigString("LAST_TUTORIAL_ID", null));
 				p.lessons.Add(state.ConfigString("PLAYER_TUTORIAL_LEVEL", null));
+				p.lessons.Add(state.ConfigString("TUTORIAL_GACHA_EVENT", null));
 				p.lessons.Remove(null);
 				return p.uuid;
 			}

@@ -84,7 +84,7 @@ namespace GameHost
 				"RemainingChestCollector: RemainingChestCollector",
 				"BerserkController: BerserkController" } },
 			{ "Gacha", new[] {
-				"GachaSceneController: GachaSceneController",
+				"GachaSceneController: GachaSceneController Animator",
 				"GachaUI: Canvas GachaUIController" } },
 		};
 
@@ -111,6 +111,12 @@ namespace GameHost
 			{ "GemsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogGems" } ]""" },
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
+			{ "GachaSceneController/Animator.states", """[ { "name": "Rotate", "events": [ { "function": "UpdateModel" } ] } ]""" },
+			{ "GachaUI/GachaUIController.elementIconSprites", """
+				[ { "element": "Fire", "sprite": "element_fire", "elementEffect": "@GachaElementEffect" },
+				  { "element": "Water", "sprite": "element_water", "elementEffect": "@GachaElementEffect" },
+				  { "element": "Wood", "sprite": "element_wood", "elementEffect": "@GachaElementEffect" } ]
+				""" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },

@@ -1,6 +1,7 @@
 // The engine stand-in's own API for the host's touch screen (not Unity's): a press, release or
 // click on an object and typing into an input field, delivered as the EventSystem delivers a touch
-// that lands on that object (handlers looked up from the object towards the root).
+// that lands on that object (handlers looked up from the object towards the root); the mouse
+// button reads as pressed and released there for the next frame, as Input gives a touch.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -30,6 +31,9 @@ namespace UnityEngine
 			s_Press = null;
 			if (!CanTouch(go)) return false;
 			Vector3 p = go.transform.position;
+			Input.mousePosition = p;
+			Input.KeysDown.Add(KeyCode.Mouse0);
+			Input.KeysHeld.Add(KeyCode.Mouse0);
 			PointerEventData data = new PointerEventData(EventSystem.current)
 			{
 				button = PointerEventData.InputButton.Left,
@@ -53,6 +57,7 @@ namespace UnityEngine
 		{
 			PointerEventData data = s_Press;
 			s_Press = null;
+			if (Input.KeysHeld.Remove(KeyCode.Mouse0)) Input.KeysUp.Add(KeyCode.Mouse0);
 			if (data == null || data.pointerPress == null) return false;
 			ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 			if (!CanTouch(go)) return false;
