@@ -133,6 +133,7 @@ public class IAPService : Singleton<IAPService> {
 
             List<IAPVO> iapList = CMSinfoService.Instance.cmsInfo.iap_product;
             List<PromotionPackVO> packageList = CMSinfoService.Instance.cmsInfo.packages;
+            iapSpecialOffers = CMSinfoService.Instance.cmsInfo.iap_special_offers ?? iapSpecialOffers;
             List<IAPVO> packageCatalog = new List<IAPVO>();
 
             foreach (IAPVO product in iapList)

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using GameHost;
 using GameServerStub;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,19 +20,40 @@ public class EconomyTests : IDisposable
 	static readonly string[] LocalFiles = { "pending_transaction", "offers_progress", "promoService", "Notifications", "SpecialEventsBadge", "RateUsDialog" };
 
 	readonly GameServer server;
+	// The market's signing key: the server holds its public half, as it holds the store's.
+	readonly RSA market = RSA.Create(2048);
+	int orders;
 
 	public EconomyTests()
 	{
 		EngineHost.Reset();
+		SoomlaStore.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		settings.storePublicKey = Convert.ToBase64String(market.ExportSubjectPublicKeyInfo());
 		server = GameServer.Start(settings);
 	}
 
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		SoomlaStore.Reset();
 		server.Dispose();
+		market.Dispose();
+	}
+
+	// A paid purchase as Google Play reports it: the order, signed with the market's key.
+	Dictionary<string, string> Receipt(string productId, string payload, RSA signer)
+	{
+		string token = "token." + (++orders);
+		string json = "{\"orderId\":\"GPA." + orders + "\",\"productId\":\"" + productId + "\",\"purchaseState\":0,\"developerPayload\":" + System.Text.Json.JsonSerializer.Serialize(payload) + ",\"purchaseToken\":\"" + token + "\"}";
+		string signature = Convert.ToBase64String(signer.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+		return new Dictionary<string, string> { { "token", token }, { "orderId", "GPA." + orders }, { "originalJson", json }, { "signature", signature } };
+	}
+
+	void StorePays(RSA signer = null)
+	{
+		SoomlaStore.MarketAnswer = (item, payload) => StoreEvents.RaiseMarketPurchase(item, payload, Receipt(((PurchaseWithMarket)item.PurchaseType).MarketItem.ProductId, payload, signer ?? market));
 	}
 
 	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null)
@@ -105,6 +130,82 @@ public class EconomyTests : IDisposable
 		TapScreen();
 		EngineHost.Run(3f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
+	}
+	#endregion
+
+	#region Purchases
+	static IAPItem OpenShopRow(string productId, string offerId = null)
+	{
+		UI.OnButtonShowIAPDialogGems(offerId);
+		EngineHost.Run(1f);
+		return Open<LondonIAPDialog>().list.GetComponentsInChildren<IAPItem>().First(i => i.Product.product_id == productId);
+	}
+
+	[Fact]
+	public void BuyingGemsStaysUnpaidWhileTheStoreCancels()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+
+		Tap(OpenShopRow("gems_small").buyButton);
+
+		Assert.Null(Open<LondonIAPDialog>());
+		Assert.Equal(100, p.hard);
+		Assert.Equal(0, p.gift_points);
+		Assert.Equal(100, Player.balance.HardCurrency);
+		Assert.False(File.Exists(Util.GetDataPath("pending_transaction")));
+	}
+
+	[Fact]
+	public void APaidPurchaseWithAnOfferGivesTheOfferGemsOnce()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		StorePays();
+
+		IAPItem row = OpenShopRow("gems_large", "offer_gems_large");
+		Assert.Equal("900", row.productCurrencyPromo.text);
+		Tap(row.buyButton);
+
+		Assert.Null(Open<LondonIAPDialog>());
+		Assert.Equal(100 + 900, p.hard);
+		Assert.Equal(10, p.gift_points);
+		Assert.Equal(1000, Player.balance.HardCurrency);
+		Assert.False(File.Exists(Util.GetDataPath("pending_transaction")));
+
+		Tap(OpenShopRow("gems_large", "offer_gems_large").buyButton);
+		Assert.Equal(1000 + 700, p.hard);
+	}
+
+	[Fact]
+	public void AReceiptNotSignedByTheStoreIsRefusedAndDropped()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		using (RSA forger = RSA.Create(2048))
+		{
+			StorePays(forger);
+			Tap(OpenShopRow("gems_small").buyButton);
+		}
+
+		Assert.Equal(100, p.hard);
+		Assert.Equal(100, Player.balance.HardCurrency);
+		Assert.StartsWith("Error while buying hard currency", IAPService.Instance.CurrentErrorMessage);
+		Assert.False(File.Exists(Util.GetDataPath("pending_transaction")));
+	}
+
+	[Fact]
+	public void APendingPurchaseIsSentAgainAtTheNextStart()
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		Dictionary<string, string> receipt = Receipt("gems_small", "", market);
+		Boot.Start(DataPath, server, uuid);
+		LocalDataService files = Singleton<LocalDataService>.Instance;
+		files.SetValueToFile("category", IAPService.IAPCategoryHardCurrency, "pending_transaction", LocalFileMode.Update);
+		files.SetValueToFile("receipt", receipt["originalJson"], "pending_transaction", LocalFileMode.Update);
+		files.SetValueToFile("signature", receipt["signature"], "pending_transaction", LocalFileMode.Update);
+		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		EngineHost.Run(2f);
+
+		Assert.Equal(160, server.State.Players[uuid].hard);
+		Assert.False(File.Exists(Util.GetDataPath("pending_transaction")));
 	}
 	#endregion
 }

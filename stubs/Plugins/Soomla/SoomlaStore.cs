@@ -3,7 +3,8 @@
  * Initialize lists the store assets (StoreInfo), reports billing supported, the store initialised
  * and the market items refreshed. Every purchase is answered unpaid: the market cancels it.
  * Only a test may make the market answer otherwise, by replacing MarketAnswer (internal, seen by
- * the Tests assembly only).
+ * the Tests assembly only). The store lives as long as the process; Reset (tests) starts it anew
+ * when the engine is started anew.
  */
 using System;
 
@@ -13,6 +14,13 @@ namespace Soomla.Store {
 
 		/// <summary>How the market answers BuyMarketItem(item, payload): the buyer cancels.</summary>
 		internal static Action<PurchasableVirtualItem, string> MarketAnswer = (item, payload) => StoreEvents.RaiseMarketPurchaseCancelled(item);
+
+		internal static void Reset() {
+			Initialized = false;
+			MarketAnswer = (item, payload) => StoreEvents.RaiseMarketPurchaseCancelled(item);
+			StoreInfo.PurchasableItems = new System.Collections.Generic.Dictionary<string, PurchasableVirtualItem>();
+			StoreEvents.Reset();
+		}
 
 		/// <returns>False when the store was already initialised.</returns>
 		public static bool Initialize(IStoreAssets storeAssets) {

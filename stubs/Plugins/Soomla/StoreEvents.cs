@@ -17,6 +17,17 @@ namespace Soomla.Store {
 		public static event Action<PurchasableVirtualItem> OnMarketPurchaseCancelled;
 		public static event Action<int> OnUnexpectedStoreError;
 
+		internal static void Reset() {
+			OnSoomlaStoreInitialized = null;
+			OnBillingSupported = null;
+			OnBillingNotSupported = null;
+			OnMarketItemsRefreshFinished = null;
+			OnMarketItemsRefreshFailed = null;
+			OnMarketPurchase = null;
+			OnMarketPurchaseCancelled = null;
+			OnUnexpectedStoreError = null;
+		}
+
 		internal static void RaiseSoomlaStoreInitialized() {
 			if (OnSoomlaStoreInitialized != null) OnSoomlaStoreInitialized();
 		}
