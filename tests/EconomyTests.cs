@@ -208,4 +208,42 @@ public class EconomyTests : IDisposable
 		Assert.False(File.Exists(Util.GetDataPath("pending_transaction")));
 	}
 	#endregion
+
+	#region Exchange
+	static CurrencyExchangeItem OpenExchangeRow(string name)
+	{
+		UI.OnButtonShowIAPDialogCoins();
+		EngineHost.Run(1f);
+		return Open<LondonIAPDialog>().list.GetComponentsInChildren<CurrencyExchangeItem>().First(i => i.productName.text == name);
+	}
+
+	[Fact]
+	public void ExchangingGemsForCoinsPaysThePriceOfTheRates()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+
+		CurrencyExchangeItem row = OpenExchangeRow("Bag of Coins");
+		Assert.Equal("8", row.productPrice.text);
+		Tap(row.tradeButton);
+
+		Assert.Equal(100 - 8, p.hard);
+		Assert.Equal(1000 + 1000, p.soft1);
+		Assert.Equal(92, Player.balance.HardCurrency);
+		Assert.Equal(2000, Player.balance.SoftCurrency1);
+	}
+
+	[Fact]
+	public void AnExchangeBeyondTheGemsIsRefusedBeforeAnyRequest()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+
+		CurrencyExchangeItem row = OpenExchangeRow("Chest of Coins");
+		Assert.Equal("256", row.productPrice.text);
+		Tap(row.tradeButton);
+
+		Assert.Equal(100, p.hard);
+		Assert.Equal(1000, p.soft1);
+		Assert.Equal("You don't have enough gems!", GameObject.Find("InGameNotificationManager/NotificationMessage").GetComponent<Text>().text);
+	}
+	#endregion
 }
