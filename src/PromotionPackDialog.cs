@@ -25,6 +25,19 @@ public class PromotionPackDialog : InfinityVerticalList
 		SetOnShowingAction(() => StartCoroutine(CreatePackageList()));
 	}
 
+	private void OnPurchaseFinish(bool success)
+	{
+		if (!success && IAPService.Instance.CurrentErrorMessage != string.Empty)
+		{
+			InGameNotificationManager.Instance.ShowMessage(IAPService.Instance.CurrentErrorMessage, InGameNotificationManager.MessageColor.Red);
+		}
+		ApiHandleService<TopupMilestoneService>.Instance.GetMileStone(null, null);
+		if (success)
+		{
+			StartCoroutine(CreatePackageList());
+		}
+	}
+
 	private IEnumerator CreatePackageList()
 	{
 		EraseList(list.transform);
@@ -45,6 +58,7 @@ public class PromotionPackDialog : InfinityVerticalList
 		{
 			PromotionPackEntry entry = PromotionPackEntry.Init(list.transform);
 			entry.SetupInfo(pack);
+			entry.BuyProductEvent += purchased => IAPService.Instance.SetCallbackAction(OnPurchaseFinish);
 		}
 
 		if (emptyListText != null && ApiHandleService<PromotionPackService>.Instance.noneExpiredPackages.Count == 0)

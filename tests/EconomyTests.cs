@@ -246,4 +246,28 @@ public class EconomyTests : IDisposable
 		Assert.Equal("You don't have enough gems!", GameObject.Find("InGameNotificationManager/NotificationMessage").GetComponent<Text>().text);
 	}
 	#endregion
+
+	#region Promotion packs
+	[Fact]
+	public void APaidPromotionPackGivesItsGemsAndItemsAndLeavesTheList()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		StorePays();
+
+		UI.ShowPromotionPack();
+		EngineHost.Run(1f);
+		PromotionPackDialog dialog = Open<PromotionPackDialog>();
+		PromotionPackEntry entry = Assert.Single(dialog.list.GetComponentsInChildren<PromotionPackEntry>());
+		Assert.Equal("Starter Pack", entry.titleText.text);
+		Tap(entry.purchaseButton);
+
+		Assert.Equal(100 + 100, p.hard);
+		Assert.Contains(p.items, i => i.cms == "W1-12" && !i.isCharacter);
+		Assert.Equal(2, p.gift_points);
+		Assert.Equal(200, Player.balance.HardCurrency);
+		Assert.Contains(Player.equipments, e => e.equipmentInfo.id == "W1-12");
+		Assert.Empty(dialog.list.GetComponentsInChildren<PromotionPackEntry>());
+		Assert.True(dialog.emptyListText.gameObject.activeSelf);
+	}
+	#endregion
 }
