@@ -270,4 +270,27 @@ public class EconomyTests : IDisposable
 		Assert.True(dialog.emptyListText.gameObject.activeSelf);
 	}
 	#endregion
+
+	#region Milestones
+	[Fact]
+	public void ClaimingAReachedMilestoneSendsItsRewardToTheInbox()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => player.gift_points = 1);
+
+		UI.ShowTopupMilestone();
+		EngineHost.Run(1f);
+		TopupMilestoneDialog dialog = Open<TopupMilestoneDialog>();
+		Assert.Equal("1/10", dialog.rewardPointCountText.text);
+		TopupMilestoneEntry[] entries = dialog.list.GetComponentsInChildren<TopupMilestoneEntry>();
+		Assert.False(entries[1].claimButton.interactable);
+		Tap(entries[0].claimButton);
+
+		Assert.Contains("milestone_1", p.claimedMilestones);
+		GameServerStub.InboxEntry reward = Assert.Single(p.inbox, e => e.message == "MILESTONE_REWARD");
+		Assert.Equal(20, reward.qty);
+		Assert.True(entries[0].checkMark.gameObject.activeSelf);
+		Assert.False(entries[0].claimButton.gameObject.activeSelf);
+		Assert.Contains(ApiHandleService<InboxService>.Instance.InboxDataList, e => e.id == reward.id);
+	}
+	#endregion
 }
