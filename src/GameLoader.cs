@@ -86,6 +86,7 @@ public class GameLoader : MonoBehaviour {
 		CMSService.Instance.CMSFinishedEvent -= OnCMSFinished;
 		if(success){
 			progressBar.AddProgress(progressCMS, "progressCMS");
+			CMSinfoService.Instance.Init(jsonString);
 			GameContentService.Instance.GameContentFinishedEvent += OnGameContentFinished ;
 			GameContentService.Instance.Init(jsonString);
 		} else {
@@ -97,14 +98,10 @@ public class GameLoader : MonoBehaviour {
 		GameContentService.Instance.GameContentFinishedEvent -= OnGameContentFinished;
 		if(success){
 			progressBar.AddProgress(progressGameContent, "progressGameContent");
-			GameContentService.Instance.PostProcess();
 			progressBar.AddProgress(progressPostProcess, "progressPostProcess");
 
             //Assign chat properties
 			SetupChatConfigs();
-
-            //Assign clan properties
-			SetupClanConfigs();
 
 
 			GetUserInfo();			
@@ -115,7 +112,7 @@ public class GameLoader : MonoBehaviour {
 	}	
 	
 	void InitIAP(){
-		IAPProduct store = new IAPProduct(IAPService.Instance.GetIAPList(IAPOfferType.All));
+		IAPProduct store = new IAPProduct(CMSinfoService.Instance.cmsInfo.iap_product, CMSinfoService.Instance.cmsInfo.packages.ConvertAll<IAPVO>(p => p));
 
 		if (!SoomlaStore.Initialized) {
 			ConsoleLog.Log("Initializing IAP");
@@ -132,9 +129,9 @@ public class GameLoader : MonoBehaviour {
 		if(AppConfig.Instance.AppSettings.customUUID > -1){
 			ConsoleLog.LogFormat("GetUserInfo >> AppConfig.Instance.AppSettings.customUUID > -1");
 			uuid = AppConfig.Instance.AppSettings.customUUID;
-		} else if(ClientSetting.Instance.InitialUUID != null && ClientSetting.Instance.InitialUUID.Length >0) {
+		} else if(ClientSetting.Instance.InitialUUID > 0) {
 			ConsoleLog.LogFormat("GetUserInfo >> ClientSetting.Instance.InitialUUID = {0}", ClientSetting.Instance.InitialUUID);
-			uuid = int.Parse(ClientSetting.Instance.InitialUUID);	
+			uuid = ClientSetting.Instance.InitialUUID;	
 		}
 		UserService.Instance.GetUserFinishedEvent += OnGetUserFinished;
 		UserService.Instance.GetBackendData(uuid);
@@ -147,9 +144,9 @@ public class GameLoader : MonoBehaviour {
 
 			// Store uuid that we got back from server
 			if(AppConfig.Instance.AppSettings.customUUID == -1){
-				ClientSetting.Instance.InitialUUID = BaseUserService.uuid;
+				ClientSetting.Instance.InitialUUID = ApiHandleService<PlayerService>.Instance.player.user.uuid;
 			}
-			ConsoleLog.LogFormat("Get UUID : {0}", BaseUserService.uuid);
+			ConsoleLog.LogFormat("Get UUID : {0}", ApiHandleService<PlayerService>.Instance.player.user.uuid);
 
             ApiHandleService<TutorialService>.Instance.GetFinishedLessons(
                 () => {
@@ -228,15 +225,6 @@ public class GameLoader : MonoBehaviour {
 		}
 	}
     
-    // Initiate clan chat properties from config
-    void SetupClanConfigs() 
-    {
-		ApiHandleService<ClanService>.Instance.maxClanMembers = GameConfig.Instance.MaxNumberClanMembers;
-		ApiHandleService<ClanService>.Instance.createClanTrophyRequirementSteps = GameConfig.Instance.TrophyRequirementSteps;
-		ApiHandleService<ClanService>.Instance.clanCreatePrice = GameConfig.Instance.ClanCreatePrice;
-		ApiHandleService<ClanService>.Instance.levelUnlockClan = GameConfig.Instance.LevelUnlockClan;
-    }
-
     // Initiate chat properties from config
 	void SetupChatConfigs() 
     {
@@ -247,7 +235,7 @@ public class GameLoader : MonoBehaviour {
 	}
 	
 	void SetLeader(){		
-		PlayerHelperService.SetLeader();
+		PlayerHelperService.SetLeader(null);
 	}			
 
 	void GetUserLevelProgress(){
@@ -319,7 +307,7 @@ public class GameLoader : MonoBehaviour {
 
 	void OnProgressbarFull(){
 		progressBar.ProgressbarFullEvent -= OnProgressbarFull;
-		if(string.IsNullOrEmpty(BaseUserService.username)){
+		if(string.IsNullOrEmpty(ApiHandleService<PlayerService>.Instance.player.user.username)){
             LondonChangeNameDialog dialog = LondonChangeNameDialog.Init();
 			dialog.Show();
 			dialog.dialogSet.dialogsBackground.gameObject.SetActive(false);

@@ -1,5 +1,5 @@
 /*
- * Heals a player character by its heal stat scaled by the ability's multiplier, only when the base
+ * Heals a player character by its magical attack scaled by the ability's multiplier, only when the base
  * activation succeeds.
  */
 using UnityEngine;
@@ -25,8 +25,8 @@ public class HealAbility : BaseActiveAbility
 		if(isActivated){
 			ConsoleLog.Log("Ability \"" + abilityVO.id + "\" activated!!!");
 			
-			// The result is truncated to an int. For example, heal 45 × multiplier 1.5 gives 67.
-			int heal = (int)((float)((float)caster.UnitStats.heal * (float)HealMultiplier));
+			// The result is truncated to an int. For example, magical attack 45 × multiplier 1.5 gives 67.
+			int heal = (int)((float)((float)caster.UnitStats.magicalAttack * (float)HealMultiplier));
 			characterUnit.HealthRegen (heal);
 		}
 

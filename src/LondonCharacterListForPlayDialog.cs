@@ -27,15 +27,15 @@ public class LondonCharacterListForPlayDialog : LondonCharacterListDialog
     {
         if(CUID == string.Empty )
         {
-            List<PlayerCharacter> tempList = new List<PlayerCharacter>();
-            List<PlayerCharacter> charList = UserService.Instance.GetAllCharacters(); // all player's characters
+            List<PlayerCharacterRO> tempList = new List<PlayerCharacterRO>();
+            List<PlayerCharacterRO> charList = CSharpSingleton<InventoryService>.Instance.GetCharacters(); // all player's characters
             for (int i = 0; i < charList.Count; i++)
             {
-                string charId = charList[i].CUID;
+                string charId = charList[i].IUID;
 
                 if (CUID!=null && CUID!=string.Empty)
                 {
-                    if (charList[i].CUID == CUID)
+                    if (charList[i].IUID == CUID)
                     {
                         continue;
                     }
@@ -56,29 +56,30 @@ public class LondonCharacterListForPlayDialog : LondonCharacterListDialog
         {
             base.SetCharacterList();
         }
-        currentDeckCUID = CUID ;
+        dua = CUID ;
     }
 
     // setting team list
-    public override void ClickCharacterItem( string cuid, string src ) 
+    public override void ClickCharacterItem( PlayerCharacterRO character ) 
     {
-        ApiHandleService<TeamSlotService>.Instance.SetTeammate(cuid, slotPosition, "pve" );
+        CSharpSingleton<TeamService>.Instance.AddToTeam(0, character.IUID, slotPosition);
+        CSharpSingleton<TeamService>.Instance.SaveTeamsToLocal();
         Back();
     }
 
-    protected virtual CharacterTeamVO GetTeammateById(string characterId)
+    protected virtual TeamCharacterRO GetTeammateById(string characterId)
     {
-        return ApiHandleService<TeamSlotService>.Instance.FindTeammateById(characterId, "pve" );
+        return CSharpSingleton<TeamService>.Instance.GetTeamCharacters(0).Find(t => t.iuid == characterId);
     }
 	
-	protected override void SetButtonForTutorial(PlayerCharacter playerCharacter, CharacterButton newCharacterItem, bool IsLastCharacter)
+	protected override void SetButtonForTutorial(PlayerCharacterRO playerCharacter, CharacterButton newCharacterItem, bool IsLastCharacter)
 	{
 		if (tutorialCharacter == null)
 		{
 			if(string.IsNullOrEmpty(GameConfig.Instance.TutorialSelectTeammate)==true)
 				tutorialCharacter = newCharacterItem.gameObject;
 			else 
-				if (GameConfig.Instance.TutorialSelectTeammate == playerCharacter.character_id) tutorialCharacter = newCharacterItem.gameObject;
+				if (GameConfig.Instance.TutorialSelectTeammate == playerCharacter.characterInfo.id) tutorialCharacter = newCharacterItem.gameObject;
 		}
 		if(tutorialCharacter==null && IsLastCharacter)
 		{

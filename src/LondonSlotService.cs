@@ -44,19 +44,20 @@ public class LondonSlotService : Singleton<LondonSlotService> {
 		}
 		
 		// Check if these char already member of team.
-		if(UserService.GetTeam ("pve").Count > 0) {
+		if(CSharpSingleton<TeamService>.Instance.GetTeamCharacters(0).Count > 0) {
 			return;
 		}
 		
-		List<PlayerCharacter> plaCharList = UserService.Instance.GetAllCharacters();
+		List<PlayerCharacterRO> plaCharList = CSharpSingleton<InventoryService>.Instance.GetCharacters();
 
 		int i = 0;
-		foreach(PlayerCharacter player in plaCharList)
+		foreach(PlayerCharacterRO player in plaCharList)
 		{	
-			if(initialTeam.Contains(player.character_id)) {
-				ApiHandleService<TeamSlotService>.Instance.SetTeammate(player.cuid +string.Empty, i, "pve");
+			if(initialTeam.Contains(player.characterInfo.id)) {
+				CSharpSingleton<TeamService>.Instance.AddToTeam(0, player.IUID, i);
 				++i;
 			}
 		}
+		CSharpSingleton<TeamService>.Instance.SaveTeamsToLocal();
 	}
 }
