@@ -38,6 +38,7 @@ public class LondonInboxTabDialog : TabContent
         // Opening the tab marks all messages as read.
         ApiHandleService<InboxService>.Instance.MarkAllAsRead();
 
+        ApiHandleService<InboxService>.Instance.RefreshInboxData();
         UpdateInboxLoadingSpinner();
         // Refreshing stays blocked while the tab is open so the list does not change underneath
         // it; OnDestroy allows it again.

@@ -293,4 +293,69 @@ public class EconomyTests : IDisposable
 		Assert.Contains(ApiHandleService<InboxService>.Instance.InboxDataList, e => e.id == reward.id);
 	}
 	#endregion
+
+	#region Inbox
+	GameServerStub.InboxEntry Mail(string itemId, int qty, int type, int inventory = 2)
+	{
+		return new GameServerStub.InboxEntry { id = server.State.NextId("test"), item_id = itemId, qty = qty, type = type, inventory_id = inventory, title = "GIFT", message = "GIFT",
+			create_time = GameServerStub.State.Now, expiration_time = GameServerStub.State.Now + 86400 };
+	}
+
+	static LondonInboxTabDialog OpenInbox()
+	{
+		UI.OpenMessageDialog();
+		EngineHost.Run(1f);
+		return Open<LondonInboxTabDialog>();
+	}
+
+	static InboxUIItem Row(LondonInboxTabDialog inbox, string id)
+	{
+		return inbox.scrollRect.content.GetComponentsInChildren<InboxUIItem>().First(r => r.Entry != null && r.Entry.id == id);
+	}
+
+	[Fact]
+	public void ClaimingAMessageGivesItsRewardAndRemovesTheRow()
+	{
+		GameServerStub.InboxEntry coins = null;
+		GameServerStub.Player p = BootToWorldMap(player => player.inbox.Add(coins = Mail("soft_currency1", 300, 1)));
+
+		LondonInboxTabDialog inbox = OpenInbox();
+		Tap(Row(inbox, coins.id).claimButton);
+		EngineHost.Run(1f);
+
+		Assert.NotEqual(0, coins.claimed_at);
+		Assert.Equal(1000 + 300, p.soft1);
+		Assert.Equal(1300, Player.balance.SoftCurrency1);
+		Assert.DoesNotContain(ApiHandleService<InboxService>.Instance.InboxDataList, e => e.id == coins.id);
+	}
+
+	[Fact]
+	public void ClaimAllLeavesSummonsWhichOpenTheRevealWhenClaimedAlone()
+	{
+		GameServerStub.InboxEntry gems = null, coins = null, hero = null;
+		GameServerStub.Player p = BootToWorldMap(player => {
+			player.inbox.Add(gems = Mail("hard_currency", 20, 1));
+			player.inbox.Add(coins = Mail("soft_currency1", 300, 1));
+			player.inbox.Add(hero = Mail("F4-11", 1, 2, 0));
+		});
+		int characters = p.items.Count(i => i.isCharacter);
+
+		LondonInboxTabDialog inbox = OpenInbox();
+		Tap(inbox.claimAllButton);
+		EngineHost.Run(1f);
+
+		Assert.Equal(120, p.hard);
+		Assert.Equal(1000 + 300 + 200, p.soft1);
+		Assert.Equal(0, hero.claimed_at);
+		InboxEntryRO left = Assert.Single(ApiHandleService<InboxService>.Instance.InboxDataList);
+		Assert.Equal(hero.id, left.id);
+
+		Tap(Row(inbox, hero.id).claimButton);
+		EngineHost.Run(2f);
+
+		Assert.Equal(characters + 1, p.items.Count(i => i.isCharacter));
+		Assert.Equal("Gacha", Application.loadedLevelName);
+		Assert.Equal("F4-11", Assert.Single(ApiHandleService<GachaService>.Instance.rewardCharacters).characterInfo.id);
+	}
+	#endregion
 }
