@@ -358,4 +358,45 @@ public class EconomyTests : IDisposable
 		Assert.Equal("F4-11", Assert.Single(ApiHandleService<GachaService>.Instance.rewardCharacters).characterInfo.id);
 	}
 	#endregion
+
+	#region Achievements
+	static AchievementEntry OpenAchievement(string title)
+	{
+		CloseDialogs();
+		UI.OpenAchievement();
+		EngineHost.Run(1f);
+		return Open<AchievementsDialog>().list.GetComponentsInChildren<AchievementEntry>().FirstOrDefault(e => e.achievementTitle.text == title);
+	}
+
+	[Fact]
+	public void TheUserLevelReachedUnlocksAnAchievementWhoseClaimPaysAndShowsTheNextRank()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => player.exp = 250);
+		Assert.Equal(3.0, (double)p.achievementData["user_level"]);
+
+		AchievementEntry risingStar = OpenAchievement("Rising Star");
+		Assert.True(risingStar.claimButton.interactable);
+		Tap(risingStar.claimButton);
+
+		Assert.Contains("ach_3_1", p.claimedAchievements);
+		Assert.Equal(110, p.hard);
+		Assert.Equal(110, Player.balance.HardCurrency);
+		Assert.True(risingStar.completeMessageLabel.gameObject.activeSelf);
+
+		AchievementEntry warrior = OpenAchievement("Warrior");
+		Assert.False(warrior.claimButton.interactable);
+		Assert.Equal("0/1", warrior.progressBar.textProgress.text);
+	}
+
+	[Fact]
+	public void AClaimedRankGivesWayToTheNextOneAfterTheNextStart()
+	{
+		BootToWorldMap(player => { player.achievementData["completed_levels"] = 1; player.claimedAchievements.Add("ach_1_1"); });
+
+		Assert.Null(OpenAchievement("Warrior"));
+		AchievementEntry veteran = OpenAchievement("Veteran");
+		Assert.False(veteran.claimButton.interactable);
+		Assert.Equal("1/10", veteran.progressBar.textProgress.text);
+	}
+	#endregion
 }
