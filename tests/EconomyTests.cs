@@ -399,4 +399,43 @@ public class EconomyTests : IDisposable
 		Assert.Equal("1/10", veteran.progressBar.textProgress.text);
 	}
 	#endregion
+
+	#region Special events
+	static EventItem OpenEvent(string name)
+	{
+		UI.ShowSpecialEvents();
+		EngineHost.Run(1f);
+		return Open<LondonSpecialEventsDialog>().list.GetComponentsInChildren<EventItem>().First(e => e.eventTitle.text == name);
+	}
+
+	[Fact]
+	public void OpeningTheEventsClearsTheBadgeAndAOneLevelEventSetsItsLevel()
+	{
+		BootToWorldMap();
+		Text badge = GameObject.Find("SpecialEventsBadge/badgeCount").GetComponent<Text>();
+		Assert.Equal("2", badge.text);
+
+		EventItem castle = OpenEvent("Castle Siege");
+		Assert.Equal("0", badge.text);
+		Tap(castle.eventButton);
+
+		Assert.Equal("event_1", ApiHandleService<LevelService>.Instance.playLevelId);
+		Assert.Null(Open<LondonSpecialEventsDialog>());
+	}
+
+	[Fact]
+	public void AnEventOfSeveralLevelsAsksForTheDifficulty()
+	{
+		BootToWorldMap();
+
+		Tap(OpenEvent("Tower Climb").eventButton);
+		LondonDifficultySelectDialog dialog = Open<LondonDifficultySelectDialog>();
+		DifficultyUIEntry[] levels = dialog.list.GetComponentsInChildren<DifficultyUIEntry>();
+		Assert.Equal(new[] { "easy", "hard" }, levels.Select(l => l.difficultyLabel.text));
+		Assert.Equal("8", levels[1].staminaCostLabel.text);
+		Tap(levels[1].button);
+
+		Assert.Equal("event_1_hard", ApiHandleService<LevelService>.Instance.playLevelId);
+	}
+	#endregion
 }

@@ -221,14 +221,14 @@ namespace SocketIO {
 		/// Sends 42["ev","str"]: the data is a JSON string.
 		/// </summary>
 		public void Emit(string ev, string str) {
-			EmitMessage(string.Format("[{0},{1}]", JsonMapper.ToJson(ev), JsonMapper.ToJson(str)));
+			EmitMessage(JsonMapper.ToJson(new object[] { ev, str }));
 		}
 
 		/// <summary>
 		/// Sends 42["ev",{...}]: the object's public fields as JSON.
 		/// </summary>
 		public void EmitFromObject(string ev, object obj) {
-			EmitMessage(string.Format("[{0},{1}]", JsonMapper.ToJson(ev), JsonMapper.ToJson(obj)));
+			EmitMessage(JsonMapper.ToJson(new object[] { ev, obj }));
 		}
 
 		private void EmitMessage(string raw) {
