@@ -436,6 +436,7 @@ public class SmoothGameLoader : MonoBehaviour
         yield return this.StartCoroutineAsync(LondonLocalNotificationManager.Instance.Init());
         yield return this.StartCoroutineAsync(GachaEventService.Instance.ProcessGachaEvents());
         yield return this.StartCoroutineAsync(SpecialEventService.Instance.ProcessSpecialEvents());
+        BaseOfferService.Instance.ProcessBaseOffer();
 
         StopWatch.Stop("TimeDependentJobs");
     }

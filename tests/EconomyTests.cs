@@ -66,7 +66,12 @@ public class EconomyTests : IDisposable
 		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
-		CloseDialogs();
+		// The pop-ups of the arrival (daily reward, then an offer) come one after another.
+		for (int popUp = 0; popUp < 3; popUp++)
+		{
+			CloseDialogs();
+			EngineHost.Run(2f);
+		}
 		return p;
 	}
 
@@ -436,6 +441,34 @@ public class EconomyTests : IDisposable
 		Tap(levels[1].button);
 
 		Assert.Equal("event_1_hard", ApiHandleService<LevelService>.Instance.playLevelId);
+	}
+	#endregion
+
+	#region Offers
+	[Fact]
+	public void AnOfferShownOnArrivalLeadsToItsPricedShopAndEndsWhenBought()
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		GameServerStub.Player p = server.State.Players[uuid];
+		Boot.Start(DataPath, server, uuid);
+		foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
+		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		EngineHost.Run(2f);
+		CloseDialogs();
+		EngineHost.Run(3f);
+
+		LondonBaseOfferDialog offer = Open<LondonBaseOfferDialog>();
+		Assert.Equal("Gems offer", offer.title.text);
+		StorePays();
+		Tap(offer.yesButton);
+		IAPItem row = Open<LondonIAPDialog>().list.GetComponentsInChildren<IAPItem>().First(i => i.Product.product_id == "gems_large");
+		Assert.Equal("900", row.productCurrencyPromo.text);
+		Tap(row.buyButton);
+
+		Assert.Equal(100 + 900, p.hard);
+		Assert.Contains("offer_gems_large", p.claimedOffers);
+		Assert.True(Singleton<BaseOfferService>.Instance.IsOfferClaimed("offer_gems_large"));
+		Assert.Null(Singleton<BaseOfferService>.Instance.GetNextOffer());
 	}
 	#endregion
 }

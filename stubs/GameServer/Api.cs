@@ -1,7 +1,8 @@
 // Stand-in for the game's HTTP API: /api/<endpoint> answers computed from the request and the
 // in-memory state, in the shapes the game's parsers read; errors as {"error": "..."} with the
 // status codes NetworkManager handles (400, 401, 404, 422, 430-453, 500). Also serves the remote
-// config (AppConfig.ConfigUrl's path) and the CMS (londongetAllConfigs).
+// config (AppConfig.ConfigUrl's path), the CMS (londongetAllConfigs) and the asset server's
+// images (/images/<name>: the files of the images folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,9 +76,18 @@ namespace GameServerStub
 
 		public IEnumerable<string> Endpoints { get { return open.Keys.Concat(authed.Keys); } }
 
+		// The asset server's images: the files of the images folder, by name.
+		HttpResponse Image(string name)
+		{
+			string path = server.Settings.PathOf(Path.Combine("images", Path.GetFileName(name)));
+			if (!File.Exists(path)) return Error(404, "Not found");
+			return new HttpResponse(200, "") { ContentType = "image/png", Data = File.ReadAllBytes(path) };
+		}
+
 		public HttpResponse Handle(HttpRequest request)
 		{
 			if (request.Path.Contains("/bor_configs/")) return new HttpResponse(200, server.RemoteConfig());
+			if (request.Path.StartsWith("/images/")) return Image(request.Path.Substring(8));
 			if (!request.Path.StartsWith("/api/")) return Error(404, "Not found");
 			string name = request.Path.Substring(5).Trim('/');
 			Func<Call, JsonNode> handler;

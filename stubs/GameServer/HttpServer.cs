@@ -24,6 +24,8 @@ namespace GameServerStub
 		public int Status = 200;
 		public string Body = "";
 		public string ContentType = "application/json";
+		// A file's bytes, sent in place of Body.
+		public byte[] Data;
 		public HttpResponse(int status, string body) { Status = status; Body = body; }
 	}
 
@@ -72,7 +74,7 @@ namespace GameServerStub
 					Console.Error.WriteLine("GameServer: " + e);
 					response = new HttpResponse(500, "{\"error\":\"Internal error\"}");
 				}
-				byte[] body = Encoding.UTF8.GetBytes(response.Body ?? "");
+				byte[] body = response.Data ?? Encoding.UTF8.GetBytes(response.Body ?? "");
 				string head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}; charset=utf-8\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
 					response.Status, Reason(response.Status), response.ContentType, body.Length);
 				try
