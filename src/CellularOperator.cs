@@ -1,14 +1,14 @@
 using System.Globalization;
 
 /// <summary>
-/// The mobile network the device is on. This machine has no SIM card, so there is no operator; the
-/// country is the system's region.
+/// The mobile network the device is on. This machine has no SIM card: the operator is the one the
+/// environment names (CELLULAR_OPERATOR), else none; the country is the system's region.
 /// </summary>
 public static class CellularOperator
 {
 	public static string GetOperatorName()
 	{
-		return string.Empty;
+		return System.Environment.GetEnvironmentVariable("CELLULAR_OPERATOR") ?? string.Empty;
 	}
 
 	/// <summary>

@@ -248,7 +248,7 @@ public class EconomyTests : IDisposable
 
 		Assert.Equal(100, p.hard);
 		Assert.Equal(1000, p.soft1);
-		Assert.Equal("You don't have enough gems!", GameObject.Find("InGameNotificationManager/NotificationMessage").GetComponent<Text>().text);
+		Assert.Equal("You don't have enough gems!", Singleton<InGameNotificationManager>.Instance.GetComponentInChildren<Text>(true).text);
 	}
 	#endregion
 
@@ -469,6 +469,61 @@ public class EconomyTests : IDisposable
 		Assert.Contains("offer_gems_large", p.claimedOffers);
 		Assert.True(Singleton<BaseOfferService>.Instance.IsOfferClaimed("offer_gems_large"));
 		Assert.Null(Singleton<BaseOfferService>.Instance.GetNextOffer());
+	}
+	#endregion
+
+	#region Promotions
+	[Fact]
+	public void ACarrierPromotionIsClaimedAtLoadAndAnnouncedOnce()
+	{
+		GameServerStub.Player p;
+		Environment.SetEnvironmentVariable("CELLULAR_OPERATOR", "ais");
+		try
+		{
+			int uuid = Boot.PlayerWithTutorialDone(server);
+			p = server.State.Players[uuid];
+			Boot.Start(DataPath, server, uuid);
+			foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
+			for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+			EngineHost.Run(2f);
+			CloseDialogs();
+			EngineHost.Run(2f);
+
+			Assert.Equal(130, p.hard);
+			Assert.Contains("promotion:ais_gems", p.claimedOffers);
+			LondonRibbonDialog gift = Open<LondonRibbonDialog>();
+			Assert.Equal("As ais customer, the free special promo item,\n[30 Gems], is now in your inventory!", gift.content.text);
+			Tap(gift.yesButton);
+			Assert.False(ApiHandleService<PromoService>.Instance.HasPendingRewards);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("CELLULAR_OPERATOR", null);
+		}
+	}
+
+	[Fact]
+	public void APromoCodeGivesItsRewardOnceAndIsRefusedAfter()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		Text notice = Singleton<InGameNotificationManager>.Instance.GetComponentInChildren<Text>(true);
+
+		for (int attempt = 0; attempt < 2; attempt++)
+		{
+			LondonAISPromoCodeDialog dialog = LondonAISPromoCodeDialog.Init(Utilities.GetDS(), "");
+			dialog.Show();
+			EngineHost.Run(1f);
+			Assert.True(EngineHost.Type(dialog.codeInput.gameObject, "welcome"));
+			Tap(dialog.yesButton);
+			Assert.Equal(150, p.hard);
+			if (attempt == 0)
+			{
+				Assert.Equal("Promo code accepted! Your reward has been added.", notice.text);
+				Assert.Null(Open<LondonAISPromoCodeDialog>());
+			}
+		}
+		Assert.Equal("This promo code cannot be used", notice.text);
+		Assert.NotNull(Open<LondonAISPromoCodeDialog>());
 	}
 	#endregion
 }
