@@ -56,16 +56,23 @@ public class EconomyTests : IDisposable
 		SoomlaStore.MarketAnswer = (item, payload) => StoreEvents.RaiseMarketPurchase(item, payload, Receipt(((PurchaseWithMarket)item.PurchaseType).MarketItem.ProductId, payload, signer ?? market));
 	}
 
-	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	// Boots a player past the tutorial to the world map, the arrival's pop-ups left open.
+	GameServerStub.Player BootToArrival(Action<GameServerStub.Player> setUp = null)
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		GameServerStub.Player p = server.State.Players[uuid];
 		if (setUp != null) setUp(p);
 		Boot.Start(DataPath, server, uuid);
-		foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
+		DeleteLocalFiles();
 		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
+		return p;
+	}
+
+	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	{
+		GameServerStub.Player p = BootToArrival(setUp);
 		// The pop-ups of the arrival (daily reward, then an offer) come one after another.
 		for (int popUp = 0; popUp < 3; popUp++)
 		{
@@ -73,6 +80,13 @@ public class EconomyTests : IDisposable
 			EngineHost.Run(2f);
 		}
 		return p;
+	}
+
+	// Files this device keeps between runs (the stand-in server starts anew for each test).
+	static void DeleteLocalFiles()
+	{
+		foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
+		foreach (string file in Directory.GetFiles(Util.GetDataPath(""), "LoginDays*")) File.Delete(file);
 	}
 
 	static UIManager UI { get { return GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>(); } }
@@ -202,6 +216,7 @@ public class EconomyTests : IDisposable
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		Dictionary<string, string> receipt = Receipt("gems_small", "", market);
 		Boot.Start(DataPath, server, uuid);
+		DeleteLocalFiles();
 		LocalDataService files = Singleton<LocalDataService>.Instance;
 		files.SetValueToFile("category", IAPService.IAPCategoryHardCurrency, "pending_transaction", LocalFileMode.Update);
 		files.SetValueToFile("receipt", receipt["originalJson"], "pending_transaction", LocalFileMode.Update);
@@ -448,12 +463,7 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void AnOfferShownOnArrivalLeadsToItsPricedShopAndEndsWhenBought()
 	{
-		int uuid = Boot.PlayerWithTutorialDone(server);
-		GameServerStub.Player p = server.State.Players[uuid];
-		Boot.Start(DataPath, server, uuid);
-		foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
-		EngineHost.Run(2f);
+		GameServerStub.Player p = BootToArrival();
 		CloseDialogs();
 		EngineHost.Run(3f);
 
@@ -476,16 +486,10 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void ACarrierPromotionIsClaimedAtLoadAndAnnouncedOnce()
 	{
-		GameServerStub.Player p;
 		Environment.SetEnvironmentVariable("CELLULAR_OPERATOR", "ais");
 		try
 		{
-			int uuid = Boot.PlayerWithTutorialDone(server);
-			p = server.State.Players[uuid];
-			Boot.Start(DataPath, server, uuid);
-			foreach (string file in LocalFiles) File.Delete(Util.GetDataPath(file));
-			for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
-			EngineHost.Run(2f);
+			GameServerStub.Player p = BootToArrival();
 			CloseDialogs();
 			EngineHost.Run(2f);
 
@@ -524,6 +528,32 @@ public class EconomyTests : IDisposable
 		}
 		Assert.Equal("This promo code cannot be used", notice.text);
 		Assert.NotNull(Open<LondonAISPromoCodeDialog>());
+	}
+	#endregion
+
+	#region Daily reward
+	[Fact]
+	public void ASecondDayInARowBringsTheSecondRewardToTheInboxAndShowsTheCalendar()
+	{
+		GameServerStub.Player p = BootToArrival(player => { player.daily_day = 1; player.last_daily_reward = GameServerStub.State.Now - 86400; });
+
+		Assert.Equal(2, p.daily_day);
+		GameServerStub.InboxEntry reward = Assert.Single(p.inbox, e => e.message == "DAILY_REWARD");
+		Assert.Equal(300, reward.qty);
+		Assert.Equal(1, p.total_login_days);
+		LondonDailyRewardDialog dialog = Open<LondonDailyRewardDialog>();
+		Assert.Equal("Attend 5 more days for big reward!", dialog.consecutiveCountText.text);
+	}
+
+	[Fact]
+	public void TheRewardOfTheDayComesOnceAndTheCalendarStaysClosed()
+	{
+		GameServerStub.Player p = BootToArrival(player => { player.daily_day = 3; player.last_daily_reward = GameServerStub.State.Now; });
+
+		Assert.Equal(3, p.daily_day);
+		Assert.DoesNotContain(p.inbox, e => e.message == "DAILY_REWARD");
+		EngineHost.Run(3f);
+		Assert.Null(Open<LondonDailyRewardDialog>());
 	}
 	#endregion
 }
