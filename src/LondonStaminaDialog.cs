@@ -82,7 +82,7 @@ public class LondonStaminaDialog : LondonRibbonDialog
 		else
 		{
 			DestroyDialog();
-			SimpleMessageDialog.ShowNotEnoughGemDialog(dialogSet);
+			SimpleMessageDialog.ShowNotEnoughGemDialog(Utilities.GetDS());
 		}
 	}
 

@@ -556,4 +556,47 @@ public class EconomyTests : IDisposable
 		Assert.Null(Open<LondonDailyRewardDialog>());
 	}
 	#endregion
+
+	#region Stamina
+	static LondonStaminaDialog OpenStaminaRefill()
+	{
+		UI.ShowStaminaRefillOnWorldMap();
+		EngineHost.Run(1f);
+		return Open<LondonStaminaDialog>();
+	}
+
+	[Fact]
+	public void RefillingStaminaPaysGemsAndFillsTheBar()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => { player.stamina = 2; player.stamina_timestamp = GameServerStub.State.Now; });
+
+		LondonStaminaDialog dialog = OpenStaminaRefill();
+		Tap(dialog.buttonsContainer.GetComponentInChildren<ImageDialogButton>().button);
+		EngineHost.Run(1f);
+
+		Assert.Equal(90, p.hard);
+		Assert.Equal(server.State.MaxStamina(p), server.State.CurrentStamina(p));
+		Assert.True(Player.user.IsStaminaFull);
+		Assert.Equal(90, Player.balance.HardCurrency);
+	}
+
+	[Fact]
+	public void RefillingWithoutTheGemsOffersTheShop()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => { player.stamina = 2; player.stamina_timestamp = GameServerStub.State.Now; player.hard = 5; });
+
+		Tap(OpenStaminaRefill().buttonsContainer.GetComponentInChildren<ImageDialogButton>().button);
+		Assert.Equal(5, p.hard);
+		Assert.Equal("You don't have enough gems. Do you want to buy some?", Open<LondonRibbonDialog>().content.text);
+	}
+
+	[Fact]
+	public void AFullBarIsNotRefilled()
+	{
+		BootToWorldMap();
+
+		Assert.Null(OpenStaminaRefill());
+		Assert.Equal("Your energy is already full!", Open<LondonRibbonYesDialog>().content.text);
+	}
+	#endregion
 }
