@@ -599,4 +599,24 @@ public class EconomyTests : IDisposable
 		Assert.Equal("Your energy is already full!", Open<LondonRibbonYesDialog>().content.text);
 	}
 	#endregion
+
+	#region Rate us
+	[Fact]
+	public void ThePlayerPastTheRateUsLevelIsAskedOnceAndLaterComesBackDaysAfter()
+	{
+		BootToArrival(player => {
+			foreach (string level in new[] { "1-1", "1-2", "1-3" }) player.playedLevels[level] = GameServerStub.State.PlayedLevel(level, 100, 1);
+		});
+
+		LondonRateUsDialog dialog = Open<LondonRateUsDialog>();
+		Assert.Equal("Rate your experience!", dialog.title.text);
+		Tap(dialog.laterButton);
+
+		Assert.Null(Open<LondonRateUsDialog>());
+		Assert.False(ApiHandleService<PlayerService>.Instance.RateUsDailogShown);
+		int days = Mathf.FloorToInt(Player.stat.total_login_days) + GameConfig.Instance.RateUsDialogShowDaysInterval;
+		Assert.Equal(days.ToString(), Singleton<LocalDataService>.Instance.GetStringFromFile("RateUsDialogShowDay", "RateUsDialog"));
+		Assert.False(ApiHandleService<PlayerService>.Instance.ShouldShowRateUsDialog());
+	}
+	#endregion
 }
