@@ -395,6 +395,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal(3.0, (double)p.achievementData["user_level"]);
 
 		AchievementEntry risingStar = OpenAchievement("Rising Star");
+		Assert.False(Open<AchievementsDialog>().GetComponentInChildren<GoogleAchievementsFooter>(true).gameObject.activeSelf);
 		Assert.True(risingStar.claimButton.interactable);
 		Tap(risingStar.claimButton);
 
