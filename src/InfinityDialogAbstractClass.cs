@@ -156,6 +156,11 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
             }
             if (skip != null && field.DeclaringType.IsInstanceOfType(skip))
             {
+                // A flag that the content switches on (disableYCNButtonsContainer...) holds for the frame too.
+                if (field.FieldType == typeof(bool) && (bool)field.GetValue(source))
+                {
+                    field.SetValue(target, true);
+                }
                 continue;
             }
             object value = field.GetValue(source);
