@@ -19,7 +19,8 @@ namespace GameHost
 		{
 			{ "PreGameLoader", new[] {
 				"AssetDownloadSceneManager: AssetDownloadSceneManager",
-				"FontManager: FontManager" } },
+				"FontManager: FontManager",
+				"SpriteColorManager: SpriteColorManager" } },
 			{ "GameLoader", new[] {
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
@@ -111,6 +112,7 @@ namespace GameHost
 			{ "GemsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogGems" } ]""" },
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
+			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },

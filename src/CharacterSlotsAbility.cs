@@ -31,6 +31,28 @@ public class CharacterSlotsAbility : MonoBehaviour
         this.character = character;
     }
 
+    /// <summary>
+    /// A slot that the backend changes while the tiles show (an ability that comes with new
+    /// equipment) is shown at once.
+    /// </summary>
+    void OnEnable()
+    {
+        CSharpSingleton<PlayerEventService>.Instance.OnAbilityChanged += OnAbilityChanged;
+    }
+
+    void OnDisable()
+    {
+        CSharpSingleton<PlayerEventService>.Instance.OnAbilityChanged -= OnAbilityChanged;
+    }
+
+    void OnAbilityChanged(PlayerCharacterRO changed, CharacterSlotAbilityRO oldSlot, CharacterSlotAbilityRO newSlot)
+    {
+        if (character != null && changed != null && changed.IUID == character.IUID)
+        {
+            UpdateSlots();
+        }
+    }
+
     public void UpdateSlots()
     {
         Util.EraseList(slotContainer.transform);
