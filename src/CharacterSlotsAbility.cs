@@ -32,17 +32,27 @@ public class CharacterSlotsAbility : MonoBehaviour
     }
 
     /// <summary>
-    /// A slot that the backend changes while the tiles show (an ability that comes with new
+    /// A slot that the backend changes while the tiles show (an ability that comes or goes with
     /// equipment) is shown at once.
     /// </summary>
     void OnEnable()
     {
         CSharpSingleton<PlayerEventService>.Instance.OnAbilityChanged += OnAbilityChanged;
+        CSharpSingleton<PlayerEventService>.Instance.OnSlotStateChanged += OnSlotStateChanged;
     }
 
     void OnDisable()
     {
         CSharpSingleton<PlayerEventService>.Instance.OnAbilityChanged -= OnAbilityChanged;
+        CSharpSingleton<PlayerEventService>.Instance.OnSlotStateChanged -= OnSlotStateChanged;
+    }
+
+    void OnSlotStateChanged(CharacterSlotRO oldSlot, CharacterSlotRO newSlot)
+    {
+        if (character != null && character.abilitySlots != null && character.abilitySlots.Contains(newSlot as CharacterSlotAbilityRO))
+        {
+            UpdateSlots();
+        }
     }
 
     void OnAbilityChanged(PlayerCharacterRO changed, CharacterSlotAbilityRO oldSlot, CharacterSlotAbilityRO newSlot)

@@ -291,7 +291,9 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
         }
         Showing();
         ShowAnimation();
-        // Without a playing animation its events never come, so its end state is applied now.
+        // Without a playing animation its events never come, so its end state is applied now; Shown
+        // follows a frame later, as at the end of an opening animation, when the parts that the
+        // dialog built have started.
         if (!IsAnimated())
         {
             transform.localScale = Vector3.one;
@@ -299,8 +301,14 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
             {
                 OnShowingAction();
             }
-            Shown();
+            StartCoroutine(ShownNextFrame());
         }
+    }
+
+    System.Collections.IEnumerator ShownNextFrame()
+    {
+        yield return null;
+        Shown();
     }
 
     public void Hide(ClosedDialogAction action, string anim = "")
