@@ -56,7 +56,8 @@ namespace GameHost
 				"selectLevelButton: Button LevelEvent",
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
-				"WorldMapSoundController: WorldMapSoundController" } },
+				"WorldMapSoundController: WorldMapSoundController",
+				"BalanceService: BalanceService" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController",
