@@ -71,7 +71,10 @@ namespace GameServerStub
 		public readonly Dictionary<string, Clan> Clans = new Dictionary<string, Clan>();
 		public readonly HashSet<string> Lobbies = new HashSet<string>(), Orders = new HashSet<string>();
 		readonly Random random = new Random();
-		int nextUuid = 1000, nextIuid = 1, nextId = 1;
+		int nextUuid = 1000, nextId = 1;
+		// Item ids are unique in the process, as a real backend's are: a client that meets a second
+		// server (tests) never takes a new item for one it has seen.
+		static int nextIuid;
 
 		public State(ServerSettings settings)
 		{
@@ -178,7 +181,7 @@ namespace GameServerStub
 
 		public Item AddItem(Player p, string cms, bool isCharacter, int amount = 1)
 		{
-			Item item = new Item { iuid = (isCharacter ? "c" : "e") + (nextIuid++), isCharacter = isCharacter, cms = cms, amount = amount, created = Now };
+			Item item = new Item { iuid = (isCharacter ? "c" : "e") + System.Threading.Interlocked.Increment(ref nextIuid), isCharacter = isCharacter, cms = cms, amount = amount, created = Now };
 			if (isCharacter)
 			{
 				foreach (JsonNode s in List("equipment_slot")) item.equipSlots[Int(s, "id")] = null;
