@@ -160,6 +160,20 @@ public class InventoryTests : IDisposable
 		Assert.Equal(PlayerItemRO.LockType.Locked, Item<PlayerCharacterRO>(knight.iuid).lockState);
 		Assert.Equal("Locked", dialog.lockItemController.lockText.text);
 	}
+	[Fact]
+	public void CoopTeamSelectionShowsTheCurrentTeam()
+	{
+		BootToWorldMap();
+		ApiHandleService<LevelService>.Instance.playLevelId = "1-1";
+		LondonSelectTeamDialog dialog = LondonSelectTeamDialog.Init(Utilities.GetDS());
+		dialog.SetDialogMode(LondonSelectTeamDialog.DialogMode.Host);
+		dialog.Show();
+		EngineHost.Run(1f);
+
+		string[] team = onServer.teams[0]["characters"].AsArray().OrderBy(m => (int)m["position"]).Select(m => m["iuid"].ToString()).ToArray();
+		Assert.Equal(team, dialog.teams.CharacterButtons.Select(b => b.Item.item.IUID).ToArray());
+		Assert.Equal(ApiHandleService<LevelService>.Instance.GetPlayingLevel().LevelName, dialog.levelName.text);
+	}
 	#endregion
 
 	#region Equipment, sell, capacity
