@@ -161,6 +161,26 @@ public class InventoryTests : IDisposable
 		Assert.Equal("Locked", dialog.lockItemController.lockText.text);
 	}
 	[Fact]
+	public void SortingByLevelAndTurningTheDirection()
+	{
+		BootToWorldMap(p =>
+		{
+			int[] levels = { 3, 1, 2 };
+			int n = 0;
+			foreach (GameServerStub.Item c in p.items.Where(i => i.isCharacter)) c.level = levels[n++];
+		});
+		Tap(GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>().charactersButton);
+		LondonCharacterInventoryDialog dialog = Shown<LondonCharacterInventoryDialog>();
+		Button sort = dialog.sorting.GetComponentsInChildren<Button>().First(b => b.name == "sortButton");
+		for (int i = 0; i < 10 && dialog.sorting.sortingTypeText.text != "sort_level"; i++) Tap(sort);
+		Func<int[]> levelsShown = () => dialog.InventoryCharacterGrid.SelectableItems.Select(s => s.item.Level).ToArray();
+
+		Assert.Equal(new[] { 3, 2, 1 }, levelsShown());
+		Tap(dialog.sorting.GetComponentsInChildren<Button>().First(b => b.name == "directionButton"));
+		Assert.Equal(new[] { 1, 2, 3 }, levelsShown());
+	}
+
+	[Fact]
 	public void CoopTeamSelectionShowsTheCurrentTeam()
 	{
 		BootToWorldMap();
@@ -208,6 +228,26 @@ public class InventoryTests : IDisposable
 		Assert.Equal(coins + 30, onServer.soft1);
 		Assert.Null(CSharpSingleton<InventoryService>.Instance.GetItem(sword.iuid));
 		Assert.Equal(coins + 30, Player.balance.SoftCurrency1);
+	}
+
+	[Fact]
+	public void ASaleTheServerRefusesKeepsTheSelection()
+	{
+		BootToWorldMap();
+		GameServerStub.Item sword = onServer.items.First(i => i.cms == "W1-11");
+		int coins = onServer.soft1;
+		LondonEquipmentInventoryDialog dialog = OpenEquipmentInventory();
+		Tap(dialog.sellController.GetComponentsInChildren<Button>().First(b => b.name == "sellButton"));
+		Tap(Card(dialog, sword.iuid));
+		sword.locked = true;
+		Tap(dialog.sellController.GetComponentsInChildren<Button>().First(b => b.name == "confirmSellButton"));
+		EngineHost.Run(1f);
+
+		Assert.Equal(1, sword.amount);
+		Assert.Equal(coins, onServer.soft1);
+		Assert.True(dialog.IsSelling);
+		Assert.Single(dialog.InventoryEquipmentGrid.SelectedItems);
+		Assert.NotNull(Item<PlayerEquipmentRO>(sword.iuid));
 	}
 
 	[Fact]
@@ -379,6 +419,23 @@ public class InventoryTests : IDisposable
 		Assert.Equal(coins - 50, onServer.soft1);
 		Assert.Equal(knight.level, Item<PlayerCharacterRO>(knight.iuid).Level);
 		Assert.NotNull(Shown<UpgradeCharacterSceneController>());
+	}
+
+	[Fact]
+	public void UpgradeWithoutEnoughCoinsSendsNothing()
+	{
+		BootToWorldMap(p => { server.State.AddItem(p, "F4-11", true); p.lessons.Add(UpgradeCharacterMainTutorial.TutorialKey); p.soft1 = 10; });
+		GameServerStub.Item knight = onServer.items.First(i => i.cms == "F1-11");
+		GameServerStub.Item material = onServer.items.First(i => i.cms == "F4-11");
+
+		Tap(OpenHero(knight.iuid).upgradeButton);
+		LondonUpgradeCharacterDialog upgrade = Shown<LondonUpgradeCharacterDialog>();
+		Tap(upgrade.scroller.content.GetComponentsInChildren<CharacterButton>().First(b => b.Item.item.IUID == material.iuid));
+		Tap(upgrade.upgradeButton);
+
+		Assert.Equal(1, material.amount);
+		Assert.Equal(1, knight.level);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>(), d => d.content != null && d.content.text.Contains("coins"));
 	}
 
 	[Fact]
