@@ -219,13 +219,13 @@ public abstract class BaseInventoryDialog : LondonBaseDarkDialog
     }
 
     /// <summary>
-    /// Assumes sellController is set; InitBaseComponents treats it as optional.
+    /// The sell controller is optional, as in InitBaseComponents.
     /// </summary>
     public void RefreshDialog()
     {
         InventoryItemGrid.RenderItemList();
         this.ChangeDialogState(DialogState.Idle);
-        this.sellController.EndSellMode();
+        if (this.sellController != null) this.sellController.EndSellMode();
     }
 
     public abstract void ChangeDialogState(DialogState dialogState);

@@ -356,6 +356,24 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void TheEquipChoiceComesBackFromAnItemsInfo()
+	{
+		BootToWorldMap();
+		GameServerStub.Item sword = onServer.items.First(i => i.cms == "W1-11");
+		LondonCharacterDialog hero = OpenHero(onServer.items.First(i => i.cms == "F2-11").iuid);
+		Tap(hero.equipmentContainer.equipmentSlots[0].button);
+		LondonSelectEquipmentsDialog select = Shown<LondonSelectEquipmentsDialog>();
+		Tap(Card(select, sword.iuid));
+		Tap(select.infoBlockController.GetComponent<SelectEquipmentDialog.EquipmentInfoBlockView>().infoButton);
+		Assert.Equal("Iron Sword", Shown<LondonEquipmentDialog>().infoController.nameText.text);
+		Shown<LondonEquipmentDialog>().Back();
+		EngineHost.Run(1f);
+
+		Assert.Same(select, Shown<LondonSelectEquipmentsDialog>());
+		Assert.NotNull(Card(select, sword.iuid));
+	}
+
+	[Fact]
 	public void UnequipWithoutEnoughCoinsSendsNothing()
 	{
 		BootToWorldMap(p =>
