@@ -19,7 +19,8 @@ namespace GameHost
 		{
 			{ "PreGameLoader", new[] {
 				"AssetDownloadSceneManager: AssetDownloadSceneManager",
-				"FontManager: FontManager" } },
+				"FontManager: FontManager",
+				"SpriteColorManager: SpriteColorManager" } },
 			{ "GameLoader", new[] {
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
@@ -55,7 +56,8 @@ namespace GameHost
 				"selectLevelButton: Button LevelEvent",
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
-				"WorldMapSoundController: WorldMapSoundController" } },
+				"WorldMapSoundController: WorldMapSoundController",
+				"BalanceService: BalanceService" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController",
@@ -117,6 +119,7 @@ namespace GameHost
 				  { "element": "Water", "sprite": "element_water", "elementEffect": "@GachaElementEffect" },
 				  { "element": "Wood", "sprite": "element_wood", "elementEffect": "@GachaElementEffect" } ]
 				""" },
+			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },
