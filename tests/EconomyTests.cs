@@ -458,6 +458,46 @@ public class EconomyTests : IDisposable
 
 		Assert.Equal("event_1_hard", ApiHandleService<LevelService>.Instance.playLevelId);
 	}
+
+	[Fact]
+	public void AnUpcomingEventCanBeRemindedOfAndTheReminderIsKept()
+	{
+		// Tomorrow's event: the CMS of a server started for this test.
+		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
+		string tomorrow = DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd");
+		cms["special_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"level_id\": \"event_1\", \"difficulty\": \"easy\", \"start_date\": \"" + tomorrow + "\", \"start_time\": \"00:00\", \"duration\": 86400, \"all_day\": true, \"everyday\": 0}"));
+		cms["special_events_name"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"en_us\": \"Night Raid\"}"));
+		string file = Path.Combine(Path.GetTempPath(), "london-economy-cms.json");
+		File.WriteAllText(file, cms.ToJsonString());
+		ServerSettings settings = server.Settings;
+		server.Dispose();
+		settings.cmsFile = file;
+		using (GameServer tomorrowServer = GameServer.Start(settings))
+		{
+			int uuid = Boot.PlayerWithTutorialDone(tomorrowServer);
+			Boot.Start(DataPath, tomorrowServer, uuid);
+			DeleteLocalFiles();
+			for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+			for (int popUp = 0; popUp < 3; popUp++)
+			{
+				CloseDialogs();
+				EngineHost.Run(2f);
+			}
+
+			UI.ShowSpecialEvents();
+			EngineHost.Run(1f);
+			EventItemSchedule night = Assert.Single(Open<LondonSpecialEventsDialog>().list.GetComponentsInChildren<EventItemSchedule>());
+			Assert.Equal("Night Raid", night.eventTitle.text);
+			Assert.False(night.notifyButton.isOn);
+			Tap(night.notifyButton);
+
+			int id = Singleton<SpecialEventService>.Instance.GetUniqueID(night.specialEvent);
+			Assert.True(night.specialEvent.IsNotifyOn);
+			Assert.True(Singleton<LocalDataService>.Instance.GetBoolFromFile(id.ToString(), "Notifications"));
+			CloseDialogs();
+			Assert.True(Singleton<LocalDataService>.Instance.GetBoolFromFile(id.ToString(), "Notifications"));
+		}
+	}
 	#endregion
 
 	#region Offers
