@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Runtime instance of an ability on a caster; age counts the turns it has lived.
 /// </summary>

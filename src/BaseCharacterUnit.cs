@@ -8,7 +8,6 @@
  * expired and rebuilds the snapshot that GetExistingAbilities returns. TakeDamage, HealthRegen and
  * InstantDead change HP and raise the HP-changed and death events.
  */
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Per-unit buff store; feedbackBuffs only drives display and is cleared together with buffs.

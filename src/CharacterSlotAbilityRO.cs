@@ -3,9 +3,6 @@
  * ability_slot list, found by position in the constructor or by id in SetSlotInfo. The ability and
  * its source item are resolved on demand from CMS data and the inventory.
  */
-using UnityEngine;
-using System.Linq;
-
 public class CharacterSlotAbilityRO : CharacterSlotRO
 {
     // ----- properties from CMS -------

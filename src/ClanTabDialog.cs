@@ -1,6 +1,3 @@
-using UnityEngine;
-using UnityEngine.Events;
-
 public class ClanTabDialog : TabBaseDialogClass 
 {
 	public delegate void JoinedClanHandler();

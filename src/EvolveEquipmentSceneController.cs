@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Evolve scene of an equipment piece, shown over everything after the backend evolved it.
 /// </summary>

@@ -1,9 +1,6 @@
-using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using System;
-using System.Linq;
 
 /// <summary>
 /// Wraps the social-network login flow and the backend calls that tie the social ID to the player

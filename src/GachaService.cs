@@ -1,7 +1,4 @@
 using System;
-using UnityEngine;
-using System.Collections;
-using LitJson;
 using System.Collections.Generic;
 using System.Linq;
 using CielaSpike;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
-using LitJson;
 public class GameContentService : BaseGameContentService
 {
     /// <summary>

@@ -2,8 +2,6 @@
  * Heals a player character by its magical attack scaled by the ability's multiplier, only when the base
  * activation succeeds.
  */
-using UnityEngine;
-
 public class HealAbility : BaseActiveAbility
 {
 	public HealAbility(ActiveAbilityVO abilityVO) : base(abilityVO)

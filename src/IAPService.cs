@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using LitJson;
-using System.Linq;
 
 /// <summary>
 /// Sells store products through Soomla and forwards each confirmed purchase to the game server. The

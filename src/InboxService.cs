@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using LanmeTra;
-using LitJson;
 
 /// <summary>
 /// Loads inbox messages, counts unread ones, and forwards claim results.

@@ -1,7 +1,6 @@
 using LitJson;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@
  * shown as a notice, and a claimed code takes the player back to the settings.
  */
 using System;
-using UnityEngine;
 using UnityEngine.UI;
 
 public class LondonAISPromoCodeDialog : LondonRibbonDialog

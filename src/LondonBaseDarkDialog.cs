@@ -3,10 +3,6 @@
  * "LondonSimpleDarkDialog" layout, with or without a dialog set. It also owns a loader spinner
  * that ShowSpinner creates on first use and shows, and HideSpinner destroys.
  */
-using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 public class LondonBaseDarkDialog : InfinityBaseDialogClass {
 
 	/// <summary>

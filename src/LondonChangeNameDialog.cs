@@ -3,7 +3,6 @@
  * (first start) cannot leave without choosing one; otherwise the dialog goes back on success.
  */
 using System;
-using UnityEngine;
 using UnityEngine.UI;
 
 public class LondonChangeNameDialog : LondonRibbonDialog

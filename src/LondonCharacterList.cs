@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using UnityEngine;
-using UnityEngine.UI;
-using DG.Tweening;
-
 
 public class LondonCharacterList : InventoryGrid
 {

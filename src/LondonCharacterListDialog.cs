@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 public class LondonCharacterListDialog : InfinityGridList, ITutorialUIComponent {
 

@@ -4,10 +4,7 @@
  * LobbyCharacterInfoVO and fires itemsClickEvent instead of opening the detail dialog. The
  * exclusion list is cleared on closing, so it has to be set again for each opening.
  */
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
 public class LondonCharacterListForCoopPlayDialog : LondonCharacterListDialog
 {

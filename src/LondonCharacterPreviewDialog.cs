@@ -4,9 +4,6 @@
  * replaces the base steps, so no lessons, button wiring, slot refresh or data-loaded event run,
  * and this Init does not set a hero, so the caller must call SetCharacter before showing.
  */
-using UnityEngine;
-using UnityEngine.UI;
-
 public class LondonCharacterPreviewDialog : LondonCharacterDialog
 {
 	public static LondonCharacterPreviewDialog Init(MainDialogsSet ds) {

@@ -2,10 +2,6 @@
  * Ribbon notice that the guild feature is unlocked, with the image above the text and a single OK
  * button that goes back.
  */
-using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Events;
-
 public class LondonClanUnlockedDialog : LondonRibbonDialog
 {
 

@@ -1,9 +1,7 @@
 /*
  * Ribbon confirmation for creating a guild, loading the "DarkCreateClanConfirmDialog" content.
  */
-using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 public class LondonCreateClanConfirmation : LondonRibbonDialog
 {

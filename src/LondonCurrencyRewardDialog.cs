@@ -4,10 +4,6 @@
  * since Closed reads LevelUp and MaxStamina from it. ClosedDialogEvent fires only at the end of
  * the whole chain: at once without a level up, otherwise when the level-up dialog closes.
  */
-using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Events;
-
 public class LondonCurrencyRewardDialog : LondonRibbonDialog
 {
     private LevelResultManager levelResultManager;

@@ -7,9 +7,7 @@
  * does not replay it.
  */
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 public class LondonDailyRewardDialog : InfinityGridList
 {

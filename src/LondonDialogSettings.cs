@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 public class LondonDialogSettings : InfinityFrameDialog {
 	[Header("Setting Label")]

@@ -1,7 +1,4 @@
-using System;
 using UnityEngine;
-using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public class LondonGachaRewardsDialog : LondonLevelRewardsDialog
 {

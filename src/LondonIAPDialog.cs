@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Linq;
 
 public class LondonIAPDialog : InfinityVerticalList

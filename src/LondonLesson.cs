@@ -4,7 +4,6 @@
  * dialog component.
  */
 using UnityEngine;
-using UnityEngine.UI;
 
 public class LondonLesson : BaseLesson
 {

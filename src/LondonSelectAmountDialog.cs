@@ -1,7 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-
-
 public class LondonSelectAmountDialog : LondonRibbonDialog
 {
 	public static string prefabName = "SelectAmountDialog";

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 public class LondonSlotService : Singleton<LondonSlotService> {
 	public static SlotService.SlotState GetCharacterSlotState(int slotNumber, int amountOfTeammates){

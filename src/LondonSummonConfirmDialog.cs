@@ -1,6 +1,4 @@
-using System;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// Confirm pop-up for a single or ten-pull summon. It checks storage space and the currency balance

@@ -3,7 +3,6 @@
  * dialog shows, and each row sells its pack through the store.
  */
 using System.Collections;
-using UnityEngine;
 using UnityEngine.UI;
 
 public class PromotionPackDialog : InfinityVerticalList

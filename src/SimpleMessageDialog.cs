@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// Static helpers that build and show the game's stock pop-ups; each Show method returns the dialog

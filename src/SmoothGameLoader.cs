@@ -17,8 +17,6 @@ using System.Linq;
 
 using CielaSpike;
 using LitJson;
-
-using UnityEngine.Networking;
 using Soomla.Store;
 
 public class SmoothGameLoader : MonoBehaviour

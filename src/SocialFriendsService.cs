@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LanmeTra;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lazy singleton holding server-side friend records and avatar loading by game uuid.

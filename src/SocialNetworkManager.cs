@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-using LanmeTra;
 using LitJson;
 
 /// <summary>

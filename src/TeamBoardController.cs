@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Manages which units sit in which slots of the sibling TeamBoard, and forwards per-slot unit

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Linq;
-using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Owns the living and dead squad units, total team HP bounds and collected chests for one battle.

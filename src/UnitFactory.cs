@@ -8,7 +8,6 @@
  * Each created unit is registered with scoring last, once it is fully set up.
  */
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 public class UnitFactory : MonoBehaviour

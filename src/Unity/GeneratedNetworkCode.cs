@@ -5,10 +5,6 @@
  * them, or every later field is misread. Integers go through packed uint32 encoding, so they are
  * cast to uint on write and back to int on read.
  */
-using System;
-using Random = UnityEngine.Random;
-
-using UnityEngine;
 using UnityEngine.Networking;
 
 

@@ -5,7 +5,6 @@
 // colliders whose bounds start or stop overlapping, one of them a trigger and one of them with a
 // Rigidbody (as Unity requires), gets OnTriggerEnter / OnTriggerExit on both objects. A collider
 // that is switched off or destroyed leaves its pairs without OnTriggerExit, as in Unity.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
