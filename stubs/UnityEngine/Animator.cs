@@ -17,7 +17,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -166,7 +165,7 @@ namespace UnityEngine
 			List<StateMachineBehaviour> list = new List<StateMachineBehaviour>();
 			foreach (string typeName in spec.behaviours)
 			{
-				Type t = StateMachineBehaviour.FindType(typeName);
+				Type t = ViewLoader.FindType(typeName, typeof(StateMachineBehaviour));
 				if (t == null) { Debug.LogError("Animator " + name + ": no StateMachineBehaviour '" + typeName + "'"); continue; }
 				StateMachineBehaviour b = (StateMachineBehaviour)ScriptableObject.CreateInstance(t);
 				Serialization.FillDefaults(b);
@@ -365,25 +364,6 @@ namespace UnityEngine
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
-		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-
-		internal static Type FindType(string name)
-		{
-			Type found;
-			if (s_Types.TryGetValue(name, out found)) return found;
-			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				if (asm.IsDynamic) continue;
-				Type[] types;
-				try { types = asm.GetTypes(); }
-				catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-				found = types.FirstOrDefault(t => typeof(StateMachineBehaviour).IsAssignableFrom(t) && !t.IsAbstract && (t.FullName == name || t.Name == name));
-				if (found != null) break;
-			}
-			s_Types[name] = found;
-			return found;
-		}
-
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
