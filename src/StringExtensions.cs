@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Text;
 using Ionic.Zlib;
 
 public static class StringExtensions
@@ -10,13 +8,7 @@ public static class StringExtensions
 	/// </summary>
 	public static string Decompressed(this string compressed)
 	{
-		byte[] bytes = Convert.FromBase64String(compressed);
-		using (MemoryStream input = new MemoryStream(bytes))
-		using (ZlibStream zlib = new ZlibStream(input, CompressionMode.Decompress))
-		using (StreamReader reader = new StreamReader(zlib, Encoding.UTF8))
-		{
-			return reader.ReadToEnd();
-		}
+		return ZlibStream.UncompressString(Convert.FromBase64String(compressed));
 	}
 
 	public static bool IsNullOrEmpty(this string text)

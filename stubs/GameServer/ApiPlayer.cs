@@ -1,5 +1,5 @@
 // Stand-in for the game's HTTP API: the player's own endpoints (account, stamina, teams, items,
-// levels, gacha, purchases, rewards, inbox, achievements).
+// levels).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
