@@ -62,6 +62,8 @@ namespace GameHost
 		public static void Start(string dataPath, GameServer server, int uuid = -1)
 		{
 			EngineHost.Init(dataPath, ResourcesDir, HostMap(server), Scenes.InBuild, Scenes.RootsOf);
+			// The lobby socket's port is the SocketIO object's own field: the game reads none for it.
+			Scenes.Values["SocketIO/SocketIOComponent.port"] = server.LobbyPort.ToString();
 			if (uuid > 0) ClientSetting.Instance.InitialUUID = uuid;
 			EngineHost.SceneRootsCreated -= Scenes.SetUp;
 			EngineHost.SceneRootsCreated += Scenes.SetUp;

@@ -74,7 +74,7 @@ namespace GameHost
 				"GachaUI: Canvas GachaUIController" } },
 		};
 
-		static readonly Dictionary<string, string> Values = new Dictionary<string, string>
+		internal static readonly Dictionary<string, string> Values = new Dictionary<string, string>
 		{
 			{ "FontManager/FontManager.fontObjects", """
 				[ { "language": "English", "font": "Fonts/en_us", "sizeMultiplier": 1 },

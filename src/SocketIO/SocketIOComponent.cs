@@ -1,14 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
 using LitJson;
 using UnityEngine;
 using WebSocketSharp;
+using WebSocket = System.Net.WebSockets.ClientWebSocket;
 
 namespace SocketIO {
 	/// <summary>
 	/// Socket.IO client on the scene object "SocketIO", over a WebSocket (Engine.IO 3 framing, see
-	/// SocketIO.cs). The server opens with "0{...,"pingInterval":ms}" and "40"; the client pings
+	/// SocketIO.cs). The socket is .NET's ClientWebSocket, read on a worker thread: WebSocketSharp's
+	/// client hands frames that arrive while it opens to Delegate.BeginInvoke, which .NET lacks, and
+	/// a socket.io server speaks first. Each text frame reaches the Decoder as WebSocketSharp's
+	/// MessageEventArgs. The server opens with "0{...,"pingInterval":ms}" and "40"; the client pings
 	/// with "2" and the server answers "3". Events are emitted as 42["name",data]. The connection
 	/// carries the player's uuid, name and session token in its query, which is how the lobby
 	/// server knows who emits. Received events are queued on the socket's thread and handed to the
@@ -90,13 +98,10 @@ namespace SocketIO {
 			connecting = true;
 			reconnectAt = 0;
 
-			WebSocket socket = new WebSocket(GetConnectionUrl());
-			socket.OnOpen += (sender, e) => ConsoleLog.Log("SocketIOComponent >> socket open");
-			socket.OnMessage += (sender, e) => OnMessage(socket, e);
-			socket.OnError += (sender, e) => ConsoleLog.LogWarning("SocketIOComponent >> error: " + e.Message);
-			socket.OnClose += (sender, e) => OnClose(socket);
+			WebSocket socket = new WebSocket();
 			ws = socket;
-			socket.ConnectAsync();
+			Uri uri = new Uri(GetConnectionUrl());
+			new Thread(() => Receive(socket, uri)) { IsBackground = true, Name = "SocketIO" }.Start();
 		}
 
 		public void Close() {
@@ -106,10 +111,61 @@ namespace SocketIO {
 				ws = null;
 				connected = false;
 				connecting = false;
-				if (socket.IsAlive) {
-					socket.Send(encoder.Encode(new Packet(EnginePacketType.MESSAGE, SocketPacketType.DISCONNECT, 0, "/", -1, null)));
+				if (socket.State == System.Net.WebSockets.WebSocketState.Open) {
+					Send(socket, encoder.Encode(new Packet(EnginePacketType.MESSAGE, SocketPacketType.DISCONNECT, 0, "/", -1, null)));
+					try {
+						socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).Wait(1000);
+					} catch (Exception) {
+					}
 				}
-				socket.Close();
+				socket.Dispose();
+			}
+		}
+
+		private void Receive(WebSocket socket, Uri uri) {
+			try {
+				socket.ConnectAsync(uri, CancellationToken.None).GetAwaiter().GetResult();
+				ConsoleLog.Log("SocketIOComponent >> socket open");
+				byte[] buffer = new byte[8192];
+				List<byte> frame = new List<byte>();
+				while (socket.State == System.Net.WebSockets.WebSocketState.Open) {
+					WebSocketReceiveResult result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).GetAwaiter().GetResult();
+					if (result.MessageType == WebSocketMessageType.Close) {
+						break;
+					}
+					frame.AddRange(new ArraySegment<byte>(buffer, 0, result.Count));
+					if (!result.EndOfMessage) {
+						continue;
+					}
+					if (result.MessageType == WebSocketMessageType.Text) {
+						OnMessage(socket, TextMessage(frame.ToArray()));
+					}
+					frame.Clear();
+				}
+			} catch (Exception e) {
+				if (socket == ws) {
+					ConsoleLog.LogWarning("SocketIOComponent >> error: " + e.Message);
+				}
+			}
+			OnClose(socket);
+		}
+
+		private static readonly ConstructorInfo messageConstructor = typeof(MessageEventArgs).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
+			new[] { typeof(MessageEventArgs).Assembly.GetType("WebSocketSharp.Opcode"), typeof(byte[]) }, null);
+
+		private static MessageEventArgs TextMessage(byte[] data) {
+			return (MessageEventArgs) messageConstructor.Invoke(new object[] { Enum.ToObject(messageConstructor.GetParameters()[0].ParameterType, 1), data });
+		}
+
+		private readonly object sendLock = new object();
+
+		private void Send(WebSocket socket, string frame) {
+			lock (sendLock) {
+				try {
+					socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(frame)), WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
+				} catch (Exception e) {
+					ConsoleLog.LogWarning("SocketIOComponent >> send failed: " + e.Message);
+				}
 			}
 		}
 
@@ -137,7 +193,7 @@ namespace SocketIO {
 		}
 
 		private void OnMessage(WebSocket socket, MessageEventArgs e) {
-			if (socket != ws || !e.IsText) {
+			if (socket != ws) {
 				return;
 			}
 			Packet packet;
@@ -158,10 +214,10 @@ namespace SocketIO {
 				}
 				break;
 			case EnginePacketType.PING:
-				socket.Send(encoder.Encode(new Packet(EnginePacketType.PONG)));
+				Send(socket, encoder.Encode(new Packet(EnginePacketType.PONG)));
 				break;
 			case EnginePacketType.CLOSE:
-				socket.Close();
+				socket.Abort();
 				break;
 			case EnginePacketType.MESSAGE:
 				OnSocketPacket(socket, packet);
@@ -181,11 +237,11 @@ namespace SocketIO {
 					outgoing.Clear();
 				}
 				foreach (string frame in frames) {
-					socket.Send(frame);
+					Send(socket, frame);
 				}
 				break;
 			case SocketPacketType.DISCONNECT:
-				socket.Close();
+				socket.Abort();
 				break;
 			case SocketPacketType.EVENT:
 				if (packet.json == null) {
@@ -252,7 +308,7 @@ namespace SocketIO {
 				}
 				socket = ws;
 			}
-			socket.Send(frame);
+			Send(socket, frame);
 		}
 
 		private void EmitEvent(SocketIOEvent ev) {
