@@ -34,7 +34,7 @@ namespace GameHost
 				"AchievementsButton: Image Button",
 				"FriendsButton: Image Button",
 				"EquipmentButton: Image Button",
-				"InboxButton: Image Button",
+				"InboxButton: Image Button MessageUIManager",
 				"LeaderboardButton: Image Button",
 				"SpecialEventsButton: Image Button",
 				"PlayModeButton: Image Button",
@@ -55,7 +55,8 @@ namespace GameHost
 				"selectLevelButton: Button LevelEvent",
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
-				"WorldMapSoundController: WorldMapSoundController" } },
+				"WorldMapSoundController: WorldMapSoundController",
+				"ClanButton: Image Button ClanUIManager" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController",
@@ -101,7 +102,7 @@ namespace GameHost
 			{ "AchievementsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OpenAchievement" } ]""" },
 			{ "FriendsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OpenFriends" } ]""" },
 			{ "EquipmentButton/Button.onClick", """[ { "target": "#UIManager", "method": "OpenEquipmentInventory" } ]""" },
-			{ "InboxButton/Button.onClick", """[ { "target": "#UIManager", "method": "OpenMessageDialog" } ]""" },
+			{ "InboxButton/Button.onClick", """[ { "target": "#InboxButton", "method": "OpenMessageTabDialog" } ]""" },
 			{ "LeaderboardButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowLeaderBoard" } ]""" },
 			{ "SpecialEventsButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowSpecialEvents" } ]""" },
 			{ "PlayModeButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowSelectLevelModeDialog" } ]""" },
@@ -114,6 +115,7 @@ namespace GameHost
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },
+			{ "ClanButton/Button.onClick", """[ { "target": "#ClanButton", "method": "OpenClanWindow" } ]""" },
 		};
 
 		static Dictionary<string, Type> s_Types;
