@@ -96,6 +96,15 @@ public class ChatDefaultEntryUI : ChatEntryUI {
 	}
 
 
+	/// <summary>
+	/// A clan chat message takes the same setup as a lobby message.
+	/// </summary>
+	public override void SetupChatEntry (ChatMessageVO chatMessage)
+	{
+		SetupChatEntry (new ChatMessageObject { t = chatMessage.sent_timestamp, m = chatMessage.message, u = chatMessage.sender.ToString (), n = chatMessage.sender_name, ty = chatMessage.type });
+	}
+
+
 	void JoinLobby()
 	{
 		if (JoinLobbyEvent != null)

@@ -66,8 +66,8 @@ public class ChatManager
 
 
     /// <summary>
-    /// Creates a GameObject holding a TaskExecutor. Socket callbacks schedule events through it
-    /// rather than raising them on the calling thread.
+    /// Creates a GameObject holding a TaskExecutor, kept across scenes. Socket callbacks schedule
+    /// events through it rather than raising them on the calling thread.
     /// </summary>
     public ChatManager()
     {
@@ -75,6 +75,7 @@ public class ChatManager
         {
             GameObject holder = new GameObject();
             holder.name = "ChatManagerTaskExecutor";
+            GameObject.DontDestroyOnLoad(holder);
             taskExecutor = holder.AddComponent<TaskExecutor>();
         }
     }

@@ -193,6 +193,28 @@ namespace GameServerStub
 			clan.location = c.S("clan_location") ?? "";
 		}
 
+		// A clan message said by the server for a player: the message a request carries (CHAT_MESSAGE_FORMAT
+		// filled in) or one of the given type with the clan id as its parameter.
+		void Post(string room, Player p, string type, string text, long sentAt)
+		{
+			JsonObject m = new JsonObject { ["type"] = type, ["message"] = text ?? "", ["sender"] = p.uuid, ["sender_name"] = p.username, ["parameters"] = new JsonArray(), ["save"] = "1" };
+			server.Chat.Post(room, m, sentAt);
+		}
+
+		void PostCarried(Call c, Clan clan)
+		{
+			JsonObject m;
+			try { m = JsonNode.Parse(c.S("message") ?? "") as JsonObject; }
+			catch (System.Text.Json.JsonException) { m = null; }
+			if (m != null) server.Chat.Post(clan.id, m, State.Now);
+		}
+
+		void Answer(Clan clan, Player p, string type)
+		{
+			JsonObject m = new JsonObject { ["type"] = type, ["message"] = clan.name, ["sender"] = p.uuid, ["sender_name"] = p.username, ["parameters"] = new JsonArray(clan.id), ["save"] = "0" };
+			server.Chat.Post(state.ConfigString("CHAT_DEFAULT_ROOM", "defaultRoom"), m, State.Now);
+		}
+
 		void Join(Clan clan, Player p)
 		{
 			if (p.clan_id != null) throw new ApiError(448, "Already in a clan");
@@ -229,6 +251,7 @@ namespace GameServerStub
 				if (clan.type != 2) throw new ApiError(422, "Clan is not open");
 				if (int.TryParse(clan.trophies_requirement, out required) && c.P.trophies < required) throw new ApiError(422, "Not enough trophies");
 				Join(clan, c.P);
+				Post(clan.id, c.P, "JOIN_IMMEDIATE", c.S("message"), State.Now);
 				return new JsonObject { ["clan_id"] = clan.id };
 			};
 			authed["APIJoinClanRequest"] = c => {
@@ -236,8 +259,10 @@ namespace GameServerStub
 				if (clan.type == 0) throw new ApiError(422, "Clan is closed");
 				if (c.P.clan_id != null) throw new ApiError(448, "Already in a clan");
 				if (clan.requests.Any(r => r.Key == c.P.uuid)) throw new ApiError(422, "Request already sent");
-				clan.requests.Add(new KeyValuePair<int, long>(c.P.uuid, State.Now));
-				return new JsonObject { ["clan_id"] = clan.id, ["timestamp"] = State.Now };
+				long now = State.Now;
+				clan.requests.Add(new KeyValuePair<int, long>(c.P.uuid, now));
+				Post(clan.id, c.P, "JOIN", c.S("message"), now);
+				return new JsonObject { ["clan_id"] = clan.id, ["timestamp"] = now };
 			};
 			authed["APIEditClanInformation"] = c => {
 				Clan clan = GetClan(c);
@@ -253,6 +278,7 @@ namespace GameServerStub
 				if (role < 1 || role > 4 || target <= mine && mine != 1 || role < mine) throw new ApiError(422, "Not allowed in this clan");
 				if (role == 1) clan.members[c.P.uuid] = 2;
 				clan.members[p.uuid] = role;
+				PostCarried(c, clan);
 				return new JsonObject { ["clan_members"] = Members(clan) };
 			};
 			authed["APILeaveClan"] = c => {
@@ -261,6 +287,7 @@ namespace GameServerStub
 				int role;
 				if (p == null || !clan.members.TryGetValue(p.uuid, out role)) throw new ApiError(404, "Member not found");
 				if (p != c.P && Role(c, clan, 3) >= role) throw new ApiError(422, "Not allowed in this clan");
+				PostCarried(c, clan);
 				clan.members.Remove(p.uuid);
 				p.clan_id = null;
 				if (clan.members.Count == 0) state.Clans.Remove(clan.id);
@@ -275,6 +302,8 @@ namespace GameServerStub
 				clan.requests.RemoveAll(r => r.Key == p.uuid);
 				server.Chat.RemoveSaved(clan.id, c.S("timestamp"));
 				Join(clan, p);
+				Post(clan.id, p, "JOIN_ACCEPTED", "", State.Now);
+				Answer(clan, p, "JOIN_ACCEPTED");
 				return new JsonObject { ["clan_members"] = Members(clan) };
 			};
 			authed["APIRejectClanRequest"] = c => {
@@ -283,6 +312,7 @@ namespace GameServerStub
 				Player p = state.ByUuid(c.Need("uuid"));
 				if (p == null || clan.requests.RemoveAll(r => r.Key == p.uuid) == 0) throw new ApiError(441, "No such join request");
 				server.Chat.RemoveSaved(clan.id, c.S("timestamp"));
+				Answer(clan, p, "REJECT");
 				return new JsonObject { ["clan_id"] = clan.id };
 			};
 		}

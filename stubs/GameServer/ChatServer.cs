@@ -1,7 +1,7 @@
 // Stand-in for the game's chat server (what SocketManager speaks): a TCP socket carrying one JSON
 // object a line. join/leave/say/keepalive from the client; every say goes to each member of the
 // room as {"context":"user","room","sentAt","message"}; a room's saved messages are replayed to a
-// main-lobby join.
+// main-lobby join. The API posts the clan messages that its requests cause (Post).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,23 +108,35 @@ namespace GameServerStub
 				}
 				catch (System.Text.Json.JsonException) { return; }
 				if (message == null) return;
-				message["Id"] = (nextId++).ToString();
-				string type = State.Str(message, "type");
-				if (type == "JOIN_MESSAGE_REMOVED" || type == "REMOVE_JOIN_COOP")
-				{
-					JsonArray p = message["parameters"] as JsonArray;
-					if (p != null && p.Count > 0 && saved.ContainsKey(room)) saved[room].RemoveAll(s => State.Str(s, "sentAt") == p[0]?.ToString());
-				}
-				JsonObject envelope = new JsonObject { ["context"] = "user", ["room"] = room, ["sentAt"] = State.Now, ["message"] = message };
-				if (State.Str(message, "save") == "1")
-				{
-					if (!saved.ContainsKey(room)) saved[room] = new List<JsonObject>();
-					saved[room].Add(envelope);
-					if (saved[room].Count > 50) saved[room].RemoveAt(0);
-				}
-				foreach (Client c in clients.Where(c => c.rooms.Contains(room)).ToArray()) Send(c, envelope);
+				Say(room, message, State.Now);
 				break;
 			}
+		}
+
+		// A message said in a room by the server on a player's behalf (a ChatMessageVO as JSON),
+		// sent at the given time.
+		public void Post(string room, JsonObject message, long sentAt)
+		{
+			lock (clients) Say(room, message, sentAt);
+		}
+
+		void Say(string room, JsonObject message, long sentAt)
+		{
+			message["Id"] = (nextId++).ToString();
+			string type = State.Str(message, "type");
+			if (type == "JOIN_MESSAGE_REMOVED" || type == "REMOVE_JOIN_COOP")
+			{
+				JsonArray p = message["parameters"] as JsonArray;
+				if (p != null && p.Count > 0 && saved.ContainsKey(room)) saved[room].RemoveAll(s => State.Str(s, "sentAt") == p[0]?.ToString());
+			}
+			JsonObject envelope = new JsonObject { ["context"] = "user", ["room"] = room, ["sentAt"] = sentAt, ["message"] = message };
+			if (State.Str(message, "save") == "1")
+			{
+				if (!saved.ContainsKey(room)) saved[room] = new List<JsonObject>();
+				saved[room].Add(envelope);
+				if (saved[room].Count > 50) saved[room].RemoveAt(0);
+			}
+			foreach (Client c in clients.Where(c => c.rooms.Contains(room)).ToArray()) Send(c, envelope);
 		}
 
 		static void Send(Client client, JsonObject message)

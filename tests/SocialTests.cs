@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+[Collection("Engine")]
+public class SocialTests : IDisposable
+{
+	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-social-tests");
+
+	readonly GameServer server;
+	readonly ITestOutputHelper output;
+
+	public SocialTests(ITestOutputHelper output)
+	{
+		this.output = output;
+		EngineHost.Reset();
+		ServerSettings settings = Boot.ServerSettings();
+		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		server = GameServer.Start(settings);
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		server.Dispose();
+	}
+
+	int BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		if (setUp != null) setUp(server.State.Players[uuid]);
+		Boot.Start(DataPath, server, uuid);
+		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		EngineHost.Run(2f);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		return uuid;
+	}
+
+	// The last active object whose path, as the host's screen prints it, ends with the given names
+	// (e.g. "tabButtonsContainer/TabButton(Clone)[1]").
+	static GameObject Find(string pathEnd)
+	{
+		GameObject found = null;
+		Walk(EngineHost.Roots.Select(go => go.transform).ToList(), "", pathEnd, ref found);
+		return found;
+	}
+
+	static void Walk(System.Collections.Generic.List<Transform> level, string parentPath, string pathEnd, ref GameObject found)
+	{
+		foreach (Transform t in level)
+		{
+			if (!t.gameObject.activeInHierarchy) continue;
+			System.Collections.Generic.List<Transform> same = level.Where(x => x.name == t.name).ToList();
+			string path = parentPath + t.name + (same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "");
+			if (path == pathEnd || path.EndsWith("/" + pathEnd, StringComparison.Ordinal)) found = t.gameObject;
+			Walk(Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList(), path + "/", pathEnd, ref found);
+		}
+	}
+
+	static void Tap(string pathEnd)
+	{
+		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd);
+		EngineHost.Run(1f);
+	}
+
+	static void Type(string pathEnd, string text)
+	{
+		Assert.True(EngineHost.Type(Find(pathEnd), text), "no input field at " + pathEnd);
+		EngineHost.Run(1f);
+	}
+
+	// Frames until the condition holds, letting real time pass for the sockets; at most 10 s.
+	static void RunUntil(Func<bool> done)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 10)
+		{
+			EngineHost.Run(0.1f);
+			System.Threading.Thread.Sleep(10);
+		}
+	}
+
+	void Dump(string pathEnd)
+	{
+		GameObject go = Find(pathEnd);
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			Transform c = go.transform.GetChild(i);
+			output.WriteLine("  " + c.name + " " + c.gameObject.activeSelf + " " + string.Join(",", c.GetComponents<Component>().Select(x => x.GetType().Name)));
+		}
+	}
+
+	// A second player on the chat socket, as CHAT.md describes it.
+	sealed class ChatClient : IDisposable
+	{
+		readonly System.Net.Sockets.TcpClient tcp;
+		readonly StreamWriter writer;
+		public readonly System.Collections.Concurrent.ConcurrentQueue<System.Text.Json.Nodes.JsonNode> Received = new System.Collections.Concurrent.ConcurrentQueue<System.Text.Json.Nodes.JsonNode>();
+
+		public ChatClient(int port)
+		{
+			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", port);
+			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
+			StreamReader reader = new StreamReader(tcp.GetStream());
+			new System.Threading.Thread(() => {
+				try { string line; while ((line = reader.ReadLine()) != null) Received.Enqueue(System.Text.Json.Nodes.JsonNode.Parse(line)); }
+				catch (IOException) { }
+				catch (ObjectDisposedException) { }
+			}) { IsBackground = true }.Start();
+		}
+
+		public void Send(object command) { writer.WriteLine(System.Text.Json.JsonSerializer.Serialize(command)); }
+
+		public bool Got(Func<System.Text.Json.Nodes.JsonNode, bool> match) { return Received.Any(match); }
+
+		public void Dispose() { tcp.Close(); }
+	}
+
+	// Another player's request to the stand-in API, as the game sends it (form fields, the session token).
+	System.Text.Json.Nodes.JsonNode Api(GameServerStub.Player player, string endpoint, params string[] fields)
+	{
+		using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+		{
+			System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://127.0.0.1:" + server.HttpPort + "/api/" + endpoint);
+			request.Headers.Add("token", player.access_token);
+			request.Content = new System.Net.Http.FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]));
+			string answer = http.Send(request).Content.ReadAsStringAsync().Result;
+			return System.Text.Json.Nodes.JsonNode.Parse(answer);
+		}
+	}
+
+	GameServerStub.Player Anna { get { return server.State.Players.Values.First(p => p.username == "Anna Friend"); } }
+	GameServerStub.Player Ben { get { return server.State.Players.Values.First(p => p.username == "Ben Friend"); } }
+
+	// A clan on the server: type 0 closed, 1 invite only, 2 open; members with their roles.
+	Clan AddClan(string name, int type, params KeyValuePair<GameServerStub.Player, int>[] members)
+	{
+		Clan clan = new Clan { id = server.State.NextId("clan"), name = name, description = "", logo = "3", type = type, trophies_requirement = "0", location = "" };
+		server.State.Clans[clan.id] = clan;
+		foreach (KeyValuePair<GameServerStub.Player, int> m in members)
+		{
+			clan.members[m.Key.uuid] = m.Value;
+			m.Key.clan_id = clan.id;
+		}
+		return clan;
+	}
+
+	static KeyValuePair<GameServerStub.Player, int> Member(GameServerStub.Player p, int role) { return new KeyValuePair<GameServerStub.Player, int>(p, role); }
+
+	static string TextAt(string pathEnd) { return Find(pathEnd).GetComponent<UnityEngine.UI.Text>().text; }
+
+	#region Leaderboards
+	[Fact]
+	public void LeaderboardRanksPlayersByTrophiesAndClansByTheirMembersTrophies()
+	{
+		BootToWorldMap(p => {
+			p.trophies = 500;
+			AddClan("Knights", 2, Member(Anna, 1), Member(Ben, 4));
+		});
+		Tap("LeaderboardButton");
+		Assert.Equal("Me", TextAt("TopPlayerItem(Clone)[0]/playerName"));
+		Assert.Equal("500", TextAt("TopPlayerItem(Clone)[0]/playerScore"));
+		Assert.Equal("Anna Friend", TextAt("TopPlayerItem(Clone)[1]/playerName"));
+
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		Assert.Equal("Knights", TextAt("TopClanItem(Clone)/clanName"));
+		Assert.Equal("Members 2/" + GameConfig.Instance.MaxNumberClanMembers, TextAt("TopClanItem(Clone)/clanMember"));
+		Assert.Equal((Anna.trophies + Ben.trophies).ToString(), TextAt("TopClanItem(Clone)/clanScore"));
+	}
+	#endregion
+
+	#region Clans
+	[Fact]
+	public void CreatingAClanPaysItsPriceAndMakesThePlayerItsLeader()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 2500; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Clan clan = server.State.Clans.Values.Single(c => c.name == "Wolves");
+		Assert.Equal(1, clan.members[me]);
+		Assert.Equal(500, server.State.Players[me].soft1);
+		Assert.Equal(500, BaseUserService.GetSoftCurrency());
+		Assert.Equal(clan.id, BaseUserService.ClanID);
+		Assert.Null(Find("DarkClanTabDialog"));
+	}
+
+	[Fact]
+	public void CreatingAClanWithoutItsPriceAsksNothing()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 1999; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+
+		Assert.Null(Find("DarkCreateClanConfirmDialog"));
+		Assert.Empty(server.State.Clans);
+		Assert.Equal(1999, server.State.Players[me].soft1);
+	}
+
+	[Fact]
+	public void JoiningAnOpenClanFromTheListMakesThePlayerAMember()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1));
+		});
+		using (ChatClient anna = new ChatClient(server.ChatPort))
+		{
+			anna.Send(new { action = "join", room = clan.id, main = true });
+			Tap("ClanButton");
+			Assert.Equal("Knights", TextAt("clanListParent/ClanInfoUIEntry(Clone)/clanNameText"));
+			Tap("clanListParent/ClanInfoUIEntry(Clone)");
+			Assert.Equal("Knights", TextAt("DarkTabClanInfo/clanName"));
+			Tap("DarkTabClanInfo/joinButton");
+
+			Assert.Equal(4, clan.members[me]);
+			Assert.Equal(clan.id, BaseUserService.ClanID);
+			RunUntil(() => anna.Got(m => (string)m["message"]["type"] == "JOIN_IMMEDIATE"));
+			Assert.True(anna.Got(m => (string)m["message"]["type"] == "JOIN_IMMEDIATE" && (int)m["message"]["sender"] == me));
+		}
+	}
+
+	[Fact]
+	public void AJoinRequestToAnInviteOnlyClanLetsThePlayerInWhenTheLeaderAccepts()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(Anna, 1));
+		});
+		Tap("ClanButton");
+		Tap("clanListParent/ClanInfoUIEntry(Clone)");
+		Tap("DarkTabClanInfo/joinButton");
+		long asked = Assert.Single(clan.requests).Value;
+		Assert.False(clan.members.ContainsKey(me));
+		Assert.Null(BaseUserService.ClanID);
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(ChatManager.Instance.defaultChatRoom) && ChatManager.Instance.IsConnected);
+
+		Api(Anna, "APIAcceptJoinClanRequest", "clan_id", clan.id, "uuid", me.ToString(), "timestamp", asked.ToString());
+		RunUntil(() => BaseUserService.ClanID == clan.id);
+
+		Assert.Equal(clan.id, BaseUserService.ClanID);
+		Assert.Equal(4, clan.members[me]);
+		Assert.Equal(clan.id, ApiHandleService<ClanService>.Instance.MyClan.id);
+	}
+
+	[Fact]
+	public void TheLeaderPromotesAndKicksOutAMemberThroughTheMemberMenu()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(p, 1), Member(Anna, 4), Member(Ben, 4));
+		});
+		Tap("ClanButton");
+		Tap("membersList/ClanMemberUIEntry(Clone)[0]");
+		Assert.Equal("Promote", TextAt("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]/text"));
+		Tap("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Assert.Equal(3, clan.members[Anna.uuid]);
+
+		Tap("membersList/ClanMemberUIEntry(Clone)[1]");
+		Tap("ClanMemberContextMenu(Clone)/redButton(Clone)");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Assert.False(clan.members.ContainsKey(Ben.uuid));
+		Assert.Null(Ben.clan_id);
+	}
+
+	[Fact]
+	public void LeavingTheClanTakesThePlayerOutOfItAndItsChat()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1), Member(p, 4));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id));
+		Tap("ClanButton");
+		Tap("DarkTabClanInfo(Clone)/leaveButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Assert.False(clan.members.ContainsKey(me));
+		Assert.Null(BaseUserService.ClanID);
+		Assert.False(ChatManager.Instance.IsConnectedTo(clan.id));
+	}
+	#endregion
+
+	#region Clan chat
+	[Fact]
+	public void ClanChatCarriesMessagesBetweenMembers()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1), Member(p, 4));
+		});
+		using (ChatClient anna = new ChatClient(server.ChatPort))
+		{
+			anna.Send(new { action = "join", room = clan.id, main = true });
+			RunUntil(() => ChatManager.Instance.IsConnected);
+			Tap("InboxButton");
+			Tap("clanChatTabButton");
+			Type("DarkChatView(Clone)/chatText", "Hello clan");
+			Tap("DarkChatView(Clone)/chatButton");
+			RunUntil(() => anna.Got(m => (string)m["message"]["message"] == "Hello clan"));
+			Assert.True(anna.Got(m => (string)m["message"]["message"] == "Hello clan" && (int)m["message"]["sender"] == me && (string)m["room"] == clan.id));
+
+			anna.Send(new { action = "say", room = clan.id, message = ChatManager.Instance.messageFormat.Replace("%MESSAGE%", "Welcome").Replace("%NAME%", "Anna Friend")
+				.Replace("%ID%", Anna.uuid.ToString()).Replace("%PARAMS%", "\"4\"").Replace("%TYPE%", "USER").Replace("%SAVE%", "1") });
+			RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") != null);
+			Assert.Equal("Hello clan", TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText"));
+			Assert.Equal("Welcome", TextAt("MultipurposeClanEntryUI(Clone)[1]/messageText"));
+		}
+	}
+
+	[Fact]
+	public void TheLeaderAcceptsAJoinRequestFromTheClanChat()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(p, 1));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Ben, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		Tap("InboxButton");
+		Tap("clanChatTabButton");
+		RunUntil(() => Find("joinClanButtons/acceptButton") != null);
+		Tap("joinClanButtons/acceptButton");
+
+		Assert.Equal(4, clan.members[Ben.uuid]);
+		Assert.Empty(clan.requests);
+		RunUntil(() => Find("joinClanButtons/acceptButton") == null);
+		Assert.Null(Find("joinClanButtons/acceptButton"));
+	}
+	#endregion
+
+	[Fact]
+	public void Scratch()
+	{
+		GameObject.FindObjectOfType<UIManager>();
+		GameServerStub.Player anna = server.State.Players.Values.First(p => p.username == "Anna Friend");
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			server.State.Clans["clan9"] = new Clan { id = "clan9", name = "Knights", logo = "3", type = 2, trophies_requirement = "0", members = { [p.uuid] = 1, [anna.uuid] = 4 } };
+			p.clan_id = anna.clan_id = "clan9";
+		});
+		RunUntil(() => ChatManager.Instance.IsConnected);
+		Tap("InboxButton");
+		Tap("clanChatTabButton");
+		output.WriteLine(Program.ScreenText());
+		Type("clanChat/DarkChatView(Clone)/chatText", "Hello clan");
+		Tap("clanChat/DarkChatView(Clone)/chatButton");
+		RunUntil(() => Find("clanChat/DarkChatView(Clone)/scroll/content/MultipurposeClanEntryUI") != null);
+		output.WriteLine(Program.ScreenText());
+	}
+}
