@@ -19,7 +19,8 @@ namespace GameHost
 		{
 			{ "PreGameLoader", new[] {
 				"AssetDownloadSceneManager: AssetDownloadSceneManager",
-				"FontManager: FontManager" } },
+				"FontManager: FontManager",
+				"SpriteColorManager: SpriteColorManager" } },
 			{ "GameLoader", new[] {
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
@@ -56,6 +57,7 @@ namespace GameHost
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
 				"WorldMapSoundController: WorldMapSoundController",
+				"BalanceService: BalanceService",
 				"ClanButton: Image Button ClanUIManager" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
@@ -112,6 +114,7 @@ namespace GameHost
 			{ "GemsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogGems" } ]""" },
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
+			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },

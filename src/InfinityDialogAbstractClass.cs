@@ -156,6 +156,11 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
             }
             if (skip != null && field.DeclaringType.IsInstanceOfType(skip))
             {
+                // A flag that the content switches on (disableYCNButtonsContainer...) holds for the frame too.
+                if (field.FieldType == typeof(bool) && (bool)field.GetValue(source))
+                {
+                    field.SetValue(target, true);
+                }
                 continue;
             }
             object value = field.GetValue(source);
@@ -286,7 +291,9 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
         }
         Showing();
         ShowAnimation();
-        // Without a playing animation its events never come, so its end state is applied now.
+        // Without a playing animation its events never come, so its end state is applied now; Shown
+        // follows a frame later, as at the end of an opening animation, when the parts that the
+        // dialog built have started.
         if (!IsAnimated())
         {
             transform.localScale = Vector3.one;
@@ -294,8 +301,14 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
             {
                 OnShowingAction();
             }
-            Shown();
+            StartCoroutine(ShownNextFrame());
         }
+    }
+
+    System.Collections.IEnumerator ShownNextFrame()
+    {
+        yield return null;
+        Shown();
     }
 
     public void Hide(ClosedDialogAction action, string anim = "")
