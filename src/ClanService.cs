@@ -172,7 +172,7 @@ public class ClanService : ApiHandleService<ClanService>
 		// ListenToKickOutMessage is not subscribed twice.
 		if (string.IsNullOrEmpty(ApiHandleService<PlayerService>.Instance.player.user.clan_id) || myClan == null)
 		{
-			ApiHandleService<PlayerService>.Instance.player.user.clan_id = clan.id;
+			ApiHandleService<PlayerService>.Instance.player.user.clan_id = BaseUserService.ClanID = clan.id;
 			ChatManager.Instance.JoinChatRoom(clan.id, true);
 			ChatManager.Instance.ReceivedNewMessageEvent += ListenToKickOutMessage;
 		}
@@ -579,7 +579,7 @@ public class ClanService : ApiHandleService<ClanService>
 		// is always removed; removing a handler that was never added has no effect on a C# event.
 		if (MyClan != null)
 		{
-			ApiHandleService<PlayerService>.Instance.player.user.clan_id = null;
+			ApiHandleService<PlayerService>.Instance.player.user.clan_id = BaseUserService.ClanID = null;
 			ChatManager.Instance.LeaveChatRoom(myClan.id);
 
 			myClan = null;

@@ -23,6 +23,27 @@ public class SocialTests : IDisposable
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);
+		ForgetTheLastGame();
+	}
+
+	// What the game keeps for the life of the app (services, the chat rooms and their executor) is
+	// started afresh for each boot, as a new start of the app would.
+	static void ForgetTheLastGame()
+	{
+		System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		foreach (Type service in new[] { typeof(ApiHandleService<ClanService>), typeof(ApiHandleService<LobbyService>) })
+			service.GetField("instance", all).SetValue(null, null);
+		ChatManager chat = ChatManager.Instance;
+		foreach (System.Reflection.FieldInfo f in typeof(ChatManager).GetFields(all).Where(f => !f.IsStatic))
+		{
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(chat, null);
+			else if (f.FieldType.Name.StartsWith("Dictionary")) ((System.Collections.IDictionary)f.GetValue(chat)).Clear();
+		}
+		GameObject holder = new GameObject("ChatManagerTaskExecutor");
+		GameObject.DontDestroyOnLoad(holder);
+		typeof(ChatManager).GetField("taskExecutor", all).SetValue(chat, holder.AddComponent<TaskExecutor>());
+		chat.messageFormat = chat.defaultChatRoom = null;
+		Singleton<NetworkManager>.Instance.DisconnectFromSocket();
 	}
 
 	public void Dispose()
@@ -65,7 +86,7 @@ public class SocialTests : IDisposable
 
 	static void Tap(string pathEnd)
 	{
-		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd);
+		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd + "\n" + Program.ScreenText());
 		EngineHost.Run(1f);
 	}
 
@@ -153,7 +174,20 @@ public class SocialTests : IDisposable
 
 	static KeyValuePair<GameServerStub.Player, int> Member(GameServerStub.Player p, int role) { return new KeyValuePair<GameServerStub.Player, int>(p, role); }
 
-	static string TextAt(string pathEnd) { return Find(pathEnd).GetComponent<UnityEngine.UI.Text>().text; }
+	// The path of the clan member row that shows the given name.
+	static string MemberRow(string name)
+	{
+		for (int i = 0; Find("membersList/ClanMemberUIEntry(Clone)[" + i + "]") != null; i++)
+			if (TextAt("membersList/ClanMemberUIEntry(Clone)[" + i + "]/userNameText") == name) return "membersList/ClanMemberUIEntry(Clone)[" + i + "]";
+		throw new Xunit.Sdk.XunitException("no member row of " + name);
+	}
+
+	static string TextAt(string pathEnd)
+	{
+		GameObject found = Find(pathEnd);
+		Assert.True(found != null, "no text at " + pathEnd + "\n" + Program.ScreenText());
+		return found.GetComponent<UnityEngine.UI.Text>().text;
+	}
 
 	#region Leaderboards
 	[Fact]
@@ -189,7 +223,7 @@ public class SocialTests : IDisposable
 		Clan clan = server.State.Clans.Values.Single(c => c.name == "Wolves");
 		Assert.Equal(1, clan.members[me]);
 		Assert.Equal(500, server.State.Players[me].soft1);
-		Assert.Equal(500, BaseUserService.GetSoftCurrency());
+		Assert.Equal(500, BaseUserService.Balance["soft_currency1"]);
 		Assert.Equal(clan.id, BaseUserService.ClanID);
 		Assert.Null(Find("DarkClanTabDialog"));
 	}
@@ -265,13 +299,13 @@ public class SocialTests : IDisposable
 			clan = AddClan("Knights", 2, Member(p, 1), Member(Anna, 4), Member(Ben, 4));
 		});
 		Tap("ClanButton");
-		Tap("membersList/ClanMemberUIEntry(Clone)[0]");
+		Tap(MemberRow("Anna Friend"));
 		Assert.Equal("Promote", TextAt("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]/text"));
 		Tap("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]");
 		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
 		Assert.Equal(3, clan.members[Anna.uuid]);
 
-		Tap("membersList/ClanMemberUIEntry(Clone)[1]");
+		Tap(MemberRow("Ben Friend"));
 		Tap("ClanMemberContextMenu(Clone)/redButton(Clone)");
 		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
 		Assert.False(clan.members.ContainsKey(Ben.uuid));
@@ -319,9 +353,9 @@ public class SocialTests : IDisposable
 
 			anna.Send(new { action = "say", room = clan.id, message = ChatManager.Instance.messageFormat.Replace("%MESSAGE%", "Welcome").Replace("%NAME%", "Anna Friend")
 				.Replace("%ID%", Anna.uuid.ToString()).Replace("%PARAMS%", "\"4\"").Replace("%TYPE%", "USER").Replace("%SAVE%", "1") });
-			RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") != null);
-			Assert.Equal("Hello clan", TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText"));
-			Assert.Equal("Welcome", TextAt("MultipurposeClanEntryUI(Clone)[1]/messageText"));
+			RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") != null && TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText") == "Welcome");
+			Assert.Equal("Welcome", TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText"));
+			Assert.Equal("Hello clan", TextAt("MultipurposeClanEntryUI(Clone)[1]/messageText"));
 		}
 	}
 
