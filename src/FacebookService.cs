@@ -224,7 +224,7 @@ public class FacebookService : ApiHandleService<FacebookService>
             {
                 ConsoleLog.LogFormat("OnSaveFacebookIdFinish >> data = {0}", backendResultData);
                 ClientSetting.Instance.InitialFacebookID = Instance.currentFbIdFromFacebook;
-                BaseUserService.fbid = Instance.currentFbIdFromFacebook;
+                ApiHandleService<PlayerService>.Instance.player.user.facebook_id = BaseUserService.fbid = Instance.currentFbIdFromFacebook;
                 InboxService.Instance.RefreshInboxData();
                 RaiseSaveIdSuccessCallback();
                 break;
@@ -472,7 +472,6 @@ public class FacebookService : ApiHandleService<FacebookService>
         {
             ConsoleLog.Log("Getting User ID from Facebook ID...");
             currentFbIdFromFacebook = Singleton<FacebookHelper>.Instance.GetFacebookUserData().fbId;
-            ClientSetting.Instance.InitialFacebookID = currentFbIdFromFacebook;
             GetUserIDFromFacebookID();
         }
         else
@@ -545,13 +544,13 @@ public class FacebookService : ApiHandleService<FacebookService>
                         // int.Parse throws if the backend UUID is not an integer.
                         if (ClientSetting.Instance.InitialUUID != int.Parse(facebookUUID))
                         {
-                            // Proceeding adopts the UUID bound to the social ID and discards local
-                            // data.
+                            // Proceeding discards local data, then adopts the UUID bound to the
+                            // social ID (the clearing resets the stored ids).
                             loginWarningCallback(Util.GetWord("uuid_different_from_facebook_uuid", "This Facebook account has other game user attached to it. If you proceed, you will lose all your current data."), () =>
                             {
+                                Singleton<FacebookManager>.Instance.ClearUserAndKick(false);
                                 ClientSetting.Instance.InitialFacebookID = currentFbIdFromFacebook;
                                 ClientSetting.Instance.InitialUUID = int.Parse(facebookUUID);
-                                Singleton<FacebookManager>.Instance.ClearUserAndKick(false);
                             }, () =>
                             {
                                 FacebookLogout();

@@ -291,16 +291,13 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
         }
         Showing();
         ShowAnimation();
-        // Without a playing animation its events never come, so its end state is applied now; Shown
-        // follows a frame later, as at the end of an opening animation, when the parts that the
-        // dialog built have started.
+        // Without a playing animation its events never come, so its end state is applied now; the
+        // showing action and Shown follow a frame later, as the opening animation's first-frame and
+        // last-frame events would, when the caller has finished setting the dialog up and the parts
+        // that the dialog built have started.
         if (!IsAnimated())
         {
             transform.localScale = Vector3.one;
-            if (OnShowingAction != null)
-            {
-                OnShowingAction();
-            }
             StartCoroutine(ShownNextFrame());
         }
     }
@@ -308,6 +305,10 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
     System.Collections.IEnumerator ShownNextFrame()
     {
         yield return null;
+        if (OnShowingAction != null)
+        {
+            OnShowingAction();
+        }
         Shown();
     }
 

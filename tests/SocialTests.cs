@@ -56,7 +56,10 @@ public class SocialTests : IDisposable
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		if (setUp != null) setUp(server.State.Players[uuid]);
+		FB.Logout();
+		File.Delete(Path.Combine(DataPath, "facebook_session.json"));
 		Boot.Start(DataPath, server, uuid);
+		ClientSetting.Instance.InitialFacebookID = string.Empty;
 		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
@@ -381,23 +384,115 @@ public class SocialTests : IDisposable
 	}
 	#endregion
 
+	#region Facebook and friends
+	const string LocalFacebookId = "1000000000000001";
+
+	// The friends dialog from the world map, logged in to Facebook from its friends tab.
+	void LogInFromTheFriendsDialog()
+	{
+		Tap("FriendsButton");
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("friendPlayerListParent/friendPlayerItemPrefab(Clone)[2]") != null);
+	}
+
+	[Fact]
+	public void FacebookLogInLinksTheAccountAndListsTheFriendsWhoPlayByLevel()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+
+		Assert.Equal(LocalFacebookId, server.State.Players[me].facebook_id);
+		Assert.Equal(new[] { Anna.facebook_id, Ben.facebook_id }.OrderBy(x => x), server.State.Players[me].socialFriends.OrderBy(x => x));
+		Assert.Equal(server.State.Players[me].username, TextAt("friendPlayerItemPrefab(Clone)[0]/txtFriendName"));
+		Assert.Equal("5", TextAt("friendPlayerItemPrefab(Clone)[0]/txtFriendLevel"));
+		Assert.Equal("Anna Friend", TextAt("friendPlayerItemPrefab(Clone)[1]/txtFriendName"));
+		Assert.Equal("Ben Friend", TextAt("friendPlayerItemPrefab(Clone)[2]/txtFriendName"));
+		Assert.Equal(2, SocialFriendsService.Instance.friends.Count);
+	}
+
+	[Fact]
+	public void AFacebookAccountOfAnotherPlayerIsTakenOnlyAfterTheWarning()
+	{
+		GameServerStub.Player other = server.State.NewPlayer("Other");
+		other.facebook_id = LocalFacebookId;
+		other.new_user = false;
+		foreach (string lesson in server.State.Players[Boot.PlayerWithTutorialDone(server)].lessons) other.lessons.Add(lesson);
+		int me = BootToWorldMap();
+		Tap("FriendsButton");
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton") != null);
+		Assert.Null(server.State.Players[me].facebook_id);
+
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		for (int second = 0; second < 300 && !(Application.loadedLevelName == "WorldMap" && ApiHandleService<PlayerService>.Instance.player.user.uuid == other.uuid); second++) EngineHost.Run(1f);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		Assert.Equal(other.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
+		Assert.Equal(other.uuid, ClientSetting.Instance.InitialUUID);
+	}
+
+	[Fact]
+	public void InvitingFacebookFriendsSendsEachOneInviteAndCountsThemInvited()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		EngineHost.Run(1f);
+		Assert.Equal("Carla Invitable", TextAt("FriendItem(Clone)[0]/friendName"));
+		Assert.Equal("2 selected", TextAt("TabInviteAllFriends(Clone)/txtSelectedCount"));
+		Assert.Equal("+" + 2 * GameConfig.Instance.FacebookInviteReward, TextAt("TabInviteAllFriends(Clone)/txtTotalPrizeInvite"));
+
+		Tap("FriendItem(Clone)[1]/checkFriend");
+		Assert.Equal("1 selected", TextAt("TabInviteAllFriends(Clone)/txtSelectedCount"));
+		Tap("inviteFriends/inviteButton");
+
+		Assert.Equal(new[] { "AaInvitable0001" }, server.State.Players[me].invitedFacebookIds);
+		Assert.Equal("Dan Invitable", TextAt("FriendItem(Clone)[0]/friendName"));
+		Assert.Null(Find("FriendItem(Clone)[1]"));
+	}
+
+	[Fact]
+	public void FameGoesToAFriendOnceUntilTheDelayIsOver()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
+
+		Assert.True(server.State.Players[me].fameSent.ContainsKey(Anna.uuid));
+		Assert.Contains("Anna Friend", TextAt("LondonDarkRibbonDialog/content"));
+		Assert.Single(Anna.inbox, e => e.item_id == "fame" && e.from == me);
+		Assert.False(Find("friendPlayerItemPrefab(Clone)[1]/requestButton").GetComponent<UnityEngine.UI.Button>().interactable);
+	}
+
+	[Fact]
+	public void AskingAFriendForStaminaLeavesAGiftInTheirInbox()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		CFacebookPlayerFriendItem row = Find("friendPlayerItemPrefab(Clone)[2]").GetComponent<CFacebookPlayerFriendItem>();
+		UnityEngine.Object.FindObjectOfType<LondonTabFriendsList>().SendStamina(row);
+		EngineHost.Run(1f);
+
+		Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
+	}
+	#endregion
+
 	[Fact]
 	public void Scratch()
 	{
-		GameObject.FindObjectOfType<UIManager>();
-		GameServerStub.Player anna = server.State.Players.Values.First(p => p.username == "Anna Friend");
-		int me = BootToWorldMap(p => {
-			p.exp = 800;
-			server.State.Clans["clan9"] = new Clan { id = "clan9", name = "Knights", logo = "3", type = 2, trophies_requirement = "0", members = { [p.uuid] = 1, [anna.uuid] = 4 } };
-			p.clan_id = anna.clan_id = "clan9";
-		});
-		RunUntil(() => ChatManager.Instance.IsConnected);
-		Tap("InboxButton");
-		Tap("clanChatTabButton");
+		int me = BootToWorldMap(p => { p.exp = 800; });
+		Tap("FriendsButton");
 		output.WriteLine(Program.ScreenText());
-		Type("clanChat/DarkChatView(Clone)/chatText", "Hello clan");
-		Tap("clanChat/DarkChatView(Clone)/chatButton");
-		RunUntil(() => Find("clanChat/DarkChatView(Clone)/scroll/content/MultipurposeClanEntryUI") != null);
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("friendPlayerItemPrefab(Clone)[2]") != null);
+		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
 		output.WriteLine(Program.ScreenText());
+		output.WriteLine("fame " + string.Join(",", server.State.Players[me].fameSent) + " fame " + server.State.Players[me].fame);
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		EngineHost.Run(2f);
+		output.WriteLine(Program.ScreenText());
+		Tap("inviteFriends/inviteButton");
+		output.WriteLine(Program.ScreenText());
+		output.WriteLine("invited " + string.Join(",", server.State.Players[me].invitedFacebookIds));
+		output.WriteLine("fb " + server.State.Players[me].facebook_id + " friends " + string.Join(",", server.State.Players[me].socialFriends));
 	}
 }
