@@ -1,0 +1,498 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+[Collection("Engine")]
+public class SocialTests : IDisposable
+{
+	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-social-tests");
+
+	readonly GameServer server;
+	readonly ITestOutputHelper output;
+
+	public SocialTests(ITestOutputHelper output)
+	{
+		this.output = output;
+		EngineHost.Reset();
+		ServerSettings settings = Boot.ServerSettings();
+		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		server = GameServer.Start(settings);
+		ForgetTheLastGame();
+	}
+
+	// What the game keeps for the life of the app (services, the chat rooms and their executor) is
+	// started afresh for each boot, as a new start of the app would.
+	static void ForgetTheLastGame()
+	{
+		System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		foreach (Type service in new[] { typeof(ApiHandleService<ClanService>), typeof(ApiHandleService<LobbyService>) })
+			service.GetField("instance", all).SetValue(null, null);
+		ChatManager chat = ChatManager.Instance;
+		foreach (System.Reflection.FieldInfo f in typeof(ChatManager).GetFields(all).Where(f => !f.IsStatic))
+		{
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(chat, null);
+			else if (f.FieldType.Name.StartsWith("Dictionary")) ((System.Collections.IDictionary)f.GetValue(chat)).Clear();
+		}
+		GameObject holder = new GameObject("ChatManagerTaskExecutor");
+		GameObject.DontDestroyOnLoad(holder);
+		typeof(ChatManager).GetField("taskExecutor", all).SetValue(chat, holder.AddComponent<TaskExecutor>());
+		chat.messageFormat = chat.defaultChatRoom = null;
+		Singleton<NetworkManager>.Instance.DisconnectFromSocket();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		server.Dispose();
+	}
+
+	int BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		if (setUp != null) setUp(server.State.Players[uuid]);
+		FB.Logout();
+		File.Delete(Path.Combine(DataPath, "facebook_session.json"));
+		Boot.Start(DataPath, server, uuid);
+		ClientSetting.Instance.InitialFacebookID = string.Empty;
+		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		EngineHost.Run(2f);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		return uuid;
+	}
+
+	// The last active object whose path, as the host's screen prints it, ends with the given names
+	// (e.g. "tabButtonsContainer/TabButton(Clone)[1]").
+	static GameObject Find(string pathEnd)
+	{
+		GameObject found = null;
+		Walk(EngineHost.Roots.Select(go => go.transform).ToList(), "", pathEnd, ref found);
+		return found;
+	}
+
+	static void Walk(System.Collections.Generic.List<Transform> level, string parentPath, string pathEnd, ref GameObject found)
+	{
+		foreach (Transform t in level)
+		{
+			if (!t.gameObject.activeInHierarchy) continue;
+			System.Collections.Generic.List<Transform> same = level.Where(x => x.name == t.name).ToList();
+			string path = parentPath + t.name + (same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "");
+			if (path == pathEnd || path.EndsWith("/" + pathEnd, StringComparison.Ordinal)) found = t.gameObject;
+			Walk(Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList(), path + "/", pathEnd, ref found);
+		}
+	}
+
+	static void Tap(string pathEnd)
+	{
+		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd + "\n" + Program.ScreenText());
+		EngineHost.Run(1f);
+	}
+
+	static void Type(string pathEnd, string text)
+	{
+		Assert.True(EngineHost.Type(Find(pathEnd), text), "no input field at " + pathEnd);
+		EngineHost.Run(1f);
+	}
+
+	// Frames until the condition holds, letting real time pass for the sockets; at most 10 s.
+	static void RunUntil(Func<bool> done)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 10)
+		{
+			EngineHost.Run(0.1f);
+			System.Threading.Thread.Sleep(10);
+		}
+	}
+
+	void Dump(string pathEnd)
+	{
+		GameObject go = Find(pathEnd);
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			Transform c = go.transform.GetChild(i);
+			output.WriteLine("  " + c.name + " " + c.gameObject.activeSelf + " " + string.Join(",", c.GetComponents<Component>().Select(x => x.GetType().Name)));
+		}
+	}
+
+	// A second player on the chat socket, as CHAT.md describes it.
+	sealed class ChatClient : IDisposable
+	{
+		readonly System.Net.Sockets.TcpClient tcp;
+		readonly StreamWriter writer;
+		public readonly System.Collections.Concurrent.ConcurrentQueue<System.Text.Json.Nodes.JsonNode> Received = new System.Collections.Concurrent.ConcurrentQueue<System.Text.Json.Nodes.JsonNode>();
+
+		public ChatClient(int port)
+		{
+			tcp = new System.Net.Sockets.TcpClient("127.0.0.1", port);
+			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
+			StreamReader reader = new StreamReader(tcp.GetStream());
+			new System.Threading.Thread(() => {
+				try { string line; while ((line = reader.ReadLine()) != null) Received.Enqueue(System.Text.Json.Nodes.JsonNode.Parse(line)); }
+				catch (IOException) { }
+				catch (ObjectDisposedException) { }
+			}) { IsBackground = true }.Start();
+		}
+
+		public void Send(object command) { writer.WriteLine(System.Text.Json.JsonSerializer.Serialize(command)); }
+
+		public bool Got(Func<System.Text.Json.Nodes.JsonNode, bool> match) { return Received.Any(match); }
+
+		public void Dispose() { tcp.Close(); }
+	}
+
+	// Another player's request to the stand-in API, as the game sends it (form fields, the session token).
+	System.Text.Json.Nodes.JsonNode Api(GameServerStub.Player player, string endpoint, params string[] fields)
+	{
+		using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+		{
+			System.Net.Http.HttpRequestMessage request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://127.0.0.1:" + server.HttpPort + "/api/" + endpoint);
+			request.Headers.Add("token", player.access_token);
+			request.Content = new System.Net.Http.FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]));
+			string answer = http.Send(request).Content.ReadAsStringAsync().Result;
+			return System.Text.Json.Nodes.JsonNode.Parse(answer);
+		}
+	}
+
+	GameServerStub.Player Anna { get { return server.State.Players.Values.First(p => p.username == "Anna Friend"); } }
+	GameServerStub.Player Ben { get { return server.State.Players.Values.First(p => p.username == "Ben Friend"); } }
+
+	// A clan on the server: type 0 closed, 1 invite only, 2 open; members with their roles.
+	Clan AddClan(string name, int type, params KeyValuePair<GameServerStub.Player, int>[] members)
+	{
+		Clan clan = new Clan { id = server.State.NextId("clan"), name = name, description = "", logo = "3", type = type, trophies_requirement = "0", location = "" };
+		server.State.Clans[clan.id] = clan;
+		foreach (KeyValuePair<GameServerStub.Player, int> m in members)
+		{
+			clan.members[m.Key.uuid] = m.Value;
+			m.Key.clan_id = clan.id;
+		}
+		return clan;
+	}
+
+	static KeyValuePair<GameServerStub.Player, int> Member(GameServerStub.Player p, int role) { return new KeyValuePair<GameServerStub.Player, int>(p, role); }
+
+	// The path of the clan member row that shows the given name.
+	static string MemberRow(string name)
+	{
+		for (int i = 0; Find("membersList/ClanMemberUIEntry(Clone)[" + i + "]") != null; i++)
+			if (TextAt("membersList/ClanMemberUIEntry(Clone)[" + i + "]/userNameText") == name) return "membersList/ClanMemberUIEntry(Clone)[" + i + "]";
+		throw new Xunit.Sdk.XunitException("no member row of " + name);
+	}
+
+	static string TextAt(string pathEnd)
+	{
+		GameObject found = Find(pathEnd);
+		Assert.True(found != null, "no text at " + pathEnd + "\n" + Program.ScreenText());
+		return found.GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	#region Leaderboards
+	[Fact]
+	public void LeaderboardRanksPlayersByTrophiesAndClansByTheirMembersTrophies()
+	{
+		BootToWorldMap(p => {
+			p.trophies = 500;
+			AddClan("Knights", 2, Member(Anna, 1), Member(Ben, 4));
+		});
+		Tap("LeaderboardButton");
+		Assert.Equal("Me", TextAt("TopPlayerItem(Clone)[0]/playerName"));
+		Assert.Equal("500", TextAt("TopPlayerItem(Clone)[0]/playerScore"));
+		Assert.Equal("Anna Friend", TextAt("TopPlayerItem(Clone)[1]/playerName"));
+
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		Assert.Equal("Knights", TextAt("TopClanItem(Clone)/clanName"));
+		Assert.Equal("Members 2/" + GameConfig.Instance.MaxNumberClanMembers, TextAt("TopClanItem(Clone)/clanMember"));
+		Assert.Equal((Anna.trophies + Ben.trophies).ToString(), TextAt("TopClanItem(Clone)/clanScore"));
+	}
+	#endregion
+
+	#region Clans
+	[Fact]
+	public void CreatingAClanPaysItsPriceAndMakesThePlayerItsLeader()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 2500; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Clan clan = server.State.Clans.Values.Single(c => c.name == "Wolves");
+		Assert.Equal(1, clan.members[me]);
+		Assert.Equal(500, server.State.Players[me].soft1);
+		Assert.Equal(500, BaseUserService.Balance["soft_currency1"]);
+		Assert.Equal(clan.id, BaseUserService.ClanID);
+		Assert.Null(Find("DarkClanTabDialog"));
+	}
+
+	[Fact]
+	public void CreatingAClanWithoutItsPriceAsksNothing()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 1999; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+
+		Assert.Null(Find("DarkCreateClanConfirmDialog"));
+		Assert.Empty(server.State.Clans);
+		Assert.Equal(1999, server.State.Players[me].soft1);
+	}
+
+	[Fact]
+	public void JoiningAnOpenClanFromTheListMakesThePlayerAMember()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1));
+		});
+		using (ChatClient anna = new ChatClient(server.ChatPort))
+		{
+			anna.Send(new { action = "join", room = clan.id, main = true });
+			Tap("ClanButton");
+			Assert.Equal("Knights", TextAt("clanListParent/ClanInfoUIEntry(Clone)/clanNameText"));
+			Tap("clanListParent/ClanInfoUIEntry(Clone)");
+			Assert.Equal("Knights", TextAt("DarkTabClanInfo/clanName"));
+			Tap("DarkTabClanInfo/joinButton");
+
+			Assert.Equal(4, clan.members[me]);
+			Assert.Equal(clan.id, BaseUserService.ClanID);
+			RunUntil(() => anna.Got(m => (string)m["message"]["type"] == "JOIN_IMMEDIATE"));
+			Assert.True(anna.Got(m => (string)m["message"]["type"] == "JOIN_IMMEDIATE" && (int)m["message"]["sender"] == me));
+		}
+	}
+
+	[Fact]
+	public void AJoinRequestToAnInviteOnlyClanLetsThePlayerInWhenTheLeaderAccepts()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(Anna, 1));
+		});
+		Tap("ClanButton");
+		Tap("clanListParent/ClanInfoUIEntry(Clone)");
+		Tap("DarkTabClanInfo/joinButton");
+		long asked = Assert.Single(clan.requests).Value;
+		Assert.False(clan.members.ContainsKey(me));
+		Assert.Null(BaseUserService.ClanID);
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(ChatManager.Instance.defaultChatRoom) && ChatManager.Instance.IsConnected);
+
+		Api(Anna, "APIAcceptJoinClanRequest", "clan_id", clan.id, "uuid", me.ToString(), "timestamp", asked.ToString());
+		RunUntil(() => BaseUserService.ClanID == clan.id);
+
+		Assert.Equal(clan.id, BaseUserService.ClanID);
+		Assert.Equal(4, clan.members[me]);
+		Assert.Equal(clan.id, ApiHandleService<ClanService>.Instance.MyClan.id);
+	}
+
+	[Fact]
+	public void TheLeaderPromotesAndKicksOutAMemberThroughTheMemberMenu()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(p, 1), Member(Anna, 4), Member(Ben, 4));
+		});
+		Tap("ClanButton");
+		Tap(MemberRow("Anna Friend"));
+		Assert.Equal("Promote", TextAt("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]/text"));
+		Tap("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Assert.Equal(3, clan.members[Anna.uuid]);
+
+		Tap(MemberRow("Ben Friend"));
+		Tap("ClanMemberContextMenu(Clone)/redButton(Clone)");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Assert.False(clan.members.ContainsKey(Ben.uuid));
+		Assert.Null(Ben.clan_id);
+	}
+
+	[Fact]
+	public void LeavingTheClanTakesThePlayerOutOfItAndItsChat()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1), Member(p, 4));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id));
+		Tap("ClanButton");
+		Tap("DarkTabClanInfo(Clone)/leaveButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Assert.False(clan.members.ContainsKey(me));
+		Assert.Null(BaseUserService.ClanID);
+		Assert.False(ChatManager.Instance.IsConnectedTo(clan.id));
+	}
+	#endregion
+
+	#region Clan chat
+	[Fact]
+	public void ClanChatCarriesMessagesBetweenMembers()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 2, Member(Anna, 1), Member(p, 4));
+		});
+		using (ChatClient anna = new ChatClient(server.ChatPort))
+		{
+			anna.Send(new { action = "join", room = clan.id, main = true });
+			RunUntil(() => ChatManager.Instance.IsConnected);
+			Tap("InboxButton");
+			Tap("clanChatTabButton");
+			Type("DarkChatView(Clone)/chatText", "Hello clan");
+			Tap("DarkChatView(Clone)/chatButton");
+			RunUntil(() => anna.Got(m => (string)m["message"]["message"] == "Hello clan"));
+			Assert.True(anna.Got(m => (string)m["message"]["message"] == "Hello clan" && (int)m["message"]["sender"] == me && (string)m["room"] == clan.id));
+
+			anna.Send(new { action = "say", room = clan.id, message = ChatManager.Instance.messageFormat.Replace("%MESSAGE%", "Welcome").Replace("%NAME%", "Anna Friend")
+				.Replace("%ID%", Anna.uuid.ToString()).Replace("%PARAMS%", "\"4\"").Replace("%TYPE%", "USER").Replace("%SAVE%", "1") });
+			RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") != null && TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText") == "Welcome");
+			Assert.Equal("Welcome", TextAt("MultipurposeClanEntryUI(Clone)[0]/messageText"));
+			Assert.Equal("Hello clan", TextAt("MultipurposeClanEntryUI(Clone)[1]/messageText"));
+		}
+	}
+
+	[Fact]
+	public void TheLeaderAcceptsAJoinRequestFromTheClanChat()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(p, 1));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Ben, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		Tap("InboxButton");
+		Tap("clanChatTabButton");
+		RunUntil(() => Find("joinClanButtons/acceptButton") != null);
+		Tap("joinClanButtons/acceptButton");
+
+		Assert.Equal(4, clan.members[Ben.uuid]);
+		Assert.Empty(clan.requests);
+		RunUntil(() => Find("joinClanButtons/acceptButton") == null);
+		Assert.Null(Find("joinClanButtons/acceptButton"));
+	}
+	#endregion
+
+	#region Facebook and friends
+	const string LocalFacebookId = "1000000000000001";
+
+	// The friends dialog from the world map, logged in to Facebook from its friends tab.
+	void LogInFromTheFriendsDialog()
+	{
+		Tap("FriendsButton");
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("friendPlayerListParent/friendPlayerItemPrefab(Clone)[2]") != null);
+	}
+
+	[Fact]
+	public void FacebookLogInLinksTheAccountAndListsTheFriendsWhoPlayByLevel()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+
+		Assert.Equal(LocalFacebookId, server.State.Players[me].facebook_id);
+		Assert.Equal(new[] { Anna.facebook_id, Ben.facebook_id }.OrderBy(x => x), server.State.Players[me].socialFriends.OrderBy(x => x));
+		Assert.Equal(server.State.Players[me].username, TextAt("friendPlayerItemPrefab(Clone)[0]/txtFriendName"));
+		Assert.Equal("5", TextAt("friendPlayerItemPrefab(Clone)[0]/txtFriendLevel"));
+		Assert.Equal("Anna Friend", TextAt("friendPlayerItemPrefab(Clone)[1]/txtFriendName"));
+		Assert.Equal("Ben Friend", TextAt("friendPlayerItemPrefab(Clone)[2]/txtFriendName"));
+		Assert.Equal(2, SocialFriendsService.Instance.friends.Count);
+	}
+
+	[Fact]
+	public void AFacebookAccountOfAnotherPlayerIsTakenOnlyAfterTheWarning()
+	{
+		GameServerStub.Player other = server.State.NewPlayer("Other");
+		other.facebook_id = LocalFacebookId;
+		other.new_user = false;
+		foreach (string lesson in server.State.Players[Boot.PlayerWithTutorialDone(server)].lessons) other.lessons.Add(lesson);
+		int me = BootToWorldMap();
+		Tap("FriendsButton");
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton") != null);
+		Assert.Null(server.State.Players[me].facebook_id);
+
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		for (int second = 0; second < 300 && !(Application.loadedLevelName == "WorldMap" && ApiHandleService<PlayerService>.Instance.player.user.uuid == other.uuid); second++) EngineHost.Run(1f);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		Assert.Equal(other.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
+		Assert.Equal(other.uuid, ClientSetting.Instance.InitialUUID);
+	}
+
+	[Fact]
+	public void InvitingFacebookFriendsSendsEachOneInviteAndCountsThemInvited()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		EngineHost.Run(1f);
+		Assert.Equal("Carla Invitable", TextAt("FriendItem(Clone)[0]/friendName"));
+		Assert.Equal("2 selected", TextAt("TabInviteAllFriends(Clone)/txtSelectedCount"));
+		Assert.Equal("+" + 2 * GameConfig.Instance.FacebookInviteReward, TextAt("TabInviteAllFriends(Clone)/txtTotalPrizeInvite"));
+
+		Tap("FriendItem(Clone)[1]/checkFriend");
+		Assert.Equal("1 selected", TextAt("TabInviteAllFriends(Clone)/txtSelectedCount"));
+		Tap("inviteFriends/inviteButton");
+
+		Assert.Equal(new[] { "AaInvitable0001" }, server.State.Players[me].invitedFacebookIds);
+		Assert.Equal("Dan Invitable", TextAt("FriendItem(Clone)[0]/friendName"));
+		Assert.Null(Find("FriendItem(Clone)[1]"));
+	}
+
+	[Fact]
+	public void FameGoesToAFriendOnceUntilTheDelayIsOver()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
+
+		Assert.True(server.State.Players[me].fameSent.ContainsKey(Anna.uuid));
+		Assert.Contains("Anna Friend", TextAt("LondonDarkRibbonDialog/content"));
+		Assert.Single(Anna.inbox, e => e.item_id == "fame" && e.from == me);
+		Assert.False(Find("friendPlayerItemPrefab(Clone)[1]/requestButton").GetComponent<UnityEngine.UI.Button>().interactable);
+	}
+
+	[Fact]
+	public void AskingAFriendForStaminaLeavesAGiftInTheirInbox()
+	{
+		int me = BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		CFacebookPlayerFriendItem row = Find("friendPlayerItemPrefab(Clone)[2]").GetComponent<CFacebookPlayerFriendItem>();
+		UnityEngine.Object.FindObjectOfType<LondonTabFriendsList>().SendStamina(row);
+		EngineHost.Run(1f);
+
+		Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
+	}
+	#endregion
+
+	[Fact]
+	public void Scratch()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; });
+		Tap("FriendsButton");
+		output.WriteLine(Program.ScreenText());
+		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
+		RunUntil(() => Find("friendPlayerItemPrefab(Clone)[2]") != null);
+		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
+		output.WriteLine(Program.ScreenText());
+		output.WriteLine("fame " + string.Join(",", server.State.Players[me].fameSent) + " fame " + server.State.Players[me].fame);
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		EngineHost.Run(2f);
+		output.WriteLine(Program.ScreenText());
+		Tap("inviteFriends/inviteButton");
+		output.WriteLine(Program.ScreenText());
+		output.WriteLine("invited " + string.Join(",", server.State.Players[me].invitedFacebookIds));
+		output.WriteLine("fb " + server.State.Players[me].facebook_id + " friends " + string.Join(",", server.State.Players[me].socialFriends));
+	}
+}
