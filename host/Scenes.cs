@@ -1,6 +1,6 @@
 // The scenes of the build, in place of the scene files: the build list (a scene's index is its
 // number in AppConfig.Scenes), each scene's root objects, one line an object ("Name #Tag:
-// ComponentType ..."), and the values the scene gives their fields ("Name/ComponentType.field",
+// ComponentType ..."; "Root/Name" puts it under an earlier root), and the values the scene gives their fields ("Name/ComponentType.field",
 // JSON as in a view's "fields"). The engine stand-in wires the reference fields that are left.
 using System;
 using System.Collections.Generic;
@@ -45,9 +45,9 @@ namespace GameHost
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController",
-				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController",
+				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController BoxCollider Rigidbody",
 				"GameplayTutorialController: GameplayTutorialController",
-				"TeamBoard: TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
+				"Team/TeamBoard: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
 				"TimeStopController: TimeStopController",
 				"GameplayUI: Canvas GameplayUIController InputKeyListener MainDialogsSet",
 				"AbilityController: AbilityController",
@@ -83,6 +83,14 @@ namespace GameHost
 				  { "language": "Indonesian", "font": "Fonts/id_id", "sizeMultiplier": 1 },
 				  { "language": "Vietnamese", "font": "Fonts/vi_vi", "sizeMultiplier": 1 } ]
 				""" },
+			{ "GameController/UnitFactory.opponentPrefab", "\"@OpponentUnit\"" },
+			{ "GameController/UnitFactory.warCryPrefab", "null" },
+			{ "GameplayUI/GameplayUIController.coopGameplayController", "null" },
+			{ "AbilityController/AbilityController.activationEffectController", "null" },
+			{ "Waves/WaveGenerator.wavePrefab", "\"@Wave\"" },
+			{ "Team/BoxCollider.isTrigger", "true" },
+			{ "Team/Rigidbody.isKinematic", "true" },
+			{ "TeamBoard/TeamBoard.slotPrefab", "\"@UnitSlot\"" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },
@@ -106,6 +114,12 @@ namespace GameHost
 				if (root.Item3.Length == 0 || !next.MoveNext()) continue;
 				GameObject go = next.Current;
 				go.name = root.Item1;
+				int slash = go.name.LastIndexOf('/');
+				if (slash > 0)
+				{
+					go.transform.SetParent(roots.First(r => r.name == go.name.Substring(0, slash)).transform, false);
+					go.name = go.name.Substring(slash + 1);
+				}
 				if (root.Item2 != null) go.tag = root.Item2;
 				foreach (KeyValuePair<string, string> value in Values.Where(v => v.Key.StartsWith(go.name + "/", StringComparison.Ordinal)))
 				{

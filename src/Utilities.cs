@@ -30,6 +30,11 @@ public static class Utilities
 	/// </summary>
 	public static T RandomByWeight<T>(Dictionary<T, float> weights)
 	{
+		if (weights == null)
+		{
+			return default(T);
+		}
+
 		float total = 0f;
 		foreach (float weight in weights.Values)
 		{
