@@ -57,32 +57,40 @@ namespace GameHost
 				"Level 1-3: Button LevelEvent",
 				"WorldMapSoundController: WorldMapSoundController" } },
 			{ "GamePlay", new[] {
+				"GameplayStartCameraManager: GameplayStartCameraManager GameplayStartCameraController",
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
-				"Waves: WaveGenerator WavesController",
+				"Waves: WaveGenerator WavesController BerserkController",
 				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController BoxCollider Rigidbody",
 				"GameplayTutorialController: GameplayTutorialController",
 				"Team/TeamBoard: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
 				"TimeStopController: TimeStopController",
 				"GameplayUI: Canvas GameplayUIController InputKeyListener MainDialogsSet",
+				"TeamAbilityController: TeamAbilityController Animator",
 				"AbilityController: AbilityController",
 				"AbilityEffectFactory: AbilityEffectFactory",
-				"TeamAbilityController: TeamAbilityController",
-				"EffectController: EffectController GameplaySoundController DeadEffectSpawner HPChangedEffectSpawner ElementAbilityEffectController",
+				"EffectController: EffectController GameplaySoundController DeadEffectSpawner HPChangedEffectSpawner ElementAbilityEffectController GraveSpawner",
 				"CastAbilityView: CastAbilityView",
 				"SpecialAttackSceneController: SpecialAttackSceneController",
-				"EnvironmentController: EnvironmentController",
+				"SpecialAttackMelee: SpecialAttackSceneSetting Camera Animator",
+				"SpecialAttackMelee/attacker: Transform",
+				"SpecialAttackMelee/target1: Transform",
+				"SpecialAttackMelee/target2: Transform",
+				"SpecialAttackMelee/target3: Transform",
+				"EnvironmentController: EnvironmentController EnvironmentMover",
 				"ChestDropController: ChestDropController",
 				"SkillSelectAI: SkillSelectAI",
 				"WaveSweeper: WaveSweeper",
 				"CollectibleSpawner: CollectibleSpawner",
 				"AutoCombat: AutoCombatBot AutoCombatUIManager",
-				"AttackButtonController: AttackButtonController",
-				"X2ButtonController: X2ButtonController",
+				"AttackButtonController: AttackButtonController Image Button",
+				"X2ButtonController: X2ButtonController Image Button",
+				"AutoButton: Image Button ToggleButtonWithoutCheck",
+				"PauseButton: Image Button",
 				"PlaytestBot: PlaytestBot",
-				"GameplayStartCameraManager: GameplayStartCameraManager",
 				"GameplayEndCameraManager: GameplayEndCameraManager",
 				"RemainingChestCollector: RemainingChestCollector",
-				"BerserkController: BerserkController" } },
+				"ReferenceHolder: ReferenceHolder",
+				"CameraShake: CameraShake" } },
 			{ "Gacha", new[] {
 				"GachaSceneController: GachaSceneController",
 				"GachaUI: Canvas GachaUIController" } },
@@ -113,9 +121,40 @@ namespace GameHost
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
 			{ "GameController/UnitFactory.opponentPrefab", "\"@OpponentUnit\"" },
 			{ "GameController/UnitFactory.warCryPrefab", "null" },
+			{ "GameController/UnitFactory.pickupFxPrefabs", "\"@FxSelfDestroy\"" },
+			{ "GameController/UnitFactory.animatedChestPrefab", "\"@AnimatedChest\"" },
+			{ "GameController/UnitFactory.staticChestPrefabs", """[ { "chestType": 0, "prefab": "@StaticChest" }, { "chestType": 1, "prefab": "@StaticChest" }, { "chestType": 2, "prefab": "@StaticChest" }, { "chestType": 3, "prefab": "@StaticChest" }, { "chestType": 4, "prefab": "@StaticChest" }, { "chestType": 5, "prefab": "@StaticChest" }, { "chestType": 6, "prefab": "@StaticChest" }, { "chestType": 7, "prefab": "@StaticChest" } ]""" },
+			{ "GameController/UnitFactory.FXBossFire", "\"@FxBossAura\"" },
+			{ "GameController/UnitFactory.FXBossWater", "\"@FxBossAura\"" },
+			{ "GameController/UnitFactory.FXBossWind", "\"@FxBossAura\"" },
+			{ "SpecialAttackSceneController/SpecialAttackSceneController.sceneSettings", """[ { "type": 0, "sceneSetting": "#SpecialAttackMelee" } ]""" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.camera", "\"#SpecialAttackMelee\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.sceneAnimator", "\"#SpecialAttackMelee\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.attackerContainer", "\"#SpecialAttackMelee/attacker\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.targetContainers", """[ "#SpecialAttackMelee/target1", "#SpecialAttackMelee/target2", "#SpecialAttackMelee/target3" ]""" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.specialAttackAnimations", "[ \"SpecialAttack\" ]" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.runBack", "true" },
+			{ "EffectController/DeadEffectSpawner.particlePrefab", "\"@FxSelfDestroy\"" },
+			{ "GameplayStartCameraManager/GameplayStartCameraManager.startCameraControllers", "[ \"#GameplayStartCameraManager\" ]" },
+			{ "GameplayStartCameraManager/GameplayStartCameraController.distance", "20" },
+			{ "GameplayStartCameraManager/GameplayStartCameraController.animState", "\"Start\"" },
 			{ "GameplayUI/GameplayUIController.coopGameplayController", "null" },
 			{ "AbilityController/AbilityController.activationEffectController", "null" },
+			{ "AbilityController/AbilityController.activeAbilityPanel", "\"#TeamAbilityController\"" },
 			{ "Waves/WaveGenerator.wavePrefab", "\"@Wave\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.fightButton", "\"#AttackButtonController\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.pauseButton", "\"#PauseButton\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.x2Button", "\"#X2ButtonController\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.autoButton", "\"#AutoButton\"" },
+			{ "GameplayUI/GameplayUIController.attackButton", "\"#AttackButtonController\"" },
+			{ "GameplayUI/GameplayUIController.pauseButton", "\"#PauseButton\"" },
+			{ "GameplayUI/GameplayUIController.autoCombat", "\"#AutoButton\"" },
+			{ "AttackButtonController/AttackButtonController.attackButton", "\"#AttackButtonController\"" },
+			{ "X2ButtonController/X2ButtonController.button", "\"#X2ButtonController\"" },
+			{ "X2ButtonController/Button.onClick", """[ { "target": "#X2ButtonController", "method": "ToggleSpeedUp" } ]""" },
+			{ "AutoCombat/AutoCombatUIManager.autocombatButton", "\"#AutoButton\"" },
+			{ "AutoButton/Button.onClick", """[ { "target": "#AutoCombat", "method": "ChangeCombatMode" } ]""" },
+			{ "PauseButton/Button.onClick", """[ { "target": "#GameplayUI", "method": "OnPauseButton" } ]""" },
 			{ "Team/BoxCollider.isTrigger", "true" },
 			{ "Team/Rigidbody.isKinematic", "true" },
 			{ "TeamBoard/TeamBoard.slotPrefab", "\"@UnitSlot\"" },
@@ -135,6 +174,7 @@ namespace GameHost
 		// Names, tags and sets the new root objects as the scene file does, before the engine wires them.
 		public static void SetUp(string scene, IList<GameObject> roots)
 		{
+			List<GameObject> named = new List<GameObject>();
 			IEnumerator<GameObject> next = roots.GetEnumerator();
 			foreach (string line in Lines(scene))
 			{
@@ -149,13 +189,16 @@ namespace GameHost
 					go.name = go.name.Substring(slash + 1);
 				}
 				if (root.Item2 != null) go.tag = root.Item2;
+				named.Add(go);
+			}
+			// Values come once every object has its name, so that a reference may point at any of them.
+			foreach (GameObject go in named)
 				foreach (KeyValuePair<string, string> value in Values.Where(v => v.Key.StartsWith(go.name + "/", StringComparison.Ordinal)))
 				{
 					string[] field = value.Key.Substring(go.name.Length + 1).Split('.');
 					Component c = go.GetComponent(Find(field[0]));
 					if (c != null) EngineHost.SetField(c, field[1], value.Value);
 				}
-			}
 		}
 
 		static IEnumerable<string> Lines(string scene)

@@ -87,7 +87,9 @@ public class WaveSweeper : MonoBehaviour {
     /// </summary>
     private void StartWaveSweepingRoutine()
     {
-        if (waveSweepingRoutine == null)
+        // With nothing to sweep the body would end inside StartCoroutine, before the handle it
+        // clears is stored, and no later wave change could start it again.
+        if (waveSweepingRoutine == null && wavesController.waveToDestroy.Count > 0)
             this.waveSweepingRoutine = StartCoroutine(WaveSweepingRoutineBody());
     }
 

@@ -182,7 +182,13 @@ namespace GameServerStub
 			if (isCharacter)
 			{
 				foreach (JsonNode s in List("equipment_slot")) item.equipSlots[Int(s, "id")] = null;
-				foreach (JsonNode s in List("ability_slot")) item.abilitySlots[Int(s, "id")] = new string[] { null, null };
+				// Each ability slot starts with the character's first own ability of the slot's type.
+				List<JsonNode> own = (Str(Find("characters", "id", cms), "abilities") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(a => Find("abilities", "id", a.Trim())).Where(a => a != null).ToList();
+				foreach (JsonNode s in List("ability_slot"))
+				{
+					JsonNode native = own.FirstOrDefault(a => Int(a, "type") == Int(s, "ability_type"));
+					item.abilitySlots[Int(s, "id")] = new string[] { native == null ? null : Str(native, "id"), native == null ? null : item.iuid };
+				}
 			}
 			else
 			{
@@ -228,7 +234,7 @@ namespace GameServerStub
 			JsonArray equip = new JsonArray(), ability = new JsonArray();
 			foreach (var s in i.equipSlots)
 				equip.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["item_iuid"] = s.Value, ["slot_state"] = s.Value == null ? 0 : 1 });
-			foreach (var s in i.abilitySlots)
+			foreach (var s in i.abilitySlots.Where(s => s.Value[1] != null))
 				ability.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["ability_id"] = s.Value[0], ["ability_source_iuid"] = s.Value[1], ["slot_state"] = s.Value[1] == null ? 0 : 1 });
 			o["equipment_slots"] = equip;
 			o["ability_slots"] = ability;

@@ -339,20 +339,22 @@ namespace UnityEngine
 		static void UpdateTriggers()
 		{
 			List<Collider> active = s_Colliders.Where(c => c.Active).ToList();
+			// Each collider's body and bounds once a step: the pairs below ask for them many times.
+			Rigidbody[] bodies = active.Select(c => c.attachedRigidbody).ToArray();
+			Bounds[] bounds = active.Select(c => c.bounds).ToArray();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < active.Count; i++)
 			{
 				Collider a = active[i];
-				Rigidbody ra = a.attachedRigidbody;
-				Bounds ba = a.bounds;
+				Rigidbody ra = bodies[i];
 				for (int j = i + 1; j < active.Count; j++)
 				{
 					Collider b = active[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
-					Rigidbody rb = b.attachedRigidbody;
+					Rigidbody rb = bodies[j];
 					if (ra == null && rb == null) continue;
 					if (ra != null && ra == rb) continue;
-					if (!ba.Intersects(b.bounds)) continue;
+					if (!bounds[i].Intersects(bounds[j])) continue;
 					(Collider, Collider) pair = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 					now.Add(pair);
 				}
