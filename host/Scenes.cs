@@ -19,7 +19,8 @@ namespace GameHost
 		{
 			{ "PreGameLoader", new[] {
 				"AssetDownloadSceneManager: AssetDownloadSceneManager",
-				"FontManager: FontManager" } },
+				"FontManager: FontManager",
+				"SpriteColorManager: SpriteColorManager" } },
 			{ "GameLoader", new[] {
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
@@ -55,7 +56,8 @@ namespace GameHost
 				"selectLevelButton: Button LevelEvent",
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
-				"WorldMapSoundController: WorldMapSoundController" } },
+				"WorldMapSoundController: WorldMapSoundController",
+				"BalanceService: BalanceService" } },
 			{ "GamePlay", new[] {
 				"GameplayStartCameraManager: GameplayStartCameraManager GameplayStartCameraController",
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
@@ -119,6 +121,7 @@ namespace GameHost
 			{ "GemsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogGems" } ]""" },
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
+			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
 			{ "GameController/UnitFactory.opponentPrefab", "\"@OpponentUnit\"" },
 			{ "GameController/UnitFactory.warCryPrefab", "null" },
 			{ "GameController/UnitFactory.pickupFxPrefabs", "\"@FxSelfDestroy\"" },
