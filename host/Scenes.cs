@@ -122,6 +122,9 @@ namespace GameHost
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
 			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
+			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
+			{ "Level 1-2/LevelEvent.levelIndex", "2" },
+			{ "Level 1-3/LevelEvent.levelIndex", "3" },
 			{ "GameController/UnitFactory.opponentPrefab", "\"@OpponentUnit\"" },
 			{ "GameController/UnitFactory.warCryPrefab", "null" },
 			{ "GameController/UnitFactory.pickupFxPrefabs", "\"@FxSelfDestroy\"" },
@@ -161,9 +164,6 @@ namespace GameHost
 			{ "Team/BoxCollider.isTrigger", "true" },
 			{ "Team/Rigidbody.isKinematic", "true" },
 			{ "TeamBoard/TeamBoard.slotPrefab", "\"@UnitSlot\"" },
-			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
-			{ "Level 1-2/LevelEvent.levelIndex", "2" },
-			{ "Level 1-3/LevelEvent.levelIndex", "3" },
 		};
 
 		static Dictionary<string, Type> s_Types;
