@@ -318,10 +318,11 @@ namespace GameServerStub
 			};
 			authed["APIUserLevelsInfo"] = c => new JsonObject { ["played_levels"] = state.PlayedLevels(c.P) };
 			authed["APIFinishLevel"] = c => {
-				JsonNode balance = c.S("balance") == null ? null : c.J("balance");
-				JsonNode stat = c.S("stat") == null ? null : c.J("stat");
+				// A lost level sends its rewards, balance and stats empty.
+				JsonNode balance = string.IsNullOrEmpty(c.S("balance")) ? null : c.J("balance");
+				JsonNode stat = string.IsNullOrEmpty(c.S("stat")) ? null : c.J("stat");
 				List<KeyValuePair<string, int>> rewards = new List<KeyValuePair<string, int>>();
-				foreach (JsonNode r in (c.S("reward_items") == null ? null : c.J("reward_items")) as JsonArray ?? new JsonArray())
+				foreach (JsonNode r in (string.IsNullOrEmpty(c.S("reward_items")) ? null : c.J("reward_items")) as JsonArray ?? new JsonArray())
 					rewards.Add(new KeyValuePair<string, int>(State.Str(r, "cms_id"), State.Int(r, "amount", 1)));
 				return FinishLevel(c, c.Need("level_id"), c.I("score"), Bool(c.S("battle_win")), State.Int(balance, "soft_currency1"), State.Int(balance, "soft_currency2"),
 					State.Int(stat, "total_enemies_defeated"), State.Int(stat, "highest_damage"), rewards);
