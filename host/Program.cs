@@ -1,6 +1,6 @@
 // The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
 // frames; standard input is the touch screen, one command a line:
-//   click <object path> | type <object path> <text> | wait <seconds> | screen | quit
+//   click <object path> | type <object path> <text> | drag <object path> <object path> | wait <seconds> | screen | quit
 // usage: Host [--tutorial-done] [data folder]   (default: ~/.london, or a temp folder);
 // --tutorial-done: the stand-in server holds a player who has finished the tutorial, and this
 // device logs in as that player (else the device's player, or a new one).
@@ -47,6 +47,11 @@ namespace GameHost
 						Console.WriteLine(EngineHost.Type(Resolve(path), space < 0 ? "" : arg.Substring(space + 1)) ? "> typed into " + path : "> no input field at " + path);
 						EngineHost.Run(Settle);
 						break;
+					case "drag":
+						string[] ends = arg.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+						Console.WriteLine(ends.Length == 2 && Drag(Resolve(ends[0]), Resolve(ends[1])) ? "> dragged " + arg : "> nothing to drag at " + arg);
+						EngineHost.Run(Settle);
+						break;
 					case "wait":
 						float seconds;
 						EngineHost.Run(float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
@@ -57,7 +62,7 @@ namespace GameHost
 					case "quit":
 						return 0;
 					default:
-						Console.WriteLine("> commands: click <path>, type <path> <text>, wait <seconds>, screen, quit");
+						Console.WriteLine("> commands: click <path>, type <path> <text>, drag <path> <path>, wait <seconds>, screen, quit");
 						break;
 					}
 				}
@@ -76,6 +81,27 @@ namespace GameHost
 				if (Dialogs().Any(d => !Is(d, "InfinityBaseLoaderModal"))) return;
 				EngineHost.Run(1f);
 			}
+		}
+
+		// A finger on the first object's place on the screen, moved to the second's and lifted: the
+		// mouse as the game reads it, through the main camera.
+		static bool Drag(GameObject from, GameObject to)
+		{
+			if (from == null || to == null || Camera.main == null) return false;
+			Vector3 a = Camera.main.WorldToScreenPoint(from.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);
+			Input.mousePosition = a;
+			Input.KeysDown.Add(KeyCode.Mouse0);
+			Input.KeysHeld.Add(KeyCode.Mouse0);
+			EngineHost.Frame();
+			for (int i = 1; i <= 10; i++)
+			{
+				Input.mousePosition = Vector3.Lerp(a, b, i / 10f);
+				EngineHost.Frame();
+			}
+			Input.KeysHeld.Remove(KeyCode.Mouse0);
+			Input.KeysUp.Add(KeyCode.Mouse0);
+			EngineHost.Frame();
+			return true;
 		}
 
 		#region Screen

@@ -1,7 +1,8 @@
 // The scenes of the build, in place of the scene files: the build list (a scene's index is its
 // number in AppConfig.Scenes), each scene's root objects, one line an object ("Name #Tag:
-// ComponentType ..."; "Root/Name" puts it under an earlier root), and the values the scene gives their fields ("Name/ComponentType.field",
-// JSON as in a view's "fields"). The engine stand-in wires the reference fields that are left.
+// ComponentType ..."; "Root/Name" puts it under an earlier root, "Name @Layer" sets its layer),
+// and the values the scene gives their fields ("Name/ComponentType.field", JSON as in a view's
+// "fields"). The engine stand-in wires the reference fields that are left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,12 +60,14 @@ namespace GameHost
 				"WorldMapSoundController: WorldMapSoundController",
 				"BalanceService: BalanceService" } },
 			{ "GamePlay", new[] {
+				"Main Camera: Camera AudioListener GameplayCameraController",
 				"GameplayStartCameraManager: GameplayStartCameraManager GameplayStartCameraController",
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController BerserkController",
 				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController BoxCollider Rigidbody",
-				"GameplayTutorialController: GameplayTutorialController",
-				"Team/TeamBoard: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
+				"GameplayTutorialController: GameplayTutorialController GameplayTutorialMessage GameplayTutorialDragCue GameplayTutorialFightCue GameplayTutorialWaitForNextWave GameplayTutorialWaitForEnding GameplayTutorialResumeEnding GameplayTutorialFinishTutorial GameplayTutorialGoToWorldmap GameplayTutorialX2Cue GameplayTutorialWait GameplayTutorialImageMessage GameplayTutorialConversation GameplayTutorialHoldPortrait GameplayTutorialHeroActiveAbility GameplayTutorialBlockActiveAbility GameplayTutorialDisableFeatures GameplayTutorialWaitForCharacterAction GameplayTutorialResumeCharacterActions",
+				"Team/CameraAnchor: Transform",
+				"Team/TeamBoard @Slots: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner BoxCollider",
 				"TimeStopController: TimeStopController",
 				"GameplayUI: Canvas GameplayUIController InputKeyListener MainDialogsSet",
 				"TeamAbilityController: TeamAbilityController Animator",
@@ -84,8 +87,10 @@ namespace GameHost
 				"WaveSweeper: WaveSweeper",
 				"CollectibleSpawner: CollectibleSpawner",
 				"AutoCombat: AutoCombatBot AutoCombatUIManager",
-				"AttackButtonController: AttackButtonController Image Button",
-				"X2ButtonController: X2ButtonController Image Button",
+				"AttackButtonController: AttackButtonController",
+				"AttackButton: Image Button",
+				"X2ButtonController: X2ButtonController",
+				"X2Button: Image Button",
 				"AutoButton: Image Button ToggleButtonWithoutCheck",
 				"PauseButton: Image Button",
 				"InstantWinButton: Image Button",
@@ -151,16 +156,16 @@ namespace GameHost
 			{ "AbilityController/AbilityController.activationEffectController", "null" },
 			{ "AbilityController/AbilityController.activeAbilityPanel", "\"#TeamAbilityController\"" },
 			{ "Waves/WaveGenerator.wavePrefab", "\"@Wave\"" },
-			{ "GameplayTutorialController/GameplayTutorialController.fightButton", "\"#AttackButtonController\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.fightButton", "\"#AttackButton\"" },
 			{ "GameplayTutorialController/GameplayTutorialController.pauseButton", "\"#PauseButton\"" },
-			{ "GameplayTutorialController/GameplayTutorialController.x2Button", "\"#X2ButtonController\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.x2Button", "\"#X2Button\"" },
 			{ "GameplayTutorialController/GameplayTutorialController.autoButton", "\"#AutoButton\"" },
-			{ "GameplayUI/GameplayUIController.attackButton", "\"#AttackButtonController\"" },
+			{ "GameplayUI/GameplayUIController.attackButton", "\"#AttackButton\"" },
 			{ "GameplayUI/GameplayUIController.pauseButton", "\"#PauseButton\"" },
 			{ "GameplayUI/GameplayUIController.autoCombat", "\"#AutoButton\"" },
-			{ "AttackButtonController/AttackButtonController.attackButton", "\"#AttackButtonController\"" },
-			{ "X2ButtonController/X2ButtonController.button", "\"#X2ButtonController\"" },
-			{ "X2ButtonController/Button.onClick", """[ { "target": "#X2ButtonController", "method": "ToggleSpeedUp" } ]""" },
+			{ "AttackButtonController/AttackButtonController.attackButton", "\"#AttackButton\"" },
+			{ "X2ButtonController/X2ButtonController.button", "\"#X2Button\"" },
+			{ "X2Button/Button.onClick", """[ { "target": "#X2ButtonController", "method": "ToggleSpeedUp" } ]""" },
 			{ "AutoCombat/AutoCombatUIManager.autocombatButton", "\"#AutoButton\"" },
 			{ "AutoButton/Button.onClick", """[ { "target": "#AutoCombat", "method": "ChangeCombatMode" } ]""" },
 			{ "GameplayUI/GameplayUIController.instantWinButton", "\"#InstantWinButton\"" },
@@ -168,9 +173,16 @@ namespace GameHost
 			{ "InstantWinButton/Button.onClick", """[ { "target": "#GameController", "method": "OnInstantWin" } ]""" },
 			{ "InstantLoseButton/Button.onClick", """[ { "target": "#GameController", "method": "OnInstantLose" } ]""" },
 			{ "PauseButton/Button.onClick", """[ { "target": "#GameplayUI", "method": "OnPauseButton" } ]""" },
+			{ "Main Camera/GameplayCameraController.runningTransform", "\"#Team/CameraAnchor\"" },
+			{ "Main Camera/GameplayCameraController.positioningTransform", "\"#Team/CameraAnchor\"" },
+			{ "Main Camera/GameplayCameraController.fightingTransform", "\"#Team/CameraAnchor\"" },
+			{ "CameraAnchor/Transform.localPosition", "[0, 9, -5]" },
+			{ "CameraAnchor/Transform.localEulerAngles", "[60, 0, 0]" },
 			{ "Team/BoxCollider.isTrigger", "true" },
 			{ "Team/Rigidbody.isKinematic", "true" },
 			{ "TeamBoard/TeamBoard.slotPrefab", "\"@UnitSlot\"" },
+			{ "TeamBoard/BoxCollider.center", "[-2.5, 0, -2.5]" },
+			{ "TeamBoard/BoxCollider.size", "[6, 0.2, 6]" },
 		};
 
 		static Dictionary<string, Type> s_Types;
@@ -192,6 +204,12 @@ namespace GameHost
 				if (root.Item3.Length == 0 || !next.MoveNext()) continue;
 				GameObject go = next.Current;
 				go.name = root.Item1;
+				int at = go.name.IndexOf(" @", StringComparison.Ordinal);
+				if (at > 0)
+				{
+					go.layer = LayerMask.NameToLayer(go.name.Substring(at + 2).Trim());
+					go.name = go.name.Substring(0, at);
+				}
 				int slash = go.name.LastIndexOf('/');
 				if (slash > 0)
 				{
@@ -214,7 +232,9 @@ namespace GameHost
 		static IEnumerable<string> Lines(string scene)
 		{
 			string[] lines;
-			return Roots.TryGetValue(scene, out lines) ? Common.Concat(lines) : Enumerable.Empty<string>();
+			if (!Roots.TryGetValue(scene, out lines)) return Enumerable.Empty<string>();
+			// A scene that lists an object of the common ones (its own camera) goes without the common one.
+			return Common.Where(c => !lines.Any(l => Parse(l).Item1 == Parse(c).Item1)).Concat(lines);
 		}
 
 		static Tuple<string, string, Type[]> Parse(string line)

@@ -28,7 +28,7 @@ public class BaseLesson
 	public string title;
 	public string description;
 	public string okButtonTitle;
-	public LessonType lessonType = LessonType.TutorialButton;
+	public LessonType lessonType;
 	public GameObject lessonModal;
 	public InfinityDialogAbstractClass.DialogSize dialogSize = InfinityDialogAbstractClass.DialogSize.None;
 	public LessonManager.DialogPosition dialogPosition = LessonManager.DialogPosition.Auto;
@@ -48,6 +48,8 @@ public class BaseLesson
 		this.title = title;
 		this.description = description;
 		this.okButtonTitle = okButtonTitle;
+		// Without a button of its own the lesson is closed through the real UI it points at.
+		this.lessonType = string.IsNullOrEmpty(okButtonTitle) ? LessonType.uiInteraction : LessonType.TutorialButton;
 	}
 
 	public string AnalyticEventName

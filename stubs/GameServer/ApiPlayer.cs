@@ -348,8 +348,9 @@ namespace GameServerStub
 		// up (within the level's limits), the played-level record and the stats.
 		JsonNode FinishLevel(Call c, string id, int score, bool win, int chestSc1, int chestSc2, int enemies, int damage, List<KeyValuePair<string, int>> items)
 		{
-			if (c.P.currentLevel != id) throw new ApiError(422, "Level not started");
 			JsonNode level = state.Find("levels", "id", id);
+			// A level that costs no stamina (the tutorial's) is played without being started.
+			if (c.P.currentLevel != id && State.Int(level, "stamina_cost") > 0) throw new ApiError(422, "Level not started");
 			c.P.currentLevel = null;
 			bool isEvent = State.Int(level, "is_event") == 1;
 			JsonObject played;
