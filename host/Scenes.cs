@@ -1,7 +1,8 @@
 // The scenes of the build, in place of the scene files: the build list (a scene's index is its
 // number in AppConfig.Scenes), each scene's root objects, one line an object ("Name #Tag:
-// ComponentType ..."), and the values the scene gives their fields ("Name/ComponentType.field",
-// JSON as in a view's "fields"). The engine stand-in wires the reference fields that are left.
+// ComponentType ..."; "Root/Name" puts it under an earlier root, "Name @Layer" sets its layer),
+// and the values the scene gives their fields ("Name/ComponentType.field", JSON as in a view's
+// "fields"). The engine stand-in wires the reference fields that are left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,32 +61,46 @@ namespace GameHost
 				"BalanceService: BalanceService",
 				"ClanButton: Image Button ClanUIManager" } },
 			{ "GamePlay", new[] {
+				"Main Camera: Camera AudioListener GameplayCameraController",
+				"GameplayStartCameraManager: GameplayStartCameraManager GameplayStartCameraController",
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
-				"Waves: WaveGenerator WavesController",
-				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController",
-				"GameplayTutorialController: GameplayTutorialController",
-				"TeamBoard: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner",
+				"Waves: WaveGenerator WavesController BerserkController",
+				"Team #TeamAnimationController: TeamController TeamMover FightDetector TeamAnimationController BoxCollider Rigidbody",
+				"GameplayTutorialController: GameplayTutorialController GameplayTutorialMessage GameplayTutorialDragCue GameplayTutorialFightCue GameplayTutorialWaitForNextWave GameplayTutorialWaitForEnding GameplayTutorialResumeEnding GameplayTutorialFinishTutorial GameplayTutorialGoToWorldmap GameplayTutorialX2Cue GameplayTutorialWait GameplayTutorialImageMessage GameplayTutorialConversation GameplayTutorialHoldPortrait GameplayTutorialHeroActiveAbility GameplayTutorialBlockActiveAbility GameplayTutorialDisableFeatures GameplayTutorialWaitForCharacterAction GameplayTutorialResumeCharacterActions",
+				"Team/CameraAnchor: Transform",
+				"Team/TeamBoard @Slots: TeamBoard TeamBoardController TeamMemberPositioning SlotInteractionController BoardObstacleSpawner BoxCollider",
 				"TimeStopController: TimeStopController",
 				"GameplayUI: Canvas GameplayUIController InputKeyListener MainDialogsSet",
+				"TeamAbilityController: TeamAbilityController Animator",
 				"AbilityController: AbilityController",
 				"AbilityEffectFactory: AbilityEffectFactory",
-				"TeamAbilityController: TeamAbilityController",
-				"EffectController: EffectController GameplaySoundController DeadEffectSpawner HPChangedEffectSpawner ElementAbilityEffectController",
+				"EffectController: EffectController GameplaySoundController DeadEffectSpawner HPChangedEffectSpawner ElementAbilityEffectController GraveSpawner",
 				"CastAbilityView: CastAbilityView",
 				"SpecialAttackSceneController: SpecialAttackSceneController",
-				"EnvironmentController: EnvironmentController",
+				"SpecialAttackMelee: SpecialAttackSceneSetting Camera Animator",
+				"SpecialAttackMelee/attacker: Transform",
+				"SpecialAttackMelee/target1: Transform",
+				"SpecialAttackMelee/target2: Transform",
+				"SpecialAttackMelee/target3: Transform",
+				"EnvironmentController: EnvironmentController EnvironmentMover",
 				"ChestDropController: ChestDropController",
 				"SkillSelectAI: SkillSelectAI",
 				"WaveSweeper: WaveSweeper",
 				"CollectibleSpawner: CollectibleSpawner",
 				"AutoCombat: AutoCombatBot AutoCombatUIManager",
 				"AttackButtonController: AttackButtonController",
+				"AttackButton: Image Button",
 				"X2ButtonController: X2ButtonController",
+				"X2Button: Image Button",
+				"AutoButton: Image Button ToggleButtonWithoutCheck",
+				"PauseButton: Image Button",
+				"InstantWinButton: Image Button",
+				"InstantLoseButton: Image Button",
 				"PlaytestBot: PlaytestBot",
-				"GameplayStartCameraManager: GameplayStartCameraManager",
 				"GameplayEndCameraManager: GameplayEndCameraManager",
 				"RemainingChestCollector: RemainingChestCollector",
-				"BerserkController: BerserkController" } },
+				"ReferenceHolder: ReferenceHolder",
+				"CameraShake: CameraShake" } },
 			{ "Gacha", new[] {
 				"GachaSceneController: GachaSceneController Animator",
 				"GachaUI: Canvas GachaUIController" } },
@@ -125,6 +140,57 @@ namespace GameHost
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },
 			{ "ClanButton/Button.onClick", """[ { "target": "#ClanButton", "method": "OpenClanWindow" } ]""" },
+			{ "GameController/UnitFactory.opponentPrefab", "\"@OpponentUnit\"" },
+			{ "GameController/UnitFactory.warCryPrefab", "null" },
+			{ "GameController/UnitFactory.pickupFxPrefabs", "\"@FxSelfDestroy\"" },
+			{ "GameController/UnitFactory.animatedChestPrefab", "\"@AnimatedChest\"" },
+			{ "GameController/UnitFactory.staticChestPrefabs", """[ { "chestType": 0, "prefab": "@StaticChest" }, { "chestType": 1, "prefab": "@StaticChest" }, { "chestType": 2, "prefab": "@StaticChest" }, { "chestType": 3, "prefab": "@StaticChest" }, { "chestType": 4, "prefab": "@StaticChest" }, { "chestType": 5, "prefab": "@StaticChest" }, { "chestType": 6, "prefab": "@StaticChest" }, { "chestType": 7, "prefab": "@StaticChest" } ]""" },
+			{ "GameController/UnitFactory.FXBossFire", "\"@FxBossAura\"" },
+			{ "GameController/UnitFactory.FXBossWater", "\"@FxBossAura\"" },
+			{ "GameController/UnitFactory.FXBossWind", "\"@FxBossAura\"" },
+			{ "SpecialAttackSceneController/SpecialAttackSceneController.sceneSettings", """[ { "type": 0, "sceneSetting": "#SpecialAttackMelee" } ]""" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.camera", "\"#SpecialAttackMelee\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.sceneAnimator", "\"#SpecialAttackMelee\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.attackerContainer", "\"#SpecialAttackMelee/attacker\"" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.targetContainers", """[ "#SpecialAttackMelee/target1", "#SpecialAttackMelee/target2", "#SpecialAttackMelee/target3" ]""" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.specialAttackAnimations", "[ \"SpecialAttack\" ]" },
+			{ "SpecialAttackMelee/SpecialAttackSceneSetting.runBack", "true" },
+			{ "EffectController/DeadEffectSpawner.particlePrefab", "\"@FxSelfDestroy\"" },
+			{ "GameplayStartCameraManager/GameplayStartCameraManager.startCameraControllers", "[ \"#GameplayStartCameraManager\" ]" },
+			{ "GameplayStartCameraManager/GameplayStartCameraController.distance", "20" },
+			{ "GameplayStartCameraManager/GameplayStartCameraController.animState", "\"Start\"" },
+			{ "GameplayUI/GameplayUIController.coopGameplayController", "null" },
+			{ "GameplayUI/MainDialogsSet.deleteCanvasAfterClosingAllDialog", "false" },
+			{ "AbilityController/AbilityController.activationEffectController", "null" },
+			{ "AbilityController/AbilityController.activeAbilityPanel", "\"#TeamAbilityController\"" },
+			{ "Waves/WaveGenerator.wavePrefab", "\"@Wave\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.fightButton", "\"#AttackButton\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.pauseButton", "\"#PauseButton\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.x2Button", "\"#X2Button\"" },
+			{ "GameplayTutorialController/GameplayTutorialController.autoButton", "\"#AutoButton\"" },
+			{ "GameplayUI/GameplayUIController.attackButton", "\"#AttackButton\"" },
+			{ "GameplayUI/GameplayUIController.pauseButton", "\"#PauseButton\"" },
+			{ "GameplayUI/GameplayUIController.autoCombat", "\"#AutoButton\"" },
+			{ "AttackButtonController/AttackButtonController.attackButton", "\"#AttackButton\"" },
+			{ "X2ButtonController/X2ButtonController.button", "\"#X2Button\"" },
+			{ "X2Button/Button.onClick", """[ { "target": "#X2ButtonController", "method": "ToggleSpeedUp" } ]""" },
+			{ "AutoCombat/AutoCombatUIManager.autocombatButton", "\"#AutoButton\"" },
+			{ "AutoButton/Button.onClick", """[ { "target": "#AutoCombat", "method": "ChangeCombatMode" } ]""" },
+			{ "GameplayUI/GameplayUIController.instantWinButton", "\"#InstantWinButton\"" },
+			{ "GameplayUI/GameplayUIController.instantLoseButton", "\"#InstantLoseButton\"" },
+			{ "InstantWinButton/Button.onClick", """[ { "target": "#GameController", "method": "OnInstantWin" } ]""" },
+			{ "InstantLoseButton/Button.onClick", """[ { "target": "#GameController", "method": "OnInstantLose" } ]""" },
+			{ "PauseButton/Button.onClick", """[ { "target": "#GameplayUI", "method": "OnPauseButton" } ]""" },
+			{ "Main Camera/GameplayCameraController.runningTransform", "\"#Team/CameraAnchor\"" },
+			{ "Main Camera/GameplayCameraController.positioningTransform", "\"#Team/CameraAnchor\"" },
+			{ "Main Camera/GameplayCameraController.fightingTransform", "\"#Team/CameraAnchor\"" },
+			{ "CameraAnchor/Transform.localPosition", "[0, 9, -5]" },
+			{ "CameraAnchor/Transform.localEulerAngles", "[60, 0, 0]" },
+			{ "Team/BoxCollider.isTrigger", "true" },
+			{ "Team/Rigidbody.isKinematic", "true" },
+			{ "TeamBoard/TeamBoard.slotPrefab", "\"@UnitSlot\"" },
+			{ "TeamBoard/BoxCollider.center", "[-2.5, 0, -2.5]" },
+			{ "TeamBoard/BoxCollider.size", "[6, 0.2, 6]" },
 		};
 
 		static Dictionary<string, Type> s_Types;
@@ -138,6 +204,7 @@ namespace GameHost
 		// Names, tags and sets the new root objects as the scene file does, before the engine wires them.
 		public static void SetUp(string scene, IList<GameObject> roots)
 		{
+			List<GameObject> named = new List<GameObject>();
 			IEnumerator<GameObject> next = roots.GetEnumerator();
 			foreach (string line in Lines(scene))
 			{
@@ -145,20 +212,37 @@ namespace GameHost
 				if (root.Item3.Length == 0 || !next.MoveNext()) continue;
 				GameObject go = next.Current;
 				go.name = root.Item1;
+				int at = go.name.IndexOf(" @", StringComparison.Ordinal);
+				if (at > 0)
+				{
+					go.layer = LayerMask.NameToLayer(go.name.Substring(at + 2).Trim());
+					go.name = go.name.Substring(0, at);
+				}
+				int slash = go.name.LastIndexOf('/');
+				if (slash > 0)
+				{
+					go.transform.SetParent(roots.First(r => r.name == go.name.Substring(0, slash)).transform, false);
+					go.name = go.name.Substring(slash + 1);
+				}
 				if (root.Item2 != null) go.tag = root.Item2;
+				named.Add(go);
+			}
+			// Values come once every object has its name, so that a reference may point at any of them.
+			foreach (GameObject go in named)
 				foreach (KeyValuePair<string, string> value in Values.Where(v => v.Key.StartsWith(go.name + "/", StringComparison.Ordinal)))
 				{
 					string[] field = value.Key.Substring(go.name.Length + 1).Split('.');
 					Component c = go.GetComponent(Find(field[0]));
 					if (c != null) EngineHost.SetField(c, field[1], value.Value);
 				}
-			}
 		}
 
 		static IEnumerable<string> Lines(string scene)
 		{
 			string[] lines;
-			return Roots.TryGetValue(scene, out lines) ? Common.Concat(lines) : Enumerable.Empty<string>();
+			if (!Roots.TryGetValue(scene, out lines)) return Enumerable.Empty<string>();
+			// A scene that lists an object of the common ones (its own camera) goes without the common one.
+			return Common.Where(c => !lines.Any(l => Parse(l).Item1 == Parse(c).Item1)).Concat(lines);
 		}
 
 		static Tuple<string, string, Type[]> Parse(string line)

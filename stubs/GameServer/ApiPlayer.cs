@@ -316,10 +316,11 @@ namespace GameServerStub
 			};
 			authed["APIUserLevelsInfo"] = c => new JsonObject { ["played_levels"] = state.PlayedLevels(c.P) };
 			authed["APIFinishLevel"] = c => {
-				JsonNode balance = c.S("balance") == null ? null : c.J("balance");
-				JsonNode stat = c.S("stat") == null ? null : c.J("stat");
+				// A lost level sends its rewards, balance and stats empty.
+				JsonNode balance = string.IsNullOrEmpty(c.S("balance")) ? null : c.J("balance");
+				JsonNode stat = string.IsNullOrEmpty(c.S("stat")) ? null : c.J("stat");
 				List<KeyValuePair<string, int>> rewards = new List<KeyValuePair<string, int>>();
-				foreach (JsonNode r in (c.S("reward_items") == null ? null : c.J("reward_items")) as JsonArray ?? new JsonArray())
+				foreach (JsonNode r in (string.IsNullOrEmpty(c.S("reward_items")) ? null : c.J("reward_items")) as JsonArray ?? new JsonArray())
 					rewards.Add(new KeyValuePair<string, int>(State.Str(r, "cms_id"), State.Int(r, "amount", 1)));
 				return FinishLevel(c, c.Need("level_id"), c.I("score"), Bool(c.S("battle_win")), State.Int(balance, "soft_currency1"), State.Int(balance, "soft_currency2"),
 					State.Int(stat, "total_enemies_defeated"), State.Int(stat, "highest_damage"), rewards);
@@ -345,8 +346,9 @@ namespace GameServerStub
 		// up (within the level's limits), the played-level record and the stats.
 		JsonNode FinishLevel(Call c, string id, int score, bool win, int chestSc1, int chestSc2, int enemies, int damage, List<KeyValuePair<string, int>> items)
 		{
-			if (c.P.currentLevel != id) throw new ApiError(422, "Level not started");
 			JsonNode level = state.Find("levels", "id", id);
+			// A level that costs no stamina (the tutorial's) is played without being started.
+			if (c.P.currentLevel != id && State.Int(level, "stamina_cost") > 0) throw new ApiError(422, "Level not started");
 			c.P.currentLevel = null;
 			bool isEvent = State.Int(level, "is_event") == 1;
 			JsonObject played;
