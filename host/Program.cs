@@ -1,6 +1,6 @@
 // The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
 // frames; standard input is the touch screen, one command a line:
-//   click <object path> | type <object path> <text> | wait <seconds> | screen | quit
+//   click <object path> | type <object path> <text> | key <KeyCode> | wait <seconds> | screen | quit
 // usage: Host [--tutorial-done] [data folder]   (default: ~/.london, or a temp folder);
 // --tutorial-done: the stand-in server holds a player who has finished the tutorial, and this
 // device logs in as that player (else the device's player, or a new one).
@@ -47,6 +47,15 @@ namespace GameHost
 						Console.WriteLine(EngineHost.Type(Resolve(path), space < 0 ? "" : arg.Substring(space + 1)) ? "> typed into " + path : "> no input field at " + path);
 						EngineHost.Run(Settle);
 						break;
+					case "key":
+						KeyCode key;
+						if (!Enum.TryParse(arg, true, out key)) { Console.WriteLine("> no key " + arg); break; }
+						Input.KeysDown.Add(key);
+						EngineHost.Frame();
+						Input.KeysDown.Remove(key);
+						Console.WriteLine("> pressed " + key);
+						EngineHost.Run(Settle);
+						break;
 					case "wait":
 						float seconds;
 						EngineHost.Run(float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
@@ -57,7 +66,7 @@ namespace GameHost
 					case "quit":
 						return 0;
 					default:
-						Console.WriteLine("> commands: click <path>, type <path> <text>, wait <seconds>, screen, quit");
+						Console.WriteLine("> commands: click <path>, type <path> <text>, key <KeyCode>, wait <seconds>, screen, quit");
 						break;
 					}
 				}
