@@ -16,7 +16,14 @@ public class PlayerSettingService : ApiHandleService<PlayerSettingService>
 	{
 		ProcessBackendResponse(result, resultData, () =>
 		{
-			ApiHandleService<PlayerService>.Instance.player.UpdatePlayer(PlayerRO.Parse(resultData));
+			PlayerRO player = ApiHandleService<PlayerService>.Instance.player;
+			PlayerRO changed = PlayerRO.Parse(resultData);
+			player.UpdatePlayer(changed);
+			// The merge leaves the name as it was.
+			if (changed != null && changed.user != null && !string.IsNullOrEmpty(changed.user.username))
+			{
+				player.user.username = changed.user.username;
+			}
 		}, null, Util.GetWord("change_name_error", "Cannot change the name"));
 	}
 }

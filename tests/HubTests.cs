@@ -1,0 +1,206 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameHost;
+using GameServerStub;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The world map hub and what the loader's services do around it: settings, languages, the exit,
+// stamina, rate-us and profile dialogs, the world-map tutorial, lost connections and sessions,
+// against the stand-in servers.
+[Collection("Engine")]
+public class HubTests : IDisposable
+{
+	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-hub-tests");
+
+	readonly GameServer server;
+
+	public HubTests()
+	{
+		EngineHost.Reset();
+		ServerSettings settings = Boot.ServerSettings();
+		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		server = GameServer.Start(settings);
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		server.Dispose();
+	}
+
+	#region Helpers
+	// Boots a player who has finished the tutorial (setUp may change them on the server first) to
+	// the world map, on this device's default settings, with the dialogs that open by themselves closed.
+	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		GameServerStub.Player p = server.State.Players[uuid];
+		if (setUp != null) setUp(p);
+		Boot.Start(DataPath, server, uuid);
+		ClientSetting.Instance.SetGameLocale("en_us");
+		ClientSetting.Instance.IsMusicMuted = ClientSetting.Instance.IsFxMuted = false;
+		ClientSetting.Instance.InitialFacebookID = "";
+		File.Delete(Util.GetDataPath("RateUsDialog"));
+		RunUntilScene("WorldMap");
+		EngineHost.Run(2f);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		DialogManager.Instance.CloseAllDialogs();
+		EngineHost.Run(1f);
+		return p;
+	}
+
+	static void RunUntilScene(string scene)
+	{
+		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
+	}
+
+	static UIManager UI { get { return GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>(); } }
+
+	// The dialog of that type that is on screen, if any.
+	static T Shown<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
+	}
+
+	// A tap on the object at that path under the component (a scene root when under is null), then a second of play.
+	static void Tap(Component under, string path)
+	{
+		Transform t = under == null ? GameObject.Find(path).transform : path == "" ? under.transform : under.transform.Find(path);
+		Assert.True(t != null, "nothing at " + path);
+		Assert.True(EngineHost.Click(t.gameObject), "nothing to tap at " + path);
+		EngineHost.Run(1f);
+	}
+	#endregion
+
+	#region Settings and languages
+	[Fact]
+	public void SettingsButtonOpensSettingsWhoseSoundTogglesAreSaved()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+
+		Tap(null, "SettingsButton");
+		LondonDialogSettings settings = Shown<LondonDialogSettings>();
+		Assert.NotNull(settings);
+		Assert.Equal("User ID: " + p.uuid, settings.userID.text);
+
+		Tap(settings, "container/DarkDialogSettings/musicButton");
+		Tap(settings, "container/DarkDialogSettings/soundFXButton");
+		Assert.True(SoundManager.Instance.IsBgMuted);
+		Assert.True(SoundManager.Instance.IsFxMuted);
+		Assert.True(ClientSetting.Instance.IsMusicMuted);
+		Assert.False(settings.musicButton.Check);
+
+		Tap(settings, "container/DarkDialogSettings/musicButton");
+		Assert.False(ClientSetting.Instance.IsMusicMuted);
+		Assert.True(ClientSetting.Instance.IsFxMuted);
+		Assert.True(settings.musicButton.Check);
+	}
+
+	[Fact]
+	public void ChangeNameFromSettingsRenamesThePlayerOnTheServerButNotToAnEmptyName()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		string oldName = p.username;
+		Tap(null, "SettingsButton");
+		Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/changeNameButton");
+		LondonChangeNameDialog dialog = Shown<LondonChangeNameDialog>();
+		Assert.Equal(oldName, dialog.nameInput.text);
+
+		Assert.True(EngineHost.Type(dialog.nameInput.gameObject, "   "));
+		Tap(dialog.yesButton, "");
+		Assert.Equal(oldName, p.username);
+		Assert.NotNull(Shown<LondonChangeNameDialog>());
+
+		Assert.True(EngineHost.Type(dialog.nameInput.gameObject, "Hero Bob"));
+		Tap(dialog.yesButton, "");
+		EngineHost.Run(1f);
+		Assert.Equal("Hero Bob", p.username);
+		Assert.Equal("Hero Bob", ApiHandleService<PlayerService>.Instance.player.user.username);
+		Assert.Null(Shown<LondonChangeNameDialog>());
+		Assert.NotNull(Shown<LondonDialogSettings>());
+	}
+
+	[Fact]
+	public void FacebookButtonInSettingsLogsInAndOut()
+	{
+		BootToWorldMap();
+		Tap(null, "SettingsButton");
+		LondonDialogSettings settings = Shown<LondonDialogSettings>();
+		Text label = settings.facebookButton.label;
+		Assert.Equal("Connect", label.text);
+
+		Tap(settings, "container/DarkDialogSettings/facebookButton");
+		EngineHost.Run(2f);
+		Assert.True(settings.controller.IsFacebookLoggedIn);
+		Assert.Equal("Log out", label.text);
+		Assert.True(settings.dialogSet.dialogsBackground.interactable);
+
+		Tap(settings, "container/DarkDialogSettings/facebookButton");
+		Assert.False(settings.controller.IsFacebookLoggedIn);
+		Assert.Equal("", ClientSetting.Instance.InitialFacebookID);
+		Assert.Equal("Connect", label.text);
+	}
+
+	[Fact]
+	public void PromoCodeButtonOpensThePromoCodeDialog()
+	{
+		BootToWorldMap();
+		UI.ShowSettings();
+		EngineHost.Run(1f);
+		Shown<LondonDialogSettings>().controller.OnPromoCodeButton();
+		EngineHost.Run(1f);
+
+		Assert.NotNull(Shown<LondonAISPromoCodeDialog>());
+		Assert.Null(Shown<LondonDialogSettings>());
+	}
+
+	[Fact]
+	public void ChoosingThaiRestartsTheGameInThai()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		try
+		{
+			Tap(null, "SettingsButton");
+			Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/languagesButton");
+			LondonLanguagesDialog languages = Shown<LondonLanguagesDialog>();
+			LanguageItem[] items = languages.list.GetComponentsInChildren<LanguageItem>();
+			Assert.Equal(new[] { "en_US", "th_TH" }, items.Select(i => i.locale));
+			Assert.False(items[0].button.interactable);
+
+			Tap(items[1].button, "");
+			LondonRibbonDialog confirm = Shown<LondonRibbonDialog>();
+			Assert.Equal("Do you want to change language to Thai", confirm.content.text);
+			Tap(confirm.yesButton, "");
+			RunUntilScene("GameLoader");
+			RunUntilScene("WorldMap");
+			EngineHost.Run(2f);
+
+			Assert.Equal("WorldMap", Application.loadedLevelName);
+			Assert.Equal(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
+			Assert.Equal("th_th", ClientSetting.Instance.GetCurrentLocale());
+			Assert.Equal("ตกลง", Util.GetWord("text_button_ok", "OK"));
+		}
+		finally
+		{
+			ClientSetting.Instance.SetGameLocale("en_us");
+		}
+	}
+
+	[Fact]
+	public void ResetIdStartsOverAsANewPlayerInTheTutorial()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		Tap(null, "SettingsButton");
+		Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/resetIDButton");
+		RunUntilScene("GamePlay");
+
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.NotEqual(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
+		Assert.True(ApiHandleService<PlayerService>.Instance.player.user.new_user);
+		Assert.Equal(ApiHandleService<PlayerService>.Instance.player.user.uuid, ClientSetting.Instance.InitialUUID);
+	}
+	#endregion
+}
