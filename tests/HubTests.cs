@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameHost;
@@ -57,12 +58,29 @@ public class HubTests : IDisposable
 		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
 	}
 
+	// The scenes loaded while the action runs, in order.
+	static List<string> ScenesLoadedWhile(Action action)
+	{
+		List<string> scenes = new List<string>();
+		Action<string, IList<GameObject>> loaded = (scene, roots) => scenes.Add(scene);
+		EngineHost.SceneRootsCreated += loaded;
+		try
+		{
+			action();
+		}
+		finally
+		{
+			EngineHost.SceneRootsCreated -= loaded;
+		}
+		return scenes;
+	}
+
 	static UIManager UI { get { return GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>(); } }
 
-	// The dialog of that type that is on screen, if any.
+	// The dialog of that type (not a subclass) that is on screen, if any.
 	static T Shown<T>() where T : Component
 	{
-		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(d => d.GetType() == typeof(T) && d.gameObject.activeInHierarchy);
 	}
 
 	// A tap on the object at that path under the component (a scene root when under is null), then a second of play.
@@ -201,6 +219,56 @@ public class HubTests : IDisposable
 		Assert.NotEqual(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
 		Assert.True(ApiHandleService<PlayerService>.Instance.player.user.new_user);
 		Assert.Equal(ApiHandleService<PlayerService>.Instance.player.user.uuid, ClientSetting.Instance.InitialUUID);
+	}
+	#endregion
+
+	#region Lost connection and session
+	[Fact]
+	public void LostConnectionShowsConnectionLostAndOkRestartsTheGame()
+	{
+		BootToWorldMap();
+		UI.ShowSettings();
+		EngineHost.Run(1f);
+		Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/changeNameButton");
+		LondonChangeNameDialog rename = Shown<LondonChangeNameDialog>();
+		EngineHost.Type(rename.nameInput.gameObject, "Offline");
+		server.Dispose();
+		Tap(rename.yesButton, "");
+		EngineHost.Run(2f);
+
+		LondonRibbonDialog lost = Shown<LondonRibbonDialog>();
+		Assert.Equal("Connection Lost", lost.content.text);
+		Assert.False(lost.dialogSet.dialogsBackground.interactable);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		List<string> scenes = ScenesLoadedWhile(() => Tap(lost.yesButton, ""));
+
+		Assert.Equal("PreGameLoader", scenes.First());
+		Assert.Null(NetworkManager.SessionToken);
+		Assert.Null(Shown<LondonChangeNameDialog>());
+	}
+
+	[Fact]
+	public void ExpiredSessionRestartsAndLogsInAgain()
+	{
+		GameServerStub.Player p = BootToWorldMap();
+		// The server ends the session the device holds: its token is no longer the player's.
+		p.access_token = "renewed";
+		UI.ShowSettings();
+		EngineHost.Run(1f);
+		Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/changeNameButton");
+		LondonChangeNameDialog rename = Shown<LondonChangeNameDialog>();
+		EngineHost.Type(rename.nameInput.gameObject, "Late");
+		List<string> scenes = ScenesLoadedWhile(() =>
+		{
+			Tap(rename.yesButton, "");
+			RunUntilScene("WorldMap");
+		});
+
+		Assert.Equal(new[] { "PreGameLoader", "GameLoader", "WorldMap" }, scenes);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		Assert.Equal(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
+		Assert.Equal("renewed", NetworkManager.SessionToken);
+		Assert.NotEqual("Late", p.username);
 	}
 	#endregion
 }
