@@ -35,7 +35,7 @@ public class HubTests : IDisposable
 	#region Helpers
 	// Boots a player who has finished the tutorial (setUp may change them on the server first) to
 	// the world map, on this device's default settings, with the dialogs that open by themselves closed.
-	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null)
+	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null, bool closeDialogs = true)
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		GameServerStub.Player p = server.State.Players[uuid];
@@ -48,14 +48,26 @@ public class HubTests : IDisposable
 		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
-		DialogManager.Instance.CloseAllDialogs();
-		EngineHost.Run(1f);
+		if (closeDialogs)
+		{
+			DialogManager.Instance.CloseAllDialogs();
+			EngineHost.Run(1f);
+		}
 		return p;
 	}
 
 	static void RunUntilScene(string scene)
 	{
 		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
+	}
+
+	// Android's Back key, pressed for one frame, then a second of play.
+	static void PressBack()
+	{
+		Input.KeysDown.Add(KeyCode.Escape);
+		EngineHost.Frame();
+		Input.KeysDown.Remove(KeyCode.Escape);
+		EngineHost.Run(1f);
 	}
 
 	// The scenes loaded while the action runs, in order.
@@ -269,6 +281,119 @@ public class HubTests : IDisposable
 		Assert.Equal(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
 		Assert.Equal("renewed", NetworkManager.SessionToken);
 		Assert.NotEqual("Late", p.username);
+	}
+	#endregion
+
+	#region World map
+	static LondonRibbonDialog ExitDialog()
+	{
+		return UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy && d.content.text == "Are you sure you want to quit?");
+	}
+
+	[Fact]
+	public void BackKeyOpensTheExitDialogOnlyOnceTheTutorialIsDone()
+	{
+		BootToWorldMap(p => p.lessons.Remove("finish_tutorial"));
+		PressBack();
+		Assert.Null(ExitDialog());
+
+		ApiHandleService<TutorialService>.Instance.SkipWholeTutorial();
+		PressBack();
+		Assert.NotNull(ExitDialog());
+		PressBack();
+		Assert.Null(ExitDialog());
+		PressBack();
+		Tap(ExitDialog().noButton, "");
+		Assert.Null(ExitDialog());
+		Assert.False(Application.QuitRequested);
+
+		PressBack();
+		Tap(ExitDialog().yesButton, "");
+		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void StaminaButtonOffersARefillUnlessStaminaIsFull()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => server.State.SetStamina(player, 3));
+		Tap(null, "StaminaButton");
+		LondonStaminaDialog refill = Shown<LondonStaminaDialog>();
+		Assert.NotNull(refill);
+		ImageDialogButton gems = refill.buttonsContainer.GetComponentInChildren<ImageDialogButton>();
+		Assert.Equal(GameConfig.Instance.StaminaRefillPrice.ToString(), gems.title.text);
+		Assert.False(refill.yesButton.gameObject.activeSelf);
+		DialogManager.Instance.CloseAllDialogs();
+		EngineHost.Run(1f);
+
+		server.State.SetStamina(p, server.State.MaxStamina(p));
+		ApiHandleService<PlayerService>.Instance.player.user.stamina = server.State.MaxStamina(p);
+		Tap(null, "StaminaButton");
+		Assert.Null(Shown<LondonStaminaDialog>());
+		Assert.Equal("Full Energy", Shown<LondonRibbonYesDialog>().title.text);
+	}
+
+	[Fact]
+	public void RateUsShowsFromMapLevelFourAndLaterPutsItOff()
+	{
+		BootToWorldMap(p =>
+		{
+			foreach (string level in new[] { "1-1", "1-2", "1-3" }) p.playedLevels[level] = State.PlayedLevel(level, 100, 1);
+		}, false);
+		Assert.Equal(4, ApiHandleService<LevelService>.Instance.CurrentLevel);
+		LondonRateUsDialog rateUs = Shown<LondonRateUsDialog>();
+		Assert.NotNull(rateUs);
+		Assert.False(rateUs.dialogSet.dialogsBackground.interactable);
+
+		Tap(rateUs.laterButton, "");
+		Assert.Null(Shown<LondonRateUsDialog>());
+		Assert.False(ApiHandleService<PlayerService>.Instance.ShouldShowRateUsDialog());
+		Assert.False(ApiHandleService<PlayerService>.Instance.RateUsDailogShown);
+
+		UI.ShowRateUsDialog();
+		EngineHost.Run(1f);
+		Tap(Shown<LondonRateUsDialog>().rateButton, "");
+		Assert.True(ApiHandleService<PlayerService>.Instance.RateUsDailogShown);
+	}
+
+	[Fact]
+	public void RateUsStaysAwayBelowMapLevelFour()
+	{
+		BootToWorldMap(p => p.playedLevels["1-1"] = State.PlayedLevel("1-1", 100, 1), false);
+		Assert.Equal(2, ApiHandleService<LevelService>.Instance.CurrentLevel);
+		Assert.Null(Shown<LondonRateUsDialog>());
+	}
+	#endregion
+
+	#region Profile
+	[Fact]
+	public void OtherPlayersProfileShowsTheirNameLevelAndHeroes()
+	{
+		BootToWorldMap();
+		GameServerStub.Player other;
+		lock (server.State.Lock)
+		{
+			other = server.State.NewPlayer("Rival");
+			other.exp = 250;
+		}
+		UI.OpenProfile(other.uuid);
+		EngineHost.Run(2f);
+
+		LondonProfileDialog profile = Shown<LondonProfileDialog>();
+		Assert.Equal("Rival", profile.userName.text);
+		Assert.Equal("Level " + UserService.Instance.GetUserLevelVOByExp(250).user_level, profile.userLevel.text);
+		Assert.Equal(other.items.Count(i => i.isCharacter), profile.characterList.GetComponentsInChildren<CharacterButton>().Length);
+		Assert.Single(profile.leaderContainer.GetComponentsInChildren<CharacterButton>());
+	}
+
+	[Fact]
+	public void ProfileOfAnUnknownPlayerClosesWithANotice()
+	{
+		BootToWorldMap();
+		UI.OpenProfile(987654);
+		EngineHost.Run(2f);
+
+		Assert.Null(Shown<LondonProfileDialog>());
+		Assert.Null(Shown<LondonLoaderModal>());
 	}
 	#endregion
 }
