@@ -40,7 +40,10 @@ public class HubTests : IDisposable
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		GameServerStub.Player p = server.State.Players[uuid];
 		if (setUp != null) setUp(p);
+		// A new start of the app: no session yet, the content (and the tutorial's lessons) loaded afresh.
+		NetworkManager.SessionToken = null;
 		Boot.Start(DataPath, server, uuid);
+		CMSinfoService.Instance.ResetLoading();
 		ClientSetting.Instance.SetGameLocale("en_us");
 		ClientSetting.Instance.IsMusicMuted = ClientSetting.Instance.IsFxMuted = false;
 		ClientSetting.Instance.InitialFacebookID = "";
@@ -394,6 +397,72 @@ public class HubTests : IDisposable
 
 		Assert.Null(Shown<LondonProfileDialog>());
 		Assert.Null(Shown<LondonLoaderModal>());
+	}
+	#endregion
+
+	#region Tutorial
+	static TutorialDialogSet TutorialSet { get { return ApiHandleService<TutorialService>.Instance.tutorialDialogSet; } }
+
+	// The lesson dialog on the tutorial's canvas, if one is shown.
+	static LondonRibbonDialog Lesson()
+	{
+		return TutorialSet == null ? null : TutorialSet.GetComponentsInChildren<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void WorldMapTutorialPointsAtTheHeroesButtonAndMovesOnWhenItIsTapped()
+	{
+		BootToWorldMap(p =>
+		{
+			p.lessons.Clear();
+			p.lessons.Add("tutorial_1");
+		}, false);
+		EngineHost.Run(2f);
+
+		Assert.Equal("Open your characters", Lesson().content.text);
+		Assert.False(Lesson().yesButton.gameObject.activeInHierarchy);
+		Assert.True(TutorialSet.tutorialBlocker.tutorialBlocker.activeSelf);
+		Transform copy = TutorialSet.transform.Find("charactersButton(Clone)");
+		Assert.NotNull(copy.GetComponentInChildren<Image>());
+		Assert.NotNull(copy.Find("ArrowTutorial(Clone)"));
+
+		Tap(copy, "");
+		Assert.Null(Lesson());
+		Assert.Equal(1, ApiHandleService<TutorialService>.Instance.GetLessonManager("select_equipment").currentLessonPart);
+		Assert.False(ApiHandleService<TutorialService>.Instance.IsLessonFinished("select_equipment"));
+	}
+
+	[Fact]
+	public void SixTapsOnTheHiddenButtonSkipTheTutorialOnTheServer()
+	{
+		GameServerStub.Player p = BootToWorldMap(player =>
+		{
+			player.lessons.Clear();
+			player.lessons.Add("tutorial_1");
+		}, false);
+		EngineHost.Run(2f);
+		Transform skip = TutorialSet.skipTutorialButton.transform;
+		for (int tap = 0; tap < 6; tap++) Tap(skip, "");
+		Assert.NotNull(Lesson());
+		Assert.DoesNotContain("finish_tutorial", p.lessons);
+
+		Tap(skip, "");
+		Assert.Contains("finish_tutorial", p.lessons);
+		Assert.True(ApiHandleService<TutorialService>.Instance.IsLessonFinished("finish_tutorial"));
+		Assert.True(TutorialSet == null);
+	}
+
+	[Fact]
+	public void PlayGameLessonPointsAtTheFirstLevel()
+	{
+		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "set_teammate", "finish_tutorial" }), false);
+		EngineHost.Run(2f);
+
+		Assert.Equal("Tap the first level", Lesson().content.text);
+		Transform copy = TutorialSet.GetComponentsInChildren<LevelNumber>().Last().transform;
+		Tap(copy, "");
+		Assert.Equal("1-1", ApiHandleService<LevelService>.Instance.playLevelId);
+		Assert.Equal(1, ApiHandleService<TutorialService>.Instance.GetLessonManager("play_game").currentLessonPart);
 	}
 	#endregion
 }

@@ -114,7 +114,9 @@ namespace UnityEngine
 		// Destroys everything and resets time, the prefs cache and scenes.
 		public static void Reset()
 		{
-			foreach (GameObject go in RootObjects().ToArray()) DestroyNow(go);
+			// An OnDestroy may create an object (a singleton it asks for): it goes in the next pass.
+			for (int pass = 0; pass < 4 && RootObjects().Any(); pass++)
+				foreach (GameObject go in RootObjects().ToArray()) DestroyNow(go);
 			s_Objects.Clear();
 			s_Behaviours.Clear();
 			s_Destroys.Clear();
