@@ -19,7 +19,8 @@ namespace GameHost
 		{
 			{ "PreGameLoader", new[] {
 				"AssetDownloadSceneManager: AssetDownloadSceneManager",
-				"FontManager: FontManager" } },
+				"FontManager: FontManager",
+				"SpriteColorManager: SpriteColorManager" } },
 			{ "GameLoader", new[] {
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
@@ -58,7 +59,8 @@ namespace GameHost
 				"selectLevelButton: Button LevelEvent",
 				"Level 1-2: Button LevelEvent",
 				"Level 1-3: Button LevelEvent",
-				"WorldMapSoundController: WorldMapSoundController" } },
+				"WorldMapSoundController: WorldMapSoundController",
+				"BalanceService: BalanceService" } },
 			{ "GamePlay", new[] {
 				"GameController: GameplayManager FightResolver GameplayMatchMaker GameplayBackend GameplayScoring LevelResultManager LevelInitializer TestGameplay UnitFactory",
 				"Waves: WaveGenerator WavesController",
@@ -118,6 +120,7 @@ namespace GameHost
 			{ "WorldMapTutorials/SetTeammateWorldMapClickCharMenu.selectCharactersButton", "\"#charactersButton\"" },
 			{ "WorldMapTutorials/UpgradeCharacter0TutorialWorldMap.selectCharactersButton", "\"#charactersButton\"" },
 			{ "WorldMapTutorials/SummonButtonTutorial.selectSummonButton", "\"#gachaButton\"" },
+			{ "SpriteColorManager/SpriteColorManager.statTextColor", "[ [1, 1, 1, 1], [1, 0, 0, 1], [0, 1, 0, 1] ]" },
 			{ "selectLevelButton/LevelEvent.levelIndex", "1" },
 			{ "Level 1-2/LevelEvent.levelIndex", "2" },
 			{ "Level 1-3/LevelEvent.levelIndex", "3" },
