@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the tutorial components. Init runs when the component starts (after whoever added it
-/// has set it up); a subclass then sets a timeout and calls UseTimer once its UI is ready, and the
-/// lesson is shown when the timeout has passed while the component is enabled.
+/// has set it up), and again each time it is enabled; a subclass then sets
+/// a timeout and calls UseTimer once its UI is ready, and the lesson is shown when the timeout has
+/// passed while the component is enabled.
 /// </summary>
 public class BaseTutorialController : MonoBehaviour
 {
@@ -12,6 +13,7 @@ public class BaseTutorialController : MonoBehaviour
 	private float timeLeft;
 	private bool isTimerRunning;
 	private bool isLessonShown;
+	private bool initialized;
 
 	public bool IsTimerRunning
 	{
@@ -28,9 +30,28 @@ public class BaseTutorialController : MonoBehaviour
 		isTimerRunning = false;
 	}
 
+	/// <summary>
+	/// Enabled again (its dialog shown again), the component looks afresh for its lesson. A component
+	/// added to an inactive object (a menu that is shown later) wakes with the object, and whoever
+	/// shows it may tell its lesson object that it is ready right then, before Start.
+	/// </summary>
+	void OnEnable()
+	{
+		SingleTutorialController single = this as SingleTutorialController;
+		if (initialized || (single != null && single.lessonObject != null))
+		{
+			initialized = true;
+			Init();
+		}
+	}
+
 	void Start()
 	{
-		Init();
+		if (!initialized)
+		{
+			initialized = true;
+			Init();
+		}
 	}
 
 	protected virtual void Init()

@@ -1,11 +1,14 @@
 using System;
 
 /// <summary>
-/// Events of one dialog; the dialog raises DialogReadyEvent once its data is on screen.
+/// Events of one dialog; the dialog raises DialogReadyEvent once its data is on screen. A handler
+/// added while the data is on screen (a tutorial that starts after the dialog showed) hears it
+/// at once.
 /// </summary>
 public class DialogEvents
 {
-    public event EventHandler DialogReadyEvent;
+    EventHandler dialogReady;
+    bool dataLoaded;
 
     readonly InfinityDialogAbstractClass dialog;
 
@@ -14,11 +17,36 @@ public class DialogEvents
         this.dialog = dialog;
     }
 
+    public event EventHandler DialogReadyEvent
+    {
+        add
+        {
+            dialogReady += value;
+            if (dataLoaded && value != null)
+            {
+                value(dialog, EventArgs.Empty);
+            }
+        }
+        remove
+        {
+            dialogReady -= value;
+        }
+    }
+
     public void RaiseDataLoadedEvent()
     {
-        if (DialogReadyEvent != null)
+        dataLoaded = true;
+        if (dialogReady != null)
         {
-            DialogReadyEvent(dialog, EventArgs.Empty);
+            dialogReady(dialog, EventArgs.Empty);
         }
+    }
+
+    /// <summary>
+    /// The dialog has left the screen; its data counts as loaded again when it raises the event.
+    /// </summary>
+    public void DataHidden()
+    {
+        dataLoaded = false;
     }
 }

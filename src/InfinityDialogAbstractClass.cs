@@ -263,6 +263,7 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
     /// </summary>
     public virtual void Closed()
     {
+        dialogEvents.DataHidden();
         gameObject.SetActive(false);
         ClosedDialogAction action = closedDialogAction;
         closedDialogAction = null;
