@@ -409,27 +409,44 @@ public class HubTests : IDisposable
 		return TutorialSet == null ? null : TutorialSet.GetComponentsInChildren<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
 	}
 
-	[Fact]
-	public void WorldMapTutorialPointsAtTheHeroesButtonAndMovesOnWhenItIsTapped()
+	// Waits for the next lesson, checks its text and taps the copy of the button it points at.
+	static void FollowLesson(string text, string copy)
 	{
-		BootToWorldMap(p =>
+		EngineHost.Run(2f);
+		Assert.Equal(text, Lesson().content.text);
+		Transform button = TutorialSet.transform.Find(copy);
+		Assert.True(button != null, "no copy " + copy + " for " + text);
+		Assert.NotNull(button.Find("ArrowTutorial(Clone)"));
+		Tap(button, "");
+	}
+
+	[Fact]
+	public void WorldMapTutorialLeadsFromTheHeroesButtonThroughEquippingToTheFirstLevel()
+	{
+		GameServerStub.Player p = BootToWorldMap(player =>
 		{
-			p.lessons.Clear();
-			p.lessons.Add("tutorial_1");
+			player.lessons.Clear();
+			player.lessons.Add("tutorial_1");
 		}, false);
 		EngineHost.Run(2f);
-
-		Assert.Equal("Open your characters", Lesson().content.text);
-		Assert.False(Lesson().yesButton.gameObject.activeInHierarchy);
 		Assert.True(TutorialSet.tutorialBlocker.tutorialBlocker.activeSelf);
-		Transform copy = TutorialSet.transform.Find("charactersButton(Clone)");
-		Assert.NotNull(copy.GetComponentInChildren<Image>());
-		Assert.NotNull(copy.Find("ArrowTutorial(Clone)"));
 
-		Tap(copy, "");
-		Assert.Null(Lesson());
-		Assert.Equal(1, ApiHandleService<TutorialService>.Instance.GetLessonManager("select_equipment").currentLessonPart);
-		Assert.False(ApiHandleService<TutorialService>.Instance.IsLessonFinished("select_equipment"));
+		FollowLesson("Open your characters", "charactersButton(Clone)");
+		Assert.NotNull(Shown<LondonCharacterInventoryDialog>());
+		FollowLesson("Choose a character", "CharacterButton(Clone)(Clone)");
+		FollowLesson("Open the character's menu", "infoButton(Clone)(Clone)");
+		Assert.NotNull(Shown<LondonCharacterDialog>());
+		FollowLesson("Tap an equipment slot", "CharacterSlotItem(Clone)(Clone)");
+		FollowLesson("Tap Equip", "EquipmentButton(Clone)(Clone)");
+		Assert.Contains("select_equipment", p.lessons);
+		FollowLesson("Select the item", "button(Clone)");
+		Assert.Contains("select_equipment_button", p.lessons);
+		Assert.Contains(p.items, i => i.isCharacter && i.equipSlots.Values.Any(v => v != null));
+		FollowLesson("Close the dialog", "closeButton(Clone)");
+		Assert.Contains("select_equipment_close_dialog", p.lessons);
+
+		EngineHost.Run(2f);
+		Assert.Equal("Tap the first level", Lesson().content.text);
 	}
 
 	[Fact]
