@@ -35,12 +35,13 @@ public class HubTests : IDisposable
 	#region Helpers
 	// Boots a player who has finished the tutorial (setUp may change them on the server first) to
 	// the world map, on this device's default settings, with the dialogs that open by themselves closed.
-	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null, bool closeDialogs = true)
+	GameServerStub.Player BootToWorldMap(Action<GameServerStub.Player> setUp = null, bool closeDialogs = true, Action<int> onDevice = null)
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		GameServerStub.Player p = server.State.Players[uuid];
 		if (setUp != null) setUp(p);
 		// A new start of the app: no session yet, the content (and the tutorial's lessons) loaded afresh.
+		EngineHost.Reset();
 		NetworkManager.SessionToken = null;
 		Boot.Start(DataPath, server, uuid);
 		CMSinfoService.Instance.ResetLoading();
@@ -48,6 +49,8 @@ public class HubTests : IDisposable
 		ClientSetting.Instance.IsMusicMuted = ClientSetting.Instance.IsFxMuted = false;
 		ClientSetting.Instance.InitialFacebookID = "";
 		File.Delete(Util.GetDataPath("RateUsDialog"));
+		File.Delete(Util.GetDataPath("LoginDays" + uuid));
+		if (onDevice != null) onDevice(uuid);
 		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
@@ -480,6 +483,29 @@ public class HubTests : IDisposable
 		Tap(copy, "");
 		Assert.Equal("1-1", ApiHandleService<LevelService>.Instance.playLevelId);
 		Assert.Equal(1, ApiHandleService<TutorialService>.Instance.GetLessonManager("play_game").currentLessonPart);
+	}
+	#endregion
+
+	#region Login days
+	static void LastLogin(int uuid, DateTime day, int consecutive, int total)
+	{
+		string file = "LoginDays" + uuid;
+		LocalDataService.Instance.SetValueToFile("last_login_date", day.ToString("yyyy-MM-dd"), file, LocalFileMode.Update);
+		LocalDataService.Instance.SetValueToFile("consecutive_login_days", consecutive, file, LocalFileMode.Update);
+		LocalDataService.Instance.SetValueToFile("total_login_days", total, file, LocalFileMode.Update);
+	}
+
+	[Fact]
+	public void LoginTheDayAfterCountsOnTheServerAndAGapStartsTheRunAgain()
+	{
+		GameServerStub.Player p = BootToWorldMap(null, true, uuid => LastLogin(uuid, DateTime.Now.Date.AddDays(-1), 3, 10));
+		Assert.Equal(4, p.consecutive_login_days);
+		Assert.Equal(11, p.total_login_days);
+		Assert.Equal(11, ApiHandleService<PlayerService>.Instance.player.stat.total_login_days);
+
+		p = BootToWorldMap(null, true, uuid => LastLogin(uuid, DateTime.Now.Date.AddDays(-2), 3, 10));
+		Assert.Equal(1, p.consecutive_login_days);
+		Assert.Equal(11, p.total_login_days);
 	}
 	#endregion
 }
