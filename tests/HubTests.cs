@@ -508,4 +508,39 @@ public class HubTests : IDisposable
 		Assert.Equal(11, p.total_login_days);
 	}
 	#endregion
+
+	#region Local notifications
+	// What the game logs while the action runs.
+	static string LogOf(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	[Fact]
+	public void GoingToTheBackgroundSchedulesRemindersAndEnergyComingBackCancelsThem()
+	{
+		BootToWorldMap(p => server.State.SetStamina(p, 3));
+
+		string paused = LogOf(() => EngineHost.Pause(true));
+		string[] scheduled = paused.Split('\n').Where(l => l.StartsWith("LocalNotification >> scheduled")).Distinct().ToArray();
+		Assert.Equal(3, scheduled.Length);
+		Assert.Single(scheduled, l => l.EndsWith("Energy is refilled"));
+		DateTime full = ApiHandleService<PlayerService>.Instance.player.user.FullStaminaDateTime;
+		Assert.True(full > DateTime.Now.AddMinutes(1));
+
+		string resumed = LogOf(() => EngineHost.Pause(false));
+		Assert.Equal(3, resumed.Split('\n').Count(l => l.StartsWith("LocalNotification >> cancelled") && !l.Contains("all")));
+	}
+	#endregion
 }
