@@ -128,11 +128,19 @@ public class HubTests : IDisposable
 		Assert.True(SoundManager.Instance.IsFxMuted);
 		Assert.True(ClientSetting.Instance.IsMusicMuted);
 		Assert.False(settings.musicButton.Check);
+		SoundSetting sound = SoundManager.Instance.GetComponentInChildren<SoundSetting>();
+		float volume;
+		Assert.True(sound.masterMixer.GetFloat(sound.mixerBgVolumeKey, out volume));
+		Assert.Equal(sound.minMixerVolume, volume);
+		Assert.True(sound.masterMixer.GetFloat(sound.mixerFxVolumeKey, out volume));
+		Assert.Equal(sound.minMixerVolume, volume);
 
 		Tap(settings, "container/DarkDialogSettings/musicButton");
 		Assert.False(ClientSetting.Instance.IsMusicMuted);
 		Assert.True(ClientSetting.Instance.IsFxMuted);
 		Assert.True(settings.musicButton.Check);
+		Assert.True(sound.masterMixer.GetFloat(sound.mixerBgVolumeKey, out volume));
+		Assert.Equal(sound.maxMixerVolume, volume);
 	}
 
 	[Fact]
@@ -541,6 +549,22 @@ public class HubTests : IDisposable
 
 		string resumed = LogOf(() => EngineHost.Pause(false));
 		Assert.Equal(3, resumed.Split('\n').Count(l => l.StartsWith("LocalNotification >> cancelled") && !l.Contains("all")));
+	}
+	#endregion
+
+	#region Sound
+	[Fact]
+	public void EachSceneLoadPlaysThatScenesMusic()
+	{
+		BootToWorldMap();
+		SoundSetting sound = SoundManager.Instance.GetComponentInChildren<SoundSetting>();
+		AudioSource[] music = sound.bgSource.GetComponents<AudioSource>();
+		Assert.Equal("bg_worldmap", music.Single(m => m.isPlaying).clip.name);
+
+		UI.OpenGachaScene();
+		RunUntilScene("Gacha");
+		EngineHost.Run(1f);
+		Assert.Equal("bg_gacha", music.Single(m => m.isPlaying && m.clip != null).clip.name);
 	}
 	#endregion
 }
