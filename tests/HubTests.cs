@@ -567,4 +567,34 @@ public class HubTests : IDisposable
 		Assert.Equal("bg_gacha", music.Single(m => m.isPlaying && m.clip != null).clip.name);
 	}
 	#endregion
+
+	#region Screen transitions
+	[Fact]
+	public void FadeInCoversTheScreenThenCallsBackAndALoadedSceneFadesOut()
+	{
+		BootToWorldMap();
+		TransitionController transition = TransitionController.Instance;
+		Animator animator = transition.GetComponentInChildren<Animator>();
+		Assert.True(transition.IsCleared());
+
+		bool covered = false;
+		transition.PlayFadeIn(sender => covered = true);
+		Assert.False(transition.IsCleared());
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("UiCloudsFadeIn"));
+		EngineHost.Run(1f);
+		Assert.False(covered);
+		EngineHost.Run(1.5f);
+		Assert.True(covered);
+
+		int fadedOut = 0;
+		transition.OnFadeOutCompletedEvent += sender => fadedOut++;
+		UI.OpenWorldMapScene();
+		EngineHost.Run(1f);
+		Assert.True(transition.IsCleared());
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("UiCloudsFadeOut"));
+		Assert.Equal(0, fadedOut);
+		EngineHost.Run(1.5f);
+		Assert.Equal(1, fadedOut);
+	}
+	#endregion
 }
