@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Something ModalManager shows one at a time: StartShow prepares it, Show puts it on screen and
-/// FinishShow tells the manager that the next one may start.
+/// FinishShow tells the manager that the next one may start. One that ends by destroying itself
+/// has finished too.
 /// </summary>
 public abstract class ModalShowClass : MonoBehaviour
 {
@@ -21,9 +22,16 @@ public abstract class ModalShowClass : MonoBehaviour
 
     protected void FinishShow()
     {
-        if (finishShowCallback != null)
+        FinishShowAction callback = finishShowCallback;
+        finishShowCallback = null;
+        if (callback != null)
         {
-            finishShowCallback();
+            callback();
         }
+    }
+
+    void OnDestroy()
+    {
+        FinishShow();
     }
 }

@@ -597,4 +597,43 @@ public class HubTests : IDisposable
 		Assert.Equal(1, fadedOut);
 	}
 	#endregion
+
+	#region Queued modals
+	// The message of the modal dialog on screen, then a tap on its button of that name.
+	static string Answer(string button)
+	{
+		DialogClass shown = UnityEngine.Object.FindObjectsOfType<DialogClass>().Single(d => d.gameObject.activeInHierarchy);
+		string message = shown.transform.Find("messageDialog").GetComponent<Text>().text;
+		Tap(shown, button);
+		return message;
+	}
+
+	[Fact]
+	public void QueuedModalsShowOneAtATimeTopQueueFirst()
+	{
+		BootToWorldMap();
+		DialogSet1 first = new GameObject("first").AddComponent<DialogSet1>();
+		DialogSet1 queued = new GameObject("queued").AddComponent<DialogSet1>();
+		DialogSet1 urgent = new GameObject("urgent").AddComponent<DialogSet1>();
+		ModalManager.Instance.AddToDefaultQueue(first);
+		ModalManager.Instance.AddToDefaultQueue(queued);
+		ModalManager.Instance.AddToTopQueue(urgent);
+		Assert.True(ModalManager.Instance.IsDialogOpened);
+
+		Assert.Equal("Do you want to Start?", Answer("yesButton"));
+		Assert.Equal("Are you ok?", Answer("okButton"));
+		Assert.Equal("Do you want to continue?", Answer("noButton"));
+		Assert.Equal("Are you ok?", Answer("okButton"));
+		Assert.Equal("Do you want to continue?", Answer("yesButton"));
+		Assert.Equal("This is a pen.", Answer("okButton"));
+		Assert.True(first == null);
+
+		Assert.Equal("Do you want to Start?", Answer("noButton"));
+		Assert.True(urgent == null);
+		Assert.True(queued != null);
+		Assert.Equal("Do you want to Start?", Answer("noButton"));
+		Assert.True(queued == null);
+		Assert.False(ModalManager.Instance.IsDialogOpened);
+	}
+	#endregion
 }
