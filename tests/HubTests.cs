@@ -299,6 +299,34 @@ public class HubTests : IDisposable
 	#endregion
 
 	#region World map
+	[Fact]
+	public void EveryMenuButtonOpensItsDialog()
+	{
+		BootToWorldMap(p => server.State.SetStamina(p, 3));
+		var buttons = new[] {
+			Tuple.Create("SettingsButton", typeof(LondonDialogSettings)),
+			Tuple.Create("charactersButton", typeof(LondonCharacterInventoryDialog)),
+			Tuple.Create("EquipmentButton", typeof(LondonEquipmentInventoryDialog)),
+			Tuple.Create("gachaButton", typeof(LondonGachaEventsDialog)),
+			Tuple.Create("AchievementsButton", typeof(AchievementsDialog)),
+			Tuple.Create("InboxButton", typeof(LondonInboxDialog)),
+			Tuple.Create("SpecialEventsButton", typeof(LondonSpecialEventsDialog)),
+			Tuple.Create("DailyRewardButton", typeof(LondonDailyRewardDialog)),
+			Tuple.Create("PromotionPackButton", typeof(PromotionPackDialog)),
+			Tuple.Create("MilestoneButton", typeof(TopupMilestoneDialog)),
+			Tuple.Create("GemsButton", typeof(LondonIAPDialog)),
+			Tuple.Create("CoinsButton", typeof(LondonIAPDialog)),
+			Tuple.Create("StaminaButton", typeof(LondonStaminaDialog)),
+		};
+		foreach (var button in buttons)
+		{
+			Tap(null, button.Item1);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<InfinityDialogAbstractClass>().Any(d => d.GetType() == button.Item2 && d.gameObject.activeInHierarchy), button.Item1 + " opens no " + button.Item2.Name);
+			DialogManager.Instance.CloseAllDialogs();
+			EngineHost.Run(1f);
+		}
+	}
+
 	static LondonRibbonDialog ExitDialog()
 	{
 		return UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy && d.content.text == "Are you sure you want to quit?");
