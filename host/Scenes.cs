@@ -26,6 +26,8 @@ namespace GameHost
 				"GameLoader: Canvas SmoothGameLoader" } },
 			{ "WorldMap", new[] {
 				"UIManager #UIManager: Canvas UIManager",
+				"charactersButton: Image Button",
+				"gachaButton: Image Button",
 				"UIController: UIController",
 				"topBars: RectTransform UIAnimationEventHandler AnimationMoveOutController",
 				"topMenu: RectTransform AnimationMoveOutController",
@@ -47,6 +49,7 @@ namespace GameHost
 				"CoinsButton: Image Button",
 				"StaminaButton: Image Button",
 				"UITutorialManager: UITutorialManager",
+				"WorldMapTutorials: WorldMapSelectLevelTutorial WorldMapSelectCharacterTutorial SetTeammateWorldMapClickCharMenu UpgradeCharacter0TutorialWorldMap SummonButtonTutorial FinishTutorial",
 				"MapScroller: TouchCameraControl",
 				"KeyListener: InputKeyListener",
 				"UserLevel: ProgressBar ExpManager",
@@ -129,6 +132,10 @@ namespace GameHost
 			{ "GemsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogGems" } ]""" },
 			{ "CoinsButton/Button.onClick", """[ { "target": "#UIManager", "method": "OnButtonShowIAPDialogCoins" } ]""" },
 			{ "StaminaButton/Button.onClick", """[ { "target": "#UIManager", "method": "ShowStaminaRefillOnWorldMap" } ]""" },
+			{ "WorldMapTutorials/WorldMapSelectCharacterTutorial.selectCharactersButton", "\"#charactersButton\"" },
+			{ "WorldMapTutorials/SetTeammateWorldMapClickCharMenu.selectCharactersButton", "\"#charactersButton\"" },
+			{ "WorldMapTutorials/UpgradeCharacter0TutorialWorldMap.selectCharactersButton", "\"#charactersButton\"" },
+			{ "WorldMapTutorials/SummonButtonTutorial.selectSummonButton", "\"#gachaButton\"" },
 			{ "GachaSceneController/Animator.states", """[ { "name": "Rotate", "events": [ { "function": "UpdateModel" } ] } ]""" },
 			{ "GachaUI/GachaUIController.elementIconSprites", """
 				[ { "element": "Fire", "sprite": "element_fire", "elementEffect": "@GachaElementEffect" },
