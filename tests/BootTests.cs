@@ -16,14 +16,14 @@ public class EngineCollection
 [Collection("Engine")]
 public class BootTests : IDisposable
 {
-	// One folder for every boot: the game keeps the first data path it reads.
-	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-boot-tests");
+	static readonly string DataPath = TestData.Folder;
 
 	readonly GameServer server;
 
 	public BootTests()
 	{
 		EngineHost.Reset();
+		TestData.Clear();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

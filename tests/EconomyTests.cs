@@ -16,7 +16,7 @@ using Xunit;
 [Collection("Engine")]
 public class EconomyTests : IDisposable
 {
-	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-economy-tests");
+	static readonly string DataPath = TestData.Folder;
 	static readonly string[] LocalFiles = { "pending_transaction", "offers_progress", "promoService", "Notifications", "SpecialEventsBadge", "RateUsDialog" };
 
 	readonly GameServer server;
@@ -27,6 +27,7 @@ public class EconomyTests : IDisposable
 	public EconomyTests()
 	{
 		EngineHost.Reset();
+		TestData.Clear();
 		SoomlaStore.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;

@@ -14,13 +14,14 @@ using Xunit;
 [Collection("Engine")]
 public class HubTests : IDisposable
 {
-	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-hub-tests");
+	static readonly string DataPath = TestData.Folder;
 
 	readonly GameServer server;
 
 	public HubTests()
 	{
 		EngineHost.Reset();
+		TestData.Clear();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

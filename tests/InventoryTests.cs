@@ -13,7 +13,7 @@ using Xunit;
 [Collection("Engine")]
 public class InventoryTests : IDisposable
 {
-	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-inventory-tests");
+	static readonly string DataPath = TestData.Folder;
 
 	readonly GameServer server;
 	GameServerStub.Player onServer;
@@ -21,6 +21,7 @@ public class InventoryTests : IDisposable
 	public InventoryTests()
 	{
 		EngineHost.Reset();
+		TestData.Clear();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

@@ -11,7 +11,7 @@ using Xunit.Abstractions;
 [Collection("Engine")]
 public class SocialTests : IDisposable
 {
-	static readonly string DataPath = Path.Combine(Path.GetTempPath(), "london-social-tests");
+	static readonly string DataPath = TestData.Folder;
 
 	readonly GameServer server;
 	readonly ITestOutputHelper output;
@@ -20,6 +20,7 @@ public class SocialTests : IDisposable
 	{
 		this.output = output;
 		EngineHost.Reset();
+		TestData.Clear();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);
@@ -57,7 +58,6 @@ public class SocialTests : IDisposable
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		if (setUp != null) setUp(server.State.Players[uuid]);
 		FB.Logout();
-		File.Delete(Path.Combine(DataPath, "facebook_session.json"));
 		Boot.Start(DataPath, server, uuid);
 		ClientSetting.Instance.InitialFacebookID = string.Empty;
 		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
@@ -475,24 +475,4 @@ public class SocialTests : IDisposable
 		Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
 	}
 	#endregion
-
-	[Fact]
-	public void Scratch()
-	{
-		int me = BootToWorldMap(p => { p.exp = 800; });
-		Tap("FriendsButton");
-		output.WriteLine(Program.ScreenText());
-		Tap("friendPlayerLoginFacebookDummyContainer/facebookLogin/facebookLoginButton");
-		RunUntil(() => Find("friendPlayerItemPrefab(Clone)[2]") != null);
-		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
-		output.WriteLine(Program.ScreenText());
-		output.WriteLine("fame " + string.Join(",", server.State.Players[me].fameSent) + " fame " + server.State.Players[me].fame);
-		Tap("tabButtonsContainer/TabButton(Clone)");
-		EngineHost.Run(2f);
-		output.WriteLine(Program.ScreenText());
-		Tap("inviteFriends/inviteButton");
-		output.WriteLine(Program.ScreenText());
-		output.WriteLine("invited " + string.Join(",", server.State.Players[me].invitedFacebookIds));
-		output.WriteLine("fb " + server.State.Players[me].facebook_id + " friends " + string.Join(",", server.State.Players[me].socialFriends));
-	}
 }

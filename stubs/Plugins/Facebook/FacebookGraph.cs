@@ -64,7 +64,7 @@ internal sealed class FacebookGraph {
 	}
 
 	internal void ClearSession() {
-		File.Delete(SessionPath());
+		if (File.Exists(SessionPath())) File.Delete(SessionPath());
 	}
 
 	static string SessionPath() {
