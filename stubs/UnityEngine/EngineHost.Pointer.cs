@@ -1,7 +1,7 @@
 // The engine stand-in's own API for the host's touch screen (not Unity's): a press, release or
 // click on an object and typing into an input field, delivered as the EventSystem delivers a touch
 // that lands on that object (handlers looked up from the object towards the root); the mouse
-// button reads as pressed and released there for the next frame, as Input gives a touch.
+// button reads as pressed, then released, there for the next frame, as Input gives a touch.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -66,10 +66,13 @@ namespace UnityEngine
 			return ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
 		}
 
-		// A tap: press and release on the object. True when a pointer-down or click handler took it.
+		// A tap: press and release on the object, a frame apart (the press reads as the mouse button
+		// down in that frame, the release and click as up in the next, as Unity gives a touch). True
+		// when a pointer-down or click handler took it.
 		public static bool Click(GameObject go)
 		{
 			bool pressed = Press(go);
+			Frame();
 			bool clicked = Release(go);
 			return pressed || clicked;
 		}
