@@ -33,6 +33,11 @@ public class SocialTests : IDisposable
 		System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 		foreach (Type service in new[] { typeof(ApiHandleService<ClanService>), typeof(ApiHandleService<LobbyService>) })
 			service.GetField("instance", all).SetValue(null, null);
+		// The friends list (with the dates fame was last sent) is kept for the app's life in a
+		// read-only static: its fields are set to those of a new one.
+		object fresh = Activator.CreateInstance(typeof(SocialFriendsService), true);
+		foreach (System.Reflection.FieldInfo f in typeof(SocialFriendsService).GetFields(all).Where(f => !f.IsStatic))
+			f.SetValue(SocialFriendsService.Instance, f.GetValue(fresh));
 		ChatManager chat = ChatManager.Instance;
 		foreach (System.Reflection.FieldInfo f in typeof(ChatManager).GetFields(all).Where(f => !f.IsStatic))
 		{
