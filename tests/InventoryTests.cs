@@ -395,8 +395,10 @@ public class InventoryTests : IDisposable
 	[Fact]
 	public void ChangingASlotsAbilityCostsCoins()
 	{
-		BootToWorldMap();
+		// The mage's slot holds its own Heal; the sword it wears offers Slash.
+		BootToWorldMap(p => p.items.First(i => i.cms == "F2-11").equipSlots[1] = p.items.First(i => i.cms == "W1-11").iuid);
 		GameServerStub.Item mage = onServer.items.First(i => i.cms == "F2-11");
+		GameServerStub.Item sword = onServer.items.First(i => i.cms == "W1-11");
 		int coins = onServer.soft1;
 
 		LondonCharacterDialog hero = OpenHero(mage.iuid);
@@ -407,9 +409,9 @@ public class InventoryTests : IDisposable
 		Confirm();
 		EngineHost.Run(1f);
 
-		Assert.Equal(new[] { "abl_heal", mage.iuid }, mage.abilitySlots[1]);
-		Assert.Equal(coins, onServer.soft1);
-		Assert.Equal("Heal", Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[0].textSlot.text);
+		Assert.Equal(new[] { "abl_slash", sword.iuid }, mage.abilitySlots[1]);
+		Assert.Equal(coins - 20, onServer.soft1);
+		Assert.Equal("Slash", Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[0].textSlot.text);
 	}
 	#endregion
 

@@ -237,7 +237,9 @@ namespace GameServerStub
 			JsonArray equip = new JsonArray(), ability = new JsonArray();
 			foreach (var s in i.equipSlots)
 				equip.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["item_iuid"] = s.Value, ["slot_state"] = s.Value == null ? 0 : 1 });
-			foreach (var s in i.abilitySlots.Where(s => s.Value[1] != null))
+			// A slot that never held an ability is left out (the battle reads every slot's ability); one
+			// whose item was taken off goes as empty, so that the client empties it.
+			foreach (var s in i.abilitySlots.Where(s => s.Value[0] != null))
 				ability.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["ability_id"] = s.Value[0], ["ability_source_iuid"] = s.Value[1], ["slot_state"] = s.Value[1] == null ? 0 : 1 });
 			o["equipment_slots"] = equip;
 			o["ability_slots"] = ability;
