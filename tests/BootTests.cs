@@ -24,6 +24,7 @@ public class BootTests : IDisposable
 	{
 		EngineHost.Reset();
 		TestData.Clear();
+		FB.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

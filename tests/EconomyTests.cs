@@ -28,6 +28,7 @@ public class EconomyTests : IDisposable
 	{
 		EngineHost.Reset();
 		TestData.Clear();
+		FB.Reset();
 		SoomlaStore.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;

@@ -21,6 +21,7 @@ public class SocialTests : IDisposable
 		this.output = output;
 		EngineHost.Reset();
 		TestData.Clear();
+		FB.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

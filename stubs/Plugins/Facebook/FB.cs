@@ -18,6 +18,13 @@ public static class FB {
 	public static string UserId { get; private set; } = string.Empty;
 	public static string AccessToken { get; private set; } = string.Empty;
 
+	/// <summary>A new start of the app: not initialized, nobody signed in (the saved session stays).</summary>
+	internal static void Reset() {
+		graph = null;
+		IsInitialized = IsLoggedIn = false;
+		UserId = AccessToken = string.Empty;
+	}
+
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null) {
 		graph = FacebookGraph.Load();
 		string savedToken = graph.LoadSession();
