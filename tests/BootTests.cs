@@ -24,7 +24,6 @@ public class BootTests : IDisposable
 	{
 		EngineHost.Reset();
 		TestData.Clear();
-		FB.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

@@ -28,7 +28,6 @@ public class EconomyTests : IDisposable
 	{
 		EngineHost.Reset();
 		TestData.Clear();
-		FB.Reset();
 		SoomlaStore.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;

@@ -22,7 +22,6 @@ public class HubTests : IDisposable
 	{
 		EngineHost.Reset();
 		TestData.Clear();
-		FB.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);

@@ -21,7 +21,6 @@ public class SocialTests : IDisposable
 		this.output = output;
 		EngineHost.Reset();
 		TestData.Clear();
-		FB.Reset();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		server = GameServer.Start(settings);
@@ -33,8 +32,6 @@ public class SocialTests : IDisposable
 	static void ForgetTheLastGame()
 	{
 		System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-		foreach (Type service in new[] { typeof(ApiHandleService<ClanService>), typeof(ApiHandleService<LobbyService>) })
-			service.GetField("instance", all).SetValue(null, null);
 		// The friends list (with the dates fame was last sent) is kept for the app's life in a
 		// read-only static: its fields are set to those of a new one.
 		object fresh = Activator.CreateInstance(typeof(SocialFriendsService), true);
