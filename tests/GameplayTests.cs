@@ -202,7 +202,8 @@ public class GameplayTests : IDisposable
 		Assert.False(auto.autocombatButton.gameObject.activeSelf);
 		auto.ChangeCombatMode();
 		Tap(GameObject.Find("X2Button"));
-		RunUntil(() => Manager.GameState == GameStateEnum.GameEnded, 1200f);
+		// The level's result dialog follows the server's answer to the ended level.
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<LondonLevelCompletedDialog>() != null, 1200f);
 
 		Assert.True(Manager.IsPlayerWin);
 		Assert.Equal(1, Stat("stage_win_count"));
