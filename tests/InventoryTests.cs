@@ -173,7 +173,7 @@ public class InventoryTests : IDisposable
 		Tap(GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>().charactersButton);
 		LondonCharacterInventoryDialog dialog = Shown<LondonCharacterInventoryDialog>();
 		Button sort = dialog.sorting.GetComponentsInChildren<Button>().First(b => b.name == "sortButton");
-		for (int i = 0; i < 10 && dialog.sorting.sortingTypeText.text != "sort_level"; i++) Tap(sort);
+		for (int i = 0; i < 10 && dialog.sorting.sortingTypeText.text != "Level"; i++) Tap(sort);
 		Func<int[]> levelsShown = () => dialog.InventoryCharacterGrid.SelectableItems.Select(s => s.item.Level).ToArray();
 
 		Assert.Equal(new[] { 3, 2, 1 }, levelsShown());
