@@ -34,6 +34,7 @@ namespace GameHost
 				"bottomMenu: RectTransform UIAnimationEventHandler AnimationMoveOutController",
 				"bodyBlock: RectTransform",
 				"SocketIO: SocketIOComponent",
+				"LobbyManager: LobbyManager",
 				"SettingsButton: Image Button",
 				"AchievementsButton: Image Button",
 				"FriendsButton: Image Button",

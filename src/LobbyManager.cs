@@ -127,7 +127,8 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	}
 
 	/// <summary>
-	/// The dialog puts itself in Loading when it starts, so the mode is set a frame later.
+	/// The dialog puts itself in Loading and its slots make their buttons afresh when they start,
+	/// so the mode and the slots are set a frame later.
 	/// </summary>
 	private IEnumerator SetLobbyModeAfterStart(MultiPlayerLobbyDialog dialog, MultiPlayerLobbyDialog.LobbyMode mode)
 	{
@@ -135,6 +136,7 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 		if (dialog != null)
 		{
 			dialog.SetLobbyMode(mode);
+			UpdateLobbySlots();
 		}
 	}
 
