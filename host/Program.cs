@@ -127,7 +127,7 @@ namespace GameHost
 			return false;
 		}
 
-		static IEnumerable<GameObject> Objects()
+		public static IEnumerable<GameObject> Objects()
 		{
 			Stack<Transform> open = new Stack<Transform>(EngineHost.Roots.Select(go => go.transform).Reverse());
 			while (open.Count > 0)
@@ -159,7 +159,7 @@ namespace GameHost
 		}
 
 		// Root/Child/Child; a name that siblings share gets its number among them: Row[1].
-		static string PathOf(Transform t)
+		public static string PathOf(Transform t)
 		{
 			string part = t.name;
 			IEnumerable<Transform> siblings = t.parent != null ? Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild) : EngineHost.Roots.Select(go => go.transform);

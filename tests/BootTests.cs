@@ -5,6 +5,7 @@ using GameHost;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
+using static TouchScreen;
 
 // The engine stand-in is one per process: tests that run it take turns.
 [CollectionDefinition("Engine", DisableParallelization = true)]
@@ -22,22 +23,13 @@ public class BootTests : IDisposable
 
 	public BootTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 	}
 
 	public void Dispose()
 	{
 		EngineHost.Reset();
 		server.Dispose();
-	}
-
-	static void RunUntilScene(string scene)
-	{
-		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TouchScreen;
 
 [Collection("Engine")]
 public class CoopTests : IDisposable
@@ -17,11 +18,7 @@ public class CoopTests : IDisposable
 
 	public CoopTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 	}
 
 	public void Dispose()
@@ -37,7 +34,7 @@ public class CoopTests : IDisposable
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		Boot.Start(DataPath, server, uuid);
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Tap("SpecialEventsButton");
 		Tap("DarkSpecialEventsDialog/list/DarkEventItem(Clone)[0]");
@@ -64,42 +61,6 @@ public class CoopTests : IDisposable
 			JsonNode joined = client.Await("joined_lobby");
 			Assert.Equal(2, (int)joined["c"]);
 			Assert.True(joined["m"].AsObject().ContainsKey(uuid.ToString()));
-		}
-	}
-
-	static GameObject Find(string pathEnd)
-	{
-		GameObject found = null;
-		Walk(EngineHost.Roots.Select(go => go.transform).ToList(), "", pathEnd, ref found);
-		return found;
-	}
-
-	static void Walk(System.Collections.Generic.List<Transform> level, string parentPath, string pathEnd, ref GameObject found)
-	{
-		foreach (Transform t in level)
-		{
-			if (!t.gameObject.activeInHierarchy) continue;
-			System.Collections.Generic.List<Transform> same = level.Where(x => x.name == t.name).ToList();
-			string path = parentPath + t.name + (same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "");
-			if (path == pathEnd || path.EndsWith("/" + pathEnd, StringComparison.Ordinal)) found = t.gameObject;
-			Walk(Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList(), path + "/", pathEnd, ref found);
-		}
-	}
-
-	static void Tap(string pathEnd)
-	{
-		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd + "\n" + Program.ScreenText());
-		EngineHost.Run(1f);
-	}
-
-	// Frames until the condition holds, letting real time pass for the sockets; at most 10 s.
-	static void RunUntil(Func<bool> done)
-	{
-		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 10)
-		{
-			EngineHost.Run(0.1f);
-			System.Threading.Thread.Sleep(10);
 		}
 	}
 

@@ -10,6 +10,7 @@ using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TouchScreen;
 
 // Gacha, purchases, exchange, offers, promotions, milestones, daily reward, inbox, achievements and
 // special events, driven from the world map as the UI drives them, against the stand-in servers.
@@ -26,13 +27,8 @@ public class EconomyTests : IDisposable
 
 	public EconomyTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
+		server = TestData.NewStart(settings => settings.storePublicKey = Convert.ToBase64String(market.ExportSubjectPublicKeyInfo()));
 		SoomlaStore.Reset();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		settings.storePublicKey = Convert.ToBase64String(market.ExportSubjectPublicKeyInfo());
-		server = GameServer.Start(settings);
 	}
 
 	public void Dispose()
@@ -65,7 +61,7 @@ public class EconomyTests : IDisposable
 		if (setUp != null) setUp(p);
 		Boot.Start(DataPath, server, uuid);
 		DeleteLocalFiles();
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
 		return p;
@@ -103,12 +99,6 @@ public class EconomyTests : IDisposable
 	{
 		foreach (InfinityDialogAbstractClass dialog in UnityEngine.Object.FindObjectsOfType<InfinityDialogAbstractClass>().Where(d => d.gameObject.activeInHierarchy))
 			dialog.CloseAllDialogs();
-		EngineHost.Run(1f);
-	}
-
-	static void Tap(Component c)
-	{
-		Assert.True(EngineHost.Click(c.gameObject), "nothing to tap at " + c.name);
 		EngineHost.Run(1f);
 	}
 
@@ -222,7 +212,7 @@ public class EconomyTests : IDisposable
 		files.SetValueToFile("category", IAPService.IAPCategoryHardCurrency, "pending_transaction", LocalFileMode.Update);
 		files.SetValueToFile("receipt", receipt["originalJson"], "pending_transaction", LocalFileMode.Update);
 		files.SetValueToFile("signature", receipt["signature"], "pending_transaction", LocalFileMode.Update);
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 
 		Assert.Equal(160, server.State.Players[uuid].hard);
@@ -478,7 +468,7 @@ public class EconomyTests : IDisposable
 			int uuid = Boot.PlayerWithTutorialDone(tomorrowServer);
 			Boot.Start(DataPath, tomorrowServer, uuid);
 			DeleteLocalFiles();
-			for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+			RunUntilScene("WorldMap");
 			for (int popUp = 0; popUp < 3; popUp++)
 			{
 				CloseDialogs();

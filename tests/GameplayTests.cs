@@ -6,6 +6,7 @@ using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TouchScreen;
 
 // The battle: a level started from the world map, its turns, the win, the loss and its revive,
 // pause and speed, auto-combat and the in-battle tutorial, driven through the scene's buttons and
@@ -20,11 +21,7 @@ public class GameplayTests : IDisposable
 
 	public GameplayTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 	}
 
 	public void Dispose()
@@ -59,17 +56,6 @@ public class GameplayTests : IDisposable
 	static void RunUntil(Func<bool> done, float seconds)
 	{
 		for (float t = 0; t < seconds && !done(); t += 0.5f) EngineHost.Run(0.5f);
-	}
-
-	static void Tap(Component c)
-	{
-		Assert.True(c != null && EngineHost.Click(c.gameObject), "nothing to tap at " + (c == null ? "null" : c.name));
-		EngineHost.Run(1f);
-	}
-
-	static void Tap(GameObject go)
-	{
-		Tap(go == null ? null : go.transform);
 	}
 
 	static T Shown<T>() where T : Component

@@ -7,6 +7,7 @@ using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TouchScreen;
 
 // The world map hub and what the loader's services do around it: settings, languages, the exit,
 // stamina, rate-us and profile dialogs, the world-map tutorial, lost connections and sessions,
@@ -20,11 +21,7 @@ public class HubTests : IDisposable
 
 	public HubTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 	}
 
 	public void Dispose()
@@ -61,11 +58,6 @@ public class HubTests : IDisposable
 			EngineHost.Run(1f);
 		}
 		return p;
-	}
-
-	static void RunUntilScene(string scene)
-	{
-		for (int second = 0; second < 300 && Application.loadedLevelName != scene; second++) EngineHost.Run(1f);
 	}
 
 	// Android's Back key, pressed for one frame, then a second of play.

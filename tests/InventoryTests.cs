@@ -7,6 +7,7 @@ using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TouchScreen;
 
 // Heroes, team, equipment, sell, lock, capacity, equip, abilities, upgrade and evolve, driven
 // through the world map's buttons and the dialogs' own controls against the stand-in server.
@@ -20,11 +21,7 @@ public class InventoryTests : IDisposable
 
 	public InventoryTests()
 	{
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 	}
 
 	public void Dispose()
@@ -40,7 +37,7 @@ public class InventoryTests : IDisposable
 		onServer = server.State.Players[uuid];
 		if (setUp != null) setUp(onServer);
 		Boot.Start(DataPath, server, uuid);
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
 	}
@@ -48,12 +45,6 @@ public class InventoryTests : IDisposable
 	GameServerStub.Item AddItem(string cms, bool character)
 	{
 		return server.State.AddItem(onServer, cms, character);
-	}
-
-	static void Tap(Component c)
-	{
-		Assert.True(EngineHost.Click(c.gameObject), "nothing to tap at " + c.name);
-		EngineHost.Run(1f);
 	}
 
 	static T Shown<T>() where T : Component

@@ -6,7 +6,7 @@ using GameHost;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using static TouchScreen;
 
 [Collection("Engine")]
 public class SocialTests : IDisposable
@@ -14,21 +14,15 @@ public class SocialTests : IDisposable
 	static readonly string DataPath = TestData.Folder;
 
 	readonly GameServer server;
-	readonly ITestOutputHelper output;
 
-	public SocialTests(ITestOutputHelper output)
+	public SocialTests()
 	{
-		this.output = output;
-		EngineHost.Reset();
-		TestData.Clear();
-		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
-		server = GameServer.Start(settings);
+		server = TestData.NewStart();
 		ForgetTheLastGame();
 	}
 
-	// What the game keeps for the life of the app (services, the chat rooms and their executor) is
-	// started afresh for each boot, as a new start of the app would.
+	// What else the game keeps for the life of the app (the friends list, the chat rooms and their
+	// executor) is started afresh for each boot, as a new start of the app would.
 	static void ForgetTheLastGame()
 	{
 		System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
@@ -63,64 +57,16 @@ public class SocialTests : IDisposable
 		FB.Logout();
 		Boot.Start(DataPath, server, uuid);
 		ClientSetting.Instance.InitialFacebookID = string.Empty;
-		for (int second = 0; second < 300 && Application.loadedLevelName != "WorldMap"; second++) EngineHost.Run(1f);
+		RunUntilScene("WorldMap");
 		EngineHost.Run(2f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
 		return uuid;
-	}
-
-	// The last active object whose path, as the host's screen prints it, ends with the given names
-	// (e.g. "tabButtonsContainer/TabButton(Clone)[1]").
-	static GameObject Find(string pathEnd)
-	{
-		GameObject found = null;
-		Walk(EngineHost.Roots.Select(go => go.transform).ToList(), "", pathEnd, ref found);
-		return found;
-	}
-
-	static void Walk(System.Collections.Generic.List<Transform> level, string parentPath, string pathEnd, ref GameObject found)
-	{
-		foreach (Transform t in level)
-		{
-			if (!t.gameObject.activeInHierarchy) continue;
-			System.Collections.Generic.List<Transform> same = level.Where(x => x.name == t.name).ToList();
-			string path = parentPath + t.name + (same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "");
-			if (path == pathEnd || path.EndsWith("/" + pathEnd, StringComparison.Ordinal)) found = t.gameObject;
-			Walk(Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList(), path + "/", pathEnd, ref found);
-		}
-	}
-
-	static void Tap(string pathEnd)
-	{
-		Assert.True(EngineHost.Click(Find(pathEnd)), "nothing to tap at " + pathEnd + "\n" + Program.ScreenText());
-		EngineHost.Run(1f);
 	}
 
 	static void Type(string pathEnd, string text)
 	{
 		Assert.True(EngineHost.Type(Find(pathEnd), text), "no input field at " + pathEnd);
 		EngineHost.Run(1f);
-	}
-
-	// Frames until the condition holds, letting real time pass for the sockets; at most 10 s.
-	static void RunUntil(Func<bool> done)
-	{
-		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 10)
-		{
-			EngineHost.Run(0.1f);
-			System.Threading.Thread.Sleep(10);
-		}
-	}
-
-	void Dump(string pathEnd)
-	{
-		GameObject go = Find(pathEnd);
-		for (int i = 0; i < go.transform.childCount; i++)
-		{
-			Transform c = go.transform.GetChild(i);
-			output.WriteLine("  " + c.name + " " + c.gameObject.activeSelf + " " + string.Join(",", c.GetComponents<Component>().Select(x => x.GetType().Name)));
-		}
 	}
 
 	// A second player on the chat socket, as CHAT.md describes it.
