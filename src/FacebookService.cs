@@ -608,10 +608,12 @@ public class FacebookService : ApiHandleService<FacebookService>
 	}
 
 	/// <summary>
-	/// Fires the event first, then the stored success callback, which must not be null.
+	/// Keeps the signed-in social ID (a log-in ended on this device's player), fires the event,
+	/// then the stored success callback, which must not be null.
 	/// </summary>
 	private void FacebookLoginSuccess()
 	{
+		ClientSetting.Instance.InitialFacebookID = currentFbIdFromFacebook;
 		if(FacebookLoginEvent != null)
 		{
 			FacebookLoginEvent();

@@ -360,6 +360,24 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void LoggingInAgainFromTheSettingsAfterALogOutShowsTheConnectedState()
+	{
+		BootToWorldMap(p => p.exp = 800);
+		Tap("SettingsButton");
+		Tap("DarkDialogSettings/facebookButton");
+		RunUntil(() => TextAt("DarkDialogSettings/facebookButton/label") == "Log out");
+		Tap("DarkDialogSettings/facebookButton");
+		Assert.Equal("Connect", TextAt("DarkDialogSettings/facebookButton/label"));
+
+		Tap("DarkDialogSettings/facebookButton");
+		RunUntil(() => TextAt("DarkDialogSettings/facebookButton/label") == "Log out");
+		Assert.Equal("Log out", TextAt("DarkDialogSettings/facebookButton/label"));
+		Assert.Equal(LocalFacebookId, ClientSetting.Instance.InitialFacebookID);
+		Tap("DarkDialogSettings/facebookButton");
+		Assert.False(FB.IsLoggedIn);
+	}
+
+	[Fact]
 	public void AFacebookAccountOfAnotherPlayerIsTakenOnlyAfterTheWarning()
 	{
 		GameServerStub.Player other = server.State.NewPlayer("Other");
