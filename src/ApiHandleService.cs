@@ -53,28 +53,35 @@ public class ApiHandleService<T> where T : class
 		}
 	}
 
+	// A request's callbacks run once: they are dropped as they run.
 	private void RunCallback(int index)
 	{
 		Action[] callbacks = requestCallbacks;
+		requestCallbacks = null;
 		if (callbacks != null && callbacks.Length > index && callbacks[index] != null)
 		{
 			callbacks[index]();
 		}
 	}
 
+	// The callbacks run are this request's: a next request that onSuccess or onFail has started
+	// with its own callbacks runs them when it ends.
 	public void ProcessBackendResponse(APIRequestClass.BackendResult result, string data, Action onSuccess, Action onFail = null, string failText = null, bool showPopupOnFail = false)
 	{
+		Action[] callbacks = requestCallbacks;
 		if (result == APIRequestClass.BackendResult.Success)
 		{
 			if (onSuccess != null)
 			{
 				onSuccess();
 			}
-			RunCallback(result);
 		}
 		else
 		{
 			HandleErrorCallback(failText, data, onFail, showPopupOnFail);
+		}
+		if (requestCallbacks == callbacks)
+		{
 			RunCallback(result);
 		}
 	}

@@ -378,6 +378,22 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void ALogInAgainEndsOnce()
+	{
+		BootToWorldMap(p => p.exp = 800);
+		Tap("SettingsButton");
+		Tap("DarkDialogSettings/facebookButton");
+		RunUntil(() => TextAt("DarkDialogSettings/facebookButton/label") == "Log out");
+		Tap("DarkDialogSettings/facebookButton");
+		int ended = 0;
+		ApiHandleService<FacebookService>.Instance.FacebookLoginEvent += () => ended++;
+
+		Tap("DarkDialogSettings/facebookButton");
+		EngineHost.Run(3f);
+		Assert.Equal(1, ended);
+	}
+
+	[Fact]
 	public void AFacebookAccountOfAnotherPlayerIsTakenOnlyAfterTheWarning()
 	{
 		GameServerStub.Player other = server.State.NewPlayer("Other");
