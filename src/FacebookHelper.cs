@@ -72,7 +72,8 @@ public class FacebookHelper : Singleton<FacebookHelper>
 	public bool isAutoLogin;
 
 	/// <summary>
-	/// Friends who play plus friends who can be invited, as of the last user data.
+	/// All the user's friends (those who play and those who can be invited), as of the last user
+	/// data.
 	/// </summary>
 	public int totalFriend;
 
@@ -240,7 +241,8 @@ public class FacebookHelper : Singleton<FacebookHelper>
 				{
 					invitableFriendCount = ParseUsers(data, "invitable_friends").Count;
 				}
-				totalFriend = playerFriends.Count + invitableFriendCount;
+				// The friends edge lists only the friends who play; its summary counts all of them.
+				totalFriend = friends && data.Keys.Contains("friends") && data["friends"].Keys.Contains("summary") ? (int)data["friends"]["summary"]["total_count"] : playerFriends.Count + invitableFriendCount;
 				isUserLoaded = true;
 			}
 			catch (Exception e)

@@ -563,6 +563,7 @@ public class LondonFriendsDialog : TabBaseDialogClass
 			// Every newly shown list starts fully selected.
 			SelectAll(true);
 			SetPanelShow(ShowStatus.InviteList);
+			RefreshProgressJoinedData();
 		}
 	}
 

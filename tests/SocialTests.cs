@@ -434,6 +434,22 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void TheInviteTabCountsInvitedAndJoinedFriends()
+	{
+		BootToWorldMap(p => p.exp = 800);
+		LogInFromTheFriendsDialog();
+		Tap("tabButtonsContainer/TabButton(Clone)");
+		Assert.Equal("Invited 2/4 friends", TextAt("TabInviteAllFriends(Clone)/txtInvited"));
+		Assert.Equal("Joined 2/2 friends", TextAt("TabInviteAllFriends(Clone)/txtJoined"));
+
+		Tap("inviteFriends/inviteButton");
+		Assert.Equal("Invited 4/4 friends", TextAt("TabInviteAllFriends(Clone)/txtInvited"));
+		Assert.Equal("Joined 2/4 friends", TextAt("TabInviteAllFriends(Clone)/txtJoined"));
+		Assert.Equal(1f, Find("TabInviteAllFriends(Clone)/progressInvited1").GetComponent<UnityEngine.UI.Image>().fillAmount);
+		Assert.Equal(0.1f, Find("TabInviteAllFriends(Clone)/progressInvited2").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
+	}
+
+	[Fact]
 	public void FameGoesToAFriendOnceUntilTheDelayIsOver()
 	{
 		int me = BootToWorldMap(p => p.exp = 800);

@@ -138,7 +138,9 @@ internal sealed class FacebookGraph {
 		return answer;
 	}
 
-	/// <summary>Only the signed-in user has friends here.</summary>
+	/// <summary>Only the signed-in user has friends here. As in the Graph API, the friends edge lists the
+	/// friends who play, and its summary counts all the user's friends (those who play and the
+	/// invitable ones).</summary>
 	JsonObject Edge(JsonObject node, string edge, List<Field> fields, int limit) {
 		List<JsonObject> members = node != user ? new List<JsonObject>() : edge == "friends" ? friends : invitableFriends;
 		var data = new JsonArray();
@@ -147,7 +149,7 @@ internal sealed class FacebookGraph {
 		}
 		var answer = new JsonObject { ["data"] = data };
 		if (edge == "friends") {
-			answer["summary"] = new JsonObject { ["total_count"] = members.Count };
+			answer["summary"] = new JsonObject { ["total_count"] = node != user ? 0 : friends.Count + invitableFriends.Count };
 		}
 		return answer;
 	}
