@@ -463,15 +463,24 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void AskingAFriendForStaminaLeavesAGiftInTheirInbox()
+	public void AskingAFriendForStaminaLeavesAnAskInTheirInboxAndTheirSendingGivesItToTheAsker()
 	{
 		int me = BootToWorldMap(p => p.exp = 800);
 		LogInFromTheFriendsDialog();
-		CFacebookPlayerFriendItem row = Find("friendPlayerItemPrefab(Clone)[2]").GetComponent<CFacebookPlayerFriendItem>();
-		UnityEngine.Object.FindObjectOfType<LondonTabFriendsList>().SendStamina(row);
-		EngineHost.Run(1f);
+		int benStamina = Ben.stamina;
+		Assert.Equal("Ben Friend", TextAt("friendPlayerItemPrefab(Clone)[2]/txtFriendName"));
+		Tap("friendPlayerItemPrefab(Clone)[2]/requestButton/staminaButton");
 
-		Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
+		InboxEntry ask = Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
+		Assert.Equal("STAMINA_ASK", ask.message);
+		Assert.Equal((int)ActionType.Send, ask.action_type);
+		Assert.Equal(benStamina, Ben.stamina);
+
+		Api(Ben, "APIClaimInbox", "inbox_ids", "[\"" + ask.id + "\"]");
+		Assert.Equal(benStamina, Ben.stamina);
+		InboxEntry gift = Assert.Single(server.State.Players[me].inbox, e => e.item_id == "stamina" && e.from == Ben.uuid);
+		Assert.Equal("STAMINA_GIFT", gift.message);
+		Assert.Equal((int)ActionType.Claim, gift.action_type);
 	}
 	#endregion
 }

@@ -86,7 +86,10 @@ namespace GameServerStub
 					InboxEntry e = c.P.inbox.FirstOrDefault(x => x.id == id);
 					if (e == null || e.claimed_at != 0) throw new ApiError(404, "Inbox entry not found");
 					if (e.expiration_time != 0 && e.expiration_time <= State.Now) throw new ApiError(422, "Inbox entry expired");
-					Give(c, e.type == 3 ? "stamina" : e.type == 4 ? "fame" : e.item_id, e.qty);
+					// An entry with a Send button (action_type 1, a friend's ask) sends its stamina to the
+					// asker, to claim from their inbox.
+					if (e.action_type == 1) AddInbox(state.ByUuid(e.from.ToString()) ?? throw new ApiError(404, "Player not found"), c.P.uuid, "stamina", e.qty, "STAMINA_GIFT", c.P.username, 3);
+					else Give(c, e.type == 3 ? "stamina" : e.type == 4 ? "fame" : e.item_id, e.qty);
 					e.claimed_at = State.Now;
 				}
 				return Reply(c);

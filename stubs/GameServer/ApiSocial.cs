@@ -66,9 +66,12 @@ namespace GameServerStub
 				if (type == 4) c.P.invitedFacebookIds.Add(to);
 				else if (type == 3)
 				{
+					// An ask for stamina: the friend sees it with a Send button (action_type 1); sending
+					// it (APIClaimInbox) gives the asker the stamina.
 					if (target == null) throw new ApiError(404, "Player not found");
-					InboxEntry e = AddInbox(target, c.P.uuid, "stamina", state.Config("STAMINA_SEND_AMOUNT", 1), "STAMINA_GIFT", c.P.username, 3);
+					InboxEntry e = AddInbox(target, c.P.uuid, "stamina", state.Config("STAMINA_SEND_AMOUNT", 1), "STAMINA_ASK", c.P.username, 3);
 					e.inventory_id = 2;
+					e.action_type = 1;
 				}
 				else throw new ApiError(400, "Bad parameter type");
 				return new JsonObject { ["success"] = 1 };

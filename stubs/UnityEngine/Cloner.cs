@@ -118,8 +118,9 @@ namespace UnityEngine
 				UnityEventBase e = (UnityEventBase)Activator.CreateInstance(t, true);
 				foreach (PersistentCall call in ((UnityEventBase)v).m_PersistentCalls)
 				{
-					Object target;
-					e.m_PersistentCalls.Add(new PersistentCall { target = call.target != null && map.TryGetValue(call.target, out target) ? target : call.target, method = call.method, argument = call.argument, state = call.state });
+					Object target, objectArgument;
+					e.m_PersistentCalls.Add(new PersistentCall { target = call.target != null && map.TryGetValue(call.target, out target) ? target : call.target, method = call.method, argument = call.argument,
+						objectArgument = call.objectArgument != null && map.TryGetValue(call.objectArgument, out objectArgument) ? objectArgument : call.objectArgument, state = call.state });
 				}
 				return e;
 			}

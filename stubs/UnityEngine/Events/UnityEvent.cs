@@ -23,13 +23,15 @@ namespace UnityEngine.Events
 	}
 
 	// One call that a view or scene sets: "target" (an object; a component's game object's
-	// MonoBehaviours are asked in turn), "method" by name, "argument" for a method that takes one.
+	// MonoBehaviours are asked in turn), "method" by name, "argument" for a method that takes one,
+	// or "objectArgument" (an object; a game object gives its component of the parameter's type).
 	[Serializable]
 	public sealed class PersistentCall
 	{
 		public Object target;
 		public string method;
 		public string argument;
+		public Object objectArgument;
 		public UnityEventCallState state = UnityEventCallState.RuntimeOnly;
 	}
 
@@ -56,10 +58,11 @@ namespace UnityEngine.Events
 				foreach (object target in targets)
 				{
 					MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-						.Where(x => x.Name == call.method).OrderBy(x => x.GetParameters().Length == (call.argument != null ? 1 : args.Length) ? 0 : 1).FirstOrDefault();
+						.Where(x => x.Name == call.method).OrderBy(x => x.GetParameters().Length == (call.argument != null || call.objectArgument != null ? 1 : args.Length) ? 0 : 1).FirstOrDefault();
 					if (m == null) continue;
 					ParameterInfo[] ps = m.GetParameters();
 					object[] values = ps.Length == 0 ? new object[0]
+						: call.objectArgument != null ? new object[] { call.objectArgument is GameObject && typeof(Component).IsAssignableFrom(ps[0].ParameterType) ? ((GameObject)call.objectArgument).GetComponent(ps[0].ParameterType) : call.objectArgument }
 						: call.argument != null ? new object[] { Convert.ChangeType(call.argument, ps[0].ParameterType, CultureInfo.InvariantCulture) }
 						: ps.Select((p, i) => i < args.Length ? args[i] : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
 					try
