@@ -139,7 +139,8 @@ namespace GameHost
 			}
 		}
 
-		// The scene, the open dialogs, then each active text and each control that a touch reaches, by path.
+		// The scene, the open dialogs, then each active text and each control that a touch reaches, by path
+		// (a control outside any canvas, in the world, with its place).
 		public static string ScreenText()
 		{
 			System.Text.StringBuilder s = new System.Text.StringBuilder();
@@ -153,7 +154,7 @@ namespace GameHost
 				if (control == null || !control.enabled || !control.IsInteractable() || !EngineHost.CanTouch(go)) continue;
 				if (control is InputField) s.AppendLine("input  " + PathOf(go.transform) + " \"" + ((InputField)control).text + "\"");
 				else if (control is Toggle) s.AppendLine("toggle " + PathOf(go.transform) + (((Toggle)control).isOn ? " on" : " off"));
-				else s.AppendLine((control is Button ? "button " : "slider ") + PathOf(go.transform));
+				else s.AppendLine((control is Button ? "button " : "slider ") + PathOf(go.transform) + (go.GetComponentInParent<Canvas>() == null ? " at " + go.transform.position : ""));
 			}
 			return s.ToString();
 		}

@@ -2,12 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A level's node on the world map: tells LevelService where the level stands on the map, and a tap
-/// picks the level and opens the play dialog, as the tutorial's copy of the node does.
+/// A level's node on the world map: tells LevelService where the level stands on the map, shows the
+/// friends who got furthest at this level beside it (again whenever the friends' levels reload), and
+/// a tap picks the level and opens the play dialog, as the tutorial's copy of the node does.
 /// </summary>
 public class LevelEvent : MonoBehaviour
 {
 	public int levelIndex;
+	public WorldMapFriendManager friendManager;
 
 	void Awake()
 	{
@@ -21,6 +23,22 @@ public class LevelEvent : MonoBehaviour
 	void Start()
 	{
 		ApiHandleService<LevelService>.Instance.UpdateWorldPosition(levelIndex, transform.position);
+		SetupFriends();
+		ApiHandleService<LevelService>.Instance.ReloadFriendsLevels += SetupFriends;
+	}
+
+	void OnDestroy()
+	{
+		ApiHandleService<LevelService>.Instance.ReloadFriendsLevels -= SetupFriends;
+	}
+
+	void SetupFriends()
+	{
+		LevelVO level = ApiHandleService<LevelService>.Instance.GetLevel(levelIndex);
+		if (level != null)
+		{
+			friendManager.Setup(level);
+		}
 	}
 
 	public void SelectLevel()

@@ -482,5 +482,24 @@ public class SocialTests : IDisposable
 		Assert.Equal("STAMINA_GIFT", gift.message);
 		Assert.Equal((int)ActionType.Claim, gift.action_type);
 	}
+
+	[Fact]
+	public void FriendsShowOnTheWorldMapBesideTheFurthestLevelTheyPlayed()
+	{
+		BootToWorldMap(p => {
+			p.exp = 800;
+			Anna.playedLevels["1-1"] = State.PlayedLevel("1-1", 300, 1);
+			Anna.playedLevels["1-2"] = State.PlayedLevel("1-2", 200, 1);
+			Ben.playedLevels["1-1"] = State.PlayedLevel("1-1", 100, 1);
+		});
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<FriendItemComponent>());
+		LogInFromTheFriendsDialog();
+
+		Vector3 offset = ApiHandleService<LevelService>.Instance.levelComponent.friendIconOffset;
+		Vector3[] icons = UnityEngine.Object.FindObjectsOfType<FriendItemComponent>().Select(f => f.transform.position).ToArray();
+		Assert.Equal(2, icons.Length);
+		Assert.Contains(Find("selectLevelButton").transform.position + offset, icons);
+		Assert.Contains(Find("Level 1-2").transform.position + offset, icons);
+	}
 	#endregion
 }
