@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -74,13 +75,26 @@ public class DialogManager : Singleton<DialogManager>
 	}
 
 	/// <summary>
-	/// Forgets the canvas and destroys its object.
+	/// Forgets the canvas and destroys its object at the end of the frame, unless its dialog set
+	/// has opened a dialog again by then (a result dialog after the one that closed the set).
 	/// </summary>
 	public void RemoveCanvas(Canvas canvas)
 	{
 		if (canvas == null)
 		{
 			return;
+		}
+
+		StartCoroutine(RemoveCanvasIfEmpty(canvas));
+	}
+
+	private IEnumerator RemoveCanvasIfEmpty(Canvas canvas)
+	{
+		yield return new WaitForEndOfFrame();
+		MainDialogsSet dialogsSet = canvas != null ? canvas.GetComponent<MainDialogsSet>() : null;
+		if (canvas == null || (dialogsSet != null && dialogsSet.IsDialogOpened()))
+		{
+			yield break;
 		}
 
 		canvases.Remove(canvas);

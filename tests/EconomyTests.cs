@@ -610,6 +610,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal(server.State.MaxStamina(p), server.State.CurrentStamina(p));
 		Assert.True(Player.user.IsStaminaFull);
 		Assert.Equal(90, Player.balance.HardCurrency);
+		Assert.Equal("Refill Complete", Open<LondonRibbonYesDialog>().title.text);
 	}
 
 	[Fact]
