@@ -19,6 +19,7 @@ public class MessageUIManager : MonoBehaviour
     {
         ApiHandleService<InboxService>.Instance.OnNumberOfUnreadMessagesChanged += UpdatePendingMessages;
         UpdatePendingMessages();
+        ApiHandleService<InboxService>.Instance.RefreshInboxData();
     }
 
     void OnDestroy()

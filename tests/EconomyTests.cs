@@ -341,6 +341,18 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void ADailyRewardWaitingShowsOnTheInboxBadgeFromArrivalUnderItsTitle()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => { player.daily_day = 1; player.last_daily_reward = GameServerStub.State.Now - 86400; });
+		GameServerStub.InboxEntry reward = Assert.Single(p.inbox);
+
+		Assert.Equal("1", UnityEngine.Object.FindObjectOfType<MessageUIManager>().pendingMessagesText.text);
+		InboxUIItem row = Row(OpenInbox(), reward.id);
+		Assert.Equal("Daily Reward", row.titleText.text);
+		Assert.Equal("Daily reward of day 2", row.detailText.text);
+	}
+
+	[Fact]
 	public void ClaimAllLeavesSummonsWhichOpenTheRevealWhenClaimedAlone()
 	{
 		GameServerStub.InboxEntry gems = null, coins = null, hero = null;

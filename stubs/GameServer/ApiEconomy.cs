@@ -209,7 +209,7 @@ namespace GameServerStub
 		{
 			bool character = state.Find("characters", "id", itemId ?? "") != null, equipment = state.Find("equipments", "id", itemId ?? "") != null;
 			InboxEntry e = new InboxEntry {
-				id = state.NextId("inbox"), from = from, to = to.uuid, item_id = itemId, qty = qty, title = message, message = message,
+				id = state.NextId("inbox"), from = from, to = to.uuid, item_id = itemId, qty = qty, title = message + "_TITLE", message = message,
 				inventory_id = character ? 0 : equipment ? 1 : 2, type = type >= 0 ? type : character || equipment ? 2 : 1,
 				create_time = State.Now, expiration_time = State.Now + 30 * 86400,
 			};
