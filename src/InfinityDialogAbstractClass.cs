@@ -161,7 +161,11 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
                 {
                     field.SetValue(target, true);
                 }
-                continue;
+                // The tab buttons sit in the content (the shop's), so its tab container holds for the frame too.
+                if (field.Name != "tabButtonsContainer")
+                {
+                    continue;
+                }
             }
             object value = field.GetValue(source);
             if (value != null && (ReferenceEquals(value, source) || ReferenceEquals(value, skip)))

@@ -166,6 +166,15 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void TheGemShopOfTheMapShowsItsListWithoutTabs()
+	{
+		BootToWorldMap();
+
+		Assert.True(OpenShopRow("gems_small").gameObject.activeInHierarchy);
+		Assert.Null(Find("tabs/topupTabButton"));
+	}
+
+	[Fact]
 	public void APaidPurchaseWithAnOfferGivesTheOfferGemsOnce()
 	{
 		GameServerStub.Player p = BootToWorldMap();
