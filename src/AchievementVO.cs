@@ -132,15 +132,18 @@ public class AchievementVO
 
 		Action success = callbacks != null && callbacks.Length > 0 ? callbacks[0] : null;
 		Action fail = callbacks != null && callbacks.Length > 1 ? callbacks[1] : null;
+		// Claimed from the request on, so the listeners of the claim event (the badge) count it
+		// out; a refused claim gives it back.
+		isClaimed = true;
 		AchievementClaimCallbacks = new Action[] {
 			() => {
-				isClaimed = true;
 				if (success != null)
 				{
 					success();
 				}
 			},
 			() => {
+				isClaimed = false;
 				if (fail != null)
 				{
 					fail();

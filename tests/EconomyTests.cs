@@ -406,10 +406,13 @@ public class EconomyTests : IDisposable
 		GameServerStub.Player p = BootToWorldMap(player => player.exp = 250);
 		Assert.Equal(3.0, (double)p.achievementData["user_level"]);
 
+		AchievementNotification badge = UnityEngine.Object.FindObjectOfType<AchievementNotification>();
+		Assert.Equal("1", badge.notificationText.text);
 		AchievementEntry risingStar = OpenAchievement("Rising Star");
 		Assert.False(Open<AchievementsDialog>().GetComponentInChildren<GoogleAchievementsFooter>(true).gameObject.activeSelf);
 		Assert.True(risingStar.claimButton.interactable);
 		Tap(risingStar.claimButton);
+		Assert.False(badge.notificationBackground.activeSelf);
 
 		Assert.Contains("ach_3_1", p.claimedAchievements);
 		Assert.Equal(110, p.hard);
