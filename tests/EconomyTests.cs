@@ -166,6 +166,15 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void TheGemShopOfTheMapShowsItsListWithoutTabs()
+	{
+		BootToWorldMap();
+
+		Assert.True(OpenShopRow("gems_small").gameObject.activeInHierarchy);
+		Assert.Null(Find("tabs/topupTabButton"));
+	}
+
+	[Fact]
 	public void APaidPurchaseWithAnOfferGivesTheOfferGemsOnce()
 	{
 		GameServerStub.Player p = BootToWorldMap();
@@ -341,6 +350,18 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void ADailyRewardWaitingShowsOnTheInboxBadgeFromArrivalUnderItsTitle()
+	{
+		GameServerStub.Player p = BootToWorldMap(player => { player.daily_day = 1; player.last_daily_reward = GameServerStub.State.Now - 86400; });
+		GameServerStub.InboxEntry reward = Assert.Single(p.inbox);
+
+		Assert.Equal("1", UnityEngine.Object.FindObjectOfType<MessageUIManager>().pendingMessagesText.text);
+		InboxUIItem row = Row(OpenInbox(), reward.id);
+		Assert.Equal("Daily Reward", row.titleText.text);
+		Assert.Equal("Daily reward of day 2", row.detailText.text);
+	}
+
+	[Fact]
 	public void ClaimAllLeavesSummonsWhichOpenTheRevealWhenClaimedAlone()
 	{
 		GameServerStub.InboxEntry gems = null, coins = null, hero = null;
@@ -385,10 +406,13 @@ public class EconomyTests : IDisposable
 		GameServerStub.Player p = BootToWorldMap(player => player.exp = 250);
 		Assert.Equal(3.0, (double)p.achievementData["user_level"]);
 
+		AchievementNotification badge = UnityEngine.Object.FindObjectOfType<AchievementNotification>();
+		Assert.Equal("1", badge.notificationText.text);
 		AchievementEntry risingStar = OpenAchievement("Rising Star");
 		Assert.False(Open<AchievementsDialog>().GetComponentInChildren<GoogleAchievementsFooter>(true).gameObject.activeSelf);
 		Assert.True(risingStar.claimButton.interactable);
 		Tap(risingStar.claimButton);
+		Assert.False(badge.notificationBackground.activeSelf);
 
 		Assert.Contains("ach_3_1", p.claimedAchievements);
 		Assert.Equal(110, p.hard);
@@ -610,6 +634,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal(server.State.MaxStamina(p), server.State.CurrentStamina(p));
 		Assert.True(Player.user.IsStaminaFull);
 		Assert.Equal(90, Player.balance.HardCurrency);
+		Assert.Equal("Refill Complete", Open<LondonRibbonYesDialog>().title.text);
 	}
 
 	[Fact]
