@@ -1,8 +1,13 @@
-// Stand-in for UNET's server and client in host mode: this process is the server and its one
-// (local) client. Spawned objects are kept by netId; a command goes to the server's instance with
+// Stand-in for UNET's server and clients: this process is the server with its local client (host
+// mode), and remote clients in other processes connect to it (Transport.cs), or it is a remote
+// client itself. Spawned objects are kept by netId; a command goes to the server's instance with
 // the netId written in it and an RPC to each ready client's instance (in host mode the same
 // object), as bytes read back through NetworkReader by the handlers that the weaver's code
-// registered. Messages, connections and SyncVar hooks are handled after Update in each frame.
+// registered. A remote client is sent each spawned object (asset id, netId, position, whether it
+// is that client's player, each behaviour's initial state) and builds it from the prefab or spawn
+// handler registered for the asset id, and is told of each destroyed one. Messages, connections
+// and SyncVar hooks are handled after Update in each frame; while another process is connected,
+// play runs at most ten times faster than real time, so that the two keep step.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,7 +80,14 @@ namespace UnityEngine.Networking
 			conn.playerControllers.Clear();
 		}
 
-		public static void SetClientReady(NetworkConnection conn) { conn.isReady = true; }
+		// A remote client that is ready is sent what the server has spawned.
+		public static void SetClientReady(NetworkConnection conn)
+		{
+			conn.isReady = true;
+			if (conn.link == null) return;
+			foreach (NetworkIdentity id in HostMode.s_Spawned.Values.ToArray())
+				if (id != null) conn.link.Send(HostMode.SpawnMessage(id, conn));
+		}
 
 		// Spawns the objects with a NetworkIdentity that the scene already holds.
 		public static bool SpawnObjects()
@@ -89,7 +101,12 @@ namespace UnityEngine.Networking
 		public static void Shutdown()
 		{
 			if (!active) return;
-			foreach (NetworkConnection c in connections) c.isConnected = false;
+			Link.StopListening();
+			foreach (NetworkConnection c in connections)
+			{
+				c.isConnected = false;
+				if (c.link != null) c.link.Close();
+			}
 			connections.Clear();
 			active = false;
 			localClientActive = false;
@@ -116,6 +133,7 @@ namespace UnityEngine.Networking
 		{
 			isConnected = false;
 			if (connection != null) connection.isConnected = false;
+			if (connection != null && connection.link != null) connection.link.Close();
 		}
 
 		public void Shutdown()
@@ -128,8 +146,38 @@ namespace UnityEngine.Networking
 
 	public static class ClientScene
 	{
+		public delegate GameObject SpawnDelegate(Vector3 position, NetworkHash128 assetId);
+		public delegate void UnSpawnDelegate(GameObject spawned);
+
+		internal static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		internal static readonly Dictionary<string, KeyValuePair<SpawnDelegate, UnSpawnDelegate>> s_SpawnHandlers = new Dictionary<string, KeyValuePair<SpawnDelegate, UnSpawnDelegate>>();
+
 		public static bool ready { get; internal set; }
 		public static NetworkConnection readyConnection { get; internal set; }
+
+		// Gives the object (a prefab, or one built in code) that asset id; a client builds its copy of
+		// what the server spawns with that id from it.
+		public static void RegisterPrefab(GameObject prefab, NetworkHash128 newAssetId)
+		{
+			NetworkIdentity id = prefab == null ? null : prefab.GetComponent<NetworkIdentity>();
+			if (id == null)
+			{
+				Debug.LogError("Could not register '" + prefab + "' since it contains no NetworkIdentity component");
+				return;
+			}
+			id.m_AssetId = newAssetId;
+			s_Prefabs[newAssetId.ToString()] = prefab;
+		}
+
+		public static void RegisterSpawnHandler(NetworkHash128 assetId, SpawnDelegate spawnHandler, UnSpawnDelegate unspawnHandler)
+		{
+			if (spawnHandler == null || unspawnHandler == null)
+			{
+				Debug.LogError("RegisterSpawnHandler custom spawn function null for " + assetId);
+				return;
+			}
+			s_SpawnHandlers[assetId.ToString()] = new KeyValuePair<SpawnDelegate, UnSpawnDelegate>(spawnHandler, unspawnHandler);
+		}
 
 		public static List<PlayerController> localPlayers
 		{
@@ -144,6 +192,13 @@ namespace UnityEngine.Networking
 			ready = true;
 			readyConnection = conn;
 			conn.isReady = true;
+			if (conn.link != null)
+			{
+				NetworkWriter w = new NetworkWriter();
+				w.StartMessage(HostMode.MsgReady);
+				w.FinishMessage();
+				return conn.link.Send(w.ToArray());
+			}
 			HostMode.Post(() =>
 			{
 				NetworkConnection server = HostMode.ServerSide(conn);
@@ -164,6 +219,14 @@ namespace UnityEngine.Networking
 				Debug.LogError("Must call AddPlayer() with a connection the first time to become ready.");
 				return false;
 			}
+			if (readyConn.link != null)
+			{
+				NetworkWriter w = new NetworkWriter();
+				w.StartMessage(HostMode.MsgAddPlayer);
+				w.Write(playerControllerId);
+				w.FinishMessage();
+				return readyConn.link.Send(w.ToArray());
+			}
 			HostMode.Post(() =>
 			{
 				NetworkConnection server = HostMode.ServerSide(readyConn);
@@ -182,9 +245,19 @@ namespace UnityEngine.Networking
 		static readonly Dictionary<(NetworkBehaviour, FieldInfo), object> s_SyncVars = new Dictionary<(NetworkBehaviour, FieldInfo), object>();
 		static readonly Dictionary<Type, FieldInfo[]> s_HookFields = new Dictionary<Type, FieldInfo[]>();
 
-		// The server's end of the local client's connection, and the client's end.
+		internal const short MsgObjectDestroy = 1, MsgRpc = 2, MsgObjectSpawn = 3, MsgCommand = 5, MsgReady = 35, MsgAddPlayer = 37;
+		// Play runs at most this many times faster than real time while another process is connected.
+		const float PlaySpeed = 10f;
+
+		// The server's end of the local client's connection, and this process's client's end of its
+		// connection to the server (local or remote).
 		internal static NetworkConnection s_LocalToClient;
 		internal static NetworkConnection s_LocalToServer;
+		// The manager whose callbacks the server's and the client's connections call.
+		internal static NetworkManager s_Manager;
+		static int s_NextConnectionId;
+		static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+		static double s_LastFrame;
 
 		static HostMode()
 		{
@@ -198,6 +271,10 @@ namespace UnityEngine.Networking
 			s_Queue.Clear();
 			s_SyncVars.Clear();
 			s_LocalToClient = s_LocalToServer = null;
+			s_Manager = null;
+			Link.CloseAll();
+			ClientScene.s_Prefabs.Clear();
+			ClientScene.s_SpawnHandlers.Clear();
 			NetworkServer.active = NetworkServer.localClientActive = false;
 			NetworkServer.connections.Clear();
 			NetworkClient.allClients.Clear();
@@ -216,6 +293,18 @@ namespace UnityEngine.Networking
 
 		static void Update()
 		{
+			if (Link.AnyOpen)
+			{
+				double due = s_LastFrame + Time.FrameDelta * 1000.0 / PlaySpeed, now = s_Clock.Elapsed.TotalMilliseconds;
+				if (now < due) System.Threading.Thread.Sleep((int)Math.Ceiling(due - now));
+			}
+			s_LastFrame = s_Clock.Elapsed.TotalMilliseconds;
+			Link.Event received;
+			while (Link.s_Inbox.TryDequeue(out received))
+			{
+				try { Receive(received); }
+				catch (Exception ex) { Debug.LogException(ex); }
+			}
 			for (int guard = 0; guard < 10000 && s_Queue.Count > 0; guard++)
 			{
 				Action a = s_Queue.Dequeue();
@@ -249,19 +338,17 @@ namespace UnityEngine.Networking
 			return client;
 		}
 
-		// A client with no server in this process: the connection fails as an unreachable host's does.
-		internal static NetworkClient FailingClient(NetworkManager manager)
+		// A client of a server in another process (or of none: the connection fails, as with an
+		// unreachable host, with OnClientDisconnect).
+		internal static NetworkClient ConnectRemoteClient(NetworkManager manager)
 		{
-			NetworkConnection conn = new NetworkConnection { connectionId = 0, address = manager.networkAddress, isReady = false };
+			NetworkConnection conn = new NetworkConnection { connectionId = 0, address = manager.networkAddress, isReady = false, isConnected = false };
 			NetworkClient client = new NetworkClient { connection = conn, isConnected = false, serverIp = manager.networkAddress, serverPort = manager.networkPort };
+			conn.link = Link.Connect(manager.networkAddress, manager.networkPort);
+			conn.link.connection = conn;
 			NetworkClient.allClients.Add(client);
 			NetworkClient.active = true;
-			Post(() =>
-			{
-				if (!NetworkClient.allClients.Contains(client)) return;
-				conn.isConnected = false;
-				manager.OnClientDisconnect(conn);
-			});
+			s_LocalToServer = conn;
 			return client;
 		}
 
@@ -273,6 +360,7 @@ namespace UnityEngine.Networking
 			ClientScene.ready = false;
 			ClientScene.readyConnection = null;
 			if (s_LocalToServer != null) s_LocalToServer.isConnected = false;
+			if (s_LocalToServer != null && s_LocalToServer.link != null) s_LocalToServer.link.Close();
 			s_LocalToServer = null;
 			NetworkServer.localClientActive = false;
 		}
@@ -287,6 +375,28 @@ namespace UnityEngine.Networking
 			s_Spawned[id.m_NetId] = id;
 			id.ForEach(b => b.OnStartServer());
 			if (NetworkClient.active && NetworkServer.localClientActive) StartClient(id);
+			foreach (NetworkConnection conn in NetworkServer.connections.ToArray())
+				if (conn.link != null && conn.isReady) conn.link.Send(SpawnMessage(id, conn));
+		}
+
+		// What a remote client builds its copy by; isLocalPlayer tells it that the object is its player.
+		internal static byte[] SpawnMessage(NetworkIdentity id, NetworkConnection conn)
+		{
+			NetworkWriter w = new NetworkWriter();
+			w.StartMessage(MsgObjectSpawn);
+			w.Write(id.netId);
+			w.Write(id.assetId);
+			w.Write(id.transform.position);
+			w.Write(id.connectionToClient == conn && id.playerControllerId >= 0);
+			w.Write(id.playerControllerId);
+			foreach (NetworkBehaviour b in id.Behaviours)
+			{
+				NetworkWriter state = new NetworkWriter();
+				b.OnSerialize(state, true);
+				w.WriteBytesFull(state.ToArray());
+			}
+			w.FinishMessage();
+			return w.ToArray();
 		}
 
 		internal static void StartClient(NetworkIdentity id)
@@ -315,6 +425,15 @@ namespace UnityEngine.Networking
 		internal static void Unspawn(NetworkIdentity id)
 		{
 			if (id.netId.IsEmpty() || !s_Spawned.Remove(id.netId)) return;
+			if (id.m_IsServer)
+			{
+				NetworkWriter w = new NetworkWriter();
+				w.StartMessage(MsgObjectDestroy);
+				w.Write(id.netId);
+				w.FinishMessage();
+				foreach (NetworkConnection conn in NetworkServer.connections.ToArray())
+					if (conn.link != null && conn.isReady) conn.link.Send(w.ToArray());
+			}
 			id.ForEach(b => b.OnNetworkDestroy());
 			foreach ((NetworkBehaviour, FieldInfo) key in s_SyncVars.Keys.Where(k => k.Item1.gameObject == id.gameObject).ToArray()) s_SyncVars.Remove(key);
 			if (id.connectionToClient != null) id.connectionToClient.playerControllers.RemoveAll(p => p.unetView == id);
@@ -355,6 +474,11 @@ namespace UnityEngine.Networking
 				return;
 			}
 			byte[] bytes = writer.ToArray();
+			if (s_LocalToServer.link != null)
+			{
+				s_LocalToServer.link.Send(bytes);
+				return;
+			}
 			NetworkConnection from = s_LocalToClient;
 			Post(() => Deliver(bytes, cmdName, true, from));
 		}
@@ -368,13 +492,17 @@ namespace UnityEngine.Networking
 			}
 			byte[] bytes = writer.ToArray();
 			foreach (NetworkConnection conn in NetworkServer.connections.ToArray())
-				if (conn.isReady && conn == s_LocalToClient) Post(() => Deliver(bytes, rpcName, false, conn));
+			{
+				if (conn.isReady && conn.link != null) conn.link.Send(bytes);
+				else if (conn.isReady && conn == s_LocalToClient) Post(() => Deliver(bytes, rpcName, false, conn));
+			}
 		}
 
 		internal static void SendTargetRpc(NetworkBehaviour sender, NetworkConnection conn, NetworkWriter writer, string rpcName)
 		{
 			byte[] bytes = writer.ToArray();
-			if (conn != null && conn == s_LocalToClient) Post(() => Deliver(bytes, rpcName, false, conn));
+			if (conn != null && conn.link != null) conn.link.Send(bytes);
+			else if (conn != null && conn == s_LocalToClient) Post(() => Deliver(bytes, rpcName, false, conn));
 		}
 
 		// Reads the message header (length, type, hash, netId) and runs the registered handler on the
@@ -413,6 +541,113 @@ namespace UnityEngine.Networking
 				return;
 			}
 			handler(behaviour, reader);
+		}
+		#endregion
+
+		#region Remote connections
+		// What the transport brought, on the main thread: a client connected to this server or lost,
+		// this client's connection made, failed or lost, and their messages.
+		static void Receive(Link.Event e)
+		{
+			NetworkConnection conn = e.link.connection;
+			NetworkClient client = conn == null ? null : NetworkClient.allClients.FirstOrDefault(c => c.connection == conn);
+			switch (e.kind)
+			{
+			case Link.Kind.Accepted:
+				if (!NetworkServer.active)
+				{
+					e.link.Close();
+					return;
+				}
+				conn = new NetworkConnection { connectionId = ++s_NextConnectionId, address = "remote", isReady = false, link = e.link };
+				e.link.connection = conn;
+				NetworkServer.connections.Add(conn);
+				if (s_Manager != null) s_Manager.OnServerConnect(conn);
+				break;
+			case Link.Kind.Connected:
+				if (client == null)
+				{
+					e.link.Close();
+					return;
+				}
+				conn.isConnected = client.isConnected = true;
+				if (s_Manager != null) s_Manager.OnClientConnect(conn);
+				break;
+			case Link.Kind.Failed:
+			case Link.Kind.Closed:
+				if (NetworkServer.connections.Contains(conn))
+				{
+					conn.isConnected = conn.isReady = false;
+					NetworkServer.connections.Remove(conn);
+					if (s_Manager != null) s_Manager.OnServerDisconnect(conn);
+				}
+				else if (client != null)
+				{
+					conn.isConnected = client.isConnected = false;
+					if (s_Manager != null) s_Manager.OnClientDisconnect(conn);
+				}
+				break;
+			case Link.Kind.Message:
+				NetworkReader reader = new NetworkReader(e.bytes);
+				reader.ReadInt16();
+				short type = reader.ReadInt16();
+				if (NetworkServer.connections.Contains(conn))
+				{
+					if (type == MsgReady && s_Manager != null) s_Manager.OnServerReady(conn);
+					else if (type == MsgReady) NetworkServer.SetClientReady(conn);
+					else if (type == MsgAddPlayer && s_Manager != null) s_Manager.OnServerAddPlayer(conn, reader.ReadInt16());
+					else if (type == MsgCommand) Deliver(e.bytes, "command", true, conn);
+				}
+				else if (client != null)
+				{
+					if (type == MsgRpc) Deliver(e.bytes, "rpc", false, conn);
+					else if (type == MsgObjectSpawn) SpawnRemote(reader);
+					else if (type == MsgObjectDestroy) DestroyRemote(reader.ReadNetworkId());
+				}
+				break;
+			}
+		}
+
+		// A remote client's copy of what the server spawned, from the prefab or the spawn handler
+		// registered for its asset id.
+		static void SpawnRemote(NetworkReader reader)
+		{
+			NetworkInstanceId netId = reader.ReadNetworkId();
+			NetworkHash128 assetId = reader.ReadNetworkHash128();
+			Vector3 position = reader.ReadVector3();
+			bool localPlayer = reader.ReadBoolean();
+			short playerControllerId = reader.ReadInt16();
+			if (Find(netId) != null) return;
+			GameObject prefab, go = null;
+			KeyValuePair<ClientScene.SpawnDelegate, ClientScene.UnSpawnDelegate> handler;
+			if (ClientScene.s_Prefabs.TryGetValue(assetId.ToString(), out prefab) && prefab != null) go = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+			else if (ClientScene.s_SpawnHandlers.TryGetValue(assetId.ToString(), out handler)) go = handler.Key(position, assetId);
+			NetworkIdentity id = go == null ? null : go.GetComponent<NetworkIdentity>();
+			if (id == null)
+			{
+				Debug.LogError("Failed to spawn server object, did you forget to add it to the NetworkManager? assetId=" + assetId + " netId=" + netId);
+				return;
+			}
+			id.m_AssetId = assetId;
+			id.m_NetId = netId;
+			s_Spawned[netId] = id;
+			foreach (NetworkBehaviour b in id.Behaviours) b.OnDeserialize(new NetworkReader(reader.ReadBytesAndSize()), true);
+			StartClient(id);
+			if (localPlayer)
+			{
+				id.playerControllerId = playerControllerId;
+				StartLocalPlayer(id);
+			}
+		}
+
+		static void DestroyRemote(NetworkInstanceId netId)
+		{
+			NetworkIdentity id = Find(netId);
+			if (id == null) return;
+			Unspawn(id);
+			KeyValuePair<ClientScene.SpawnDelegate, ClientScene.UnSpawnDelegate> handler;
+			if (ClientScene.s_SpawnHandlers.TryGetValue(id.assetId.ToString(), out handler)) handler.Value(id.gameObject);
+			else Object.Destroy(id.gameObject);
 		}
 		#endregion
 

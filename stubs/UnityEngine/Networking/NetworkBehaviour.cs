@@ -14,8 +14,10 @@ namespace UnityEngine.Networking
 		[NonSerialized] internal NetworkInstanceId m_NetId;
 		[NonSerialized] internal bool m_IsServer;
 		[NonSerialized] internal bool m_IsClient;
+		[SerializeField] internal NetworkHash128 m_AssetId;
 
 		public NetworkInstanceId netId { get { return m_NetId; } }
+		public NetworkHash128 assetId { get { return m_AssetId; } }
 		public bool isServer { get { return m_IsServer && NetworkServer.active; } }
 		public bool isClient { get { return m_IsClient && NetworkClient.active; } }
 		[field: NonSerialized] public bool isLocalPlayer { get; internal set; }

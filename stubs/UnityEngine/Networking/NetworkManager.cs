@@ -1,9 +1,10 @@
-// Stand-in for UnityEngine.Networking.NetworkManager and the lobby player: host mode in this
-// process (HostMode.cs). StartHost starts the server and its local client; the connection's
-// callbacks (OnServerConnect, OnClientConnect, then by default Ready and AddPlayer, OnServerReady,
-// OnServerAddPlayer spawning playerPrefab as the local player) come after Update in the same frame.
-// StartClient joins a server that this process runs; with none, the connection fails as with an
-// unreachable host (OnClientDisconnect). onlineScene is not switched to.
+// Stand-in for UnityEngine.Networking.NetworkManager and the lobby player (HostMode.cs,
+// Transport.cs). StartHost starts the server, listening on networkAddress:networkPort, and its local
+// client; the connection's callbacks (OnServerConnect, OnClientConnect, then by default Ready and
+// AddPlayer, OnServerReady, OnServerAddPlayer spawning playerPrefab as the local player) come after
+// Update in the same frame. StartClient joins the server that this process runs, else connects to
+// networkAddress:networkPort (another process); when nobody listens there, the connection fails as
+// with an unreachable host (OnClientDisconnect). onlineScene is not switched to.
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
@@ -72,6 +73,8 @@ namespace UnityEngine.Networking
 		{
 			InitializeSingleton();
 			if (NetworkServer.active) return false;
+			if (!Link.Listen(networkAddress, networkPort)) return false;
+			HostMode.s_Manager = this;
 			OnStartServer();
 			NetworkServer.active = true;
 			isNetworkActive = true;
@@ -82,7 +85,8 @@ namespace UnityEngine.Networking
 		public NetworkClient StartClient()
 		{
 			InitializeSingleton();
-			client = NetworkServer.active && !NetworkServer.localClientActive ? HostMode.ConnectLocalClient(this) : HostMode.FailingClient(this);
+			HostMode.s_Manager = this;
+			client = NetworkServer.active && !NetworkServer.localClientActive ? HostMode.ConnectLocalClient(this) : HostMode.ConnectRemoteClient(this);
 			isNetworkActive = true;
 			OnStartClient(client);
 			return client;

@@ -59,6 +59,8 @@ namespace UnityEngine.Networking
 		public bool isReady = true;
 		public bool isConnected = true;
 		public readonly List<PlayerController> playerControllers = new List<PlayerController>();
+		// The socket to the other process, for a remote client's connection (Transport.cs).
+		internal Link link;
 	}
 
 	public class PlayerController
