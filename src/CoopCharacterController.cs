@@ -33,8 +33,8 @@ public class CoopCharacterController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An ability picked on a co-op button is activated on that button without going back through
-	/// the co-op redirect.
+	/// An ability picked on a co-op button goes through its owner: only the owner's own pick counts,
+	/// and it reaches every player (the owner too) through the owner's network object.
 	/// </summary>
 	public void AbilitySelected(ActiveAbilityButton abilityButton)
 	{
@@ -43,6 +43,26 @@ public class CoopCharacterController : MonoBehaviour
 			return;
 		}
 
-		abilityButton.Activate(true);
+		CoopPlayerControllerUNET localPlayer = LobbyManager.Instance.GetLocalPlayer();
+		foreach (KeyValuePair<string, PlayerCharacterUnit> unit in myUnits)
+		{
+			if (localPlayer != null && localPlayer.OwnerID == ownerID && unit.Value != null && unit.Value.AbilityButton == abilityButton)
+			{
+				localPlayer.CallCmdSelectAbility(unit.Key);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The owner's pick, on every player: the button is activated without going back through the
+	/// co-op redirect.
+	/// </summary>
+	public void ActivateAbility(string iuid)
+	{
+		PlayerCharacterUnit unit;
+		if (!isReadyToAttack && myUnits.TryGetValue(iuid, out unit) && unit != null)
+		{
+			unit.AbilityButton.Activate(true);
+		}
 	}
 }

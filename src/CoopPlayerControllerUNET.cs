@@ -77,10 +77,18 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 		CallRpcSetOwner(uuid);
 	}
 
+	/// <summary>
+	/// Each client's copy takes its owner; a remote client counts the player in on its side too (the
+	/// server has in CmdSetOwner), so that its own states reach the server.
+	/// </summary>
 	[ClientRpc]
 	public void RpcSetOwner(int uuid)
 	{
 		ownerID = uuid;
+		if (!isServer)
+		{
+			InitNetworkPlayer(new List<string>());
+		}
 	}
 
 	[Command]
@@ -105,6 +113,21 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 	public void RpcReadyToAttack(int uuid)
 	{
 		LobbyManager.Instance.SetPlayerReadyToAttack(uuid);
+	}
+
+	/// <summary>
+	/// The owner has picked an ability of one of their characters: every player activates it.
+	/// </summary>
+	[Command]
+	public void CmdSelectAbility(string iuid)
+	{
+		CallRpcSelectAbility(iuid);
+	}
+
+	[ClientRpc]
+	public void RpcSelectAbility(string iuid)
+	{
+		LobbyManager.Instance.AbilitySelected(iuid);
 	}
 
 	[ClientRpc]
@@ -362,6 +385,66 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 		}
 	}
 
+	protected static void InvokeCmdCmdSelectAbility(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("Command CmdSelectAbility called on client.");
+		}
+		else
+			((CoopPlayerControllerUNET) obj).CmdSelectAbility(reader.ReadString());
+	}
+
+	public void CallCmdSelectAbility(string iuid)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("Command function CmdSelectAbility called on server.");
+		}
+		else if (isServer)
+		{
+			CmdSelectAbility(iuid);
+		}
+		else
+		{
+			var networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)5);
+			networkWriter.WritePackedUInt32((uint)kCmdCmdSelectAbility);
+			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(iuid);
+			SendCommandInternal(networkWriter, 0, "CmdSelectAbility");
+		}
+	}
+
+	protected static void InvokeRpcRpcSelectAbility(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSelectAbility called on server.");
+		}
+		else
+			((CoopPlayerControllerUNET) obj).RpcSelectAbility(reader.ReadString());
+	}
+
+	public void CallRpcSelectAbility(string iuid)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSelectAbility called on client.");
+		}
+		else
+		{
+			var networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)kRpcRpcSelectAbility);
+			networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(iuid);
+			SendRPCInternal(networkWriter, 0, "RpcSelectAbility");
+		}
+	}
+
 	static CoopPlayerControllerUNET()
 	{
 		kCmdCmdSetOwner = -1280473116;
@@ -380,6 +463,10 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 		NetworkBehaviour.RegisterRpcDelegate(typeof(CoopPlayerControllerUNET), kRpcRpcSyncRandomSeed, InvokeRpcRpcSyncRandomSeed);
 		kRpcRpcReviveCharacters = -1736204517;
 		NetworkBehaviour.RegisterRpcDelegate(typeof(CoopPlayerControllerUNET), kRpcRpcReviveCharacters, InvokeRpcRpcReviveCharacters);
+		kCmdCmdSelectAbility = -1720973932;
+		NetworkBehaviour.RegisterCommandDelegate(typeof(CoopPlayerControllerUNET), kCmdCmdSelectAbility, InvokeCmdCmdSelectAbility);
+		kRpcRpcSelectAbility = -55805239;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(CoopPlayerControllerUNET), kRpcRpcSelectAbility, InvokeRpcRpcSelectAbility);
 		NetworkCRC.RegisterBehaviour("CoopPlayerControllerUNET", 0);
 	}
 
@@ -391,6 +478,8 @@ public class CoopPlayerControllerUNET : GameplayPlayerControllerUNET
 	private static int kRpcRpcReadyToAttack;
 	private static int kRpcRpcSyncRandomSeed;
 	private static int kRpcRpcReviveCharacters;
+	private static int kCmdCmdSelectAbility;
+	private static int kRpcRpcSelectAbility;
 
 	#endregion
 }

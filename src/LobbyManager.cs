@@ -53,6 +53,18 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	private TeamBoardController board;
 	private List<Action> randomSeedCallbacks = new List<Action>();
 
+	/// <summary>
+	/// The player's object is built in code: every side builds it by this asset id.
+	/// </summary>
+	private static readonly NetworkHash128 playerAssetId = NetworkHash128.Parse("c00b91a7e5d24f0c8a6b3e1f2d4c5b6a");
+
+	/// <summary>
+	/// Seconds of play a guest keeps trying to reach the host, and the host waits for its guests to
+	/// join, from the battle scene's start (the other game loads the scene on its own time).
+	/// </summary>
+	public float joinTimeout = 120f;
+	private float connectStartTime;
+
 	void Awake()
 	{
 		dontDestroyOnLoad = false;
@@ -194,11 +206,12 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	}
 
 	/// <summary>
-	/// The host has gone: there is nothing left to leave.
+	/// The host has gone: there is nothing left to leave. Once the game starts, the host's leaving
+	/// the lobby server (its world map closes the socket) ends the room, not the battle's members.
 	/// </summary>
 	private void OnLobbyDestroyed(string lobbyID)
 	{
-		if (lobby != null && lobby.i == lobbyID)
+		if (lobby != null && lobby.i == lobbyID && !isStarting)
 		{
 			lobby = null;
 			readyPlayers.Clear();
@@ -416,6 +429,7 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	{
 		yield return null;
 
+		connectStartTime = Time.time;
 		if (isHost)
 		{
 			StartHost();
@@ -434,6 +448,17 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 		localPlayer.CallCmdSetOwner(ApiHandleService<PlayerService>.Instance.player.user.uuid);
 		localPlayer.InitNetworkCommands();
 		localPlayer.UnetController.InitSingleNetworkCommands(localPlayer.isLocalPlayer);
+
+		// A guest's states count once the server has told it whose its object is; the host's barriers
+		// wait for the players that have joined, so it waits for every guest of the room first.
+		while (localPlayer != null && localPlayer.OwnerID == 0)
+		{
+			yield return null;
+		}
+		while (isHost && players.Count < GetGuestsPlayers().Length + 1 && Time.time - connectStartTime < joinTimeout)
+		{
+			yield return null;
+		}
 
 		Singleton<ClientWaitService>.Instance.WaitPlayers(WaitState.LoadLevel, delegate
 		{
@@ -454,14 +479,33 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	}
 
 	/// <summary>
-	/// Each connection's player is a co-op player object.
+	/// Each connection's player is a co-op player object; it carries the asset id that a remote
+	/// client builds its copy by.
 	/// </summary>
 	public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
 	{
+		GameObject player = SpawnPlayer(Vector3.zero, playerAssetId);
+		ClientScene.RegisterPrefab(player, playerAssetId);
+		NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
+	}
+
+	public override void OnStartClient(NetworkClient client)
+	{
+		ClientScene.RegisterSpawnHandler(playerAssetId, SpawnPlayer, UnspawnPlayer);
+	}
+
+	private GameObject SpawnPlayer(Vector3 position, NetworkHash128 assetId)
+	{
 		GameObject player = new GameObject("CoopPlayer");
+		player.transform.position = position;
 		player.AddComponent<NetworkIdentity>();
 		player.AddComponent<CoopPlayerControllerUNET>();
-		NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
+		return player;
+	}
+
+	private void UnspawnPlayer(GameObject spawned)
+	{
+		Destroy(spawned);
 	}
 
 	/// <summary>
@@ -502,9 +546,24 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 	public override void OnClientDisconnect(NetworkConnection conn)
 	{
 		base.OnClientDisconnect(conn);
+		// Before its player is up, a guest tries again a second later: the host may not listen yet.
+		if (!isHost && isMultiplayer && spawnedLocalPlayer == null && Time.time - connectStartTime < joinTimeout)
+		{
+			StartCoroutine(RetryConnect());
+			return;
+		}
 		if (!isHost && gameplayController != null)
 		{
 			gameplayController.Disconnect();
+		}
+	}
+
+	private IEnumerator RetryConnect()
+	{
+		yield return new WaitForSeconds(1f);
+		if (isMultiplayer && !isNetworkActive)
+		{
+			StartClient();
 		}
 	}
 
@@ -716,6 +775,17 @@ public class LobbyManager : UnityEngine.Networking.NetworkManager
 		if (localPlayer != null)
 		{
 			localPlayer.CallCmdReadyToAttack(localPlayer.OwnerID);
+		}
+	}
+
+	/// <summary>
+	/// An owner's ability pick, on every player.
+	/// </summary>
+	public void AbilitySelected(string iuid)
+	{
+		foreach (CoopCharacterController controller in characterControllers.Values)
+		{
+			controller.ActivateAbility(iuid);
 		}
 	}
 
