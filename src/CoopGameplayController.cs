@@ -310,6 +310,10 @@ public class CoopGameplayController : MonoBehaviour
 
     public void ClickReadyForFightButton(GameplayUIController sender)
     {
+        // The attack button's own controller enables it in team positioning while the other
+        // players are still awaited: a press then would break the barrier.
+        if (isWaiting)
+            return;
         AttackButtonIsActive(false);
         SetReadyToFight();
         LobbyManager.Instance.PressAttackButton();

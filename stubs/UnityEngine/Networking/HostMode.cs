@@ -6,8 +6,8 @@
 // registered. A remote client is sent each spawned object (asset id, netId, position, whether it
 // is that client's player, each behaviour's initial state) and builds it from the prefab or spawn
 // handler registered for the asset id, and is told of each destroyed one. Messages, connections
-// and SyncVar hooks are handled after Update in each frame; while another process is connected,
-// play runs at most ten times faster than real time, so that the two keep step.
+// and SyncVar hooks are handled after Update in each frame; while a server or client runs, play
+// runs at most ten times faster than real time, so that two processes keep step.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -293,7 +293,7 @@ namespace UnityEngine.Networking
 
 		static void Update()
 		{
-			if (Link.AnyOpen)
+			if (NetworkServer.active || NetworkClient.active)
 			{
 				double due = s_LastFrame + Time.FrameDelta * 1000.0 / PlaySpeed, now = s_Clock.Elapsed.TotalMilliseconds;
 				if (now < due) System.Threading.Thread.Sleep((int)Math.Ceiling(due - now));

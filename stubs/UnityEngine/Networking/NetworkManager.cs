@@ -3,8 +3,9 @@
 // client; the connection's callbacks (OnServerConnect, OnClientConnect, then by default Ready and
 // AddPlayer, OnServerReady, OnServerAddPlayer spawning playerPrefab as the local player) come after
 // Update in the same frame. StartClient joins the server that this process runs, else connects to
-// networkAddress:networkPort (another process); when nobody listens there, the connection fails as
-// with an unreachable host (OnClientDisconnect). onlineScene is not switched to.
+// networkAddress:networkPort (another process); when nobody listens there within UNET's connect
+// attempts (20 s), the connection fails as with an unreachable host (OnClientDisconnect).
+// onlineScene is not switched to.
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 

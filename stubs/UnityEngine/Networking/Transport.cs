@@ -30,11 +30,11 @@ namespace UnityEngine.Networking
 		static TcpListener s_Listener;
 
 		readonly object m_Lock = new object();
+		volatile bool m_Abandoned;
 		TcpClient m_Socket;
 		Stream m_Stream;
 		internal NetworkConnection connection;
 
-		internal static bool AnyOpen { get { lock (s_Open) return s_Open.Count > 0; } }
 
 		// The address that a NetworkManager names, as this machine resolves it (IPv4 first).
 		internal static IPAddress Resolve(string address)
@@ -85,19 +85,29 @@ namespace UnityEngine.Networking
 			s_Listener = null;
 		}
 
-		// A client's connection to a server; the queue tells whether it was made.
+		// A client's connection to a server; the queue tells whether it was made. As UNET's transport
+		// does (ConnectTimeout 2000 ms, MaxConnectionAttempt 10), it tries for up to 20 s of real time.
 		internal static Link Connect(string address, int port)
 		{
 			Link link = new Link();
 			new Thread(() =>
 			{
-				TcpClient socket = new TcpClient(AddressFamily.InterNetwork);
-				try { socket.Connect(Resolve(address), port); }
-				catch (Exception e) when (e is SocketException || e is ArgumentException)
+				TcpClient socket = null;
+				for (int attempt = 0; socket == null; attempt++)
 				{
-					socket.Dispose();
-					s_Inbox.Enqueue(new Event { kind = Kind.Failed, link = link });
-					return;
+					socket = new TcpClient(AddressFamily.InterNetwork);
+					try { socket.Connect(Resolve(address), port); }
+					catch (Exception e) when (e is SocketException || e is ArgumentException)
+					{
+						socket.Dispose();
+						socket = null;
+						if (attempt + 1 >= 10 || link.m_Abandoned)
+						{
+							s_Inbox.Enqueue(new Event { kind = Kind.Failed, link = link });
+							return;
+						}
+						Thread.Sleep(2000);
+					}
 				}
 				link.Open(socket);
 				s_Inbox.Enqueue(new Event { kind = Kind.Connected, link = link });
@@ -164,6 +174,7 @@ namespace UnityEngine.Networking
 		// Closes the socket; true the first time.
 		internal bool Close()
 		{
+			m_Abandoned = true;
 			lock (m_Lock)
 			{
 				if (m_Socket == null) return false;
