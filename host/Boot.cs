@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using GameServerStub;
 using UnityEngine;
@@ -15,9 +17,9 @@ namespace GameHost
 
 		// The stand-in servers' settings, with the remote config handing out their address: the game's
 		// sockets look names up in DNS, which the host map does not reach.
-		public static ServerSettings ServerSettings()
+		public static ServerSettings ServerSettings(string path = null)
 		{
-			ServerSettings settings = GameServerStub.ServerSettings.Load();
+			ServerSettings settings = GameServerStub.ServerSettings.Load(path);
 			settings.hostName = settings.bindAddress;
 			return settings;
 		}
@@ -44,6 +46,7 @@ namespace GameHost
 		// tutorial level, the tutorial summon and the last tutorial step.
 		public static int PlayerWithTutorialDone(GameServer server)
 		{
+			if (server.State == null) return JoinedPlayerWithTutorialDone(server);
 			State state = server.State;
 			lock (state.Lock)
 			{
@@ -58,12 +61,38 @@ namespace GameHost
 			}
 		}
 
+		// The same on the servers of another process, through their API: a new player (APIGetUser) who
+		// finishes those lessons (APIFinishedUserLessons), read from the same CMS file.
+		static int JoinedPlayerWithTutorialDone(GameServer server)
+		{
+			State cms = new State(server.Settings);
+			List<string> lessons = cms.List("tutorial").Select(lesson => State.Str(lesson, "key")).ToList();
+			lessons.Add(cms.ConfigString("LAST_TUTORIAL_ID", null));
+			lessons.Add(cms.ConfigString("PLAYER_TUTORIAL_LEVEL", null));
+			lessons.Add(cms.ConfigString("TUTORIAL_GACHA_EVENT", null));
+			lessons.RemoveAll(lesson => lesson == null);
+			string api = "http://" + server.Settings.bindAddress + ":" + server.HttpPort + "/api/";
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage login = http.PostAsync(api + "APIGetUser", new FormUrlEncodedContent(new Dictionary<string, string> { ["uuid"] = "-1" })).Result;
+				JsonNode user = JsonNode.Parse(login.Content.ReadAsStringAsync().Result)["user"];
+				HttpRequestMessage finish = new HttpRequestMessage(HttpMethod.Post, api + "APIFinishedUserLessons");
+				finish.Headers.Add("token", (string)user["access_token"]);
+				finish.Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["lesson_keys"] = new JsonArray(lessons.Select(l => (JsonNode)l).ToArray()).ToJsonString() });
+				http.SendAsync(finish).Result.EnsureSuccessStatusCode();
+				return (int)user["uuid"];
+			}
+		}
+
 		// Loads the first scene; uuid, when given, is stored on this device as its player's.
 		public static void Start(string dataPath, GameServer server, int uuid = -1)
 		{
 			EngineHost.Init(dataPath, ResourcesDir, HostMap(server), Scenes.InBuild, Scenes.RootsOf);
 			// The lobby socket's port is the SocketIO object's own field: the game reads none for it.
 			Scenes.Values["SocketIO/SocketIOComponent.port"] = server.LobbyPort.ToString();
+			// The co-op battle's host listens on the settings' port for its guests (a free one for 0).
+			server.Settings.networkPort = GameServer.FreePort(System.Net.IPAddress.Parse(server.Settings.bindAddress), server.Settings.networkPort);
+			Scenes.Values["LobbyManager/LobbyManager.networkPort"] = server.Settings.networkPort.ToString();
 			if (uuid > 0) ClientSetting.Instance.InitialUUID = uuid;
 			EngineHost.SceneRootsCreated -= Scenes.SetUp;
 			EngineHost.SceneRootsCreated += Scenes.SetUp;

@@ -1,9 +1,10 @@
 // The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
 // frames; standard input is the touch screen, one command a line:
 //   click <object path> | type <object path> <text> | drag <object path> <object path> | key <KeyCode> | wait <seconds> | screen | quit
-// usage: Host [--tutorial-done] [data folder]   (default: ~/.london, or a temp folder);
+// usage: Host [--tutorial-done] [--join[=settings file]] [data folder]   (default: ~/.london, or a temp folder);
 // --tutorial-done: the stand-in server holds a player who has finished the tutorial, and this
 // device logs in as that player (else the device's player, or a new one).
+// --join: a second game that uses the stand-in servers another host started (their settings' ports).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,9 +24,11 @@ namespace GameHost
 		{
 			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 			bool tutorialDone = args.Contains("--tutorial-done");
-			string[] given = args.Where(a => a != "--tutorial-done").ToArray();
+			string join = args.FirstOrDefault(a => a == "--join" || a.StartsWith("--join="));
+			string[] given = args.Where(a => a != "--tutorial-done" && a != join).ToArray();
 			string dataPath = given.Length > 0 ? given[0] : Path.Combine(string.IsNullOrEmpty(home) ? Path.GetTempPath() : home, ".london");
-			using (GameServer server = GameServer.Start(Boot.ServerSettings()))
+			ServerSettings settings = Boot.ServerSettings(join != null && join.Length > 7 ? join.Substring(7) : null);
+			using (GameServer server = join != null ? GameServer.Join(settings) : GameServer.Start(settings))
 			{
 				Boot.Start(dataPath, server, tutorialDone ? Boot.PlayerWithTutorialDone(server) : -1);
 				RunBoot();

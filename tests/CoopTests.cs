@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameHost;
@@ -61,6 +64,125 @@ public class CoopTests : IDisposable
 			JsonNode joined = client.Await("joined_lobby");
 			Assert.Equal(2, (int)joined["c"]);
 			Assert.True(joined["m"].AsObject().ContainsKey(uuid.ToString()));
+		}
+	}
+
+	// Two games: this one hosts a room on a one-level special event, a second host process started
+	// with --join (the guest) joins it; the owner starts, both reach the level, each turn waits for
+	// both players to press attack, and both see the level's result.
+	[Fact]
+	public void ASecondGameJoinsTheRoomAndBothPlayOneCoopLevel()
+	{
+		int uuid = Boot.PlayerWithTutorialDone(server);
+		Boot.Start(DataPath, server, uuid);
+		RunUntilScene("WorldMap");
+		EngineHost.Run(2f);
+		Tap("SpecialEventsButton");
+		Tap("DarkSpecialEventsDialog/list/DarkEventItem(Clone)[0]");
+		Tap("DarkCoopGameTypeDialog/createButton");
+		Tap("TeamSelectDialog/proceedButton");
+		RunUntil(() => Find("LobbyDialog/memberCount") != null);
+
+		JsonObject settings = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer.settings.json"))).AsObject();
+		settings["httpPort"] = server.HttpPort;
+		settings["chatPort"] = server.ChatPort;
+		settings["lobbyPort"] = server.LobbyPort;
+		settings["networkPort"] = server.Settings.networkPort;
+		string settingsFile = DataPath + "-guest.settings.json";
+		File.WriteAllText(settingsFile, settings.ToJsonString());
+		using (GuestGame guest = new GuestGame(settingsFile, DataPath + "-guest"))
+		{
+			guest.Tap("SpecialEventsButton");
+			guest.Tap("DarkSpecialEventsDialog/list/DarkEventItem(Clone)[0]");
+			guest.Tap("DarkCoopGameTypeDialog/joinButton");
+			guest.Send("wait 2");
+			guest.Tap("LobbyListDialog/list/LobbyUIEntry(Clone)");
+			guest.Tap("TeamSelectDialog/proceedButton");
+			RunUntil(() => Find("LobbyDialog/memberCount").GetComponent<Text>().text == "2/5");
+			Tap("LobbyDialog/startButton");
+
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			while (Shown<LondonLevelCompletedDialog>() == null && clock.Elapsed.TotalSeconds < 240)
+			{
+				guest.Send("click AttackButton");
+				guest.Send("wait 2");
+				GameObject attack = Find("AttackButton");
+				if (attack != null) EngineHost.Click(attack);
+				EngineHost.Run(2f);
+			}
+			Assert.Equal("GamePlay", Application.loadedLevelName);
+			Assert.NotNull(Shown<LondonLevelCompletedDialog>());
+			string screen = guest.Screen();
+			for (int i = 0; i < 30 && !screen.Contains("dialog LondonLevelCompletedDialog"); i++)
+			{
+				guest.Send("wait 2");
+				screen = guest.Screen();
+			}
+			Assert.Contains("scene GamePlay", screen);
+			Assert.Contains("dialog LondonLevelCompletedDialog", screen);
+		}
+	}
+
+	static T Shown<T>() where T : MonoBehaviour
+	{
+		return Program.Objects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.isActiveAndEnabled);
+	}
+
+	// The second game: the built host, joining this test's servers, driven through its standard input.
+	sealed class GuestGame : IDisposable
+	{
+		readonly Process process;
+		readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+
+		public GuestGame(string settingsFile, string dataPath)
+		{
+			if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+			foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--join=" + settingsFile, "--tutorial-done", dataPath }) start.ArgumentList.Add(arg);
+			process = Process.Start(start);
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
+			process.BeginOutputReadLine();
+		}
+
+		public void Send(string command)
+		{
+			process.StandardInput.WriteLine(command);
+		}
+
+		// What `screen` prints once the commands sent before have run (an unknown command's help line
+		// ends it).
+		public string Screen()
+		{
+			Send("screen");
+			Send("?");
+			List<string> screen = new List<string>();
+			string line;
+			while (lines.TryTake(out line, TimeSpan.FromSeconds(120)) && !line.StartsWith("> commands", StringComparison.Ordinal))
+			{
+				if (line.StartsWith("scene ", StringComparison.Ordinal)) screen.Clear();
+				screen.Add(line);
+			}
+			return string.Join("\n", screen);
+		}
+
+		// A tap on the guest's control whose path ends with the given names.
+		public void Tap(string pathEnd)
+		{
+			string screen = Screen();
+			string path = screen.Split('\n').Where(l => l.StartsWith("button ", StringComparison.Ordinal)).Select(l => l.Substring(7)).LastOrDefault(p => p == pathEnd || p.EndsWith("/" + pathEnd, StringComparison.Ordinal));
+			Assert.True(path != null, "the guest has nothing to tap at " + pathEnd + "\n" + screen);
+			Send("click " + path);
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				Send("quit");
+				if (!process.WaitForExit(10000)) process.Kill(true);
+			}
+			catch (IOException) { process.Kill(true); }
+			process.Dispose();
 		}
 	}
 

@@ -23,7 +23,7 @@ static class TestData
 		foreach (Type service in typeof(PlayerService).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(ApiHandleService<>)))
 			service.BaseType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		ServerSettings settings = Boot.ServerSettings();
-		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
+		settings.httpPort = settings.chatPort = settings.lobbyPort = settings.networkPort = 0;
 		if (configure != null) configure(settings);
 		return GameServer.Start(settings);
 	}

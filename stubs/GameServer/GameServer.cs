@@ -20,6 +20,9 @@ namespace GameServerStub
 		public int httpPort = 8083;
 		public int chatPort = 5000;
 		public int lobbyPort = 3000;
+		// Not a server's: the port that the co-op battle's host game listens on for its guests (UNET's
+		// NetworkManager.networkPort), which the host sets on the game's LobbyManager (0 = a free port).
+		public int networkPort = 7777;
 		// Relative paths are taken from the settings file's folder, else the program's.
 		public string cmsFile = "cms.json";
 		public string facebookFile = "facebook.json";
@@ -56,9 +59,9 @@ namespace GameServerStub
 	{
 		public ServerSettings Settings { get; private set; }
 		public State State { get; private set; }
-		public int HttpPort { get { return http.Port; } }
-		public int ChatPort { get { return chat.Port; } }
-		public int LobbyPort { get { return lobby.Port; } }
+		public int HttpPort { get { return http != null ? http.Port : Settings.httpPort; } }
+		public int ChatPort { get { return chat != null ? chat.Port : Settings.chatPort; } }
+		public int LobbyPort { get { return lobby != null ? lobby.Port : Settings.lobbyPort; } }
 		public ChatServer Chat { get { return chat; } }
 
 		HttpServer http;
@@ -75,6 +78,13 @@ namespace GameServerStub
 			server.lobby = new LobbyServer(server.State, address, settings.lobbyPort);
 			server.http = new HttpServer(address, settings.httpPort, new Api(server.State, server).Handle);
 			return server;
+		}
+
+		// The servers that another process started with these settings, on their ports: nothing is
+		// started here, and there is no State.
+		public static GameServer Join(ServerSettings settings)
+		{
+			return new GameServer { Settings = settings };
 		}
 
 		// The remote config that AppConfig.ApplyConfigByData reads (AppConfigData's keys).
