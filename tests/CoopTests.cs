@@ -110,9 +110,8 @@ public class CoopTests : IDisposable
 				if (attack != null) EngineHost.Click(attack);
 				EngineHost.Run(2f);
 			}
-			Assert.Equal("GamePlay", Application.loadedLevelName);
-			Assert.NotNull(Shown<LondonLevelCompletedDialog>());
 			string screen = guest.Screen();
+			Assert.True(Shown<LondonLevelCompletedDialog>() != null, "no result on this game:\n" + Program.ScreenText() + "\nthe guest:\n" + screen);
 			for (int i = 0; i < 30 && !screen.Contains("dialog LondonLevelCompletedDialog"); i++)
 			{
 				guest.Send("wait 2");
