@@ -168,7 +168,7 @@ public class CoopTests : IDisposable
 		public void Tap(string pathEnd)
 		{
 			string screen = Screen();
-			string path = screen.Split('\n').Where(l => l.StartsWith("button ", StringComparison.Ordinal)).Select(l => l.Substring(7)).LastOrDefault(p => p == pathEnd || p.EndsWith("/" + pathEnd, StringComparison.Ordinal));
+			string path = screen.Split('\n').Where(l => l.StartsWith("button ", StringComparison.Ordinal)).Select(l => l.Substring(7).Split(" at (")[0]).LastOrDefault(p => p == pathEnd || p.EndsWith("/" + pathEnd, StringComparison.Ordinal));
 			Assert.True(path != null, "the guest has nothing to tap at " + pathEnd + "\n" + screen);
 			Send("click " + path);
 		}
