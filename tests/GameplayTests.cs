@@ -153,6 +153,22 @@ public class GameplayTests : IDisposable
 		Assert.True(Manager.resolver.damage > 0);
 		Assert.Equal(2, Manager.TurnCount);
 	}
+
+	[Fact]
+	public void AHerosAbilityButtonQueuesItsAbilityFirstAndASecondTapTakesItBack()
+	{
+		StartLevel();
+		PlayerCharacterUnit hero = Manager.teamController.teamUnits.Last(u => u.AbilityButton != null);
+
+		Tap(hero.AbilityButton);
+		Assert.True(hero.AbilityButton.isActivated);
+		Assert.Equal("1", hero.AbilityButton.queueText.text);
+		Assert.Same(hero, Manager.teamController.teamUnits[0]);
+
+		Tap(hero.AbilityButton);
+		Assert.False(hero.AbilityButton.isActivated);
+		Assert.Equal("", hero.AbilityButton.queueText.text);
+	}
 	#endregion
 
 	#region Win
