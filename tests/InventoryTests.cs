@@ -490,6 +490,23 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void AnEvolveMaterialsCardOpensWhereItDrops()
+	{
+		BootToWorldMap(p => p.items.First(i => i.cms == "W1-11").level = 10);
+		ContextMenu(OpenEquipmentInventory(), onServer.items.First(i => i.cms == "W1-11").iuid, m => m.infoButton);
+		Tap(Shown<LondonEquipmentDialog>().evolveButton);
+		int canvases = UnityEngine.Object.FindObjectsOfType<MainDialogsSet>().Length;
+		Tap(Shown<LondonEvolveEquipmentDialog>().materialContainer.GetComponentInChildren<EvolveMaterialButton>());
+		EquipmentDroppableEventsDialog drops = Shown<EquipmentDroppableEventsDialog>();
+
+		Assert.StartsWith("\"Iron Ore\"", drops.descriptionText.text);
+		Tap(drops.closeButton);
+		Assert.True(drops == null);
+		Assert.Equal(canvases, UnityEngine.Object.FindObjectsOfType<MainDialogsSet>().Length);
+		Assert.NotNull(Shown<LondonEvolveEquipmentDialog>());
+	}
+
+	[Fact]
 	public void EvolveIsRefusedWithoutTheMaterials()
 	{
 		BootToWorldMap(p =>
