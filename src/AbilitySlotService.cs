@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class AbilitySlotService : ApiHandleService<AbilitySlotService> {
 	
 	/// <summary>
-	/// Result holds every ability slot's current ability, including null ones, followed by one
+	/// Result holds the current ability of every ability slot that has one, followed by one
 	/// entry per ability granted by each rune equipped in an equipment slot.
 	/// </summary>
 	public List<PlayerAbilityClusterRO> GetAvailableCharacterAbilities(PlayerCharacterRO playerCharacter){
@@ -14,7 +14,8 @@ public class AbilitySlotService : ApiHandleService<AbilitySlotService> {
 		
 		//Get all abilities from all character ability slots
 		foreach(CharacterSlotAbilityRO slot in playerCharacter.abilitySlots){
-			availableAbilities.Add(slot.Ability);
+			if(slot.abilityInfo != null)
+				availableAbilities.Add(slot.Ability);
 		}
 		
 		//Get all abilities from runes in character's equipment slots

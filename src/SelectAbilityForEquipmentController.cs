@@ -139,8 +139,10 @@ public class SelectAbilityForEquipmentController : MonoBehaviour {
 
 	void ShowSelectAbilityDialog () {
 		LondonSelectAbilityForEquipmentDialog abilityDialog = null;
-		// The popup opens only with both abilities; otherwise no selection event fires.
+		// The popup opens only with both abilities; a slot with no ability takes the new one.
 		if ((oldAbility != null) && (newAbility != null))
 			abilityDialog = LondonSelectAbilityForEquipmentDialog.Init (this);
+		else
+			RaiseOnAbilitySelectedEvent (newAbility);
 	}
 }

@@ -348,6 +348,27 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void ArmorOnAHeroWithoutAPassiveFillsItsEmptySlot()
+	{
+		BootToWorldMap();
+		GameServerStub.Item mage = onServer.items.First(i => i.cms == "F2-11");
+		GameServerStub.Item armor = onServer.items.First(i => i.cms == "A1-11");
+
+		LondonCharacterDialog hero = OpenHero(mage.iuid);
+		Assert.False(hero.abilityContainer.abilitySlots[1].textSlot.gameObject.activeSelf);
+		Tap(hero.equipmentContainer.equipmentSlots[1].button);
+		LondonSelectEquipmentsDialog select = Shown<LondonSelectEquipmentsDialog>();
+		Tap(Card(select, armor.iuid));
+		Tap(select.changeEquipmentButton.changeEquipmentButton);
+		Confirm();
+		EngineHost.Run(1f);
+
+		Assert.Equal(armor.iuid, mage.equipSlots[2]);
+		Assert.Equal(new[] { "abl_guard", armor.iuid }, mage.abilitySlots[2]);
+		Assert.Equal("Guard", Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[1].textSlot.text);
+	}
+
+	[Fact]
 	public void TheEquipChoiceComesBackFromAnItemsInfo()
 	{
 		BootToWorldMap();
@@ -464,6 +485,7 @@ public class InventoryTests : IDisposable
 		EngineHost.Run(1f);
 
 		Assert.Equal("F1-12", knight.cms);
+		Assert.Equal(new[] { "abl_guard", knight.iuid }, knight.abilitySlots[2]);
 		Assert.Equal(1, knight.level);
 		Assert.Equal(coins - 500, onServer.soft1);
 		Assert.Equal("Knight Captain", Shown<LondonCharacterDialog>().heroName.text);

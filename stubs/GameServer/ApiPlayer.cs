@@ -225,6 +225,7 @@ namespace GameServerStub
 				}
 			Pay(c, "soft_currency1", -State.Int(info, "sc1_required_for_evolution"));
 			i.cms = next; i.level = 1; i.exp = 0;
+			state.OwnAbilities(i);
 			c.C.Add(i);
 		}
 

@@ -185,13 +185,8 @@ namespace GameServerStub
 			if (isCharacter)
 			{
 				foreach (JsonNode s in List("equipment_slot")) item.equipSlots[Int(s, "id")] = null;
-				// Each ability slot starts with the character's first own ability of the slot's type.
-				List<JsonNode> own = (Str(Find("characters", "id", cms), "abilities") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(a => Find("abilities", "id", a.Trim())).Where(a => a != null).ToList();
-				foreach (JsonNode s in List("ability_slot"))
-				{
-					JsonNode native = own.FirstOrDefault(a => Int(a, "type") == Int(s, "ability_type"));
-					item.abilitySlots[Int(s, "id")] = new string[] { native == null ? null : Str(native, "id"), native == null ? null : item.iuid };
-				}
+				foreach (JsonNode s in List("ability_slot")) item.abilitySlots[Int(s, "id")] = new string[2];
+				OwnAbilities(item);
 			}
 			else
 			{
@@ -205,6 +200,23 @@ namespace GameServerStub
 			}
 			p.items.Add(item);
 			return item;
+		}
+
+		// Each empty ability slot takes the character's first own ability of the slot's type (a new
+		// character, or one evolved into a form with more abilities).
+		public void OwnAbilities(Item item)
+		{
+			List<JsonNode> own = (Str(Find("characters", "id", item.cms), "abilities") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(a => Find("abilities", "id", a.Trim())).Where(a => a != null).ToList();
+			foreach (JsonNode s in List("ability_slot"))
+			{
+				JsonNode native = own.FirstOrDefault(a => Int(a, "type") == Int(s, "ability_type"));
+				string[] slot;
+				if (native != null && item.abilitySlots.TryGetValue(Int(s, "id"), out slot) && slot[1] == null)
+				{
+					slot[0] = Str(native, "id");
+					slot[1] = item.iuid;
+				}
+			}
 		}
 
 		public int CurrentStamina(Player p)
@@ -237,9 +249,8 @@ namespace GameServerStub
 			JsonArray equip = new JsonArray(), ability = new JsonArray();
 			foreach (var s in i.equipSlots)
 				equip.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["item_iuid"] = s.Value, ["slot_state"] = s.Value == null ? 0 : 1 });
-			// A slot that never held an ability is left out (the battle reads every slot's ability); one
-			// whose item was taken off goes as empty, so that the client empties it.
-			foreach (var s in i.abilitySlots.Where(s => s.Value[0] != null))
+			// Every slot of the CMS goes, an empty one as empty (a slot that never held an ability without one).
+			foreach (var s in i.abilitySlots)
 				ability.Add(new JsonObject { ["slot_cms_id"] = s.Key, ["ability_id"] = s.Value[0], ["ability_source_iuid"] = s.Value[1], ["slot_state"] = s.Value[1] == null ? 0 : 1 });
 			o["equipment_slots"] = equip;
 			o["ability_slots"] = ability;
