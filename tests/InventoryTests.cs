@@ -285,6 +285,36 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void AnEmptySlotsAbilityCostsCoinsAndASoldHerosArmorGoesWithIt()
+	{
+		BootToWorldMap(p => server.State.AddItem(p, "F1-11", true).equipSlots[2] = p.items.First(i => i.cms == "A1-11").iuid);
+		GameServerStub.Item knight = onServer.items.Last(i => i.cms == "F1-11");
+		GameServerStub.Item armor = onServer.items.First(i => i.cms == "A1-11");
+		int coins = onServer.soft1;
+
+		LondonCharacterDialog hero = OpenHero(knight.iuid);
+		Tap(hero.abilityContainer.abilitySlots[1].button);
+		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
+		Tap(select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>()[0].abilityButton);
+		Tap(select.dialogController.buttonController.changeAbilityButton);
+		Confirm();
+		Assert.Equal(new[] { "abl_guard", armor.iuid }, knight.abilitySlots[2]);
+		Assert.Equal(coins - 20, onServer.soft1);
+
+		Tap(Shown<LondonCharacterDialog>().closeButton);
+		Tap(GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>().charactersButton);
+		LondonCharacterInventoryDialog inventory = Shown<LondonCharacterInventoryDialog>();
+		Tap(inventory.sellController.GetComponentsInChildren<Button>().First(b => b.name == "sellButton"));
+		Tap(Card(inventory, knight.iuid));
+		Tap(inventory.sellController.GetComponentsInChildren<Button>().First(b => b.name == "confirmSellButton"));
+		EngineHost.Run(1f);
+
+		Assert.DoesNotContain(armor, onServer.items);
+		Assert.DoesNotContain(server.State.Login(onServer)["equipments"].AsArray(), e => (string)e["iuid"] == armor.iuid);
+		Assert.Null(CSharpSingleton<InventoryService>.Instance.GetItem(armor.iuid));
+	}
+
+	[Fact]
 	public void ExpandingTheInventoryCostsGemsAndRaisesTheCapacity()
 	{
 		BootToWorldMap();

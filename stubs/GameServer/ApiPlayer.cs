@@ -98,6 +98,7 @@ namespace GameServerStub
 					JsonNode info = state.ItemInfo(i);
 					Pay(c, "soft_currency1", amount * Interpolate(State.Int(info, "sc1_min_sell_price"), State.Int(info, "sc1_max_sell_price"), State.Int(info, "max_level", 1), i.level));
 					i.amount -= amount;
+					DropWorn(c.P, i);
 					c.C.Add(i);
 				}
 				return Reply(c);
@@ -122,6 +123,7 @@ namespace GameServerStub
 					if (m.isCharacter == target.isCharacter && State.Str(mi, target.isCharacter ? "elemental" : "item_type") == State.Str(info, target.isCharacter ? "elemental" : "item_type")) rate *= 1.5;
 					gain += Math.Floor(State.Int(mi, "exp_worth") * rate);
 					m.amount -= 1;
+					DropWorn(c.P, m);
 					c.C.Add(m);
 				}
 				int bonus = state.Random(10) == 0 ? 2 : state.Random(4) == 0 ? 1 : 0;
@@ -158,7 +160,7 @@ namespace GameServerStub
 				Item src = Own(c, source);
 				if (src != ch && Carrier(c.P, src) != ch) throw new ApiError(422, "The ability's item is not worn by the character");
 				if (!Strings(AbilitiesOf(src)).Contains(ability)) throw new ApiError(422, "The item has no such ability");
-				if (slot[1] != null && (slot[0] != ability || slot[1] != source))
+				if (slot[0] != ability || slot[1] != source)
 					Pay(c, state.ConfigString("CHANGE_ABILITY_COST_CURRENCY_TYPE", "soft_currency1"), -state.Config("CHANGE_ABILITY_COST_CURRENCY_AMOUNT", 0));
 				slot[0] = ability; slot[1] = source;
 				c.C.Add(ch);
@@ -187,6 +189,16 @@ namespace GameServerStub
 				foreach (JsonNode m in (t["characters"] as JsonArray) ?? new JsonArray())
 					if (State.Str(m, "iuid") == i.iuid) return true;
 			return false;
+		}
+
+		// A character sold or used up takes what it wore with it, as the client drops it. Not sent
+		// back: the client has dropped it already and would take it, merged after the characters,
+		// for a new item.
+		static void DropWorn(Player p, Item ch)
+		{
+			if (ch.amount > 0) return;
+			foreach (string iuid in ch.equipSlots.Values)
+				if (p.Find(iuid) is Item worn) worn.amount = 0;
 		}
 
 		static Item Carrier(Player p, Item equipment)
