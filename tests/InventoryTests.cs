@@ -285,6 +285,36 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void AnEmptySlotsAbilityCostsCoinsAndASoldHerosArmorGoesWithIt()
+	{
+		BootToWorldMap(p => server.State.AddItem(p, "F1-11", true).equipSlots[2] = p.items.First(i => i.cms == "A1-11").iuid);
+		GameServerStub.Item knight = onServer.items.Last(i => i.cms == "F1-11");
+		GameServerStub.Item armor = onServer.items.First(i => i.cms == "A1-11");
+		int coins = onServer.soft1;
+
+		LondonCharacterDialog hero = OpenHero(knight.iuid);
+		Tap(hero.abilityContainer.abilitySlots[1].button);
+		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
+		Tap(select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>()[0].abilityButton);
+		Tap(select.dialogController.buttonController.changeAbilityButton);
+		Confirm();
+		Assert.Equal(new[] { "abl_guard", armor.iuid }, knight.abilitySlots[2]);
+		Assert.Equal(coins - 20, onServer.soft1);
+
+		Tap(Shown<LondonCharacterDialog>().closeButton);
+		Tap(GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>().charactersButton);
+		LondonCharacterInventoryDialog inventory = Shown<LondonCharacterInventoryDialog>();
+		Tap(inventory.sellController.GetComponentsInChildren<Button>().First(b => b.name == "sellButton"));
+		Tap(Card(inventory, knight.iuid));
+		Tap(inventory.sellController.GetComponentsInChildren<Button>().First(b => b.name == "confirmSellButton"));
+		EngineHost.Run(1f);
+
+		Assert.DoesNotContain(armor, onServer.items);
+		Assert.DoesNotContain(server.State.Login(onServer)["equipments"].AsArray(), e => (string)e["iuid"] == armor.iuid);
+		Assert.Null(CSharpSingleton<InventoryService>.Instance.GetItem(armor.iuid));
+	}
+
+	[Fact]
 	public void ExpandingTheInventoryCostsGemsAndRaisesTheCapacity()
 	{
 		BootToWorldMap();
@@ -345,6 +375,27 @@ public class InventoryTests : IDisposable
 		Assert.Null(mage.equipSlots[1]);
 		Assert.Equal(coins - 100, onServer.soft1);
 		Assert.False(Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[0].textSlot.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ArmorOnAHeroWithoutAPassiveFillsItsEmptySlot()
+	{
+		BootToWorldMap();
+		GameServerStub.Item mage = onServer.items.First(i => i.cms == "F2-11");
+		GameServerStub.Item armor = onServer.items.First(i => i.cms == "A1-11");
+
+		LondonCharacterDialog hero = OpenHero(mage.iuid);
+		Assert.False(hero.abilityContainer.abilitySlots[1].textSlot.gameObject.activeSelf);
+		Tap(hero.equipmentContainer.equipmentSlots[1].button);
+		LondonSelectEquipmentsDialog select = Shown<LondonSelectEquipmentsDialog>();
+		Tap(Card(select, armor.iuid));
+		Tap(select.changeEquipmentButton.changeEquipmentButton);
+		Confirm();
+		EngineHost.Run(1f);
+
+		Assert.Equal(armor.iuid, mage.equipSlots[2]);
+		Assert.Equal(new[] { "abl_guard", armor.iuid }, mage.abilitySlots[2]);
+		Assert.Equal("Guard", Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[1].textSlot.text);
 	}
 
 	[Fact]
@@ -464,6 +515,7 @@ public class InventoryTests : IDisposable
 		EngineHost.Run(1f);
 
 		Assert.Equal("F1-12", knight.cms);
+		Assert.Equal(new[] { "abl_guard", knight.iuid }, knight.abilitySlots[2]);
 		Assert.Equal(1, knight.level);
 		Assert.Equal(coins - 500, onServer.soft1);
 		Assert.Equal("Knight Captain", Shown<LondonCharacterDialog>().heroName.text);
@@ -487,6 +539,23 @@ public class InventoryTests : IDisposable
 		Assert.Equal("W1-12", sword.cms);
 		Assert.Equal(0, stack.amount);
 		Assert.Null(CSharpSingleton<InventoryService>.Instance.GetItem(stack.iuid));
+	}
+
+	[Fact]
+	public void AnEvolveMaterialsCardOpensWhereItDrops()
+	{
+		BootToWorldMap(p => p.items.First(i => i.cms == "W1-11").level = 10);
+		ContextMenu(OpenEquipmentInventory(), onServer.items.First(i => i.cms == "W1-11").iuid, m => m.infoButton);
+		Tap(Shown<LondonEquipmentDialog>().evolveButton);
+		int canvases = UnityEngine.Object.FindObjectsOfType<MainDialogsSet>().Length;
+		Tap(Shown<LondonEvolveEquipmentDialog>().materialContainer.GetComponentInChildren<EvolveMaterialButton>());
+		EquipmentDroppableEventsDialog drops = Shown<EquipmentDroppableEventsDialog>();
+
+		Assert.StartsWith("\"Iron Ore\"", drops.descriptionText.text);
+		Tap(drops.closeButton);
+		Assert.True(drops == null);
+		Assert.Equal(canvases, UnityEngine.Object.FindObjectsOfType<MainDialogsSet>().Length);
+		Assert.NotNull(Shown<LondonEvolveEquipmentDialog>());
 	}
 
 	[Fact]
