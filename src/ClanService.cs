@@ -256,12 +256,12 @@ public class ClanService : ApiHandleService<ClanService>
 									(data) => 
 									{
 										// The backend supplies the new clan's id. The creation
-										// price is then taken off soft_currency1 locally as a
-										// negative amount, so a price of 1000 is passed as -1000.
+										// price is then taken off the player's soft_currency1
+										// locally, so a price of 1000 leaves 1000 fewer coins.
 										string clanID = data["clan_id"].ToString();
 										myClan.id = clanID;
 										
-										BaseUserService.AddCurrency("soft_currency1", -ApiHandleService<ClanService>.Instance.ClanCreatePrice, "createclan", "standard");
+										ApiHandleService<PlayerService>.Instance.player.UpdatePlayer(new PlayerRO { balance = new PlayerCurrencyRO { soft_currency1 = Singleton<BalanceService>.Instance.GetSoftCurrency1() - ApiHandleService<ClanService>.Instance.ClanCreatePrice } });
 										
 										SetMyClan(myClan);
 									},

@@ -175,7 +175,7 @@ public class SocialTests : IDisposable
 		Clan clan = server.State.Clans.Values.Single(c => c.name == "Wolves");
 		Assert.Equal(1, clan.members[me]);
 		Assert.Equal(500, server.State.Players[me].soft1);
-		Assert.Equal(500, BaseUserService.Balance["soft_currency1"]);
+		Assert.Equal(500, Singleton<BalanceService>.Instance.GetSoftCurrency1());
 		Assert.Equal(clan.id, BaseUserService.ClanID);
 		Assert.Null(Find("DarkClanTabDialog"));
 	}
@@ -192,6 +192,27 @@ public class SocialTests : IDisposable
 		Assert.Null(Find("DarkCreateClanConfirmDialog"));
 		Assert.Empty(server.State.Clans);
 		Assert.Equal(1999, server.State.Players[me].soft1);
+	}
+
+	[Fact]
+	public void AfterAClanIsPaidTheCreateTabRefusesANextOneTheCoinsCannotPay()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 2500; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Tap("ClanButton");
+		Tap("DarkTabClanInfo(Clone)/leaveButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Bears");
+		Tap("createClanButton");
+		Assert.Null(Find("DarkCreateClanConfirmDialog"));
+		Assert.Equal(500, server.State.Players[me].soft1);
 	}
 
 	[Fact]
