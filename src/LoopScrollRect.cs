@@ -42,7 +42,7 @@ public abstract class LoopScrollRect : MonoBehaviour
     /// <param name="totalCount">how many rows the list has</param>
     public void InitLoopScrollSinglePrefab(string prefabName, int poolSize, int totalCount, Action<GameObject> onEntryInstantiated, Action<GameObject> onEntryRemoved)
     {
-        ReleaseAll();
+        DropAll();
         this.prefabName = prefabName;
         this.poolSize = Mathf.Max(1, poolSize);
         this.onEntryInstantiated = onEntryInstantiated;
@@ -168,6 +168,24 @@ public abstract class LoopScrollRect : MonoBehaviour
         }
         entry.SetActive(false);
         pool.Push(entry);
+    }
+
+    /// <summary>
+    /// The entries of the rows before a new start go with those rows (the game erases the list
+    /// before it starts it anew): none is handed back against the new rows or reused.
+    /// </summary>
+    void DropAll()
+    {
+        foreach (GameObject entry in liveEntries.Values)
+        {
+            Destroy(entry);
+        }
+        foreach (GameObject entry in pool)
+        {
+            Destroy(entry);
+        }
+        liveEntries.Clear();
+        pool.Clear();
     }
 
     void ReleaseAll()

@@ -352,6 +352,37 @@ public class SocialTests : IDisposable
 		RunUntil(() => Find("joinClanButtons/acceptButton") == null);
 		Assert.Null(Find("joinClanButtons/acceptButton"));
 	}
+
+	[Fact]
+	public void AcceptingAndRejectingJoinRequestsWithTheChatOpenListsTheRest()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(p, 1));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Ben, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		// A request is known by its second (its timestamp): the second comes a second later.
+		System.Threading.Thread.Sleep(1000);
+		Api(Anna, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		Tap("InboxButton");
+		Tap("clanChatTabButton");
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/acceptButton") != null);
+		// The newest first: Anna's request, then Ben's.
+		Tap("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/acceptButton");
+		// Ben's joining, then Anna's request: Ben's request goes once the chat has the removal.
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[2]") == null && Find("MultipurposeClanEntryUI(Clone)[1]/joinMessage") != null && TextAt("MultipurposeClanEntryUI(Clone)[1]/joinMessage").Contains("Anna Friend"));
+
+		Assert.Equal(4, clan.members[Ben.uuid]);
+		Assert.Contains("Anna Friend", TextAt("MultipurposeClanEntryUI(Clone)[1]/joinMessage"));
+		Tap("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/rejectButton");
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") == null);
+
+		Assert.Empty(clan.requests);
+		Assert.False(clan.members.ContainsKey(Anna.uuid));
+		Assert.Contains("Ben Friend", TextAt("MultipurposeClanEntryUI(Clone)/userNameText"));
+	}
 	#endregion
 
 	#region Facebook and friends
