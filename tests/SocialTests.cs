@@ -286,6 +286,22 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void TheClanNamesItsTypeAndItsMembersRolesInTheCmsWords()
+	{
+		BootToWorldMap(p => {
+			p.exp = 800;
+			AddClan("Knights", 1, Member(p, 1), Member(Anna, 4));
+		});
+		Tap("ClanButton");
+		Assert.Equal("Invite Only", TextAt("DarkTabClanInfo(Clone)/clanType"));
+		Assert.Equal("Member", TextAt(MemberRow("Anna Friend") + "/roleText"));
+
+		Tap(MemberRow("Anna Friend"));
+		Tap("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]");
+		Assert.Equal("Promote Anna Friend to Elder?", TextAt("LondonDarkRibbonDialog/content"));
+	}
+
+	[Fact]
 	public void LeavingTheClanTakesThePlayerOutOfItAndItsChat()
 	{
 		Clan clan = null;
