@@ -62,6 +62,7 @@ namespace GameHost
 				"Level 1-3: Button LevelEvent",
 				"WorldMapSoundController: WorldMapSoundController",
 				"BalanceService: BalanceService",
+				"ClanMessagesFeedbackEmiter: ClanMessagesFeedbackEmiter",
 				"ClanButton: Image Button ClanUIManager" } },
 			{ "GamePlay", new[] {
 				"Main Camera: Camera AudioListener GameplayCameraController",

@@ -264,6 +264,33 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePlayerIsToldWhenTheClanAcceptsTheRequestAndWhenItKicksThePlayerOut()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(Anna, 1));
+		});
+		UnityEngine.UI.Text notice = Singleton<InGameNotificationManager>.Instance.GetComponentInChildren<UnityEngine.UI.Text>(true);
+		Tap("ClanButton");
+		Tap("clanListParent/ClanInfoUIEntry(Clone)");
+		Tap("DarkTabClanInfo/joinButton");
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(ChatManager.Instance.defaultChatRoom) && ChatManager.Instance.IsConnected);
+		Api(Anna, "APIAcceptJoinClanRequest", "clan_id", clan.id, "uuid", me.ToString(), "timestamp", clan.requests.Single().Value.ToString());
+		RunUntil(() => notice.text == "Join request was accepted by clan Knights");
+
+		Assert.Equal("Join request was accepted by clan Knights", notice.text);
+		Assert.Null(Find("DarkClanTabDialog"));
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Anna, "APILeaveClan", "clan_id", clan.id, "uuid", me.ToString(), "message", ChatManager.Instance.messageFormat.Replace("%MESSAGE%", "").Replace("%NAME%", "Me")
+			.Replace("%ID%", me.ToString()).Replace("%PARAMS%", "\"" + me + "\"").Replace("%TYPE%", "KICK_OUT").Replace("%SAVE%", "1"));
+		RunUntil(() => notice.text == "You were kicked out from your clan");
+
+		Assert.Equal("You were kicked out from your clan", notice.text);
+		Assert.Null(BaseUserService.ClanID);
+	}
+
+	[Fact]
 	public void TheLeaderPromotesAndKicksOutAMemberThroughTheMemberMenu()
 	{
 		Clan clan = null;

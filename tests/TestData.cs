@@ -22,6 +22,9 @@ static class TestData
 		FB.Reset();
 		foreach (Type service in typeof(PlayerService).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(ApiHandleService<>)))
 			service.BaseType.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		// The clan notices bind to the clan service once for the app's life (static): a new start binds them afresh.
+		typeof(ClanMessagesFeedbackEmiter).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		((System.Collections.Generic.Queue<Action>)typeof(ClanMessagesFeedbackEmiter).GetField("feedbackQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		ServerSettings settings = Boot.ServerSettings();
 		settings.httpPort = settings.chatPort = settings.lobbyPort = 0;
 		if (configure != null) configure(settings);
