@@ -175,7 +175,7 @@ public class SocialTests : IDisposable
 		Clan clan = server.State.Clans.Values.Single(c => c.name == "Wolves");
 		Assert.Equal(1, clan.members[me]);
 		Assert.Equal(500, server.State.Players[me].soft1);
-		Assert.Equal(500, BaseUserService.Balance["soft_currency1"]);
+		Assert.Equal(500, Singleton<BalanceService>.Instance.GetSoftCurrency1());
 		Assert.Equal(clan.id, BaseUserService.ClanID);
 		Assert.Null(Find("DarkClanTabDialog"));
 	}
@@ -192,6 +192,27 @@ public class SocialTests : IDisposable
 		Assert.Null(Find("DarkCreateClanConfirmDialog"));
 		Assert.Empty(server.State.Clans);
 		Assert.Equal(1999, server.State.Players[me].soft1);
+	}
+
+	[Fact]
+	public void AfterAClanIsPaidTheCreateTabRefusesANextOneTheCoinsCannotPay()
+	{
+		int me = BootToWorldMap(p => { p.exp = 800; p.soft1 = 2500; });
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Wolves");
+		Tap("createClanButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+		Tap("ClanButton");
+		Tap("DarkTabClanInfo(Clone)/leaveButton");
+		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
+
+		Tap("ClanButton");
+		Tap("tabButtonsContainer/TabButton(Clone)[1]");
+		Type("clanNameInput", "Bears");
+		Tap("createClanButton");
+		Assert.Null(Find("DarkCreateClanConfirmDialog"));
+		Assert.Equal(500, server.State.Players[me].soft1);
 	}
 
 	[Fact]
@@ -243,6 +264,33 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePlayerIsToldWhenTheClanAcceptsTheRequestAndWhenItKicksThePlayerOut()
+	{
+		Clan clan = null;
+		int me = BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(Anna, 1));
+		});
+		UnityEngine.UI.Text notice = Singleton<InGameNotificationManager>.Instance.GetComponentInChildren<UnityEngine.UI.Text>(true);
+		Tap("ClanButton");
+		Tap("clanListParent/ClanInfoUIEntry(Clone)");
+		Tap("DarkTabClanInfo/joinButton");
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(ChatManager.Instance.defaultChatRoom) && ChatManager.Instance.IsConnected);
+		Api(Anna, "APIAcceptJoinClanRequest", "clan_id", clan.id, "uuid", me.ToString(), "timestamp", clan.requests.Single().Value.ToString());
+		RunUntil(() => notice.text == "Join request was accepted by clan Knights");
+
+		Assert.Equal("Join request was accepted by clan Knights", notice.text);
+		Assert.Null(Find("DarkClanTabDialog"));
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Anna, "APILeaveClan", "clan_id", clan.id, "uuid", me.ToString(), "message", ChatManager.Instance.messageFormat.Replace("%MESSAGE%", "").Replace("%NAME%", "Me")
+			.Replace("%ID%", me.ToString()).Replace("%PARAMS%", "\"" + me + "\"").Replace("%TYPE%", "KICK_OUT").Replace("%SAVE%", "1"));
+		RunUntil(() => notice.text == "You were kicked out from your clan");
+
+		Assert.Equal("You were kicked out from your clan", notice.text);
+		Assert.Null(BaseUserService.ClanID);
+	}
+
+	[Fact]
 	public void TheLeaderPromotesAndKicksOutAMemberThroughTheMemberMenu()
 	{
 		Clan clan = null;
@@ -262,6 +310,22 @@ public class SocialTests : IDisposable
 		Tap("LondonDarkRibbonDialog/buttonsContainer/yesButtonContainer/yesButton");
 		Assert.False(clan.members.ContainsKey(Ben.uuid));
 		Assert.Null(Ben.clan_id);
+	}
+
+	[Fact]
+	public void TheClanNamesItsTypeAndItsMembersRolesInTheCmsWords()
+	{
+		BootToWorldMap(p => {
+			p.exp = 800;
+			AddClan("Knights", 1, Member(p, 1), Member(Anna, 4));
+		});
+		Tap("ClanButton");
+		Assert.Equal("Invite Only", TextAt("DarkTabClanInfo(Clone)/clanType"));
+		Assert.Equal("Member", TextAt(MemberRow("Anna Friend") + "/roleText"));
+
+		Tap(MemberRow("Anna Friend"));
+		Tap("ClanMemberContextMenu(Clone)/buttonPrefab(Clone)[1]");
+		Assert.Equal("Promote Anna Friend to Elder?", TextAt("LondonDarkRibbonDialog/content"));
 	}
 
 	[Fact]
@@ -330,6 +394,37 @@ public class SocialTests : IDisposable
 		Assert.Empty(clan.requests);
 		RunUntil(() => Find("joinClanButtons/acceptButton") == null);
 		Assert.Null(Find("joinClanButtons/acceptButton"));
+	}
+
+	[Fact]
+	public void AcceptingAndRejectingJoinRequestsWithTheChatOpenListsTheRest()
+	{
+		Clan clan = null;
+		BootToWorldMap(p => {
+			p.exp = 800;
+			clan = AddClan("Knights", 1, Member(p, 1));
+		});
+		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
+		Api(Ben, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		// A request is known by its second (its timestamp): the second comes a second later.
+		System.Threading.Thread.Sleep(1000);
+		Api(Anna, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
+		Tap("InboxButton");
+		Tap("clanChatTabButton");
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/acceptButton") != null);
+		// The newest first: Anna's request, then Ben's.
+		Tap("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/acceptButton");
+		// Ben's joining, then Anna's request: Ben's request goes once the chat has the removal.
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[2]") == null && Find("MultipurposeClanEntryUI(Clone)[1]/joinMessage") != null && TextAt("MultipurposeClanEntryUI(Clone)[1]/joinMessage").Contains("Anna Friend"));
+
+		Assert.Equal(4, clan.members[Ben.uuid]);
+		Assert.Contains("Anna Friend", TextAt("MultipurposeClanEntryUI(Clone)[1]/joinMessage"));
+		Tap("MultipurposeClanEntryUI(Clone)[1]/joinClanButtons/rejectButton");
+		RunUntil(() => Find("MultipurposeClanEntryUI(Clone)[1]") == null);
+
+		Assert.Empty(clan.requests);
+		Assert.False(clan.members.ContainsKey(Anna.uuid));
+		Assert.Contains("Ben Friend", TextAt("MultipurposeClanEntryUI(Clone)/userNameText"));
 	}
 	#endregion
 
