@@ -8,6 +8,11 @@ public class NetworkUIManager : Singleton<NetworkUIManager>
     private bool initialized = false;
     private bool dialogOpening = false;
 
+    /// <summary>
+    /// Whether a connection-lost or server-error dialog of this manager is open.
+    /// </summary>
+    public bool DialogOpening { get { return dialogOpening; } }
+
     public void Init()
     {
         if (!initialized)

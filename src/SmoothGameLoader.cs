@@ -141,10 +141,11 @@ public class SmoothGameLoader : MonoBehaviour
         {
             SimpleMessageDialog.DisplayUpdateClientDialog();
         }
-        else if (error != null)
+        else if (error != null && !NetworkUIManager.Instance.DialogOpening)
         {
             // The dialog's callback restarts through NetworkUIManager, which reruns the whole
-            // sequence from the start.
+            // sequence from the start; a lost connection or server error that NetworkUIManager
+            // already shows is not shown twice.
             SimpleMessageDialog.ShowDialog(string.Empty, error.Message, RestartScene);
         }
 
@@ -340,7 +341,7 @@ public class SmoothGameLoader : MonoBehaviour
 
     /// <summary>
     /// Sends the version request and waits for its callback. Transport or backend failures set
-    /// error, and success clears it. resultData is parsed even after a failure; should_force_update
+    /// error, and success clears it. Only a successful answer is parsed; should_force_update
     /// of 1 sets needUpdate, 0 clears it, and a parse exception replaces error.
     /// </summary>
     private IEnumerator CheckLatestVersion()
@@ -363,7 +364,7 @@ public class SmoothGameLoader : MonoBehaviour
                 error = null;
             }
 
-            try
+            if (error == null) try
             {
                 var resultObj = JsonMapper.ToObject<APICheckLatestVersion.ResultClass>(resultData);
                 needUpdate = resultObj.should_force_update > 0;

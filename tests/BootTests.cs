@@ -45,6 +45,17 @@ public class BootTests : IDisposable
 	}
 
 	[Fact]
+	public void ABootWithTheServerUnreachableShowsOneConnectionLostDialog()
+	{
+		Boot.Start(DataPath, server);
+		server.Dispose();
+		EngineHost.Run(30f);
+
+		LondonRibbonDialog lost = Assert.Single(UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>(), d => d.gameObject.activeInHierarchy);
+		Assert.Equal("Connection Lost", lost.content.text);
+	}
+
+	[Fact]
 	public void PlayerWithTutorialDoneGoesToTheWorldMapWithTheirData()
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
