@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using GameServerStub;
 using UnityEngine;
@@ -62,6 +63,9 @@ namespace GameHost
 		public static void Start(string dataPath, GameServer server, int uuid = -1)
 		{
 			EngineHost.Init(dataPath, ResourcesDir, HostMap(server), Scenes.InBuild, Scenes.RootsOf);
+			// The AIS build (environment variable AIS_BUILD=1): its settings view has isAISBuild set.
+			if (Environment.GetEnvironmentVariable("AIS_BUILD") == "1")
+				EngineHost.SetField(Resources.Load<GameObject>("DarkDialogSettings").GetComponents<MonoBehaviour>().First(mb => mb.GetType().Name == "LondonDialogSettings"), "isAISBuild", "true");
 			// The lobby socket's port is the SocketIO object's own field: the game reads none for it.
 			Scenes.Values["SocketIO/SocketIOComponent.port"] = server.LobbyPort.ToString();
 			if (uuid > 0) ClientSetting.Instance.InitialUUID = uuid;

@@ -1,6 +1,6 @@
 // The start: plays the Unity player. Starts the stand-in servers, loads the first scene and runs
 // frames; standard input is the touch screen, one command a line:
-//   click <object path> | type <object path> <text> | drag <object path> <object path> | key <KeyCode> | wait <seconds> | screen | quit
+//   click <object path> | type <object path> <text> | drag <object path> <object path> | key <KeyCode> | pause | resume | wait <seconds> | screen | quit
 // usage: Host [--tutorial-done] [data folder]   (default: ~/.london, or a temp folder);
 // --tutorial-done: the stand-in server holds a player who has finished the tutorial, and this
 // device logs in as that player (else the device's player, or a new one).
@@ -61,6 +61,12 @@ namespace GameHost
 						Console.WriteLine("> pressed " + key);
 						EngineHost.Run(Settle);
 						break;
+					case "pause":
+					case "resume":
+						EngineHost.Pause(words[0] == "pause");
+						Console.WriteLine(words[0] == "pause" ? "> the app went to the background" : "> the app came back");
+						EngineHost.Run(Settle);
+						break;
 					case "wait":
 						float seconds;
 						EngineHost.Run(float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) ? seconds : Settle);
@@ -71,7 +77,7 @@ namespace GameHost
 					case "quit":
 						return 0;
 					default:
-						Console.WriteLine("> commands: click <path>, type <path> <text>, drag <path> <path>, key <KeyCode>, wait <seconds>, screen, quit");
+						Console.WriteLine("> commands: click <path>, type <path> <text>, drag <path> <path>, key <KeyCode>, pause, resume, wait <seconds>, screen, quit");
 						break;
 					}
 				}

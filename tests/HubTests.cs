@@ -182,13 +182,31 @@ public class HubTests : IDisposable
 	}
 
 	[Fact]
-	public void PromoCodeButtonOpensThePromoCodeDialog()
+	public void EachSoundToggleShowsItsOwnCheckMark()
 	{
 		BootToWorldMap();
-		UI.ShowSettings();
-		EngineHost.Run(1f);
-		Shown<LondonDialogSettings>().controller.OnPromoCodeButton();
-		EngineHost.Run(1f);
+		Tap(null, "SettingsButton");
+		LondonDialogSettings settings = Shown<LondonDialogSettings>();
+
+		Tap(settings, "container/DarkDialogSettings/musicButton");
+		Assert.False(settings.musicButton.checkMark.activeSelf);
+		Assert.True(settings.soundFXButton.checkMark.activeSelf);
+	}
+
+	[Fact]
+	public void TheAISBuildsSettingsOpenThePromoCodeDialog()
+	{
+		Environment.SetEnvironmentVariable("AIS_BUILD", "1");
+		try
+		{
+			BootToWorldMap();
+			Tap(null, "SettingsButton");
+			Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/promoButton");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("AIS_BUILD", null);
+		}
 
 		Assert.NotNull(Shown<LondonAISPromoCodeDialog>());
 		Assert.Null(Shown<LondonDialogSettings>());
