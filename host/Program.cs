@@ -100,7 +100,7 @@ namespace GameHost
 
 		// A finger on the first object's place on the screen, moved to the second's and lifted: the
 		// mouse as the game reads it, through the main camera.
-		static bool Drag(GameObject from, GameObject to)
+		public static bool Drag(GameObject from, GameObject to)
 		{
 			if (from == null || to == null || Camera.main == null) return false;
 			Vector3 a = Camera.main.WorldToScreenPoint(from.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);

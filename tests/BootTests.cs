@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameHost;
@@ -53,6 +54,55 @@ public class BootTests : IDisposable
 
 		LondonRibbonDialog lost = Assert.Single(UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>(), d => d.gameObject.activeInHierarchy);
 		Assert.Equal("Connection Lost", lost.content.text);
+	}
+
+	// Plays what the tutorial asks for, step by step: its conversations, the in-battle steps, the
+	// lessons' buttons (the copies with the arrow), the rest of each battle on auto, and the screens
+	// after a win, until the server holds the last lesson.
+	[Fact]
+	public void ANewPlayerPlaysTheWholeTutorialToTheWorldMap()
+	{
+		Boot.Start(DataPath, server);
+		ClientSetting.Instance.InitialUUID = -1;
+		RunUntilScene("GamePlay");
+		GameServerStub.Player p = server.State.Players.Values.Last();
+		List<string> saved = new List<string>();
+		for (int step = 0; step < 400 && !p.lessons.Contains("finish_tutorial"); step++)
+		{
+			EngineHost.Run(2f);
+			saved.AddRange(p.lessons.Except(saved).OrderBy(l => l));
+			GameplayTutorialController battle = UnityEngine.Object.FindObjectOfType<GameplayTutorialController>();
+			GameplayTutorialAction action = battle == null ? null : battle.Action;
+			TutorialDialogSet set = ApiHandleService<TutorialService>.Instance.tutorialDialogSet;
+			Transform arrow = set == null ? null : set.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "ArrowTutorial(Clone)" && t.gameObject.activeInHierarchy);
+			LondonRibbonDialog lesson = set == null ? null : set.GetComponentsInChildren<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
+			ConversationController talk = UnityEngine.Object.FindObjectOfType<ConversationController>();
+			LondonLevelCompletedDialog completed = UnityEngine.Object.FindObjectOfType<LondonLevelCompletedDialog>();
+			LondonRibbonDialog ribbon = UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>().LastOrDefault(d => d.gameObject.activeInHierarchy);
+			if (talk != null) Tap(talk.GetComponentInChildren<UnityEngine.UI.Button>());
+			else if (action != null && action.type == GameplayTutorialAction.ActionType.Drag)
+			{
+				TeamBoardController board = battle.team.Board;
+				Program.Drag(board.GetSlot(action.GetCorrectedSrc()).gameObject, board.GetSlot(action.GetCorrectedDest()).gameObject);
+			}
+			else if (arrow != null) Tap(arrow.parent.gameObject);
+			else if (lesson != null && lesson.yesButton.gameObject.activeInHierarchy) Tap(lesson.yesButton);
+			else if (Application.loadedLevelName == "GamePlay" && (action == null || action.type == GameplayTutorialAction.ActionType.WaitForEnding) && AutoCombatUIManager.Instance.combatMode == AutoCombatUIManager.CombatMode.Manual)
+				AutoCombatUIManager.Instance.ChangeCombatMode();
+			else if (ribbon != null && Application.loadedLevelName == "GamePlay") Tap(ribbon.yesButton);
+			else if (completed != null && completed.clickToCloseText.enabled) Tap(completed.dialogBlocker);
+			else if (Application.loadedLevelName == "Gacha") EngineHost.Click(Find("GachaUI/tapToContinue"));
+		}
+		saved.AddRange(p.lessons.Except(saved).OrderBy(l => l));
+
+		Assert.Equal(new[] { "tutorial_1", "select_equipment", "select_equipment_button", "select_equipment_close_dialog", "play_game", "gacha_char_tutorial", "finish_tutorial", "set_teammate" }, saved);
+		Assert.Equal("WorldMap", Application.loadedLevelName);
+		// The lesson ends at the team's cards: the player picks the one the summoned hero replaces
+		// and closes the heroes, which saves the team.
+		EngineHost.Run(2f);
+		Tap("frontUIContainer/CharacterButton(Clone)[2]");
+		Tap("LondonSimpleDarkDialog/closeButton");
+		Assert.Contains(p.teams[0]["characters"].AsArray(), c => p.items.Single(i => i.iuid == (string)c["iuid"]).cms == server.State.ConfigString("TUTORIAL_SELECT_TEAMMATE", null));
 	}
 
 	[Fact]

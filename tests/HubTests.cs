@@ -470,6 +470,14 @@ public class HubTests : IDisposable
 		Tap(button, "");
 	}
 
+	// The stage's intro conversation, one speech, tapped away.
+	static void SkipConversation()
+	{
+		ConversationController talk = UnityEngine.Object.FindObjectOfType<ConversationController>();
+		Assert.NotNull(talk);
+		Tap(talk, "tapArea");
+	}
+
 	[Fact]
 	public void WorldMapTutorialLeadsFromTheHeroesButtonThroughEquippingToTheFirstLevel()
 	{
@@ -478,6 +486,7 @@ public class HubTests : IDisposable
 			player.lessons.Clear();
 			player.lessons.Add("tutorial_1");
 		}, false);
+		SkipConversation();
 		EngineHost.Run(2f);
 		Assert.True(TutorialSet.tutorialBlocker.tutorialBlocker.activeSelf);
 
@@ -495,6 +504,7 @@ public class HubTests : IDisposable
 		FollowLesson("Close the dialog", "closeButton(Clone)");
 		Assert.Contains("select_equipment_close_dialog", p.lessons);
 
+		SkipConversation();
 		EngineHost.Run(2f);
 		Assert.Equal("Tap the first level", Lesson().content.text);
 	}
@@ -507,6 +517,7 @@ public class HubTests : IDisposable
 			player.lessons.Clear();
 			player.lessons.Add("tutorial_1");
 		}, false);
+		SkipConversation();
 		EngineHost.Run(2f);
 		Transform skip = TutorialSet.skipTutorialButton.transform;
 		for (int tap = 0; tap < 6; tap++) Tap(skip, "");
@@ -522,7 +533,8 @@ public class HubTests : IDisposable
 	[Fact]
 	public void PlayGameLessonPointsAtTheFirstLevel()
 	{
-		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "set_teammate", "finish_tutorial" }), false);
+		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "gacha_char_tutorial", "set_teammate", "finish_tutorial" }), false);
+		SkipConversation();
 		EngineHost.Run(2f);
 
 		Assert.Equal("Tap the first level", Lesson().content.text);
