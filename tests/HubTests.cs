@@ -182,13 +182,31 @@ public class HubTests : IDisposable
 	}
 
 	[Fact]
-	public void PromoCodeButtonOpensThePromoCodeDialog()
+	public void EachSoundToggleShowsItsOwnCheckMark()
 	{
 		BootToWorldMap();
-		UI.ShowSettings();
-		EngineHost.Run(1f);
-		Shown<LondonDialogSettings>().controller.OnPromoCodeButton();
-		EngineHost.Run(1f);
+		Tap(null, "SettingsButton");
+		LondonDialogSettings settings = Shown<LondonDialogSettings>();
+
+		Tap(settings, "container/DarkDialogSettings/musicButton");
+		Assert.False(settings.musicButton.checkMark.activeSelf);
+		Assert.True(settings.soundFXButton.checkMark.activeSelf);
+	}
+
+	[Fact]
+	public void TheAISBuildsSettingsOpenThePromoCodeDialog()
+	{
+		Environment.SetEnvironmentVariable("AIS_BUILD", "1");
+		try
+		{
+			BootToWorldMap();
+			Tap(null, "SettingsButton");
+			Tap(Shown<LondonDialogSettings>(), "container/DarkDialogSettings/promoButton");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("AIS_BUILD", null);
+		}
 
 		Assert.NotNull(Shown<LondonAISPromoCodeDialog>());
 		Assert.Null(Shown<LondonDialogSettings>());
@@ -452,6 +470,14 @@ public class HubTests : IDisposable
 		Tap(button, "");
 	}
 
+	// The stage's intro conversation, one speech, tapped away.
+	static void SkipConversation()
+	{
+		ConversationController talk = UnityEngine.Object.FindObjectOfType<ConversationController>();
+		Assert.NotNull(talk);
+		Tap(talk, "tapArea");
+	}
+
 	[Fact]
 	public void WorldMapTutorialLeadsFromTheHeroesButtonThroughEquippingToTheFirstLevel()
 	{
@@ -460,6 +486,7 @@ public class HubTests : IDisposable
 			player.lessons.Clear();
 			player.lessons.Add("tutorial_1");
 		}, false);
+		SkipConversation();
 		EngineHost.Run(2f);
 		Assert.True(TutorialSet.tutorialBlocker.tutorialBlocker.activeSelf);
 
@@ -477,6 +504,7 @@ public class HubTests : IDisposable
 		FollowLesson("Close the dialog", "closeButton(Clone)");
 		Assert.Contains("select_equipment_close_dialog", p.lessons);
 
+		SkipConversation();
 		EngineHost.Run(2f);
 		Assert.Equal("Tap the first level", Lesson().content.text);
 	}
@@ -489,6 +517,7 @@ public class HubTests : IDisposable
 			player.lessons.Clear();
 			player.lessons.Add("tutorial_1");
 		}, false);
+		SkipConversation();
 		EngineHost.Run(2f);
 		Transform skip = TutorialSet.skipTutorialButton.transform;
 		for (int tap = 0; tap < 6; tap++) Tap(skip, "");
@@ -504,7 +533,8 @@ public class HubTests : IDisposable
 	[Fact]
 	public void PlayGameLessonPointsAtTheFirstLevel()
 	{
-		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "set_teammate", "finish_tutorial" }), false);
+		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "gacha_char_tutorial", "set_teammate", "finish_tutorial" }), false);
+		SkipConversation();
 		EngineHost.Run(2f);
 
 		Assert.Equal("Tap the first level", Lesson().content.text);
