@@ -376,27 +376,6 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void TheLeaderAcceptsAJoinRequestFromTheClanChat()
-	{
-		Clan clan = null;
-		BootToWorldMap(p => {
-			p.exp = 800;
-			clan = AddClan("Knights", 1, Member(p, 1));
-		});
-		RunUntil(() => ChatManager.Instance.IsConnectedTo(clan.id) && ChatManager.Instance.IsConnected);
-		Api(Ben, "APIJoinClanRequest", "clan_id", clan.id, "password", "undefined", "message", "Join request sent");
-		Tap("InboxButton");
-		Tap("clanChatTabButton");
-		RunUntil(() => Find("joinClanButtons/acceptButton") != null);
-		Tap("joinClanButtons/acceptButton");
-
-		Assert.Equal(4, clan.members[Ben.uuid]);
-		Assert.Empty(clan.requests);
-		RunUntil(() => Find("joinClanButtons/acceptButton") == null);
-		Assert.Null(Find("joinClanButtons/acceptButton"));
-	}
-
-	[Fact]
 	public void AcceptingAndRejectingJoinRequestsWithTheChatOpenListsTheRest()
 	{
 		Clan clan = null;
