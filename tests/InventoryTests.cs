@@ -463,7 +463,7 @@ public class InventoryTests : IDisposable
 	public void UpgradingAHeroConsumesTheMaterialHero()
 	{
 		// A player past the upgrade lesson: the dialog leaves the material cards as they are.
-		BootToWorldMap(p => { server.State.AddItem(p, "F4-11", true); p.lessons.Add(UpgradeCharacterMainTutorial.TutorialKey); });
+		BootToWorldMap(p => server.State.AddItem(p, "F4-11", true));
 		GameServerStub.Item knight = onServer.items.First(i => i.cms == "F1-11");
 		GameServerStub.Item material = onServer.items.First(i => i.cms == "F4-11");
 		int coins = onServer.soft1;
@@ -487,7 +487,7 @@ public class InventoryTests : IDisposable
 	[Fact]
 	public void UpgradeWithoutEnoughCoinsSendsNothing()
 	{
-		BootToWorldMap(p => { server.State.AddItem(p, "F4-11", true); p.lessons.Add(UpgradeCharacterMainTutorial.TutorialKey); p.soft1 = 10; });
+		BootToWorldMap(p => { server.State.AddItem(p, "F4-11", true); p.soft1 = 10; });
 		GameServerStub.Item knight = onServer.items.First(i => i.cms == "F1-11");
 		GameServerStub.Item material = onServer.items.First(i => i.cms == "F4-11");
 
