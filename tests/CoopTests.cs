@@ -30,10 +30,8 @@ public class CoopTests : IDisposable
 		server.Dispose();
 	}
 
-	// Join Room on a one-level special event: the room another player made is in the list, and
-	// after team selection both the room screen and that player see two members.
-	[Fact]
-	public void JoiningARoomAnotherPlayerMadeShowsBothMembers()
+	// A player past the tutorial on the world map, the one-level special event picked: its uuid.
+	int OpenTheCoopEvent()
 	{
 		int uuid = Boot.PlayerWithTutorialDone(server);
 		Boot.Start(DataPath, server, uuid);
@@ -41,6 +39,15 @@ public class CoopTests : IDisposable
 		EngineHost.Run(2f);
 		Tap("SpecialEventsButton");
 		Tap("DarkSpecialEventsDialog/list/DarkEventItem(Clone)[0]");
+		return uuid;
+	}
+
+	// Join Room on a one-level special event: the room another player made is in the list, and
+	// after team selection both the room screen and that player see two members.
+	[Fact]
+	public void JoiningARoomAnotherPlayerMadeShowsBothMembers()
+	{
+		int uuid = OpenTheCoopEvent();
 
 		Player other;
 		lock (server.State.Lock) other = server.State.NewPlayer(null);
@@ -73,12 +80,7 @@ public class CoopTests : IDisposable
 	[Fact]
 	public void ASecondGameJoinsTheRoomAndBothPlayOneCoopLevel()
 	{
-		int uuid = Boot.PlayerWithTutorialDone(server);
-		Boot.Start(DataPath, server, uuid);
-		RunUntilScene("WorldMap");
-		EngineHost.Run(2f);
-		Tap("SpecialEventsButton");
-		Tap("DarkSpecialEventsDialog/list/DarkEventItem(Clone)[0]");
+		int uuid = OpenTheCoopEvent();
 		Tap("DarkCoopGameTypeDialog/createButton");
 		Tap("TeamSelectDialog/proceedButton");
 		RunUntil(() => Find("LobbyDialog/memberCount") != null);
