@@ -42,7 +42,10 @@ public class UpgradeCharacterPickCharactersToConsume : SingleTutorialController 
 		} else {
 			base.OnFinishLesson ();
 			
-			ShowTutorialLesson ();
+			// Once the upgrade button's part has finished the lesson, no part is left to show.
+			if (!ApiHandleService<TutorialService>.Instance.IsLessonFinished(UpgradeCharacterUpgradeButton.TutorialKey)) {
+				ShowTutorialLesson ();
+			}
 		}
 
 	}

@@ -76,6 +76,7 @@ public class BootTests : IDisposable
 			TutorialDialogSet set = ApiHandleService<TutorialService>.Instance.tutorialDialogSet;
 			Transform arrow = set == null ? null : set.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "ArrowTutorial(Clone)" && t.gameObject.activeInHierarchy);
 			LondonRibbonDialog lesson = set == null ? null : set.GetComponentsInChildren<LondonRibbonDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
+			Assert.False(set != null && set.GetComponentsInChildren<LondonRibbonDialog>().Count(d => d.gameObject.activeInHierarchy) > 1, "two lesson boxes at once");
 			ConversationController talk = UnityEngine.Object.FindObjectOfType<ConversationController>();
 			LondonLevelCompletedDialog completed = UnityEngine.Object.FindObjectOfType<LondonLevelCompletedDialog>();
 			LondonRibbonDialog ribbon = UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>().LastOrDefault(d => d.gameObject.activeInHierarchy);
@@ -95,8 +96,10 @@ public class BootTests : IDisposable
 		}
 		saved.AddRange(p.lessons.Except(saved).OrderBy(l => l));
 
-		Assert.Equal(new[] { "tutorial_1", "select_equipment", "select_equipment_button", "select_equipment_close_dialog", "play_game", "gacha_char_tutorial", "finish_tutorial", "set_teammate" }, saved);
+		Assert.Equal(new[] { "tutorial_1", "select_equipment", "select_equipment_button", "select_equipment_close_dialog", "play_game", "character_upgrade_upgrade", "character_evolve", "character_upgrade", "character_upgrade_exit", "gacha_char_tutorial", "finish_tutorial", "set_teammate" }, saved);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
+		// The upgrade lessons fed the tutorial level's drops to the Knight, which then evolved.
+		Assert.Contains(p.items, i => i.cms == "F1-12" && i.amount > 0);
 		// The lesson ends at the team's cards: the player picks the one the summoned hero replaces
 		// and closes the heroes, which saves the team.
 		EngineHost.Run(2f);

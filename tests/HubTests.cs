@@ -533,7 +533,7 @@ public class HubTests : IDisposable
 	[Fact]
 	public void PlayGameLessonPointsAtTheFirstLevel()
 	{
-		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "gacha_char_tutorial", "set_teammate", "finish_tutorial" }), false);
+		BootToWorldMap(p => p.lessons.ExceptWith(new[] { "play_game", "character_upgrade", "character_upgrade_upgrade", "character_evolve", "character_upgrade_exit", "gacha_char_tutorial", "set_teammate", "finish_tutorial" }), false);
 		SkipConversation();
 		EngineHost.Run(2f);
 
