@@ -97,6 +97,16 @@ public class InventoryTests : IDisposable
 	}
 
 	static string Leader(JsonNode teamMember) { return (string)teamMember["iuid"]; }
+
+	// In the hero's ability slot, the first ability offered, taken and paid for.
+	static void TakeTheFirstAbility(LondonCharacterDialog hero, int slot)
+	{
+		Tap(hero.abilityContainer.abilitySlots[slot].button);
+		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
+		Tap(select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>()[0].abilityButton);
+		Tap(select.dialogController.buttonController.changeAbilityButton);
+		Confirm();
+	}
 	#endregion
 
 	#region Heroes and team
@@ -293,11 +303,7 @@ public class InventoryTests : IDisposable
 		int coins = onServer.soft1;
 
 		LondonCharacterDialog hero = OpenHero(knight.iuid);
-		Tap(hero.abilityContainer.abilitySlots[1].button);
-		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
-		Tap(select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>()[0].abilityButton);
-		Tap(select.dialogController.buttonController.changeAbilityButton);
-		Confirm();
+		TakeTheFirstAbility(hero, 1);
 		Assert.Equal(new[] { "abl_guard", armor.iuid }, knight.abilitySlots[2]);
 		Assert.Equal(coins - 20, onServer.soft1);
 
@@ -445,11 +451,7 @@ public class InventoryTests : IDisposable
 		int coins = onServer.soft1;
 
 		LondonCharacterDialog hero = OpenHero(mage.iuid);
-		Tap(hero.abilityContainer.abilitySlots[0].button);
-		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
-		Tap(select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>()[0].abilityButton);
-		Tap(select.dialogController.buttonController.changeAbilityButton);
-		Confirm();
+		TakeTheFirstAbility(hero, 0);
 		EngineHost.Run(1f);
 
 		Assert.Equal(new[] { "abl_slash", sword.iuid }, mage.abilitySlots[1]);
