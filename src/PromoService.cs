@@ -70,12 +70,7 @@ public class PromoService : ApiHandleService<PromoService>, ILoadingOperation {
 
 			//updates local balance
 			if(json.Keys.Contains ("balance")){
-				if(json["balance"].Keys.Contains("hard_currency")) {
-					BaseUserService.UpdateCurrency("hard_currency", int.Parse(json["balance"]["hard_currency"].ToString()),"promocode","standard");
-				}
-				if(json["balance"].Keys.Contains("soft_currency1")) {
-					BaseUserService.UpdateCurrency("soft_currency1", int.Parse(json["balance"]["soft_currency1"].ToString()),"promocode","standard");
-				}
+				PlayerService.Instance.player.UpdatePlayer(PlayerRO.Parse(resultData));
 			}
 
             break;

@@ -121,6 +121,7 @@ public class CoopTests : IDisposable
 			}
 			Assert.Contains("scene GamePlay", screen);
 			Assert.Contains("dialog LondonLevelCompletedDialog", screen);
+			Assert.DoesNotContain(guest.Log, line => line.Contains("Lobby does not exist"));
 		}
 	}
 
@@ -134,6 +135,7 @@ public class CoopTests : IDisposable
 	{
 		readonly Process process;
 		readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+		public readonly ConcurrentQueue<string> Log = new ConcurrentQueue<string>();
 
 		public GuestGame(string settingsFile, string dataPath)
 		{
@@ -141,7 +143,7 @@ public class CoopTests : IDisposable
 			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 			foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--join=" + settingsFile, "--tutorial-done", dataPath }) start.ArgumentList.Add(arg);
 			process = Process.Start(start);
-			process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) { lines.Add(e.Data); Log.Enqueue(e.Data); } };
 			process.BeginOutputReadLine();
 		}
 

@@ -565,7 +565,7 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void APromoCodeGivesItsRewardOnceAndIsRefusedAfter()
 	{
-		GameServerStub.Player p = BootToWorldMap();
+		GameServerStub.Player p = BootToWorldMap(player => player.hard = 10);
 		Text notice = Singleton<InGameNotificationManager>.Instance.GetComponentInChildren<Text>(true);
 
 		for (int attempt = 0; attempt < 2; attempt++)
@@ -575,7 +575,7 @@ public class EconomyTests : IDisposable
 			EngineHost.Run(1f);
 			Assert.True(EngineHost.Type(dialog.codeInput.gameObject, "welcome"));
 			Tap(dialog.yesButton);
-			Assert.Equal(150, p.hard);
+			Assert.Equal(60, p.hard);
 			if (attempt == 0)
 			{
 				Assert.Equal("Promo code accepted! Your reward has been added.", notice.text);
@@ -584,6 +584,12 @@ public class EconomyTests : IDisposable
 		}
 		Assert.Equal("This promo code cannot be used", notice.text);
 		Assert.NotNull(Open<LondonAISPromoCodeDialog>());
+
+		CloseDialogs();
+		Tap(ConfirmSummon("gacha_char_normal", false).confirmButton.GetComponent<Button>());
+		EngineHost.Run(2f);
+		Assert.Equal("Gacha", Application.loadedLevelName);
+		Assert.Equal(30, p.hard);
 	}
 	#endregion
 

@@ -237,6 +237,7 @@ public class HubTests : IDisposable
 			Assert.Equal(p.uuid, ApiHandleService<PlayerService>.Instance.player.user.uuid);
 			Assert.Equal("th_th", ClientSetting.Instance.GetCurrentLocale());
 			Assert.Equal("ตกลง", Util.GetWord("text_button_ok", "OK"));
+			Assert.Equal("ขอพลังงาน", Util.GetWord("STAMINA_ASK_TITLE"));
 		}
 		finally
 		{

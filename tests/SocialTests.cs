@@ -547,6 +547,7 @@ public class SocialTests : IDisposable
 
 		InboxEntry ask = Assert.Single(Ben.inbox, e => e.item_id == "stamina" && e.from == me);
 		Assert.Equal("STAMINA_ASK", ask.message);
+		Assert.Equal("Energy Request", Util.GetWord(ask.title));
 		Assert.Equal((int)ActionType.Send, ask.action_type);
 		Assert.Equal(benStamina, Ben.stamina);
 

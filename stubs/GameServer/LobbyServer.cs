@@ -186,7 +186,8 @@ namespace GameServerStub
 			return new JsonObject { ["t"] = State.Now.ToString(), ["m"] = text, ["u"] = c.uuid, ["n"] = c.name, ["ty"] = type };
 		}
 
-		// A guest's leave tells the others and the room's watchers; the host's closes the lobby.
+		// A guest's leave tells the others and the room's watchers; the host's closes the lobby (a
+		// started one has already reached its members as the start).
 		void Leave(Connection c, string text)
 		{
 			Lobby l = LobbyOf(c);
@@ -194,8 +195,9 @@ namespace GameServerStub
 			if (l.host == c.uuid)
 			{
 				lobbies.Remove(l.id);
+				if (l.started) return;
 				ToMembers(c, l, "destroyed_lobby", l.id, false);
-				if (!l.started) ToWatchers(c, l.room, "removed_lobby_list", l.id);
+				ToWatchers(c, l.room, "removed_lobby_list", l.id);
 				return;
 			}
 			l.members.Remove(c.uuid);
