@@ -318,6 +318,12 @@ public class OpponentUnit : BaseCharacterUnit, IHealthChanged
         {
             AttackInfo attackInfo = new AttackInfo();
             int attackDamage = GetAttackPower(target, ref attackInfo, isDirectHit);
+            // A special-attack step's hits are scaled by its damage multiplier.
+            ActionPatternItem action = GetPendingAction();
+            if (action.type == FightActionType.SpecialAttack)
+            {
+                attackDamage = (int)(attackDamage * action.damage_multiplier);
+            }
             target.TakeDamage(this, attackDamage, Element, attackInfo, isDirectHit);
         }
     }

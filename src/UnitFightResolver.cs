@@ -103,7 +103,9 @@ public class UnitFightResolver : MonoBehaviour
 	/// <summary>
 	/// Called for every unit at the start of its side's action: targetBoard is the board it acts
 	/// against and ownBoard its own. Heroes decide their action here; opponents keep the one
-	/// SkillSelectAI set.
+	/// SkillSelectAI set, except that their special attack is the special-attack step of their
+	/// pattern: an attack on that step once it is ready is a special attack, and any other is a
+	/// plain attack.
 	/// </summary>
 	public void Prepare(FightResolver fightResolver, TeamBoardController targetBoard, TeamBoardController ownBoard, CastAbilityView castAbilityView)
 	{
@@ -115,6 +117,10 @@ public class UnitFightResolver : MonoBehaviour
 		if (player != null)
 		{
 			DecidePlayerAction(player);
+		}
+		else if (currentActionType == FightActionType.Attack || currentActionType == FightActionType.SpecialAttack)
+		{
+			SetActionType(unit.CanAttack() && unit.GetPendingAction().type == FightActionType.SpecialAttack ? FightActionType.SpecialAttack : FightActionType.Attack);
 		}
 	}
 

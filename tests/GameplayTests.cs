@@ -169,6 +169,54 @@ public class GameplayTests : IDisposable
 		Assert.False(hero.AbilityButton.isActivated);
 		Assert.Equal("", hero.AbilityButton.queueText.text);
 	}
+
+	[Fact]
+	public void TheBossPlaysItsSpecialAttackStepAsASpecialAttackThatHitsByTheStepsMultiplier()
+	{
+		StartLevel();
+		OpponentUnit boss = null;
+		BaseCharacterUnit target = null;
+		int hp = 0, plainHit = 0;
+		// The hit of an opponent's special attack scene: its target's HP, and the boss's plain hit on
+		// that target with the same draws of chance as the special attack's.
+		Manager.resolver.specialAttackScene.OnSpecialAttackHit += () =>
+		{
+			if (target != null || Manager.resolver.fightState != FightingStateEnum.OpponentAction) return;
+			boss = Manager.waveController.GetCurrentWave().GetOpponentUnits().Single(o => o.Resolver.actionType == FightActionType.SpecialAttack);
+			target = (BaseCharacterUnit)boss.LockedTargetUnit;
+			hp = target.CurrentHP;
+			AttackInfo info = new AttackInfo();
+			RandomService.Instance.Seed = 1;
+			plainHit = boss.GetAttackPower(target, ref info, true, true);
+			RandomService.Instance.Seed = 1;
+		};
+		Shown<AutoCombatUIManager>().ChangeCombatMode();
+		Tap(GameObject.Find("X2Button"));
+		RunUntil(() => target != null, 1200f);
+
+		Assert.True(target != null, "no opponent played a special attack");
+		Assert.IsType<BossUnit>(boss);
+		ActionPatternItem step = boss.GetPendingAction();
+		Assert.Equal(FightActionType.SpecialAttack, step.type);
+		Assert.Equal((int)(plainHit * step.damage_multiplier), hp - target.CurrentHP);
+	}
+
+	[Fact]
+	public void AGuardiansGuardLowersTheDamageItTakes()
+	{
+		StartLevel(p => p.teams[0]["characters"][2]["iuid"] = server.State.AddItem(p, "F4-11", true).iuid);
+		PlayerCharacterUnit guardian = Manager.teamController.teamUnits.Single(u => u.GetSrc() == "F4-11");
+		OpponentUnit enemy = Manager.waveController.GetCurrentWave().GetOpponentUnits().First();
+		// A stronger enemy than the CMS's, whose hit passes the Guardian's defence.
+		enemy.UnitStats.physicalAttack = 100;
+		Func<int> hit = () => { AttackInfo info = new AttackInfo(); RandomService.Instance.Seed = 1; return enemy.GetAttackPower(guardian, ref info, true, true); };
+		int unguarded = hit();
+
+		Tap(GameObject.Find("AttackButton"));
+		RunUntil(() => Manager.GameState == GameStateEnum.Fighting, 30f);
+
+		Assert.True(hit() < unguarded, "Guard did not lower the enemy's hit");
+	}
 	#endregion
 
 	#region Win
