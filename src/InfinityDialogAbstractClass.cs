@@ -324,10 +324,26 @@ public abstract class InfinityDialogAbstractClass : MonoBehaviour
         Closing();
         bool animated = gameObject.activeInHierarchy && IsAnimated();
         CloseAnimation();
+        // Without an animation the dialog is closed a frame later, as the closing animation's end
+        // would close it, after the caller has finished (a second Hide before then takes over the
+        // action).
         if (!animated)
         {
-            Closed();
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(ClosedNextFrame());
+            }
+            else
+            {
+                Closed();
+            }
         }
+    }
+
+    System.Collections.IEnumerator ClosedNextFrame()
+    {
+        yield return null;
+        Closed();
     }
 
     public void Hide(string anim = "")

@@ -101,6 +101,8 @@ public class CoopTests : IDisposable
 			guest.Tap("LobbyListDialog/list/LobbyUIEntry(Clone)");
 			guest.Tap("TeamSelectDialog/proceedButton");
 			RunUntil(() => Find("LobbyDialog/memberCount").GetComponent<Text>().text == "2/5");
+			guest.Send("wait 2");
+			Assert.Contains("dialog MultiPlayerLobbyDialog", guest.Screen());
 			Tap("LobbyDialog/startButton");
 
 			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameHost;
@@ -217,16 +218,43 @@ public class GameplayTests : IDisposable
 
 		Assert.True(hit() < unguarded, "Guard did not lower the enemy's hit");
 	}
+
+	[Fact]
+	public void AQueuedSlashHitsEveryEnemyInItsArea()
+	{
+		StartLevel();
+		PlayerCharacterUnit hero = Manager.teamController.teamUnits.First(u => u.AbilityButton != null && u.GetAreaAttackAbility() != null);
+		BaseWave wave = Manager.waveController.GetCurrentWave();
+		AOEPart[] area = hero.GetAreaAttackAbility().AbilityInfo.GetAOEParts();
+		OpponentUnit target = wave.GetOpponentUnits().OrderByDescending(e => wave.board.GetSlotsUsingAOEData(area, e.unitPosition).Count(s => s.ContentUnit is OpponentUnit)).First();
+		List<OpponentUnit> inArea = wave.board.GetSlotsUsingAOEData(area, target.unitPosition).Select(s => s.ContentUnit as OpponentUnit).Where(e => e != null).ToList();
+		Dictionary<OpponentUnit, int> hp = inArea.ToDictionary(e => e, e => e.CurrentHP);
+
+		if (SlotFacing(target) != hero.GetMainSlot()) Drag(hero.GetMainSlot(), SlotFacing(target));
+		Tap(hero.AbilityButton);
+		Tap(GameObject.Find("AttackButton"));
+		RunUntil(() => Manager.GameState != GameStateEnum.ApplyPassiveAbilities && Manager.GameState != GameStateEnum.Fighting, 60f);
+
+		Assert.True(inArea.Count > 1, "the slash's area holds one enemy");
+		Assert.All(inArea, e => Assert.True(e == null || e.CurrentHP < hp[e], "an enemy in the area took no damage"));
+	}
 	#endregion
 
 	#region Win
 	[Fact]
 	public void WinningPaysTheLevelsRewardsAndTheDialogsLeadOffTheBattle()
 	{
-		int exp = 0, coins = 0;
-		StartLevel(p => { exp = p.exp; coins = p.soft1; });
+		int exp = 0, coins = 0, trophies = 0;
+		StartLevel(p => { exp = p.exp; coins = p.soft1; trophies = p.trophies; });
 		Tap(GameObject.Find("InstantWinButton"));
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<LondonLevelCompletedDialog>() != null, 30f);
+
+		// The HUD counts boss, normal and value chests apart.
+		List<ChestReward> chests = Shown<TeamController>().chests;
+		int boss = chests.Count(c => c.chestType == ChestTypeEnum.BossCharacterChest || c.chestType == ChestTypeEnum.BossEquipmentChest);
+		int normal = chests.Count(c => c.chestType == ChestTypeEnum.NormalCharacterChest || c.chestType == ChestTypeEnum.NormalEquipmentChest);
+		GameplayUIController hud = Shown<GameplayUIController>();
+		Assert.Equal(new[] { boss, normal, chests.Count - boss - normal }.Select(n => n.ToString()), new[] { hud.bossChest, hud.normalChest, hud.valueChest }.Select(c => c.fxController.counter.text));
 
 		Assert.True(Manager.IsPlayerWin);
 		Assert.Null(onServer.currentLevel);
@@ -237,6 +265,7 @@ public class GameplayTests : IDisposable
 
 		// The chests open one by one, then a tap closes the dialog; the first win pays its gems.
 		RunUntil(() => Shown<LondonLevelCompletedDialog>().dialogBlocker.GetComponent<Button>().interactable, 60f);
+		Assert.Equal(trophies + Shown<LondonLevelCompletedDialog>().TrophyAmount + Shown<LondonLevelCompletedDialog>().FameAmount, onServer.trophies);
 		Tap(Shown<LondonLevelCompletedDialog>().dialogBlocker);
 		Tap(Shown<LondonCurrencyRewardDialog>().yesButton);
 		RunUntil(() => Application.loadedLevelName != "GamePlay", 30f);
@@ -299,6 +328,16 @@ public class GameplayTests : IDisposable
 		Assert.Equal(2, onServer.hard);
 		Assert.Equal(GameStateEnum.GameEnded, Manager.GameState);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<LondonRibbonDialog>(), d => d.content.text.Contains("enough gems"));
+
+		// Buy opens the gem shop; closing it, or No on the prompt, gives back a working offer.
+		Answer(true);
+		Tap(Shown<LondonIAPDialog>().closeButton);
+		Shown<LondonLoseDialog>();
+		Answer(true);
+		Answer(false);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LondonIAPDialog>());
+		Answer(false);
+		Shown<LondonGiveUpDialog>();
 	}
 
 	[Fact]

@@ -335,6 +335,8 @@ namespace GameServerStub
 				List<KeyValuePair<string, int>> rewards = new List<KeyValuePair<string, int>>();
 				foreach (JsonNode r in (string.IsNullOrEmpty(c.S("reward_items")) ? null : c.J("reward_items")) as JsonArray ?? new JsonArray())
 					rewards.Add(new KeyValuePair<string, int>(State.Str(r, "cms_id"), State.Int(r, "amount", 1)));
+				// The score is the trophies of the chests picked up.
+				rewards.Add(new KeyValuePair<string, int>("trophies", c.I("score")));
 				return FinishLevel(c, c.Need("level_id"), c.I("score"), Bool(c.S("battle_win")), State.Int(balance, "soft_currency1"), State.Int(balance, "soft_currency2"),
 					State.Int(stat, "total_enemies_defeated"), State.Int(stat, "highest_damage"), rewards);
 			};
@@ -381,6 +383,7 @@ namespace GameServerStub
 				Give(c, "exp", State.Int(level, "reward_xp"));
 				Give(c, "soft_currency1", State.Int(level, "reward_sc1"));
 				Give(c, "trophies", State.Int(level, "reward_tp"));
+				Give(c, "fame", State.Int(level, "reward_fame"));
 				if (first || State.Int(played, "play_count") == 1) Give(c, "hard_currency", State.Int(level, "reward_hc1_once"));
 				Give(c, "soft_currency1", Math.Min(Math.Max(0, chestSc1), Math.Max(State.Int(level, "max_total_chest_value_for_sc1"), 0)));
 				Give(c, "soft_currency2", Math.Max(0, chestSc2));
