@@ -228,6 +228,10 @@ public class MainDialogsSet : MonoBehaviour
         }
         else {
             ClearDialogSet();
+
+            if (onCloseDialogs != null) {
+                onCloseDialogs();
+            }
         }
     }
 

@@ -125,7 +125,7 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void TooLittleStaminaOffersARefillInsteadOfTheLevel()
 	{
-		BootToWorldMap(p => server.State.SetStamina(p, 2));
+		BootToWorldMap(p => { server.State.SetStamina(p, 2); p.hard = 2; });
 		Tap(GameObject.Find("selectLevelButton"));
 		Tap(Shown<HelperItem>().item);
 		Tap(Shown<SinglePlayerLobbyDialog>().playButton);
@@ -133,7 +133,13 @@ public class GameplayTests : IDisposable
 
 		Assert.Equal("WorldMap", Application.loadedLevelName);
 		Assert.Null(onServer.currentLevel);
-		Shown<LondonStaminaDialog>();
+
+		// Too few gems for the refill from the map's energy button: Buy opens the gem shop.
+		Shown<LondonStaminaDialog>().CloseAllDialogs();
+		Tap(GameObject.Find("StaminaButton"));
+		Tap(Shown<LondonStaminaDialog>().buttonsContainer.GetComponentInChildren<ImageDialogButton>().button);
+		Answer(true);
+		Shown<LondonIAPDialog>();
 	}
 
 	[Fact]
