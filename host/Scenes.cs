@@ -181,6 +181,7 @@ namespace GameHost
 			{ "GameplayStartCameraManager/GameplayStartCameraController.animState", "\"Start\"" },
 			{ "GameplayUI/GameplayUIController.coopGameplayController", "null" },
 			{ "GameplayUI/MainDialogsSet.deleteCanvasAfterClosingAllDialog", "false" },
+			{ "GameplayUI/MainDialogsSet.dialogsBackground", "null" },
 			{ "AbilityController/AbilityController.activationEffectController", "null" },
 			{ "AbilityController/AbilityController.activeAbilityPanel", "\"#TeamAbilityController\"" },
 			{ "Waves/WaveGenerator.wavePrefab", "\"@Wave\"" },

@@ -183,10 +183,11 @@ public class GameplayUIController : MonoBehaviour
         {
             return;
         }
-        // A second press closes the open pause dialog instead of opening another one.
+        // A second press closes the open pause dialog as its Resume button does, instead of
+        // opening another one.
         if (pauseDialog != null)
         {
-            pauseDialog.Back();
+            pauseDialog.controller.OnResumeButton();
         }
         else
         {

@@ -368,6 +368,7 @@ public class EconomyTests : IDisposable
 		GameServerStub.Player p = BootToWorldMap(player => {
 			player.inbox.Add(gems = Mail("hard_currency", 20, 1));
 			player.inbox.Add(coins = Mail("soft_currency1", 300, 1));
+			player.inbox.Add(Mail("fame", 10, 4));
 			player.inbox.Add(hero = Mail("F4-11", 1, 2, 0));
 		});
 		int characters = p.items.Count(i => i.isCharacter);
@@ -378,6 +379,10 @@ public class EconomyTests : IDisposable
 
 		Assert.Equal(120, p.hard);
 		Assert.Equal(1000 + 300 + 200, p.soft1);
+		// A friend's fame is fame (soft_currency2), not trophies.
+		Assert.Equal(10, p.soft2);
+		Assert.Equal(10, Player.balance.SoftCurrency2);
+		Assert.Equal(0, p.trophies);
 		Assert.Equal(0, hero.claimed_at);
 		InboxEntryRO left = Assert.Single(ApiHandleService<InboxService>.Instance.InboxDataList);
 		Assert.Equal(hero.id, left.id);

@@ -250,8 +250,8 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void WinningPaysTheLevelsRewardsAndTheDialogsLeadOffTheBattle()
 	{
-		int exp = 0, coins = 0, trophies = 0;
-		StartLevel(p => { exp = p.exp; coins = p.soft1; trophies = p.trophies; });
+		int exp = 0, coins = 0, trophies = 0, fame = 0;
+		StartLevel(p => { exp = p.exp; coins = p.soft1; trophies = p.trophies; fame = p.soft2; });
 		Tap(GameObject.Find("InstantWinButton"));
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<LondonLevelCompletedDialog>() != null, 30f);
 
@@ -271,7 +271,8 @@ public class GameplayTests : IDisposable
 
 		// The chests open one by one, then a tap closes the dialog; the first win pays its gems.
 		RunUntil(() => Shown<LondonLevelCompletedDialog>().dialogBlocker.GetComponent<Button>().interactable, 60f);
-		Assert.Equal(trophies + Shown<LondonLevelCompletedDialog>().TrophyAmount + Shown<LondonLevelCompletedDialog>().FameAmount, onServer.trophies);
+		Assert.Equal(trophies + Shown<LondonLevelCompletedDialog>().TrophyAmount, onServer.trophies);
+		Assert.Equal(fame + Shown<LondonLevelCompletedDialog>().FameAmount, onServer.soft2);
 		Tap(Shown<LondonLevelCompletedDialog>().dialogBlocker);
 		Tap(Shown<LondonCurrencyRewardDialog>().yesButton);
 		RunUntil(() => Application.loadedLevelName != "GamePlay", 30f);
@@ -408,6 +409,19 @@ public class GameplayTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<LondonPauseDialog>());
 		Assert.Equal(1f, Time.timeScale, 2);
 		Assert.Equal("1-1", onServer.currentLevel);
+	}
+
+	[Fact]
+	public void TheBackKeyPausesTheBattleAndASecondPressResumesIt()
+	{
+		StartLevel();
+		PressBack();
+		Shown<LondonPauseDialog>();
+		Assert.Equal(0f, Time.timeScale);
+
+		PressBack();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LondonPauseDialog>());
+		Assert.Equal(1f, Time.timeScale, 2);
 	}
 
 	[Fact]

@@ -60,15 +60,6 @@ public class HubTests : IDisposable
 		return p;
 	}
 
-	// Android's Back key, pressed for one frame, then a second of play.
-	static void PressBack()
-	{
-		Input.KeysDown.Add(KeyCode.Escape);
-		EngineHost.Frame();
-		Input.KeysDown.Remove(KeyCode.Escape);
-		EngineHost.Run(1f);
-	}
-
 	// The scenes loaded while the action runs, in order.
 	static List<string> ScenesLoadedWhile(Action action)
 	{

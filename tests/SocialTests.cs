@@ -528,10 +528,14 @@ public class SocialTests : IDisposable
 	{
 		int me = BootToWorldMap(p => p.exp = 800);
 		LogInFromTheFriendsDialog();
+		int fame = server.State.Players[me].soft2, trophies = server.State.Players[me].trophies;
 		Tap("friendPlayerItemPrefab(Clone)[1]/requestButton");
 
 		Assert.True(server.State.Players[me].fameSent.ContainsKey(Anna.uuid));
 		Assert.Contains("Anna Friend", TextAt("LondonDarkRibbonDialog/content"));
+		Assert.Contains("Receive 10 fame", TextAt("LondonDarkRibbonDialog/content"));
+		Assert.Equal(fame + 10, server.State.Players[me].soft2);
+		Assert.Equal(trophies, server.State.Players[me].trophies);
 		Assert.Single(Anna.inbox, e => e.item_id == "fame" && e.from == me);
 		Assert.False(Find("friendPlayerItemPrefab(Clone)[1]/requestButton").GetComponent<UnityEngine.UI.Button>().interactable);
 	}

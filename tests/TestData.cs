@@ -79,4 +79,13 @@ static class TouchScreen
 	{
 		Tap(go == null ? null : go.transform);
 	}
+
+	// Android's Back key, pressed for one frame, then a second of play.
+	public static void PressBack()
+	{
+		Input.KeysDown.Add(KeyCode.Escape);
+		EngineHost.Frame();
+		Input.KeysDown.Remove(KeyCode.Escape);
+		EngineHost.Run(1f);
+	}
 }

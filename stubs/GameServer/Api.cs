@@ -230,7 +230,7 @@ namespace GameServerStub
 				}
 				return;
 			case "trophies": case "tp": c.P.trophies += amount; c.C.user["trophies"] = c.P.trophies; return;
-			case "fame": c.P.trophies += amount; c.C.user["trophies"] = c.P.trophies; return;
+			case "fame": Pay(c, "soft_currency2", amount); return;
 			}
 			if (state.Find("characters", "id", id) != null)
 				for (int n = 0; n < amount; n++) c.C.Add(state.AddItem(c.P, id, true));
