@@ -34,7 +34,7 @@ namespace GameServerStub
 		public int uuid;
 		public string access_token, username, facebook_id, clan_id, leader;
 		public bool new_user = true;
-		public int hard, soft1, soft2, stamina, exp, trophies, character_capacity, equipment_capacity, team_slots, fame;
+		public int hard, soft1, soft2, stamina, exp, trophies, character_capacity, equipment_capacity, team_slots;
 		public long stamina_timestamp, fame_sent_date, last_daily_reward;
 		public Dictionary<int, long> fameSent = new Dictionary<int, long>();
 		public int daily_day, gift_points, consecutive_login_days, total_login_days;
