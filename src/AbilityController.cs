@@ -46,6 +46,11 @@ public class AbilityController : MonoBehaviour
     {
         positioning.OnSelectionChanged -= UpdateSlots;
         gameplay.OnGameStateChanged -= OnGameStateChanged;
+
+        foreach (PlayerCharacterUnit unit in teamController.teamUnits)
+        {
+            unit.AbilityButton.OnButtonPressed -= UpdateAllSlots;
+        }
     }
 
     private void OnGameStateChanged(GameplayManager sender, GameStateEnum newState, GameStateEnum oldState)
@@ -87,6 +92,7 @@ public class AbilityController : MonoBehaviour
     {
         foreach (PlayerCharacterUnit unit in teamController.teamUnits)
         {
+            unit.AbilityButton.OnButtonPressed -= UpdateAllSlots;
             unit.AbilityButton.OnButtonPressed += UpdateAllSlots;
         }
     }
