@@ -22,13 +22,14 @@ public class AbilityIconNameView : MonoBehaviour
 
     public void SetAbility(AbilityVO ability)
     {
-        // A null ability hides the whole view, and nothing here turns it back on later.
+        // A null ability hides the whole view; a later valid ability shows it again.
         if (ability == null)
         {
             this.gameObject.SetActive(false);
             return;
         }
 
+        this.gameObject.SetActive(true);
         this.abilityName.text = ability.Name;
         this.abilityIcon.UpdateEntry(ability);
     }
