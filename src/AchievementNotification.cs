@@ -26,8 +26,8 @@ public class AchievementNotification : MonoBehaviour {
     #endregion
     #region PrivateMethods
     private void CheckForUnlockedAchievements() {
-        // Clears the old list before replacing it with the service's list, so that list is emptied
-        // too.
+        // Clears the old list before replacing it with the service's list, which the service
+        // builds anew on each call.
         visibleAchievements.Clear();
         visibleAchievements = ApiHandleService<AchievementService>.Instance.VisibleAchievements;
 
@@ -85,10 +85,9 @@ public class AchievementNotification : MonoBehaviour {
         {
             foreach (AchievementVO achievement in visibleAchievements)
             {
-                // Only removes handlers under the same conditions used when adding them, which
-                // depend on the achievement's current state.
-                if (!achievement.IsUnlocked) achievement.AchievementUnlockedEvent -= new AchievementVO.AchievementUnlockedHandler(AchievementUnlocked);
-                if (!achievement.IsClaimed) achievement.AchievementClaimEvent -= new AchievementVO.AchievementHandler(AchievementClaimed);
+                // Removes handlers regardless of the achievement's current state.
+                achievement.AchievementUnlockedEvent -= new AchievementVO.AchievementUnlockedHandler(AchievementUnlocked);
+                achievement.AchievementClaimEvent -= new AchievementVO.AchievementHandler(AchievementClaimed);
             }
         }
     }
