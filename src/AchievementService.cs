@@ -24,8 +24,9 @@ public class AchievementService : ApiHandleService<AchievementService>
         if (OnAchievementsChanging != null)
             OnAchievementsChanging();
         
-        // Branches are rebuilt from the CMS list. A group_id that is no longer present keeps its
-        // old branch, because the dictionary is never cleared.
+        // Branches are rebuilt from the CMS list. The dictionary is cleared first, so a group_id
+        // that is no longer present loses its old branch.
+        achievementBranches.Clear();
         var group = new Dictionary<int, List<AchievementVO>>();
         foreach (var achievement in AllAchievements)
         {
@@ -83,9 +84,11 @@ public class AchievementService : ApiHandleService<AchievementService>
         {
             var id = jsonData["achievements"][i].ToString();
             // Ids are expected as text_groupId_...; the second underscore-separated part must be
-            // an int and an existing group, or this throws.
+            // an int, or this throws. Ids of groups not in current content are skipped.
             var groupID = int.Parse(id.Split('_')[1]);
-            achievementBranches[groupID].SetClaimedAchievement(id);
+            AchievementTreeBranch branch;
+            if (achievementBranches.TryGetValue(groupID, out branch))
+                branch.SetClaimedAchievement(id);
         }
     }
 

@@ -439,6 +439,14 @@ public class EconomyTests : IDisposable
 		Assert.False(veteran.claimButton.interactable);
 		Assert.Equal("1/10", veteran.progressBar.textProgress.text);
 	}
+
+	[Fact]
+	public void ARankClaimedInAGroupNoLongerInTheContentLeavesTheOthersLoaded()
+	{
+		BootToWorldMap(player => { player.achievementData["completed_levels"] = 1; player.claimedAchievements.Add("ach_99_1"); });
+
+		Assert.True(OpenAchievement("Warrior").claimButton.interactable);
+	}
 	#endregion
 
 	#region Special events
