@@ -10,7 +10,7 @@ public class ActivateObjectsByHeight : MonoBehaviour {
 	public float minimumHeightToActive;
 	public GameObject[] deactiveObjects;
 
-	float measuredHeight;
+	float measuredHeight = float.NaN;
 
 	void Awake()
 	{
