@@ -71,7 +71,7 @@ public class AttackButtonController : MonoBehaviour
     private void OnDestroy()
     {
         // Runs even if Start returned early, in which case the removals do nothing.
-        gameplayManager.OnGameStateChanged -= OnGameStateChanged;
-        autoCombatManager.OnCombatStateChanged -= OnAutoCombatStateChanged;
+        if (gameplayManager != null) gameplayManager.OnGameStateChanged -= OnGameStateChanged;
+        if (autoCombatManager != null) autoCombatManager.OnCombatStateChanged -= OnAutoCombatStateChanged;
     }
 }
