@@ -423,8 +423,8 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
 
     /// <summary>
     /// Fills HP to the stat maximum, builds the buff and status controllers, and stores element,
-    /// passives and controllers. Only when an ability list is passed does it unpack it and go on to
-    /// build the cooldown controller.
+    /// passives and controllers. Only when an ability list is passed does it unpack it; the
+    /// cooldown controller is built in either case.
     /// </summary>
     protected void Init(Stats baseStats,
         ElementalTypes element,
@@ -447,11 +447,12 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
         this.abilityController = abilityController;
         this.abilities = new List<AbilityGameplayTO>();
 
-        // With no abilities the method stops here, leaving the unit's ability list empty and the
-        // cooldown controller unset.
-        if (abilities == null) return;
-        foreach(PlayerAbilityClusterRO ability in abilities)
-            this.abilities.AddRange(UnPackAbility(ability));
+        // With no abilities nothing is unpacked, leaving the unit's ability list empty.
+        if (abilities != null)
+        {
+            foreach(PlayerAbilityClusterRO ability in abilities)
+                this.abilities.AddRange(UnPackAbility(ability));
+        }
 
         // Built after the abilities are unpacked and uses the ability controller's gameplay data.
         cooldownController = new CooldownController(this, abilityController.gameplay);
@@ -617,7 +618,7 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
             statusEffects.Add(modifier);
 
             // A freeze stops animations here; they restart when the freeze expires in
-            // RemoveExpiredModifiers or is broken in CalculateBreakIce.
+            // RemoveExpiredModifiers, is removed in RemoveModifiers or is broken in CalculateBreakIce.
             if (modifier.AbilityInfo.action == AbilityVO.ActionType.Freeze)
             {
                 animationController.DisableAnimations();
@@ -767,7 +768,7 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
 
         // A frozen defender takes the break-ice bonus. Outside auto-combat estimates, the hit also
         // thaws it.
-        if (defenderUnit.IsFrozen())
+        if (defenderUnit != null && defenderUnit.IsFrozen())
         {
             damageTaken = CalculateBreakIce(damageTaken, isDirectHit, defenderUnit, isForAutoCombatCalculation);
         }
@@ -780,7 +781,7 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
             damageTaken = GetModifiedCriticalDamage(damageTaken);
         }
 
-        if (GetChance(ChanceTypes.Block, defenderUnit))
+        if (defenderUnit != null && GetChance(ChanceTypes.Block, defenderUnit))
         {
             attackSpec.isBlocked = true;
             damageTaken = GetModifiedBlockDamage(defenderUnit, damageTaken);
@@ -790,7 +791,7 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
         damageTaken = ApplyLuckDamageMultiplier(damageTaken);
 
         // Auto-combat estimates skip on-hit abilities, which would apply effects to the defender.
-        if (!isForAutoCombatCalculation)
+        if (!isForAutoCombatCalculation && defenderUnit != null)
         {
             damageTaken = ApplyOnHitAbilities(damageTaken, defenderUnit);
         }
@@ -1005,6 +1006,10 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
                 {
                     modifiers.RemoveAt(i);
                     statusEffectController.RemoveStatusEffect(modifier, 0f);
+                    if (modifier.AbilityInfo.action == AbilityVO.ActionType.Freeze)
+                    {
+                        animationController.EnableAnimations();
+                    }
                 }
             }
             else if (type == RemoveModifierType.Cleanse)
@@ -1013,6 +1018,10 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
                 {
                     modifiers.RemoveAt(i);
                     statusEffectController.RemoveStatusEffect(modifier, 0f);
+                    if (modifier.AbilityInfo.action == AbilityVO.ActionType.Freeze)
+                    {
+                        animationController.EnableAnimations();
+                    }
                 }
             }
         }
@@ -1116,9 +1125,12 @@ public abstract class BaseCharacterUnit : BaseGameUnit, IAttackable, IDestructib
             damage = GetModifiedDamage(abilityModifier, damage, isDirectHit, true);
         }
 
-        foreach (AbilityGameplayTO abilityModifier in defenderUnit.damageInputModifiers)
+        if (defenderUnit != null)
         {
-            damage = GetModifiedDamage(abilityModifier, damage, isDirectHit, false);
+            foreach (AbilityGameplayTO abilityModifier in defenderUnit.damageInputModifiers)
+            {
+                damage = GetModifiedDamage(abilityModifier, damage, isDirectHit, false);
+            }
         }
 
         // Element modifiers get the attacker, the defender and the hit type, so they can react to
