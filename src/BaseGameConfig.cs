@@ -71,7 +71,7 @@ public abstract class BaseGameConfig {
 		if (gameConfigs.ContainsKey(key)) {
 			// Parses through ToString, so a value stored as a string or any number works, and text
 			// that is not a number throws.
-			return float.Parse(gameConfigs[key].ToString());
+			return float.Parse(Convert.ToString(gameConfigs[key], CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 		}
 		else {
 			ConsoleLog.LogWarningFormat("GetGameConfig : {0} is not found.", key);
