@@ -44,6 +44,10 @@ public abstract class BaseMigrationAnimation : MonoBehaviour
         {
             currentDuration = Time.timeSinceLevelLoad - startTime;
             var nomalizedDuration = currentDuration / rotateDuration;
+            if (float.IsNaN(nomalizedDuration))
+            {
+                break;
+            }
 
             var currentRotation = Quaternion.Slerp(sourceRotation, targetRotation, nomalizedDuration);
 
