@@ -82,7 +82,7 @@ public class BaseOfferService : Singleton<BaseOfferService>
         }
         else
         {
-            offerProgress.initShowDay = (int)lastLoginDays;
+            offerProgress.initShowDay = (int)GetInitLoginDaysOfOfferProgress(offer.offer_id);
         }
 
         offerProgress.showDay = GetTotalLoginDays();
