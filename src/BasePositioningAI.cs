@@ -257,7 +257,7 @@ public abstract class BasePositioningAI {
 		
 			IntVector2 targetPosition = ss.slot.Position;
 			//Removes max positioned slot from possibly placable enemy slots collection
-			enemySlots.Remove (ss.slot);
+			enemySlots.RemoveAll (s => GetAffectSlot (s) == ss.slot);
 
 			newCharactersPosition.Add (new AutoCombatBot.UnitPosition (teamUnit, targetPosition));
 		
