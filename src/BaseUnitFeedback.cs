@@ -15,6 +15,7 @@ public abstract class BaseUnitFeedback : MonoBehaviour
 	public event OnFeedbackEndedHandler OnFeedbackEnded;
 
     private Coroutine feedbackRoutine;
+    private Coroutine feedbackBodyRoutine;
     protected Animator animator;
     protected BaseGameUnit unit;
     protected BaseCharacterUnit unitCharacter;
@@ -80,13 +81,20 @@ public abstract class BaseUnitFeedback : MonoBehaviour
         {
             StopCoroutine(feedbackRoutine);
             feedbackRoutine = null;
+            if (feedbackBodyRoutine != null)
+            {
+                StopCoroutine(feedbackBodyRoutine);
+                feedbackBodyRoutine = null;
+            }
         }
     }
 
     private IEnumerator BaseFeedbackRoutineBody()
     {
         // Actual action is defined on child class
-        yield return StartCoroutine(FeedbackRoutineBody());
+        feedbackBodyRoutine = StartCoroutine(FeedbackRoutineBody());
+        yield return feedbackBodyRoutine;
+        feedbackBodyRoutine = null;
 
         // Cleared here so StartFeedback can run again once the child routine finishes.
         feedbackRoutine = null;
@@ -217,6 +225,10 @@ public abstract class BaseUnitFeedback : MonoBehaviour
         {
             currentDuration = Time.timeSinceLevelLoad - startTime;
             float nomalizedDuration = currentDuration / rotateDuration;
+            if (float.IsNaN(nomalizedDuration))
+            {
+                break;
+            }
             Quaternion currentRotation = Quaternion.Lerp(sourceRotation, targetRotation, Mathf.SmoothStep(0, 1f, nomalizedDuration));
             transform.rotation = currentRotation;
             yield return null;
