@@ -137,7 +137,8 @@ public class BaseWave : MonoBehaviour
 						// Consumed entries are removed so the next iteration reads a new head. An
 						// opponent that failed to place stays at the head and is tried again while
 						// empty slots remain.
-						if (spawned || unitInfo == null || unitInfo.type == UnitTypeEnum.Grave)
+						if (spawned || unitInfo == null || unitInfo.type == UnitTypeEnum.Grave
+							|| string.IsNullOrEmpty(unitInfo.id) || !opponentCharacterList.ContainsKey(unitInfo.id))
 						{
 							unitInfoList.Remove(unitInfo);
 						}
@@ -512,7 +513,8 @@ public class BaseWave : MonoBehaviour
 					succeed = AddUnitToSlots(unit, position, allowReplace, true);
 					opponentUnit.transform.position = unit.GetWorldSpaceSlotPosition();
 					castAbilityView.abilityController.abilityFeedback.ShowFeedback(opponentUnit, ability);
-					opponentUnit.RendererController.EnableFocusCameraLayer();
+					if (opponentUnit.RendererController != null)
+						opponentUnit.RendererController.EnableFocusCameraLayer();
 
 					opponentUnit.CurrentHP = Mathf.Clamp(StatModifierAbility.Calculate(ability, opponentUnit.MaxHP), 0, opponentUnit.MaxHP);
 					opponentUnit.RaiseOnHPSet();
