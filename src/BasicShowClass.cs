@@ -91,7 +91,8 @@ public abstract class BasicShowClass : ModalShowClass
     {
 		for (int i = 0; i < this.dialogClassList.Count; i++)
 		{
-            Object.Destroy(this.dialogClassList[i].gameObject);
+            if (this.dialogClassList[i] != null)
+                Object.Destroy(this.dialogClassList[i].gameObject);
         }
         this.dialogClassList.Clear();
         // Reset so a later series starts from its first dialog.
