@@ -17,6 +17,11 @@ public class BerserkController : MonoBehaviour
 		gameplay.OnGameStateChanged += OnGameStateChanged;
 	}
 
+	private void OnDestroy()
+	{
+		gameplay.OnGameStateChanged -= OnGameStateChanged;
+	}
+
     public void Init(int berserkUnitCount)
     {
         this.berserkUnitCount = berserkUnitCount;
