@@ -82,7 +82,7 @@ public class BoardHighlightEffectController : MonoBehaviour
                 // A unit about to cast its ability highlights nothing here.
                 affectedSlotsPosition = null;
             }
-            else if (playerUnit.HasAreaAttackAbility())
+            else if (playerUnit.HasAreaAttackAbility() && selectedSlot != null)
             {
                 List<UnitSlot> aoeSlots = board.GetSlotsUsingAOEData(playerUnit.GetAreaAttackAbility().AbilityInfo.GetAOEParts(), board.GetPosition(selectedSlot));
 
@@ -91,7 +91,7 @@ public class BoardHighlightEffectController : MonoBehaviour
                     affectedSlotsPosition.Add(slot.Position);
                 }
             }
-            else if (playerUnit.ElementAbility != null)
+            else if (playerUnit.ElementAbility != null && selectedSlot != null)
             {
                 affectedSlotsPosition = playerUnit.ElementAbility.GetAffectedSlotPositions(board, selectedSlot.Position, playerUnit, matchmaker.abilityController.gameplay);
             }
@@ -144,7 +144,10 @@ public class BoardHighlightEffectController : MonoBehaviour
                offset = (float) selectedSlot.Position.x / (board.Dimension.x - 1);
             }
 
-            line.PointAtPosition(target.transform.position, offset);
+            if (target != null)
+            {
+                line.PointAtPosition(target.transform.position, offset);
+            }
         }
     }
 
