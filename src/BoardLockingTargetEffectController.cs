@@ -95,7 +95,7 @@ public class BoardLockingTargetEffectController : MonoBehaviour {
         // The direct target is added first, so it always leads the list when occupied.
         UnitSlot targetSlot = matchmaker.GetTargetSlot(playerUnit.unitPosition);
         if(targetSlot != null && targetSlot.ContentUnit != null){
-            targetUnitSlots.Add(targetSlot);
+            targetUnitSlots.Add(targetSlot.ContentUnit.GetMainSlot());
         }
 
         // A null target slot skips both the area and the element paths, leaving the list empty.
@@ -108,7 +108,7 @@ public class BoardLockingTargetEffectController : MonoBehaviour {
 
                 //use aoe
                 List<UnitSlot> aoeSlots =
-                    targetBoard.GetSlotsUsingAOEData(playerUnit.GetAreaAttackAbility().AbilityInfo.GetAOEParts(), playerUnit.unitPosition);
+                    targetBoard.GetSlotsUsingAOEData(playerUnit.GetAreaAttackAbility().AbilityInfo.GetAOEParts(), targetSlot.Position);
 
                 foreach(UnitSlot slot in aoeSlots) {
                     listTargetPosition.Add(slot.Position);
