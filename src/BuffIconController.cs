@@ -75,7 +75,7 @@ public class BuffIconController : MonoBehaviour {
     //특정 어빌리티를 대상으로 하고 싶을 때...
 	public void RemoveBuff(AbilityGameplayTO ability)
 	{
-		// Keeps every shown buff whose action differs, then rebuilds the slots so the remaining
+		// Keeps every shown buff whose action or damage type differs, then rebuilds the slots so the remaining
 		// icons stay packed from slot 0 with no gaps.
 		List<AbilityGameplayTO> abilityList = new List<AbilityGameplayTO>();
 		foreach(BuffIcon buffIcon in buffIcons)
@@ -85,7 +85,8 @@ public class BuffIconController : MonoBehaviour {
 				continue;
 			}
 
-			if(ability.AbilityInfo.action != buffIcon.Ability.AbilityInfo.action)
+			if(ability.AbilityInfo.action != buffIcon.Ability.AbilityInfo.action
+				|| ability.AbilityInfo.damage_type != buffIcon.Ability.AbilityInfo.damage_type)
 			{
 				abilityList.Add(buffIcon.Ability);
 			}
