@@ -33,6 +33,11 @@ public class ButtonHoldingEvent : MonoBehaviour, IEventSystemHandler, IDragHandl
     /// </summary>
     public void OnPointerUp(PointerEventData eventData)
     {
+        if (eventData.button != PointerEventData.InputButton.Left)
+        {
+            return;
+        }
+
         if (holded)
         {
             HoldEnded();
@@ -75,7 +80,7 @@ public class ButtonHoldingEvent : MonoBehaviour, IEventSystemHandler, IDragHandl
 
     private void HoldEnded()
     {
-        if (holded && OnHoldEnded != null)
+        if (pointerDown && holded && OnHoldEnded != null)
         {
             OnHoldEnded.Invoke();
         }
