@@ -125,6 +125,7 @@ public class CMSService
                 catch (Exception e)
                 {
                     ConsoleLog.LogErrorFormat("Can not parse API Version. {0} : data {1}", new object[] { e.Message, backendResultData });
+                    this.RaiseFailedEvent();
                 }
 
                 break;
@@ -146,9 +147,18 @@ public class CMSService
         switch (backendResult)
         {
             case APIRequestClass.BackendResult.Success:
-                JsonData jsonDataResponse = JsonMapper.ToObject(backendResultData);
-                backendResultData = jsonDataResponse["data"].ToString();
-                backendResultData = this.Decompressed(backendResultData);
+                try
+                {
+                    JsonData jsonDataResponse = JsonMapper.ToObject(backendResultData);
+                    backendResultData = jsonDataResponse["data"].ToString();
+                    backendResultData = this.Decompressed(backendResultData);
+                }
+                catch (Exception e)
+                {
+                    ConsoleLog.LogErrorFormat("Can not parse CMS configs. {0} : data {1}", new object[] { e.Message, backendResultData });
+                    this.RaiseFailedEvent();
+                    break;
+                }
 				
                 if (this.CMSFinishedEvent != null)
                 {
