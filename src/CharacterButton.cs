@@ -100,6 +100,7 @@ public class CharacterButton : InventoryEntryButton
 
         // Restart the cycle so a rebound button does not switch straight away.
         showTeamIconElapsed = 0;
+        isShowingPartyIcon = isShowPartyIcon;
 	}
 
     void UpdatePartyIcon()
