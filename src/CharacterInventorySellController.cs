@@ -16,10 +16,11 @@ public class CharacterInventorySellController : BaseInventorySellController<Play
 	}
 
 	/// <summary>
-	/// Does not call the base method, so the sell-completed handler stays subscribed.
+	/// Calls the base method, so the sell-completed handler is removed as well.
 	/// </summary>
 	protected override void OnDestroy()
 	{
         Dialog.InventoryCharacterGrid.OnSelectedItemsChanged -= HandleOnSelectedItemsChanged;
+        base.OnDestroy();
 	}
 }
