@@ -16,7 +16,7 @@ public class CharacterSlotEquipmentRO : CharacterSlotRO
             itemIuid = value;
             if (value != null)
             {
-                Equipment = InventoryService.Instance.GetItem(value) as PlayerEquipmentRO;
+                equipment = InventoryService.Instance.GetItem(value) as PlayerEquipmentRO;
             }
         }
     }
