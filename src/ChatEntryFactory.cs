@@ -34,9 +34,9 @@ public class ChatEntryFactory : MonoBehaviour
         {
             GameObject entry = PrefabManager.Instance.GetPrefabInstanceByName("MultipurposeClanEntryUI");
             ChatDefaultEntryUI entryUI = entry.GetComponent<ChatDefaultEntryUI>();
-            // Unlike the other methods, this matches every message type sent by the local player,
-            // not only user messages, and shows them all in the current-user layout.
-            if (message.u == ApiHandleService<PlayerService>.Instance.player.user.uuid.ToString())
+            // Only plain user messages from the local player get the current-user layout; system
+            // messages keep their own layout even when the local player sent them.
+            if (message.ty == ChatMessageTypes.user && message.u == ApiHandleService<PlayerService>.Instance.player.user.uuid.ToString())
             {
 				entry.GetComponent<ChatMultipurposeItemUI> ().SetItemType (prefabsPaths [ChatMessageTypes.currentUser], null);
             }
