@@ -35,8 +35,9 @@ public class ChatJoinCoopUI : ChatEntryUI
 		this.senderID = chatMessage.sender + string.Empty;
 		this.messageTimestamp = chatMessage.sent_timestamp;
 		this.messageText.text = String.Format(Util.GetWord("created_coop_room", "{0} is inviting friends to join the mission {1}!"), chatMessage.sender_name, levelName);
-		// This adds a listener on every setup without clearing old ones, so a recycled entry can
-		// raise JoinLobbyEvent more than once per click.
+		// The listener from an earlier setup is removed first, so a recycled entry
+		// raises JoinLobbyEvent once per click.
+		joinButton.onClick.RemoveListener(JoinLobby);
 		joinButton.onClick.AddListener(JoinLobby);
     }
 
