@@ -44,7 +44,7 @@ public class ChestDropController : MonoBehaviour
 			{
 				unit.chests = new List<ChestReward>();
 			}
-			distributedChests = unit.chests;
+			distributedChests.AddRange(unit.chests);
 		}
 		return distributedChests;
 	}
