@@ -19,9 +19,14 @@ public class ClanMessagesFeedbackEmiter : MonoBehaviour
     /// Static so that new instances never add duplicate handlers to the service events.
     /// </summary>
     private static bool isInitialized = false;
+    /// <summary>
+    /// Most recently started instance, whose managers the notices refresh.
+    /// </summary>
+    private static ClanMessagesFeedbackEmiter current;
 
     void Start()
     {
+        current = this;
         if(!isInitialized)
         {
             ApiHandleService<ClanService>.Instance.JoinRequestAcceptedEvent += JoinClanAcceptedFeedback;
@@ -66,9 +71,9 @@ public class ClanMessagesFeedbackEmiter : MonoBehaviour
                 string.Format(Util.GetWord("join_clan_accepted_feedback", "Join request was accepted by clan {0}"), clanName),
                 InGameNotificationManager.MessageColor.White);
 
-            clanManager.ChangeClanButton();
-            messageManager.CloseMessageTabDialog();
-            clanManager.CloseClanWindow();
+            current.clanManager.ChangeClanButton();
+            current.messageManager.CloseMessageTabDialog();
+            current.clanManager.CloseClanWindow();
         }));
     }
 
@@ -80,9 +85,9 @@ public class ClanMessagesFeedbackEmiter : MonoBehaviour
                     string.Format(Util.GetWord("kick_out_clan_feedback", "You were kicked out from your clan")),
                     InGameNotificationManager.MessageColor.White);
 
-            clanManager.ChangeClanButton();
-            messageManager.CloseMessageTabDialog();
-            clanManager.CloseClanWindow();
+            current.clanManager.ChangeClanButton();
+            current.messageManager.CloseMessageTabDialog();
+            current.clanManager.CloseClanWindow();
         }));
     }
 
