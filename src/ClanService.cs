@@ -160,6 +160,7 @@ public class ClanService : ApiHandleService<ClanService>
     private void GetClanInfo(string clanID, Action[] callbacks)
     {
 		requestCallbacks = callbacks;
+		GetClanInfoEvent = null;
 		var request = new APIGetClanInformation(clanID, GetClanInfoCallback);
     	NetworkManager.Instance.Send(request);
     }
@@ -433,12 +434,12 @@ public class ClanService : ApiHandleService<ClanService>
     
     public void RemoveWaitingForRequest(string clanID)
     {
-    	waitingRequestClanIDs.Remove(clanID);
-    	
-    	if (waitingRequestClanIDs.Count == 0)
+    	if (waitingRequestClanIDs.Count == 1 && waitingRequestClanIDs.Contains(clanID))
     	{
     		ClearWaitingForRequests();
     	}
+    	
+    	waitingRequestClanIDs.Remove(clanID);
     }
 
     private void ClearWaitingForRequests()
