@@ -68,7 +68,7 @@ public class ClanTabDialog : TabBaseDialogClass
 		OpenLoadingDialog("LondonLoader");
 
 		// Open clans are joined at once; invite-only clans send a request. Any other clan type
-		// does nothing and leaves the loading dialog open.
+		// sends nothing and closes the loading dialog.
 		if(clanVO.clan_type_enum == ClanType.Open)
 		{
 			ClanService.Instance.JoinClanImmediately(clanVO, 
@@ -100,6 +100,10 @@ public class ClanTabDialog : TabBaseDialogClass
 				InGameNotificationManager.Instance.ShowMessage(ClanService.Instance.currentErrorMessage, InGameNotificationManager.MessageColor.Red);
 				CloseAllDialogs();
 			});
+		}
+		else
+		{
+			CloseLoadingDialog();
 		}
 	}
 
