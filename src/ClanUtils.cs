@@ -15,8 +15,7 @@ public class ClanUtils
 
     public static Sprite GetBadgeSpriteByIndex(int badgeId)
     {
-        // Only this int overload maps 0 to the no-flag sprite; the string overload sends "0" to
-        // GetBadgeName.
+        // Maps 0 to the no-flag sprite; the string overload also comes through here.
         if (badgeId == 0) // no badge
             return SpriteManager.Instance.GetImage("guild_flag_no_flag", true);
 
@@ -26,14 +25,13 @@ public class ClanUtils
 
     public static Sprite GetBadgeSpriteByIndex(string badgeId)
     {
-       // TryParse writes 0 on failure, so the initial 1 is overwritten: bad input yields badge
-       // "00", not "01".
+       // TryParse writes 0 on failure, so the initial 1 is overwritten: bad input yields the
+       // no-flag sprite, not badge "01".
        int id = 1;
 
         int.TryParse(badgeId, out id);
 
-        string spriteName = GetBadgeName(id);
-        return SpriteManager.Instance.GetImage(spriteName, true);
+        return GetBadgeSpriteByIndex(id);
     }
 
     public static Sprite[] GetBadgeSprites()
