@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Attack Modifier for increasing attack power when combo increasing
@@ -43,7 +44,7 @@ public class ComboAttackModifier : AttackModifier
 			{
 				// An entry that fails to parse still takes a slot, with the value TryParse leaves
 				// behind, so later entries keep their combo index.
-				if(!float.TryParse(w, out toFloat))
+				if(!float.TryParse(w, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out toFloat))
 				{
 					ConsoleLog.LogWarning("Invalid ComboMultiplier:" + w);
 				}
