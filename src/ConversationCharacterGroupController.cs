@@ -83,6 +83,7 @@ public class ConversationCharacterGroupController: MonoBehaviour
     public void HideAll()
     {
         this.camera.enabled = false;
+        this.currentCharacterVO = null;
         if (this.currentModel != null)
         {
             GameObject.Destroy(this.currentModel);
