@@ -79,7 +79,8 @@ public class ConversationService : CSharpSingleton<ConversationService>
 		foreach (var item in CSharpSingleton<CMSinfoService>.Instance.cmsInfo.conversations)
 		{
 			var conversation = ConversationSpeechVO.Parse(item);
-			conversations.Add(conversation);
+			if (conversation != null)
+				conversations.Add(conversation);
 		}
 	}
 
@@ -93,7 +94,7 @@ public class ConversationService : CSharpSingleton<ConversationService>
 		}
 
 		var conversation = GetConversation(conversationId);
-		if (conversation == null)
+		if (conversation == null || conversation.Count == 0)
 		{
 			ConsoleLog.LogWarning("Missing Conversation:" + conversationId);
 			callback?.Invoke();
