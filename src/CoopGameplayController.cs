@@ -377,7 +377,7 @@ public class CoopGameplayController : MonoBehaviour
                 {
                     notification.ShowFightStartIn();
                 }
-                if (floorTime < 6)
+                if (floorTime < 6 && floorTime >= 0)
                 {
                     notification.ShowCountdown(floorTime);
                 }
