@@ -67,6 +67,10 @@ public class CoopNetworkService : Singleton<CoopNetworkService>
 		RequestForStateReceived = null;
 		SendState = null;
 		StateReceived = null;
+		RequestForCharPositionReceived = null;
+		SendCharPosition = null;
+		BroadcastCharPosition = null;
+		CharPositionReceived = null;
 		playersManager = gameObject.AddComponent<CoopPlayersManager>();
 		if (isServer)
 		{
@@ -98,7 +102,10 @@ public class CoopNetworkService : Singleton<CoopNetworkService>
 			PlayerDisconnected(player);
 		}
 
-		playersManager.RemovePlayer(player);
+		if (player != null)
+		{
+			playersManager.RemovePlayer(player);
+		}
 	}
 
 	public void OverrideCharacters(int uuid, List<string> iuid)
