@@ -53,6 +53,8 @@ public class CoopPlayerState : MonoBehaviour
         this.expectedState = expectedState;
         playerState = PlayerState.WaitPlayer;
         
+        StopCoroutine(timer);
+        timer = TimerToTimeout(timeout);
         StartCoroutine(timer);
     }
 
