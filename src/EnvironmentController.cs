@@ -24,6 +24,7 @@ public class EnvironmentController : MonoBehaviour {
 				GameObject.DestroyImmediate (child.gameObject);
 			}
 		}
+		blockPattern.Clear ();
 	}
 
 	public void GenerateBlockPattern(string theme) {
