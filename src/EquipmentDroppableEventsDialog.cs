@@ -16,6 +16,7 @@ public class EquipmentDroppableEventsDialog : InfinityVerticalList
 	
 	private bool shouldUpdate;
 	private EquipmentInfoVO equipment;
+	private List<Material> grayMaterials = new List<Material>();
 
 #endregion
 
@@ -57,6 +58,12 @@ these following events:"), equipment.Name);
 			FillList();
 		}
 	}
+
+	private void OnDestroy()
+	{
+		foreach (Material m in grayMaterials)
+			Destroy(m);
+	}
 #endregion
 
 
@@ -80,6 +87,9 @@ these following events:"), equipment.Name);
 	{
 		// erase list (childs)
 		EraseList(list.transform);
+		foreach (Material m in grayMaterials)
+			Destroy(m);
+		grayMaterials.Clear();
 
 		CreateAvailableEvents(Singleton<SpecialEventService>.Instance.availableEvents);
 		CreateScheduleEvents(Singleton<SpecialEventService>.Instance.upcomingEvents);
@@ -142,7 +152,9 @@ these following events:"), equipment.Name);
 					string specialEventId = s.id;
 					// Scheduled events get a fresh grayscale material each, at full strength, to
 					// show they are not yet playable.
-					item.eventBackground.material = new Material(grayScaleShader);
+					Material gray = new Material(grayScaleShader);
+					grayMaterials.Add(gray);
+					item.eventBackground.material = gray;
 					item.eventBackground.material.SetFloat("_EffectAmount", 1.0f);
 					StartCoroutine(controller.UpdateImage(item.eventBackground, specialEventId));
 
