@@ -25,10 +25,11 @@ public class EventItem : SimpleDialogButton
 	}
 
 	/// <summary>
-	/// The prefabName argument is never used; this builds whatever static prefabName was set last.
+	/// Builds the event item from the given prefab name.
 	/// </summary>
 	public static EventItem CreateObject(string prefabName, GameObject parent)
 	{
+		EventItem.prefabName = prefabName;
 		return CreateButton<EventItem>(parent);
 	}
 
