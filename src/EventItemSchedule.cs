@@ -19,11 +19,11 @@ public class EventItemSchedule : EventItem
     }
 
     /// <summary>
-    /// The prefabName argument is ignored here as well; the static field decides which prefab is
-    /// built.
+    /// Builds the prefab named by the prefabName argument.
     /// </summary>
     public static new EventItemSchedule CreateObject(string prefabName, GameObject parent)
     {
+        EventItemSchedule.prefabName = prefabName;
         return CreateButton<EventItemSchedule>(parent);
     }
 
@@ -54,9 +54,11 @@ public class EventItemSchedule : EventItem
 
 		if (specialEvent.all_day)
 		{
-			// All-day events show the start month next to the following day's number, and the same
+			// All-day events show the following day's month and number, and the same
 			// start time twice.
-			eventStartDate.text += " - " + string.Format(Util.GetWord("date_format_short", "{0} {1}"), Util.GetWord(startMonth, startMonth), specialEvent.start_date.AddDays(1).ToLocalTime().Day);
+			DateTime endDay = specialEvent.start_date.AddDays(1).ToLocalTime();
+			string endMonth = endDay.ToString("MMM");
+			eventStartDate.text += " - " + string.Format(Util.GetWord("date_format_short", "{0} {1}"), Util.GetWord(endMonth, endMonth), endDay.Day);
 			eventStartTime.text += " - " + startTime.ToString("hh:mm tt");
 		}
 		else
