@@ -68,6 +68,7 @@ public abstract class EvolveItemSceneController<ItemClass>: MonoBehaviour where 
     protected ItemClass targetItem;
     protected ItemClass evolveItem;
 	protected float tempBGVolume;
+	private bool bgVolumeLowered;
 
     protected Tween ambientTweener;
 
@@ -105,7 +106,8 @@ public abstract class EvolveItemSceneController<ItemClass>: MonoBehaviour where 
         {
             hideButton.gameObject.SetActive(false);
 
-            // Each call adds Hide again, so calling ResetUI twice makes one tap run Hide twice.
+            // Removed first so Hide is registered only once however often ResetUI runs.
+            hideButton.onClick.RemoveListener(Hide);
             hideButton.onClick.AddListener(Hide);
         }
 
@@ -135,6 +137,7 @@ public abstract class EvolveItemSceneController<ItemClass>: MonoBehaviour where 
         // drops to 0.2.
         tempBGVolume = SoundManager.Instance.BgVolume;
 		SoundManager.Instance.BgVolume = tempBGVolume * backgroundMusicVolumeScale;
+		bgVolumeLowered = true;
 
         PlayShowBaseItemAmbient();
 
@@ -223,9 +226,11 @@ public abstract class EvolveItemSceneController<ItemClass>: MonoBehaviour where 
 
 	void OnDestroy()
 	{
-		// Runs even if PlayScene never ran, in which case tempBGVolume is still 0 and the music is
-		// set silent.
-		SoundManager.Instance.BgVolume = tempBGVolume;
+		// Restores the music volume only if PlayScene lowered it.
+		if (bgVolumeLowered)
+		{
+			SoundManager.Instance.BgVolume = tempBGVolume;
+		}
         if (environment != null)
         {
             Destroy(environment.gameObject);
