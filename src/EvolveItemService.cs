@@ -45,6 +45,7 @@ public class EvolveItemService : ApiHandleService<EvolveItemService>
                 }
                 break;
             case APIRequestClass.BackendResult.Fail:
+            default:
                 ConsoleLog.LogError("OnEvolveItemCompleted[Fail] > " + resultData);
                 if (this.evolveItemFailCallback != null)
                 {
