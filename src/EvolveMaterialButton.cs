@@ -73,9 +73,9 @@ public class EvolveMaterialButton : ImageDialogButton {
 
     public void ShowDroppableEvents()
     {
-        if (item != null)
+        if (item != null && item.MaterialInfo != null)
         {
-            // Reads MaterialInfo without a null check, unlike UpdateGraphic.
+            // Reads MaterialInfo only when it was found, like UpdateGraphic.
             ConsoleLog.Log("Showing droppable events: " + item.MaterialInfo.droppable_in_events);
 
             EquipmentDroppableEventsDialog dialog = EquipmentDroppableEventsDialog.Init(item.MaterialInfo);
