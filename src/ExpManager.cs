@@ -22,6 +22,10 @@ public class ExpManager : MonoBehaviour {
 		setProgress();
 	}
 
+	void OnDestroy () {
+		UserService.Instance.ExpChangeEvent -= OnExpChangeEvent;
+	}
+
 	void OnExpChangeEvent(int exp, ProgressDirection direction) {
 		userLevelBar.SetProgress(exp, direction);
 	}
@@ -34,14 +38,14 @@ public class ExpManager : MonoBehaviour {
 			// finishing, so its OnComplete can't deactivate the container that is being shown now.
 			DOTween.Kill(NumberValueContainer);
 			DOTween.Kill(PercentValueContainer);
-			PercentValueContainer.gameObject.SetActive(true);
-			PercentValueContainer.alpha = 0;
-			PercentValueContainer.DOFade(1f, 0.5f);
-			NumberValueContainer.alpha = 1;
+			NumberValueContainer.gameObject.SetActive(true);
+			NumberValueContainer.alpha = 0;
+			NumberValueContainer.DOFade(1f, 0.5f);
+			PercentValueContainer.alpha = 1;
 			// The outgoing container is deactivated only after its half-second fade ends, so both
 			// are visible during the cross-fade.
-			NumberValueContainer.DOFade(0,0.5f).OnComplete(()=>{
-				NumberValueContainer.gameObject.SetActive(false);
+			PercentValueContainer.DOFade(0,0.5f).OnComplete(()=>{
+				PercentValueContainer.gameObject.SetActive(false);
 			});
 			userLevelBar.textProgress = NumberValueText;
 
@@ -50,12 +54,12 @@ public class ExpManager : MonoBehaviour {
 			userLevelBar.showMaxValue = false;
 			DOTween.Kill(NumberValueContainer);
 			DOTween.Kill(PercentValueContainer);
-			NumberValueContainer.gameObject.SetActive(true);
-			NumberValueContainer.alpha = 0;
-			NumberValueContainer.DOFade(1,0.5f);
-			PercentValueContainer.alpha = 1;
-			PercentValueContainer.DOFade(0,0.5f).OnComplete(()=>{
-				PercentValueContainer.gameObject.SetActive(false);
+			PercentValueContainer.gameObject.SetActive(true);
+			PercentValueContainer.alpha = 0;
+			PercentValueContainer.DOFade(1,0.5f);
+			NumberValueContainer.alpha = 1;
+			NumberValueContainer.DOFade(0,0.5f).OnComplete(()=>{
+				NumberValueContainer.gameObject.SetActive(false);
 			});
 			userLevelBar.textProgress = PercentValueText;
 		}
