@@ -73,6 +73,8 @@ public class ExpandingAnimation : MonoBehaviour
         // The flag is restored after the stop so that OnEnable can start the pulse again.
         bool isPlaying = this.playing;
         this.StopAnimation();
+        this.StopAllCoroutines();
+        this.animationRoutine = null;
         this.playing = isPlaying;
     }
 
