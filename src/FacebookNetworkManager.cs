@@ -90,11 +90,12 @@ public class FacebookNetworkManager : LanmeTra.Singleton.Singleton<FacebookNetwo
 
                 FacebookSocialService.Instance.player = player;
 
-                // players is friends plus the player, with the player last; player.friends must be
-                // present here or the catch reports failure even after the lists above were
-                // assigned.
+                // players is friends plus the player, with the player last; without player.friends
+                // it holds only the player.
                 FacebookSocialService.Instance.players = new List<FacebookPlayerRO>();
-                FacebookSocialService.Instance.players.AddRange(player.friends.data);
+                if(player.friends != null) {
+                    FacebookSocialService.Instance.players.AddRange(player.friends.data);
+                }
                 FacebookSocialService.Instance.players.Add(player);
 
                 RaiseSuccessCallback();
