@@ -210,8 +210,16 @@ public class FacebookService : ApiHandleService<FacebookService>
 
     void OnSaveFacebookIdFinish(APIRequestClass.BackendResult backendResult, string backendResultData, APIRequestClass request)
     {
-        // Parsed before the switch, so a non-JSON body throws here even on success.
-        JsonData jsonData = JsonMapper.ToObject(backendResultData);
+        // Parsed before the switch; a body that cannot be parsed leaves jsonData null.
+        JsonData jsonData = null;
+        try
+        {
+            jsonData = JsonMapper.ToObject(backendResultData);
+        }
+        catch (Exception ex)
+        {
+            ConsoleLog.LogErrorFormat("OnSaveFacebookIdFinish >>> err: {0}, data :{1}", ex.Message, backendResultData);
+        }
 
         System.Collections.IDictionary dict = jsonData as System.Collections.IDictionary;
 
@@ -231,7 +239,7 @@ public class FacebookService : ApiHandleService<FacebookService>
                 ConsoleLog.LogError("OnSaveFacebookIdFinish >> Fail");
                 // A "Validation error" response clears the user and kicks them; the fail callback
                 // still runs afterwards.
-                if (dict.Contains("error"))
+                if (dict != null && dict.Contains("error"))
                 {
                     if (jsonData["error"].ToString().Equals("Validation error"))
                     {
@@ -269,7 +277,7 @@ public class FacebookService : ApiHandleService<FacebookService>
         }
 
         // With no friends, no request is sent; the empty string is handled as a success response,
-        // and parsing it fails and turns the result into Fail.
+        // and its failed parse leaves the result Success.
         if (fbIds.Count > 0)
         {
             APIGetFriendsInfo api = new APIGetFriendsInfo(fbIds.ToArray(), OnGetFacebookFriendInfo);
@@ -289,7 +297,10 @@ public class FacebookService : ApiHandleService<FacebookService>
             {
                 try
                 {
-                    ParseFacebookPlayerFriend(backendResultData);
+                    if (!ParseFacebookPlayerFriend(backendResultData) && backendResultData != string.Empty)
+                    {
+                        backendResult = APIRequestClass.BackendResult.Fail;
+                    }
                 }
                 catch (Exception ex)
                 {
