@@ -1467,14 +1467,15 @@ public class GameConfig : BaseGameConfig
 				// With the default "3,7" this gives ["3","7"] and then {3, 7}. Empty entries from
 				// stray commas are skipped before parsing.
 				string[] daysStrArray = daysStr.Split(splitters, System.StringSplitOptions.RemoveEmptyEntries);
-				playReminderDays = new int[daysStrArray.Length];
+				int[] parsedDays = new int[daysStrArray.Length];
 
 				for (int i = 0; i < daysStrArray.Length; i++) {
 					// int.Parse throws FormatException for any entry that is not a whole number
 					// and OverflowException outside the int range. Surrounding spaces are
 					// accepted.
-					playReminderDays[i] = int.Parse(daysStrArray[i]);
+					parsedDays[i] = int.Parse(daysStrArray[i]);
 				}
+				playReminderDays = parsedDays;
 			}
 			return playReminderDays;
 		}
