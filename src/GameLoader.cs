@@ -259,6 +259,7 @@ public class GameLoader : MonoBehaviour {
 			InGameNotificationManager.Instance.ShowMessage("Error while initializing facebook user!", InGameNotificationManager.MessageColor.Red);
 			ConsoleLog.LogError("SceneBoost >> OnFacebookInitialCallback >> resultCallback = false");
 			progressBar.AddProgress(progressFacebookInitial, "progressFacebookInitial");
+			progressBar.AddProgress(progressFriendsLevel, "progressFriendsLevel");
 		}
 	}
 	
@@ -286,7 +287,12 @@ public class GameLoader : MonoBehaviour {
         });
 	}
 	
+	void OnDestroy(){
+		ApiHandleService<LevelService>.Instance.GetFriendsLevelFinishedEvent -= OnGetFriendsLevelFinished;
+	}
+
 	void OnGetFriendsLevelFinished(bool success){
+		ApiHandleService<LevelService>.Instance.GetFriendsLevelFinishedEvent -= OnGetFriendsLevelFinished;
 		if(!success){
 			InGameNotificationManager.Instance.ShowMessage("Error while getting friends level!", InGameNotificationManager.MessageColor.Red);
 		}
