@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +17,14 @@ public class GameplayStartCameraManager : Singleton<GameplayStartCameraManager>
     {
         if (isTestMode)
         {
-            ActivateRandomCameraController();
+            StartCoroutine(ActivateAfterStart());
         }
+    }
+
+    private IEnumerator ActivateAfterStart()
+    {
+        yield return null;
+        ActivateRandomCameraController();
     }
 
     public void RunCamera()
