@@ -164,10 +164,10 @@ public class GameplayTutorialDragCue : MonoBehaviour {
             if (totaltime >= duration) {
                 // After each pass it holds, hides, resets to the start and shows again;
                 // draggingForth is never cleared, so only the forward path plays.
-                yield return new WaitForSeconds(stayStillDuration);
+                yield return new WaitForSecondsRealtime(stayStillDuration);
                 draggingFinger.gameObject.SetActive(false);
                 draggingFinger.transform.position = uiStart;
-                yield return new WaitForSeconds(stayStillDuration);
+                yield return new WaitForSecondsRealtime(stayStillDuration);
                 draggingFinger.gameObject.SetActive(true);
                 totaltime = 0;
             }
@@ -196,6 +196,8 @@ public class GameplayTutorialDragCue : MonoBehaviour {
 	}
     
     IEnumerator DragDoneCheckingRoutineBody(){
+		// Waits one frame so the routine handle is assigned before the first check.
+		yield return null;
 		// Polling stops by itself when the action changes, the handle is cleared, or the unit or
 		// slot is cleared.
 		while (action != null && action.type == GameplayTutorialAction.ActionType.Dragging &&
