@@ -143,6 +143,7 @@ public class HealthBarController : MonoBehaviour
 		}
 		else
 		{
+			bool wasShown = gameObject.activeInHierarchy;
 			UpdateHealthRatio(newHP, maxHP);
 			
 			// hide health bar
@@ -154,9 +155,12 @@ public class HealthBarController : MonoBehaviour
 			else
 			{
 				gameObject.SetActive(true);
+				// A hidden bar skipped the update above, so it is drawn once shown again.
+				if (!wasShown)
+				{
+					UpdateBar();
+				}
 			}
-			
-			UpdateBar();
 			
 			if (progressLabel != null)
 			{
@@ -187,7 +191,7 @@ public class HealthBarController : MonoBehaviour
 	private void AnimateBar()
 	{
 		// Coroutines cannot start on an inactive object, so inactive bars keep their old fill.
-		if ((mainBar == null && isActiveAndEnabled) || !gameObject.activeInHierarchy)
+		if (mainBar == null || !gameObject.activeInHierarchy)
 		{
 			return;
 		}
@@ -250,7 +254,6 @@ public class HealthBarController : MonoBehaviour
 				break;
 			}
 
-			AnimateBar(bar, duration);
 			yield return null;
 		}
 	}
