@@ -146,9 +146,15 @@ public class InboxClaimRequestsManager {
                     break;
             }
         } catch (System.Exception e) {
-            // A parse error leaves claimSuccess false but the request may already be removed from
-            // pending.
+            // A parse error leaves claimSuccess false; the request is dropped from pending and its
+            // entries are released like a failed reply.
             errorMessage = e.Message;
+            pendingClaimRequests.Remove(req);
+            foreach(var entry in entries) {
+                if(!HasDuplicatePending(entry)) {
+                    entry.claimInProgress = false;
+                }
+            }
         }
         if(claimAll && OnClaimAllCompleted != null) {
             OnClaimAllCompleted(claimSuccess, req.Entries, player, errorMessage);
