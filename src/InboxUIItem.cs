@@ -135,11 +135,11 @@ public class InboxUIItem : MonoBehaviour, ILoopScrollable
         if (this.detailText != null)
         {
             string content = Util.GetWord(this.entry.message, this.entry.message);
-            object[] contentParams = entry.message_params;
+            object[] contentParams = (object[])entry.message_params.Clone();
             if (entry.message.Contains(InboxPackagePrefix))
             {
-                // This overwrites the entry's own parameter array, so a later render formats using
-                // the name already substituted.
+                // This works on a copy of the entry's parameter array, so a later render formats
+                // using the original values.
                 contentParams[0] = ApiHandleService<PromotionPackService>.Instance.GetName(contentParams[0].ToString());
             }
             else if (entry.message.Contains(InboxMilestonePrefix))
