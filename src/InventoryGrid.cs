@@ -437,11 +437,13 @@ public abstract class InventoryGrid : BaseInventoryGridView
             bool isSelected = button.Item.isSelected;
             if (Mode == ListMode.MultiSelection)
             {
+                button.SetSelected(false);
                 button.SetCheckmark(isSelected);
             }
             else
             {
                 button.SetSelected(isSelected);
+                button.SetCheckmark(false);
             }
         }
     }
