@@ -163,8 +163,8 @@ public class InventoryTeamController : MonoBehaviour
 	void UpdateGraphic(int position)
 	{
 		// Guards calls before RenderCurrentTeam or with a position beyond the built cards;
-		// characterButtons must already exist.
-		if (position >= characterButtons.Count) {
+		// characterButtons may not exist yet.
+		if (characterButtons == null || position >= characterButtons.Count) {
 			return;
 		}
 
