@@ -414,10 +414,10 @@ public class LessonManager {
                 finalDialogPosition = DialogPosition.Bottom;
                 break;
             case ActiveButtonPosition.Left:
-                finalDialogPosition = DialogPosition.Bottom;
+                finalDialogPosition = DialogPosition.Right;
                 break;
             case ActiveButtonPosition.Right:
-                finalDialogPosition = DialogPosition.Bottom;
+                finalDialogPosition = DialogPosition.Left;
                 break;
         }
         return finalDialogPosition;
