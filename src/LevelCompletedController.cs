@@ -231,7 +231,7 @@ public class LevelCompletedController : MonoBehaviour
 	private IEnumerator ReturnToWorldMapRoutine()
 	{
 		// Waits for the backend result before reading gacha rewards, which decide the next scene.
-		while(!this.gameBackend.IsAPIFinished) {
+		while(this.gameBackend != null && !this.gameBackend.IsAPIFinished) {
 			yield return null;
 		}
 		int itemCount = 0;
@@ -302,6 +302,12 @@ public class LevelCompletedController : MonoBehaviour
 		container.transform.SetParent(this.sceneObject.transform);
 
 		DontDestroyOnLoad(this.sceneObject);
+
+		if (gameManager == null) {
+			this.savedCamera = null;
+			SoundManager.Instance.SaveSceneBg();
+			return;
+		}
 
 		// add environment container to savedSceneObject
 		var gameInitializer = gameManager.GetComponent<LevelInitializer>();
