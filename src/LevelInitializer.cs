@@ -49,9 +49,11 @@ public class LevelInitializer : MonoBehaviour
                 return;
             }
 
-            // testGameplay is dereferenced here before the null test in the next condition, so it
-            // must be assigned in every scene using this.
-            testGameplay.FetchPlaytestSpec(); ;
+            // testGameplay is optional, so the playtest spec is fetched only when it is assigned.
+            if (testGameplay != null)
+            {
+                testGameplay.FetchPlaytestSpec();
+            }
             // Start data source priority: a debug session first, then co-op when multiplayer is
             // on, otherwise the normal single-player level.
             if (TestGameplay.IsDebugSession && testGameplay != null)
@@ -127,6 +129,8 @@ public class LevelInitializer : MonoBehaviour
         gameplayManager.uiController.DidContinue -= UserRevivedAnalytics;
         gameplayManager.uiController.DidNotContinue -= UserDidNotReviveAnalytics;
         gameplayManager.uiController.levelResultManager.LevelUpEvent -= LevelUpAnalytics;
+
+        tutorial.OnActionEnded -= TutorialActionEnded;
     }
 
     void TutorialActionEnded(GameplayTutorialController sender, GameplayTutorialSequence seq, GameplayTutorialAction action)
@@ -257,7 +261,7 @@ public class LevelInitializer : MonoBehaviour
         bool multiplayerEnabled = LobbyManager.Instance != null && LobbyManager.Instance.IsMultiplayerEnable();
         // In multiplayer InitLevel is not called from here, so it must be triggered from elsewhere
         // once the session is ready.
-        if (!multiplayerEnabled)
+        if (!multiplayerEnabled && (levelDesign != null || !Application.isPlaying))
         {
             InitLevel();
         }
