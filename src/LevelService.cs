@@ -63,7 +63,7 @@ public class LevelService : ApiHandleService<LevelService>
     int lastLevel;
     bool hasProgress;
     /// <summary>
-    /// Keyed by API name, so queuing the same name twice before it runs throws on Dictionary.Add.
+    /// Keyed by API name; queuing the same name again before it runs adds its success and fail callbacks to the waiting entry's.
     /// </summary>
     Dictionary<string, System.Action[]> APIsToRun = new Dictionary<string, Action[]>();
 
@@ -174,7 +174,18 @@ public class LevelService : ApiHandleService<LevelService>
     /// </summary>
     public void RunApi(string apiName, params System.Action[] callbacks)
     {
-        APIsToRun.Add(apiName, callbacks);
+        System.Action[] queued;
+        if (APIsToRun.TryGetValue(apiName, out queued))
+        {
+            // Callbacks are indexed (success, fail), so each index is combined with the waiting one's.
+            queued = queued ?? new System.Action[0];
+            callbacks = callbacks ?? new System.Action[0];
+            System.Action[] merged = new System.Action[Math.Max(queued.Length, callbacks.Length)];
+            for (int i = 0; i < merged.Length; i++)
+                merged[i] = (i < queued.Length ? queued[i] : null) + (i < callbacks.Length ? callbacks[i] : null);
+            callbacks = merged;
+        }
+        APIsToRun[apiName] = callbacks;
         this.RunNextApi();
     }
 
@@ -266,10 +277,6 @@ public class LevelService : ApiHandleService<LevelService>
 
     void SetFrindsLevel()
     {
-        // Frees the queue first, so a queued load can replace requestCallbacks before this
-        // RunCallback runs.
-        this.ApiFinishedWorking();
-
         if (GetFriendsLevelFinishedEvent != null)
             GetFriendsLevelFinishedEvent(true);
 
@@ -277,6 +284,10 @@ public class LevelService : ApiHandleService<LevelService>
             ReloadFriendsLevels();
 
         this.RunCallback(APIRequestClass.BackendResult.Success);
+
+        // Frees the queue only after RunCallback, so a queued load cannot replace
+        // requestCallbacks first.
+        this.ApiFinishedWorking();
     }
 
 
