@@ -34,14 +34,12 @@ public class LevelStartData{
 	}
 
 	public bool IsChestDropPossible(){
-		// Value totals are added to the chest counts, so any non-zero max makes a drop possible.
+		// Only chest counts decide the quota, since a currency value with no chest count rolls no chests.
 		int totalChestQuota = level.max_chest_count_for_boss_chest_pool + 
 			level.max_chest_count_for_character_chest_pool + 
 			level.max_chest_count_for_equipment_chest_pool + 
 			level.max_chest_count_for_sc1 + 
-			level.max_chest_count_for_tp +
-			level.max_total_chest_value_for_sc1 + 
-			level.max_total_chest_value_for_tp;
+			level.max_chest_count_for_tp;
 		return chestRewardList.Count > 0 || totalChestQuota > 0;
 	}
 
