@@ -131,7 +131,7 @@ public class LobbyListDialog : InfinityVerticalList {
         // Clearing first means a click opens exactly one team selection dialog.
         lobbyUI.lobbyButton.onClick.RemoveAllListeners();
         lobbyUI.lobbyButton.onClick.AddListener(() => {
-            OpenTeamSelectDialog(lobby);
+            OpenTeamSelectDialog(lobbyUI.lobby);
         });
 
         lobbyList.Add(lobbyUI);
