@@ -31,6 +31,7 @@ public class LondonBaseDarkDialog : InfinityBaseDialogClass {
 		if (spinner == null ) return;
 
 		spinner.DestroyDialog();
+		spinner = null;
 
 	}
 
