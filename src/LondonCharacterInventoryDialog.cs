@@ -330,6 +330,10 @@ public class LondonCharacterInventoryDialog : BaseInventoryDialog, ITutorialUICo
 		// continues.
 		int changeCount = 0;
 		foreach (InventoryEntryButton button in this.InventoryItemGrid.ItemButtons) {
+			if (button == null || button.Item == null || button.Item.item == null) {
+				continue;
+			}
+
 			if (button.Item.item.IUID == oldUser.leader || button.Item.item.IUID == newUser.leader) {
 				button.UpdateGraphic ();
 				changeCount++;
