@@ -22,7 +22,7 @@ public class LondonChooseGameTypeDialog: LondonBaseDarkDialog {
     public Text lobbyCountText;
 
     /// <summary>
-    /// Request object reused across shows; each GetLobbyCount adds the room ID to its r list.
+    /// Request object reused across shows; each GetLobbyCount sets its r list to the one room ID.
     /// </summary>
     private LobbyCountObject lobbyCountObject;
     /// <summary>
@@ -95,6 +95,7 @@ public class LondonChooseGameTypeDialog: LondonBaseDarkDialog {
     private void GetLobbyCount() {
         // The room ID is built from the level's id and difficulty.
         string roomId = ApiHandleService<LobbyService>.Instance.GetLevelRoomId(level.id, level.difficulty);
+        lobbyCountObject.r.Clear();
         lobbyCountObject.r.Add(roomId);
         ApiHandleService<LobbyService>.Instance.GetLevelLobbyCount(lobbyCountObject);
     }
