@@ -55,8 +55,14 @@ public class LondonDialogSettingsController : MonoBehaviour
 
     void Start()
     {
-        // Fires once on Start so the view shows the current sound and login state before any
-        // input.
+        // Fires once, one frame after Start, so the view shows the current sound and login state
+        // before any input.
+        StartCoroutine(RaisePropertyChangedNextFrame());
+    }
+
+    private System.Collections.IEnumerator RaisePropertyChangedNextFrame()
+    {
+        yield return null;
         RaisePropertyChanged();
     }
 
