@@ -44,9 +44,11 @@ public class LondonEvolveEquipmentDialog : LondonEvolveItemDialog<PlayerEquipmen
         EvolveEquipmentSceneController evolveEquipmentSceneController = EvolveEquipmentSceneController.Init(equipmentClone);
         evolveEquipmentSceneController.PlayScene();
 
-        // Matches by the next evolution's item id. If none is found, null is passed. The previous
+        // Matches by the next evolution's item id, preferring the copy with the evolved item's iuid. If none is found, null is passed. The previous
         // dialog must be non-null here.
-        previousDialog.SetEquipment(playerUpdate.equipments.Find(equipment => equipment.itemInfo.id == targetItem.GetNextEvolution().itemInfo.id));
+        var nextEvolutionId = targetItem.GetNextEvolution().itemInfo.id;
+        previousDialog.SetEquipment(playerUpdate.equipments.Find(equipment => equipment.iuid == targetItem.iuid && equipment.itemInfo.id == nextEvolutionId)
+            ?? playerUpdate.equipments.Find(equipment => equipment.itemInfo.id == nextEvolutionId));
         
         base.OnEvolveItemServiceCallback(playerUpdate);
     }
