@@ -135,6 +135,7 @@ public class LondonFacebookFriendsTabDialog : LondonFriendsDialog
             inviteAllFriendsTab.FriendToggleClick -= OnToggleFriendChange;
             inviteAllFriendsTab.InviteClick -= DoInviteFriend;
             friendListTab.SendStaminaClick -= DoSendStamina;
+            friendListTab.FacebookLoginClick -= DoFacebookLogin;
         }
     }
 }
