@@ -420,9 +420,9 @@ public class LondonFriendsDialog : TabBaseDialogClass
 			inviteItem.amountRewardInvite.text = "+" + GameConfig.Instance.FacebookInviteReward;
             inviteItem.friendJoinText.text = Util.GetWord("FriendDialog_friendTab_invite_item_text", "when your friend joins");
             inviteItem.inviteButtonLabel.text = Util.GetWord("FriendDialog_friendTab_invite_item_button", "Invite");
-            // The invite row sits after all friend rows. The count plus one leaves room for the
+            // The invite row sits after all friend rows. The count plus two leaves room for the
             // player's own row, which is appended after the friends.
-            inviteItem.Sequence = (playerFriendUserAll.Count + 1);
+            inviteItem.Sequence = (playerFriendUserAll.Count + 2);
 		}
 	}
 
@@ -648,18 +648,18 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		}
 		else if (invitedFriendCount < maxStep2)
 		{
-			// Example: 5 invited gives (5 - 3) / 10 = 0.2 on the second bar, with the first bar
+			// Example: 5 invited gives (5 - 3) / 7 = 0.29 on the second bar, with the first bar
 			// full.
-			num = (invitedFriendCount - maxStep1) / (float)maxStep2;
+			num = (invitedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
 			progressInvited1.fillAmount = 1f;
 			progressInvited2.fillAmount = num;
 			progressInvited3.fillAmount = 0f;
 		}
 		else if (invitedFriendCount < maxStep3)
 		{
-			// Example: 40 invited gives (40 - 10) / 100 = 0.3 on the third bar, with the first two
+			// Example: 40 invited gives (40 - 10) / 90 = 0.33 on the third bar, with the first two
 			// full.
-			num = (invitedFriendCount - maxStep2) / (float)maxStep3;
+			num = (invitedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
 			progressInvited1.fillAmount = 1f;
 			progressInvited2.fillAmount = 1f;
 			progressInvited3.fillAmount = num;
@@ -681,14 +681,14 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		}
 		else if (joinedFriendCount < maxStep2)
 		{
-			num2 = (joinedFriendCount - maxStep1) / (float)maxStep2;
+			num2 = (joinedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
 			progressJoined1.fillAmount = 1f;
 			progressJoined2.fillAmount = num2;
 			progressJoined3.fillAmount = 0f;
 		}
 		else if (joinedFriendCount < maxStep3)
 		{
-			num2 = (joinedFriendCount - maxStep2) / (float)maxStep3;
+			num2 = (joinedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
 			progressJoined1.fillAmount = 1f;
 			progressJoined2.fillAmount = 1f;
 			progressJoined3.fillAmount = num2;
@@ -858,6 +858,10 @@ public class LondonFriendsDialog : TabBaseDialogClass
 			// InviteResult. The recipients in to get an in-game inbox message.
 			var inviteResult = JsonMapper.ToObject<InviteResult>(empty);
 			var to = inviteResult.to;
+			if (to == null)
+			{
+				return;
+			}
 			var list = new List<string>();
 			list.AddRange(to);
 			ApiHandleService<FacebookService>.Instance.SendInboxMessage(FacebookService.SendMessageType.Invite, list);
@@ -919,6 +923,10 @@ public class LondonFriendsDialog : TabBaseDialogClass
 			});
 			var inviteResult = JsonMapper.ToObject<InviteResult>(empty);
 			var to = inviteResult.to;
+			if (to == null)
+			{
+				return;
+			}
 			var list = new List<string>();
 			list.AddRange(to);
 			Singleton<AnalyticsEventReporter>.Instance.AskEnergyFriendsDialog();

@@ -520,7 +520,7 @@ public class SocialTests : IDisposable
 		Assert.Equal("Invited 4/4 friends", TextAt("TabInviteAllFriends(Clone)/txtInvited"));
 		Assert.Equal("Joined 2/4 friends", TextAt("TabInviteAllFriends(Clone)/txtJoined"));
 		Assert.Equal(1f, Find("TabInviteAllFriends(Clone)/progressInvited1").GetComponent<UnityEngine.UI.Image>().fillAmount);
-		Assert.Equal(0.1f, Find("TabInviteAllFriends(Clone)/progressInvited2").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
+		Assert.Equal(1f / 7, Find("TabInviteAllFriends(Clone)/progressInvited2").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
 	}
 
 	[Fact]
