@@ -63,6 +63,8 @@ public class LondonStaminaDialog : LondonRibbonDialog
 				// handlers are attached to play the fill and full effects.
 				staminaBar = GameObject.FindGameObjectWithTag("StaminaBar").GetComponent<ProgressBar>();
 				staminaManager = GameObject.FindGameObjectWithTag("StaminaBar").GetComponent<StaminaManager>();
+				staminaBar.ProgressbarFullEvent -= staminaManager.PlayStaminaFullFeedback;
+				staminaBar.ProgressbarFillingEvent -= staminaManager.PlayStaminaFillingFeedback;
 				staminaBar.ProgressbarFullEvent += staminaManager.PlayStaminaFullFeedback;//playing sparks for stamina bar
 				staminaBar.ProgressbarFillingEvent += staminaManager.PlayStaminaFillingFeedback;
 
