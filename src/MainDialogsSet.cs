@@ -206,7 +206,9 @@ public class MainDialogsSet : MonoBehaviour
 
                 // The set is finished only after the animation, so the backdrop stays up while it
                 // plays.
-                ClearDialogSet();
+                if (dialogs.Count == 0) {
+                    ClearDialogSet();
+                }
 
                 if (onCloseDialogs != null) {
                     onCloseDialogs();
