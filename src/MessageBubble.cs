@@ -6,11 +6,15 @@ public class MessageBubble : MonoBehaviour
 	public Image image;
 	public Text header;
 	public Text description;
+	private bool showRequested;
 	private void Awake()
 	{
 		// Hiding in Awake keeps the bubble invisible until Show is called, even if the scene saves
 		// it active.
-		Hide();
+		if (!showRequested)
+		{
+			Hide();
+		}
 	}
 	public void Show(BubbleButton button)
 	{
@@ -30,6 +34,7 @@ public class MessageBubble : MonoBehaviour
 			image.sprite = button.imageSprite;
 		}
 		// Activating last means the bubble first appears already filled and positioned.
+		showRequested = true;
 		gameObject.SetActive(true);
 	}
 	public void Hide()
