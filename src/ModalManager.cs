@@ -144,6 +144,8 @@ public class ModalManager {
 
 	public void FinishShowNow() {
 		ConsoleLog.Log("FinishShow()");
-		StartNextShow();
+		if (showObjNow == null) {
+			StartNextShow();
+		}
 	}
 }
