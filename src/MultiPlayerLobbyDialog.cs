@@ -109,6 +109,12 @@ public class MultiPlayerLobbyDialog : LondonBaseDarkDialog {
 
     protected override void Showing() {
         base.Showing();
+        ApiHandleService<LobbyService>.Instance.OnLobbyJoinedEvent -= OnLobbyJoined;
+        ApiHandleService<LobbyService>.Instance.OnLobbyLeftEvent -= OnLobbyLeft;
+        ApiHandleService<LobbyService>.Instance.OnMessageReceivedEvent -= OnMessageReceived;
+        ApiHandleService<LobbyService>.Instance.OnLobbyDestroyedEvent -= OnLobbyDestroyed;
+        ApiHandleService<LobbyService>.Instance.OnReadyEvent -= OnReady;
+        ApiHandleService<LobbyService>.Instance.OnStartEvent -= OnStart;
         ApiHandleService<LobbyService>.Instance.OnLobbyJoinedEvent += OnLobbyJoined;
         ApiHandleService<LobbyService>.Instance.OnLobbyLeftEvent += OnLobbyLeft;
         ApiHandleService<LobbyService>.Instance.OnMessageReceivedEvent += OnMessageReceived;
