@@ -412,6 +412,7 @@ public class NetworkManager : Singleton<NetworkManager>
 			timeused = Time.unscaledTime - timestart;
 			
 			if(this.blockNewRequest){
+				www.Dispose ();
 				yield break;
 			}
 		}
@@ -427,8 +428,10 @@ public class NetworkManager : Singleton<NetworkManager>
 		
 		// Re-checked after waiting, because BlockNewRequest may have cleared the request
 		// meanwhile.
-		if( !runningRequests.Contains(apiRequest) )
+		if( !runningRequests.Contains(apiRequest) ) {
+			www.Dispose ();
 			yield break;
+		}
 				
 		if (www != null) {
 			string wwwText = null;
@@ -615,9 +618,13 @@ public class NetworkManager : Singleton<NetworkManager>
 	private string GetErrorMessage(WWW www) {
 		string errorMessage = null;
 		if (!string.IsNullOrEmpty(www.text)) {
-			JsonData json = LitJson.JsonMapper.ToObject(www.text);
-			if (json != null && json.Keys.Contains("error")) {
-				errorMessage = json["error"].ToString();
+			try {
+				JsonData json = LitJson.JsonMapper.ToObject(www.text);
+				if (json != null && json.Keys.Contains("error")) {
+					errorMessage = json["error"].ToString();
+				}
+			} catch (Exception) {
+				errorMessage = null;
 			}
 		}
 		return errorMessage;
