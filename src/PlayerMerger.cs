@@ -88,6 +88,14 @@ public class PlayerMerger: CSharpSingleton<PlayerMerger> {
             return;
         }
 
+        if (oldPlayer.balance == null) {
+            var emptyBalance = newPLayer.balance.Clone() as PlayerCurrencyRO;
+            emptyBalance.soft_currency1 = null;
+            emptyBalance.soft_currency2 = null;
+            emptyBalance.hard_currency = null;
+            oldPlayer.balance = emptyBalance;
+        }
+
         // These read oldPlayer.balance without a null check on oldPlayer, unlike the guard above
         // which checks only the new player.
         UpdateSoftCurrency1(oldPlayer.balance, newPLayer.balance);
@@ -414,9 +422,8 @@ public class PlayerMerger: CSharpSingleton<PlayerMerger> {
         var oldClone = currentSlot.Clone() as CharacterSlotAbilityRO;
 
         currentSlot.slot_state = newSlot.slot_state;
-        // Reads newSlot.Ability unguarded; reaching here with a new slot that has no ability
-        // throws.
-        currentSlot.ability_id = newSlot.Ability.ability.id;
+        // Without an ability on the new slot, the current slot's ability is cleared too.
+        currentSlot.ability_id = newSlot.Ability.ability != null ? newSlot.Ability.ability.id : null;
         currentSlot.ability_source_iuid = newSlot.ability_source_iuid;
 
         CSharpSingleton<PlayerEventService>.Instance.RaiseAbilityChangedHandler(currentCharacter, oldClone, currentSlot);
