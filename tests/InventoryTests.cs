@@ -458,6 +458,21 @@ public class InventoryTests : IDisposable
 		Assert.Equal(coins - 20, onServer.soft1);
 		Assert.Equal("Slash", Shown<LondonCharacterDialog>().abilityContainer.abilitySlots[0].textSlot.text);
 	}
+
+	[Fact]
+	public void TheEmptyRowOfAOneAbilityListOffersNoChange()
+	{
+		BootToWorldMap();
+		LondonCharacterDialog hero = OpenHero(onServer.items.First(i => i.cms == "F2-11").iuid);
+		Tap(hero.abilityContainer.abilitySlots[0].button);
+		LondonSelectAbilityDialog select = Shown<LondonSelectAbilityDialog>();
+		AbilityEntryView[] rows = select.dialogController.abilityList.abilityList.GetComponentsInChildren<AbilityEntryView>();
+		Assert.Equal(2, rows.Length);
+
+		Tap(rows[1].abilityButton);
+		Assert.Equal(SpriteManager.Instance.EmptySprite, select.dialogController.abilityInfoBlock.GetComponentInChildren<AbilityEntryView>().abilityIcon.sprite);
+		Assert.False(select.dialogController.buttonController.changeAbilityButton.interactable);
+	}
 	#endregion
 
 	#region Upgrade, evolve

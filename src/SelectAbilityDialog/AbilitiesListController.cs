@@ -39,9 +39,9 @@ namespace SelectAbilityDialog
 
                 if (OnAbilitySelectedEvent != null)
                 {
-                    // This reads newEntry.playerAbility, so a null entry or the placeholder row
-                    // with no ability would throw here.
-                    bool isCharacterAlreadyHasSameAbility = newEntry.playerAbility.equiped;
+                    // The placeholder row has no ability to equip, so it reports a null ability as if
+                    // already equipped, which keeps the change button off.
+                    bool isCharacterAlreadyHasSameAbility = newEntry.playerAbility == null || newEntry.playerAbility.equiped;
                     OnAbilitySelectedEvent(newEntry.playerAbility, isCharacterAlreadyHasSameAbility);
                 }
             }
