@@ -152,8 +152,10 @@ public class LondonSelectEquipmentsDialog : BaseInventoryDialog, ITutorialUIComp
 				itemToEquip = selectableItem;
 				break;
 			}
-			selectedTutorialButton = InventoryEquipmentGrid.ItemButtons[0];
-			InventoryEquipmentGrid.CreateButtonEntry (InventoryEquipmentGrid.ItemButtons[0], itemToEquip);
+			if (itemToEquip != null && InventoryEquipmentGrid.ItemButtons.Count > 0) {
+				selectedTutorialButton = InventoryEquipmentGrid.ItemButtons[0];
+				InventoryEquipmentGrid.CreateButtonEntry (InventoryEquipmentGrid.ItemButtons[0], itemToEquip);
+			}
 		}
 
 		if (selectedTutorialButton != null)
