@@ -41,12 +41,14 @@ public class SelectLevelTutorialComponent : ITutorialUIComponent {
 	private void MoveCamera() {
 		Vector3 levelPosition = ApiHandleService<LevelService>.Instance.GetLevel(level).worldPosition;
 		cameraControl.AutoScrollToPosition(levelPosition, true);
-		// Subscribed after the scroll starts; each call adds one more handler, so calling it twice
-		// raises the event twice.
+		// Subscribed after the scroll starts; any earlier handler is removed first, so the event is
+		// raised once per scroll.
+		cameraControl.CameraStopScrollingEvent -= RaiseCameraStopScrollingEvent;
 		cameraControl.CameraStopScrollingEvent += RaiseCameraStopScrollingEvent;
 	}
 
 	private void RaiseCameraStopScrollingEvent(object sender, EventArgs e) {
+		cameraControl.CameraStopScrollingEvent -= RaiseCameraStopScrollingEvent;
 		if (CameraStopScrollingEvent != null) {
 			CameraStopScrollingEvent(this, null);
 		}
