@@ -12,7 +12,8 @@ public class SendFameManager : Singleton<SendFameManager>
 		}
 
 		// The handler removes itself when first called; if no reward is raised it stays
-		// subscribed, and a later send adds it again.
+		// subscribed, and a later send replaces it so it is only subscribed once.
+		ApiHandleService<FameService>.Instance.OnReceiveFameForFriendHelpingEvent -= PrepareToShowGotFameDialog;
 		ApiHandleService<FameService>.Instance.OnReceiveFameForFriendHelpingEvent += PrepareToShowGotFameDialog;
 
 		var loader = LondonLoaderModal.Init ();
