@@ -17,6 +17,10 @@ public class ServerWaitStateController : MonoBehaviour
     public ServerWaitStateController()
     {
         state = State.ListeningForInitialState;
+    }
+
+    void Awake()
+    {
         CoopNetworkService.Instance.RequestForStateReceived += AddPlayerState;
         CoopNetworkService.Instance.PlayerConnected += CreateStateObject;
         CoopNetworkService.Instance.PlayerDisconnected += RemoveStateObject;
@@ -39,6 +43,10 @@ public class ServerWaitStateController : MonoBehaviour
     void RemoveStateObject(NetworkPlayer player)
     {
         var playerState = playersState.Find(p => p.player == player);
+        if (playerState == null)
+        {
+            return;
+        }
         playersState.Remove(playerState);
         Destroy(playerState.gameObject);
         CheckPlayersReady();
