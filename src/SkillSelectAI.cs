@@ -103,7 +103,7 @@ public class SkillSelectAI : MonoBehaviour
         foreach (BaseCharacterUnit unit in skillReadyUnits)
         {
             rand -= unit.GetActiveAbilityWeight();
-            if (rand <= 0)
+            if (rand < 0)
             {
                 suitableUnit = unit;
                 break;
