@@ -91,7 +91,7 @@ public class SlotService : ApiHandleService<SlotService>
 
         UserService.teamSlots = int.Parse(list["user"]["team_slots"].ToString());
 
-        if (list["balance"] != null)
+        if (list.Keys.Contains("balance") && list["balance"] != null)
         {
             if (list["balance"].Keys.Contains("soft_currency1"))
             {
