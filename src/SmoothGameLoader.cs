@@ -561,13 +561,15 @@ public class SmoothGameLoader : MonoBehaviour
     
     /// <summary>
     /// Runs the Facebook steps in sequence, each waiting on its callback and then a short pause: ID
-    /// sync, backend data, SDK init, user data and friends' levels. A failing step clears error and
-    /// ends the job, so Facebook problems never fail loading.
+    /// sync, backend data, SDK init, user data and friends' levels. A failing step ends the job
+    /// without touching the shared error, so Facebook problems never fail loading.
     /// </summary>
     private IEnumerator InitFacebook ()
     {
         yield return null;
         
+        // Failures are kept here, not in the shared error, so another job's error is never cleared.
+        Exception fbError = null;
         var done = false;
         // If the backend has no ID but the client stored one, the stored ID is saved to the
         // backend; if the backend has one, it is copied into the client setting.
@@ -580,7 +582,7 @@ public class SmoothGameLoader : MonoBehaviour
                                                                                     () =>
                 {
                     ConsoleLog.LogError ("SaveFacebookIDToBackend[Fail]");
-                    error = new Exception ("SaveFacebookIDToBackend[Fail]");
+                    fbError = new Exception ("SaveFacebookIDToBackend[Fail]");
                     done = true;
                 });
             }
@@ -600,9 +602,8 @@ public class SmoothGameLoader : MonoBehaviour
             yield return null;
         }
         
-        if (error != null)
+        if (fbError != null)
         {
-            error = null;
             yield break;
         }
         
@@ -618,7 +619,7 @@ public class SmoothGameLoader : MonoBehaviour
             {   
                 ConsoleLog.LogError ("LoadFacebookBackendData[Fail]");
                 InGameNotificationManager.Instance.ShowMessage ("LoadFacebookBackendData[Fail]", InGameNotificationManager.MessageColor.Yellow);
-                error = new Exception ("LoadFacebookBackendData[Fail]");
+                fbError = new Exception ("LoadFacebookBackendData[Fail]");
                 done = true;
             })});
         
@@ -627,9 +628,8 @@ public class SmoothGameLoader : MonoBehaviour
             yield return null;
         }
         
-        if (error != null)
+        if (fbError != null)
         {
-            error = null;
             yield break;
         }
         
@@ -645,7 +645,7 @@ public class SmoothGameLoader : MonoBehaviour
                 {
                     ConsoleLog.LogError ("SceneBoost >> OnFacebookInitialCallback >> resultCallback = false");
                     InGameNotificationManager.Instance.ShowMessage ("Error while initializing facebook user!", InGameNotificationManager.MessageColor.Yellow);
-                    error = new Exception ("FacebookHelperInitialize[Fail]");
+                    fbError = new Exception ("FacebookHelperInitialize[Fail]");
                 }
                 
                 done = true;
@@ -661,9 +661,8 @@ public class SmoothGameLoader : MonoBehaviour
             yield return null;
         }
         
-        if (error != null)
+        if (fbError != null)
         {
-            error = null;
             yield break;
         }
         
@@ -678,7 +677,7 @@ public class SmoothGameLoader : MonoBehaviour
                 {
                     ConsoleLog.LogError ("Error while getting facebook user!" + ApiHandleService<LevelService>.Instance.currentErrorMessage);
                     InGameNotificationManager.Instance.ShowMessage ("Error while getting facebook user!", InGameNotificationManager.MessageColor.Yellow);
-                    error = new Exception ("OnFacebookGetUserCallback[fail]");
+                    fbError = new Exception ("OnFacebookGetUserCallback[fail]");
                 }
                 
                 done = true;
@@ -694,9 +693,8 @@ public class SmoothGameLoader : MonoBehaviour
             yield return null;
         }
         
-        if (error != null)
+        if (fbError != null)
         {
-            error = null;
             yield break;
         }
 
@@ -716,7 +714,6 @@ public class SmoothGameLoader : MonoBehaviour
                   
                     ConsoleLog.LogError ("Error when loading friends on levels : " + ApiHandleService<LevelService>.Instance.currentErrorMessage);
                     InGameNotificationManager.Instance.ShowMessage ("Error when loading friends on levels", InGameNotificationManager.MessageColor.Yellow);
-                    error = new Exception (ApiHandleService<LevelService>.Instance.currentErrorMessage);
                     done = true;
                 })});
         }
@@ -730,9 +727,7 @@ public class SmoothGameLoader : MonoBehaviour
             yield return null;
         }
 
-        // Any failure from the friends step is discarded here as well.
-        error = null;
-        
+        // A failure of the friends step is only logged, like the steps before.
     }
 
 
@@ -869,8 +864,12 @@ public class SmoothGameLoader : MonoBehaviour
         if (!HasLocalAssetBundleLoader)
         {
             yield return StartCoroutine (bundleLoading.UnpackBundles ());
-            // Replaces error with the unpack result; GoToNextScene is still called afterwards.
+            // Replaces error with the unpack result; a failure stops before the scene switch.
             error = bundleLoading.GetLoadingError ();
+            if (error != null)
+            {
+                yield break;
+            }
         }
 
         yield return null;
@@ -993,7 +992,6 @@ public class SmoothGameLoader : MonoBehaviour
     private void GoToNextScene ()
     {
         AchievementsEventReporter.Instance.Init ();
-        AnalyticsEventReporter.Instance.LoadingFinish();
 
         // The tutorial level ID is read for both branches but used only by the tutorial branch,
         // which sets it as the level to play before switching to the gameplay scene.
