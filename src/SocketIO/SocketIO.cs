@@ -76,7 +76,7 @@ namespace SocketIO {
 				}
 
 				// Look up id
-				char next = msg[idx + 1];
+				char next = idx + 1 < msg.Length ? msg[idx + 1] : ' ';
 				if (' ' != next && char.IsNumber(next)) {
 					StringBuilder stringBuilder = new StringBuilder();
 					while (++idx < msg.Length) {
