@@ -221,22 +221,22 @@ public class SoundManager : Singleton<SoundManager>
 
         this.isInit = true;
 
-        foreach (AudioSource source in bgSourceList)
+        foreach (AudioSource source in this.bgSourceList)
         {
             source.priority = 0;
         }
 
-        foreach (AudioSource source in bgSourceList)
+        foreach (AudioSource source in this.bgSourceList)
         {
             source.volume = 0;
         }
 
-        foreach (AudioSource source in fxSourceList)
+        foreach (AudioSource source in this.fxSourceList)
         {
             source.volume = 1;
         }
 
-        foreach (AudioSource source in ambientSourceList)
+        foreach (AudioSource source in this.ambientSourceList)
         {
             source.volume = 1;
         }
