@@ -63,9 +63,9 @@ public class SpecialAttackSceneController : MonoBehaviour
     {
         SpecialAttackSceneSetting sceneSetting = GetSetting(attackType);
         unit = attacker;
-        // This keeps the caller's list object itself, and ResetReferences clears that same list
+        // This keeps a copy of the caller's list, so ResetReferences clears only the copy
         // when the attack ends.
-        affectedUnits = targets;
+        affectedUnits = new List<BaseCharacterUnit>(targets);
         yield return StartCoroutine(PerformSpecialAttack(sceneSetting, null, attacker, runbackStart, onAttackHit, onAttackDone));
     }
 
@@ -389,7 +389,10 @@ public class SpecialAttackSceneController : MonoBehaviour
         // A camera not in the list is added permanently, so it also gets its enable state saved
         // and restored on later attacks.
         if (!allCameras.Contains(camera))
+        {
+            cameraEnableStates[camera] = camera.enabled;
             allCameras.Add(camera);
+        }
         foreach (var cam in allCameras)
             cam.enabled = cam == camera;
     }
