@@ -76,6 +76,7 @@ public class SpecialEventService : Singleton<SpecialEventService>
 					if(availableEvents[i].timeDiff.TotalMilliseconds < 0)
 					{
 						ExpireEvent(availableEvents[i]);
+						i--;
 					}
 				}
 			}
@@ -91,6 +92,7 @@ public class SpecialEventService : Singleton<SpecialEventService>
                     if (upcomingEvents[i].timeDiff.TotalMilliseconds < 0)
                     {
                         LaunchEvent(upcomingEvents[i]);
+                        i--;
                     }
                 }
             }
@@ -115,8 +117,8 @@ public class SpecialEventService : Singleton<SpecialEventService>
 
 		bool t = true;
 
-		// Game time is read on the Unity thread. The filtering that follows runs on the background
-		// thread Thread Ninja returns to.
+		// Game time is read on the Unity thread. The master list is built on the background
+		// thread Thread Ninja returns to; the filtering into the shared lists runs on the Unity thread.
 		yield return Ninja.JumpToUnity;
 			currentTime = TimeManager.Instance.GetGameTime();
 		yield return Ninja.JumpBack;
@@ -126,6 +128,10 @@ public class SpecialEventService : Singleton<SpecialEventService>
 		// Events are sorted by start date, so the index-based getter and the three lists are
 		// filled in start order. The lists are re-sorted below anyway.
 		masterSpecialEvents.Sort( (SpecialEventsVO s1, SpecialEventsVO s2) => {return s1.start_date.CompareTo(s2.start_date);} );
+
+		// Back on the Unity thread before the shared lists are filled, and for StartCoroutine and
+		// the image downloads, which must run there.
+		yield return Ninja.JumpToUnity;
 
 		foreach (SpecialEventsVO specialVO in masterSpecialEvents)
 		{
@@ -156,6 +162,7 @@ public class SpecialEventService : Singleton<SpecialEventService>
                 catch (Exception ex)
                 {
                     ConsoleLog.LogErrorFormat("start_time format is wrong '{0}', {1}", ex.Message, ex.StackTrace);
+                    continue;
                 }
 
                 DateTime startTime = DateTime.ParseExact(specialVO.start_time, "HH:mm", CultureInfo.InvariantCulture);
@@ -227,10 +234,6 @@ public class SpecialEventService : Singleton<SpecialEventService>
         upcomingEvents.Sort((SpecialEventsVO s1, SpecialEventsVO s2) => { return s1.start_date.CompareTo(s2.start_date); });
 
         futureEvents.Sort((SpecialEventsVO s1, SpecialEventsVO s2) => { return s1.start_date.CompareTo(s2.start_date); });
-
-		// Back on the Unity thread before StartCoroutine and the image downloads, which must run
-		// there.
-		yield return Ninja.JumpToUnity;
 
 		foreach (SpecialEventsVO specialVO in availableEvents)
 		{
