@@ -194,14 +194,14 @@ public class SpriteManager
         }
 
         // if not find get from resource
-        if (result == null)
+        if (result == null && !string.IsNullOrEmpty(imageName))
         {
             // A cached null also lands here; passing false keeps a failed exact-name load out of
             // the cache.
             result = GetSpriteFromResource(imageName, false);
         }
 
-        if (result == null)
+        if (result == null && !string.IsNullOrEmpty(imageName))
         {
             // file name or path that use search image name
             var foundPath = pathToSprite.Where(path => path.ToLower().Contains(imageName.ToLower())).OrderBy(path => path.Length).FirstOrDefault();
