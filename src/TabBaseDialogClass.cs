@@ -145,9 +145,13 @@ public abstract class TabBaseDialogClass : InfinityBaseDialogClass
 
     public void ShowAllButtons()
     {
-        // This resets the count but does not re-show the button container hidden by
-        // CheckForSingleTabButton.
+        // This resets the count and re-shows the generated buttons' container hidden by
+        // CheckForSingleTabButton, unless only one button remains.
         numberOfActiveTabButtons = tabButtons.Count;
+        if (tabButtonsPrefab != null) {
+            tabButtonsContainer.gameObject.SetActive(true);
+        }
+        CheckForSingleTabButton();
 
         for (int buttonIndex = 0; buttonIndex < tabButtons.Count; buttonIndex++) {
             tabButtons [buttonIndex].gameObject.SetActive(true);
@@ -165,7 +169,7 @@ public abstract class TabBaseDialogClass : InfinityBaseDialogClass
                       () => {
                           ChangeTab(index);
                       },
-                tabContentPrefabs [tabIndex].GetTabTitle());
+                tabContentPrefabs [tabIndex] != null ? tabContentPrefabs [tabIndex].GetTabTitle() : null);
                 
             if (tabContentPrefabs [tabIndex] != null) {
                 TabContent newTab = Instantiate(tabContentPrefabs [tabIndex]) as TabContent;
