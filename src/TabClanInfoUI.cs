@@ -106,6 +106,7 @@ public class TabClanInfoUI : TabContent
         {
             leaveButton.gameObject.SetActive(false);
             editButton.gameObject.SetActive(false);
+            joinButton.gameObject.SetActive(true);
 
             // Join needs all of: clan not Closed, enough trophies, a free slot, and for
             // invite-only clans no request already pending to it.
