@@ -28,8 +28,7 @@ public class TabController : MonoBehaviour
                 continue;
             }
 
-            // Null entries are skipped here but not in SelectButton's loop, where they cause an
-            // error.
+            // Null entries are skipped here and in SelectButton's loop.
             button.Init(OnTabButton);
         }
 
@@ -55,6 +54,9 @@ public class TabController : MonoBehaviour
         }
 
         foreach (TabButton button in tabButtons) {
+            if (button == null) {
+                continue;
+            }
 
             if (button == selectingButton) {
                 button.Select();
