@@ -38,6 +38,7 @@ public class TabCreateClanUI : TabContent
     /// Badge 1 is the default for new clans; 0 is the no-badge sprite.
     /// </summary>
     private int clanBadge = 1;
+    private string originalClanBadge;
     private ClanType clanType = ClanType.Open;
     private int trophyRequirementIndex = 0;
     private string[] trophyRequirementSteps;
@@ -165,6 +166,7 @@ public class TabCreateClanUI : TabContent
 
         isEditMode = true;
         SetBadge(clanInfo.clan_logo);
+        originalClanBadge = clanBadge + string.Empty;
         clanNameInput.text = clanInfo.clan_name;
         clanDescriptionInput.text = clanInfo.clan_description;
         clanType = clanInfo.clan_type_enum;
@@ -362,10 +364,10 @@ public class TabCreateClanUI : TabContent
 
         badgeDialog.BadgeClickEvent += badgeIndex
             => {
-                // The badge counts as changed only when it differs from the current one; the same
+                // The badge counts as changed only when it differs from the original one; the same
                 // check also records it in valuesChanged.
-                if (CheckForValueChange(badgeIndex + string.Empty, clanBadge + string.Empty))
-                    SetBadge(badgeIndex);
+                CheckForValueChange(badgeIndex + string.Empty, originalClanBadge);
+                SetBadge(badgeIndex);
             };
 
         badgeDialog.Show();
