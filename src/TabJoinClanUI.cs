@@ -70,8 +70,7 @@ public class TabJoinClanUI : TabContent
 				return;
 			}
 
-			// The loading icon is hidden only by LoadClanList, so on the failure callback it stays
-			// visible.
+			// The loading icon is hidden by LoadClanList on success and by the failure callback.
 			ShowLoadingIcon();
 			ApiHandleService<ClanService>.Instance.SearchClans(clanName, new Action[] {
 				() => {
@@ -84,6 +83,7 @@ public class TabJoinClanUI : TabContent
 						InGameNotificationManager.MessageColor.Red
 					);
 					ConsoleLog.LogError(ApiHandleService<ClanService>.Instance.currentErrorMessage);
+					HideLoadingIcon();
 					isSearchingClans = false;
 				}
 			});
@@ -100,6 +100,7 @@ public class TabJoinClanUI : TabContent
 				LoadClanList();
 			},
 			() => {
+				HideLoadingIcon();
 				Singleton<InGameNotificationManager>.Instance.ShowMessage(
 					ApiHandleService<ClanService>.Instance.currentErrorMessage,
 					InGameNotificationManager.MessageColor.Red
