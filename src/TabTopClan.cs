@@ -32,8 +32,10 @@ public class TabTopClan : TabVerticalListContent
 			}
 		}, () =>
 		{
+			loader.CloseAllDialogs();
 		}, () =>
 		{
+			loader.CloseAllDialogs();
 		}});
 	}
 }
