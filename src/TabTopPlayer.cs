@@ -96,6 +96,7 @@ public class TabTopPlayer : TabVerticalListContent
 			}
 		}, () =>
 		{
+			Destroy(itemLoader);
 			Singleton<InGameNotificationManager>.Instance.ShowMessage(ApiHandleService<LeaderboardService>.Instance.currentErrorMessage, InGameNotificationManager.MessageColor.Red);
 		}});
 	}
