@@ -94,6 +94,8 @@ public class TeamAbilityController : MonoBehaviour
         }
 
         Util.EraseList(abilityContainer.transform);
+        abilityButtons.Clear();
+        selectedAbilityButtons.Clear();
     }
 
     /// <summary>
