@@ -53,12 +53,13 @@ public class TeamAbilityUsageController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the state handler is removed; the slot interaction handlers stay attached to
-    /// interactionController.
+    /// The state handler and the slot interaction handlers are removed from their sources.
     /// </summary>
     void OnDestroy()
     {
         this.gameplayManager.OnGameStateChanged -= OnGameStateChanged;
+        this.interactionController.OnSlotInteractionContinue -= OnSlotInteractionContinue;
+        this.interactionController.OnSlotInteractionEnd -= OnSlotInteractionEnd;
     }
 
     private void OnGameStateChanged(GameplayManager sender, GameStateEnum newState, GameStateEnum oldState)
