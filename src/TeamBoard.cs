@@ -476,6 +476,10 @@ public class TeamBoard : MonoBehaviour
                 result.Add(slot);
             }
         }
+        if (result.Count == 0)
+        {
+            return null;
+        }
         int i = CSharpSingleton<RandomService>.Instance.Range(Util.GetClassName(this), 0, result.Count);
         return result[i];
     }
