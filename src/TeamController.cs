@@ -152,9 +152,9 @@ public class TeamController : MonoBehaviour, ITroopController
         // Button events are wired once, after every unit has added its ability button.
         teamAbilityController.gameplayManager.abilityContoller.SetAbilityButtonEvent();
         // Network controllers need the full teamUnits list, so this runs after the loop.
-        if (networkEnable && teamMemberPositioning != null)
+        if (networkEnable && Positioning != null)
         {
-            LobbyManager.Instance.InitializeNetworkCharacterControllers(teamMemberPositioning, board, teamUnits);
+            LobbyManager.Instance.InitializeNetworkCharacterControllers(Positioning, board, teamUnits);
             LobbyManager.Instance.SetupUnits();
         }
         // maxHP is the sum of MaxHP of the units just created; an empty list gives 0.
