@@ -124,6 +124,7 @@ public class TeamMemberPositioning : MonoBehaviour {
 	}
 
 	private void DoDragging(UnitSlot hoveringSlot, RaycastHit hit) {
+		this.hoveringSlot = hoveringSlot;
 		UnitSlot prevSlot = currentSlot;
 		
 		if(hoveringSlot != null) {
@@ -298,8 +299,8 @@ public class TeamMemberPositioning : MonoBehaviour {
 			// Iterating backwards lets RemoveAt run without skipping entries.
 			for(int i=moveToPositionList.Count-1; i>=0; i--) {
 				BaseGameUnit movingCharacter = moveToPositionList[i];
-				// hoveringSlot is cleared at the start of a drag and never set afterward, so in
-				// practice this skip does not fire.
+				// The held unit is skipped while it hovers over a slot, so the slide does not
+				// pull it away from the pointer.
 				if(selectedCharacter == movingCharacter && hoveringSlot != null) {
 					continue;
 				}
