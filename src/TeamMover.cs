@@ -186,9 +186,9 @@ public class TeamMover : MonoBehaviour
 
 		float startTime = Time.time;
 
-		// Exits as soon as the state leaves Run; lerp reaches minSpeed once a full stopDuration
+		// Exits as soon as the state leaves Run or running resumes; lerp reaches minSpeed once a full stopDuration
 		// has passed.
-		while(currentState == TeamMovingState.Run && currentSpeed != targetSpeed)
+		while(currentState == TeamMovingState.Run && !running && currentSpeed != targetSpeed)
 		{
 			float nomalizedTime = (Time.time - startTime) / stopDuration;
 			currentSpeed = Mathf.Lerp(startSpeed, targetSpeed, nomalizedTime);
