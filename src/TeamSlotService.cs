@@ -33,6 +33,7 @@ public class TeamSlotService : ApiHandleService<TeamSlotService>
                         // moves to index 2 and a new entry for C takes index 0, giving [C,B,A].
                         CharacterTeamVO tmp = new CharacterTeamVO();
                         tmp = team[position];
+                        tmp.team_position = this.FindTeammatePositionByID(teamName, teamie.cuid);
                         team[this.FindTeammatePositionByID(teamName, teamie.cuid)] = tmp;
                         team[position] = teamie;
                         
