@@ -73,6 +73,7 @@ public class TestGameplay : MonoBehaviour
 
         if (playtestSpecs == null || playtestSpecs.Count == 0)
         {
+            currentSpec = null;
             return;
         }
         
