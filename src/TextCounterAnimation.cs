@@ -31,6 +31,11 @@ public class TextCounterAnimation : MonoBehaviour {
 		coroutineIsPlaying = false;
 	}
 
+	void OnDisable () {
+		// Unity stops running coroutines when the object is disabled.
+		coroutineIsPlaying = false;
+	}
+
 	public void UpdateNumber (int newNumber) {
 		targetNumber = newNumber;
 		// A new target during playback is picked up by the running loop instead of starting
