@@ -172,7 +172,8 @@ public class TimeStopController : MonoBehaviour
             if (!isPause)
             {
                 float diff = Mathf.Abs(Time.timeScale - speedUpTimeScale);
-                if (diff < Mathf.Epsilon)
+                // Lerp stalls a few float steps short of the target, so the ramp ends within 0.001.
+                if (diff < 0.001f)
                 {
                     Time.timeScale = speedUpTimeScale;
                     diff = 0;
@@ -203,7 +204,7 @@ public class TimeStopController : MonoBehaviour
                 // Lerp clamps its factor to 1, so a frame longer than timeChangeDuration snaps
                 // straight to 1.
                 float scale = Mathf.Lerp(Time.timeScale, 1, Time.unscaledDeltaTime/timeChangeDuration);
-                if (Mathf.Abs(1 - scale) < Mathf.Epsilon)
+                if (Mathf.Abs(1 - scale) < 0.001f)
                 {
                     Time.timeScale = 1;
                     break;
