@@ -77,14 +77,14 @@ public class TransitionController : Singleton<TransitionController>
     public void PlayWin(OnFadeInCompleted callback = null)
     {
         fadeInAnimation = LevelCompletedIn;
-        PlayFadeIn();
+        PlayFadeIn(callback);
     }
 
     public void PlayLose(OnFadeInCompleted callback = null)
     {
         fadeInAnimation = GameOverMessageIn;
         fadeOutAnimation = GameOverMessageOut;
-        PlayFadeIn();
+        PlayFadeIn(callback);
     }
 
     public void PlayFadeIn(OnFadeInCompleted callback = null)
