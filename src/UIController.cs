@@ -54,10 +54,11 @@ public class UIController : Singleton<UIController> {
 		bottomMenuEventHandler.OnAnimationFinishedEvent += BottomMenuReady;
 
 		// The check does not depend on element, so with the intro turned off WorldMapReady runs
-		// once per element, four times.
+		// only once.
 		foreach (var element in uiElements) {
 			if (!UISettingsManager.Instance.worldmapUI.CanShowInitialAnimation ()) {
 				WorldMapReady(null);
+				break;
 			}
 		}
 	}
@@ -112,9 +113,8 @@ public class UIController : Singleton<UIController> {
 	}
 
 	public void ShowUI () {
-		// bottomMenu is tested as an object, not its ready flag, so this branch depends only on
-		// topBarsReady.
-		if (topBarsReady && bottomMenu) {
+		// This branch is taken only when both the top bars and the bottom menu have finished.
+		if (topBarsReady && bottomMenuReady) {
 			TopBarsReady ();
 			BottomMenuReady ();
 		} else
