@@ -69,6 +69,7 @@ public class UIManager : MonoBehaviour
     {
         // Unsubscribes so the listener does not keep calling into a destroyed controller.
         keyListener.OnBackAndroidButtonEvent -= ShowExitDialog;
+        UserService.Instance.RefillStaminaEvent -= ShowStaminaRefillToPlay;
     }
 
 	private LondonRibbonDialog exitDialog;
