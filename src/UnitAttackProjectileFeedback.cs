@@ -63,7 +63,14 @@ public class UnitAttackProjectileFeedback : UnitAttackFeedback
             return null;
         }
 
-        GameObject projectile = Instantiate(ElementProjectilePair.GetProjectileByElement(unitCharacter.Element, projectilePrefabs));
+        GameObject prefab = ElementProjectilePair.GetProjectileByElement(unitCharacter.Element, projectilePrefabs);
+        if (prefab == null)
+        {
+            ConsoleLog.LogWarning("[UnitAttackProjectileFeedback] no projectile for element");
+            return null;
+        }
+
+        GameObject projectile = Instantiate(prefab);
         projectile.transform.SetParent(startParent, true);
         projectile.transform.localPosition = startOffset;
 
