@@ -290,7 +290,7 @@ public class UnitFactory : MonoBehaviour
             }
         }
 
-		RendererController rendererController = unitPrefabInstance.GetComponent<RendererController> ();
+		RendererController rendererController = unitPrefabInstance != null ? unitPrefabInstance.GetComponent<RendererController> () : null;
 
 		OpponentUnit unitController = null;
 		// Every type other than NormalOpponent takes the boss branch here.
@@ -430,7 +430,10 @@ public class UnitFactory : MonoBehaviour
 
             foreach (BuffIcon icon in buffIconController.buffIcons)
             {
-                rendererController.AddRenderer(icon.buffSprite.gameObject);
+                if (rendererController != null)
+                {
+                    rendererController.AddRenderer(icon.buffSprite.gameObject);
+                }
             }
 
 			GameObject healthBarInstance = (GameObject)Instantiate (healthbarPrefab.gameObject);
