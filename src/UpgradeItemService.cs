@@ -53,6 +53,7 @@ public class UpgradeItemService : ApiHandleService<UpgradeItemService>
 				}
 				break;
 			case APIRequestClass.BackendResult.Fail:
+			default:
 				ConsoleLog.LogError("OnUpgradeItemCompleted[Fail] > " + resultData);
 				if (upgradeItemFailCallback != null)
 				{
