@@ -51,7 +51,7 @@ public class VerticalSizeFitByChildrenSize : MonoBehaviour {
     }
 
     public void UpdateHeight() {
-        float bottom = float.MinValue;
+        float bottom = offsetBottom;
 
         foreach(RectTransform child in rectTransform) {
             // Takes the magnitude of each direct child's bottom offset, e.g. offsetMin.y of -120
