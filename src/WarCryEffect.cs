@@ -41,6 +41,7 @@ public class WarCryEffect : MonoBehaviour {
     {
         this.activated = false;
         this.warCryEffect.SetActive(false);
+        this.slotWarCryEffect.SetActive(false);
     }
 
     private void WarCryExpired(BaseCharacterUnit sender)
@@ -64,6 +65,7 @@ public class WarCryEffect : MonoBehaviour {
 
     void OnDestroy() {
         this.unit.OnDead -= this.HandleOnDead;
+        this.unit.OnWarCryExpired -= WarCryExpired;
         this.anim.AnimationStateChanged -= OnAnimationStateChanged;
     }
 }
