@@ -26,7 +26,7 @@ namespace SelectAbilityDialog
         {
             this.abilityIcon.UpdateEntry(ability);
 
-            this.abilityInfoView.UpdateAbility(ability.ability);
+            this.abilityInfoView.UpdateAbility(ability != null ? ability.ability : null);
         }
 
         private void InstantiateAbilityIcon()
