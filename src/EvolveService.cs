@@ -20,7 +20,7 @@ public class EvolveService : ApiHandleService<EvolveService>{
 		switch(result){
 		case APIRequestClass.BackendResult.Success:
             JsonData json = JsonMapper.ToObject(resultData);
-			if(json["balance"] != null && json["balance"].Keys.Contains("soft_currency1")){
+			if(json.Keys.Contains("balance") && json["balance"] != null && json["balance"].Keys.Contains("soft_currency1")){
 				int localBalance = (int)json["balance"]["soft_currency1"];
 				BaseUserService.UpdateCurrency("soft_currency1", localBalance, "characterevolve", "standard");
 			}
