@@ -19,7 +19,7 @@ public class UpgradeService : ApiHandleService<UpgradeService> {
 		switch(backendResult){
 		case APIRequestClass.BackendResult.Success:
 			JsonData apiDataJson = JsonMapper.ToObject(backendResultData);
-			if(apiDataJson["balance"] != null && apiDataJson["balance"].Keys.Contains("soft_currency1")){
+			if(apiDataJson.Keys.Contains("balance") && apiDataJson["balance"] != null && apiDataJson["balance"].Keys.Contains("soft_currency1")){
 				int localBalance = (int)apiDataJson["balance"]["soft_currency1"];
 				BaseUserService.UpdateCurrency("soft_currency1", localBalance, "characterupgrade", "standard");
 			}
