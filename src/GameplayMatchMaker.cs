@@ -16,7 +16,7 @@ public class GameplayMatchMaker : MonoBehaviour {
     public UnitSlot RedefineLockedTargetSlot(PlayerCharacterUnit playerUnit, UnitSlot targetSlot) {
         UnitSlot newTargetSlot = null;
 
-        if (targetSlot.isSlotEmpty()) {
+        if (targetSlot != null && targetSlot.isSlotEmpty()) {
             List<UnitSlot> affectedSlots = GetAffectedSlots(playerUnit, targetSlot, true);
 
             if (affectedSlots.IsNullOrEmpty()) {
