@@ -32,5 +32,6 @@ public class EquipmentInventorySellController : BaseInventorySellController <Pla
 	protected override void OnDestroy ()
 	{
 		Dialog.InventoryEquipmentGrid.OnSelectedItemsChanged -= HandleOnSelectedItemsChanged;
+		base.OnDestroy();
 	}
 }
