@@ -28,7 +28,8 @@ public class StatusEffectController : MonoBehaviour {
 				RemoveStatusEffect (ability);
 			}
 			statusEffects.Add (ability, effect);
-			unit.RendererController.AddRenderer (effect);
+			if (unit.RendererController != null)
+				unit.RendererController.AddRenderer (effect);
 		}else{
 			Destroy (effect, destroyDelay);
 		}
