@@ -50,11 +50,13 @@ public class CastAbilityView : MonoBehaviour
 	/// </summary>
 	private void EnableCastView()
 	{
-		casterUnit.RendererController.EnableFocusCameraLayer();
+		if (casterUnit.RendererController != null)
+			casterUnit.RendererController.EnableFocusCameraLayer();
 
 		foreach (BaseCharacterUnit unit in affectedUnits)
 		{
-			unit.RendererController.EnableFocusCameraLayer();
+			if (unit.RendererController != null)
+				unit.RendererController.EnableFocusCameraLayer();
 		}
 
 		EnableCastCameras();
@@ -77,11 +79,13 @@ public class CastAbilityView : MonoBehaviour
 	/// </summary>
 	private void EnableTacticalView()
 	{
-		casterUnit.RendererController.EnableOriginalLayer();
+		if (casterUnit.RendererController != null)
+			casterUnit.RendererController.EnableOriginalLayer();
 
 		foreach (BaseCharacterUnit unit in affectedUnits)
 		{
-			unit.RendererController.EnableOriginalLayer();
+			if (unit.RendererController != null)
+				unit.RendererController.EnableOriginalLayer();
 		}
 
 		EnableTacticalCameras();
