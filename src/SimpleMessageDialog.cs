@@ -363,6 +363,7 @@ public class SimpleMessageDialog
 			return;
 		}
 		spinner.DestroyDialog();
+		spinner = null;
 	}
 	
 	/// <summary>
