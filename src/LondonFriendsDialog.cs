@@ -289,19 +289,19 @@ public class LondonFriendsDialog : TabBaseDialogClass
 
 	private void EntryInstantiated(GameObject obj)
 	{
-		var component = obj.GetComponent<CFacebookFriendItem>();
-		inviteItems.Add(component);
+		var inviteItem = obj.GetComponent<CFacebookFriendItem>();
+		inviteItems.Add(inviteItem);
 		// Pooled items beyond the visible count are still tracked in inviteItems but get no user
 		// and no handler.
-		if (visibleInviteUsers == null || visibleInviteUsers.Count <= component.ScrollIndex)
+		if (visibleInviteUsers == null || visibleInviteUsers.Count <= inviteItem.ScrollIndex)
 		{
 			return;
 		}
-		var f = visibleInviteUsers[component.ScrollIndex];
-		component.SetUser(f);
-		component.SetPrizeInvite(prizeInvite);
+		var f = visibleInviteUsers[inviteItem.ScrollIndex];
+		inviteItem.SetUser(f);
+		inviteItem.SetPrizeInvite(prizeInvite);
 		// The handler is removed in EntryDestroyed and OnDestroy to keep subscriptions balanced.
-		component.OnSelectionChanged += OnToggleFriendChange;
+		inviteItem.OnSelectionChanged += OnToggleFriendChange;
 	}
 
 	private bool HasInvitableFriends()
@@ -347,23 +347,23 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		{
 			return 0;
 		}
-		var num = 0;
+		var selectedCount = 0;
 		foreach (SocialPlayerRO current in inviteFriendUserAll)
 		{
 			// Already invited friends never count, even when they are selected.
 			if (current.selected && !current.invited)
 			{
-				num++;
+				selectedCount++;
 			}
 		}
-		return num;
+		return selectedCount;
 	}
 
 	private void EntryDestroyed(GameObject obj)
 	{
-		var component = obj.GetComponent<CFacebookFriendItem>();
-		inviteItems.Remove(component);
-		component.OnSelectionChanged -= OnToggleFriendChange;
+		var inviteItem = obj.GetComponent<CFacebookFriendItem>();
+		inviteItems.Remove(inviteItem);
+		inviteItem.OnSelectionChanged -= OnToggleFriendChange;
 	}
 
 	private IEnumerator InitialPlayerFriendObjAllList()
@@ -432,21 +432,21 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		obj.transform.SetParent(friendPlayerListParent.transform);
 		obj.transform.localScale = new Vector3(1f, 1f, 1f);
 		obj.GetComponent<RectTransform>().localPosition = Vector3.zero;
-		var component = obj.GetComponent<CFacebookPlayerFriendItem>();
-		component.FriendName = ApiHandleService<PlayerService>.Instance.player.user.username;
-		component.requestButton.gameObject.SetActive(false);
-		Color color = new Color32(255, 163, 0, 203);
-		component.GetComponent<Image>().color = color;
-		Color color2 = new Color32(255, 255, 255, 255);
-		component.txtFriendName.color = color2;
-		component.FriendLevel = UserService.Instance.GetUserLevelVOByExp(UserService.Instance.Exp).user_level;
+		var playerItem = obj.GetComponent<CFacebookPlayerFriendItem>();
+		playerItem.FriendName = ApiHandleService<PlayerService>.Instance.player.user.username;
+		playerItem.requestButton.gameObject.SetActive(false);
+		Color rowColor = new Color32(255, 163, 0, 203);
+		playerItem.GetComponent<Image>().color = rowColor;
+		Color nameColor = new Color32(255, 255, 255, 255);
+		playerItem.txtFriendName.color = nameColor;
+		playerItem.FriendLevel = UserService.Instance.GetUserLevelVOByExp(UserService.Instance.Exp).user_level;
 		// The player's own row is registered under the player's Facebook id so the picture
 		// callback below can find it. If that id is null, Add throws.
-		picturePlayerFriendCallbackList.Add(ApiHandleService<PlayerService>.Instance.player.user.facebook_id, component);
+		picturePlayerFriendCallbackList.Add(ApiHandleService<PlayerService>.Instance.player.user.facebook_id, playerItem);
 		obj.SetActive(true);
 		playerFriendObjAllList.Add(obj);
-		friendsGamersListItems.Add(component);
-		component.InitButtons();
+		friendsGamersListItems.Add(playerItem);
+		playerItem.InitButtons();
 		// The texture arrives asynchronously and is routed by Facebook id through
 		// picturePlayerFriendCallbackList.
 		FacebookHelper.Instance.GetFacebookUserData().GetPictureTexture(false, GetPlayerFriendTextureCallback);
@@ -456,10 +456,10 @@ public class LondonFriendsDialog : TabBaseDialogClass
 	{
 		for (var i = 0; i < playerFriendObjAllList.Count; i++)
 		{
-			var component = playerFriendObjAllList[i].GetComponent<CFacebookPlayerFriendItem>();
+			var friendItem = playerFriendObjAllList[i].GetComponent<CFacebookPlayerFriendItem>();
 			// Sequence is one-based and sibling index is zero-based. Both follow the sorted list
 			// order, so the visual order matches the sort.
-			component.Sequence = i + 1;
+			friendItem.Sequence = i + 1;
 			playerFriendObjAllList[i].transform.SetSiblingIndex(i);
 		}
 	}
@@ -480,17 +480,17 @@ public class LondonFriendsDialog : TabBaseDialogClass
 
 	private int CompareFacebookFriendObj(GameObject f1, GameObject f2)
 	{
-		var num = 0;
-		var component = f1.GetComponent<CFacebookPlayerFriendItem>();
-		var component2 = f2.GetComponent<CFacebookPlayerFriendItem>();
+		var order = 0;
+		var item1 = f1.GetComponent<CFacebookPlayerFriendItem>();
+		var item2 = f2.GetComponent<CFacebookPlayerFriendItem>();
 		// Higher level sorts first. Equal levels fall back to an ordinal-free string comparison of
 		// names, so the order is level descending, then name ascending.
-		num = component2.FriendLevel - component.FriendLevel;
-		if (num == 0)
+		order = item2.FriendLevel - item1.FriendLevel;
+		if (order == 0)
 		{
-			num = component.FriendName.CompareTo(component2.FriendName);
+			order = item1.FriendName.CompareTo(item2.FriendName);
 		}
-		return num;
+		return order;
 	}
 
 	private void GetPlayerFriendTextureCallback(string fbid, Texture texture)
@@ -536,9 +536,9 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		List<PlayerRO> result;
 		if (isTest)
 		{
-			var num = 15;
+			var testFriendCount = 15;
 			result = new List<PlayerRO>();
-			for (var i = 0; i < num; i++)
+			for (var i = 0; i < testFriendCount; i++)
 			{
 				var playerRO = new PlayerRO();
 				playerRO.user.FacebookPlayer.name = string.Format("a{0}", i);
@@ -634,15 +634,15 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		var totalFriend = FacebookHelper.Instance.totalFriend;
 		txtInvited.text = string.Format(Util.GetWord("text_invited", "Invited {0}/{1} friends"), invitedFriendCount, totalFriend);
 		txtJoined.text = string.Format(Util.GetWord("text_joined", "Joined {0}/{1} friends"), joinedFriendCount, invitedFriendCount);
-		var num = 0f;
-		var num2 = 0f;
+		var invitedFill = 0f;
+		var joinedFill = 0f;
 		if (invitedFriendCount < maxStep1)
 		{
 			// Each bar covers one band: the first fills over 0 to 2 invites, the second from 3 and
 			// the third from 10. Example: 2 invited gives 2 / 3 = 0.67 on the first bar with the
 			// other two empty.
-			num = invitedFriendCount / (float)maxStep1;
-			progressInvited1.fillAmount = num;
+			invitedFill = invitedFriendCount / (float)maxStep1;
+			progressInvited1.fillAmount = invitedFill;
 			progressInvited2.fillAmount = 0f;
 			progressInvited3.fillAmount = 0f;
 		}
@@ -650,23 +650,23 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		{
 			// Example: 5 invited gives (5 - 3) / 7 = 0.29 on the second bar, with the first bar
 			// full.
-			num = (invitedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
+			invitedFill = (invitedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
 			progressInvited1.fillAmount = 1f;
-			progressInvited2.fillAmount = num;
+			progressInvited2.fillAmount = invitedFill;
 			progressInvited3.fillAmount = 0f;
 		}
 		else if (invitedFriendCount < maxStep3)
 		{
 			// Example: 40 invited gives (40 - 10) / 90 = 0.33 on the third bar, with the first two
 			// full.
-			num = (invitedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
+			invitedFill = (invitedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
 			progressInvited1.fillAmount = 1f;
 			progressInvited2.fillAmount = 1f;
-			progressInvited3.fillAmount = num;
+			progressInvited3.fillAmount = invitedFill;
 		}
 		else
 		{
-			num = 1f;
+			invitedFill = 1f;
 			progressInvited1.fillAmount = 1f;
 			progressInvited2.fillAmount = 1f;
 			progressInvited3.fillAmount = 1f;
@@ -674,24 +674,24 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		// The joined bars use the same three bands and thresholds as the invited bars above.
 		if (joinedFriendCount < maxStep1)
 		{
-			num2 = joinedFriendCount / (float)maxStep1;
-			progressJoined1.fillAmount = num2;
+			joinedFill = joinedFriendCount / (float)maxStep1;
+			progressJoined1.fillAmount = joinedFill;
 			progressJoined2.fillAmount = 0f;
 			progressJoined3.fillAmount = 0f;
 		}
 		else if (joinedFriendCount < maxStep2)
 		{
-			num2 = (joinedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
+			joinedFill = (joinedFriendCount - maxStep1) / (float)(maxStep2 - maxStep1);
 			progressJoined1.fillAmount = 1f;
-			progressJoined2.fillAmount = num2;
+			progressJoined2.fillAmount = joinedFill;
 			progressJoined3.fillAmount = 0f;
 		}
 		else if (joinedFriendCount < maxStep3)
 		{
-			num2 = (joinedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
+			joinedFill = (joinedFriendCount - maxStep2) / (float)(maxStep3 - maxStep2);
 			progressJoined1.fillAmount = 1f;
 			progressJoined2.fillAmount = 1f;
-			progressJoined3.fillAmount = num2;
+			progressJoined3.fillAmount = joinedFill;
 		}
 		else
 		{
@@ -729,16 +729,16 @@ public class LondonFriendsDialog : TabBaseDialogClass
 
 	private void SetSelectButtonStatus(SelectAllButtonMode selectAllButtonMode)
 	{
-		var component = btnSelectAll.GetComponent<SelectAllInvitableFriendsButton>();
+		var selectAllButton = btnSelectAll.GetComponent<SelectAllInvitableFriendsButton>();
 		if (selectAllButtonMode == SelectAllButtonMode.SelectAll)
 		{
 			currentBtnSelectAllButtonMode = SelectAllButtonMode.SelectAll;
-			component.ShowSelectAll();
+			selectAllButton.ShowSelectAll();
 		}
 		else
 		{
 			currentBtnSelectAllButtonMode = SelectAllButtonMode.SelectNone;
-			component.ShowSelectNone();
+			selectAllButton.ShowSelectNone();
 		}
 	}
 
@@ -748,7 +748,6 @@ public class LondonFriendsDialog : TabBaseDialogClass
 		{
 			return false;
 		}
-		var num = 0;
 		foreach (SocialPlayerRO current in inviteFriendUserAll)
 		{
 			// Invited friends are ignored, so a list where every friend is invited counts as all
@@ -811,52 +810,52 @@ public class LondonFriendsDialog : TabBaseDialogClass
 
 	private string GenerateTestInviteData(List<string> inviteData)
 	{
-		var text = string.Empty;
-		var text2 = string.Empty;
+		var inviteJson = string.Empty;
+		var recipients = string.Empty;
 		for (var i = 0; i < inviteData.Count; i++)
 		{
-			text2 += string.Format("\"{0}\",", inviteData[i]);
+			recipients += string.Format("\"{0}\",", inviteData[i]);
 		}
-		if (text2.Length > 0)
+		if (recipients.Length > 0)
 		{
 			// Drops the trailing comma left by the loop. An empty input leaves an empty array.
-			text2 = text2.Substring(0, text2.Length - 1);
+			recipients = recipients.Substring(0, recipients.Length - 1);
 		}
 		ConsoleLog.LogFormat("GenerateTestInviteData >> toStr >> {0}", new object[]
 		{
-			text2
+			recipients
 		});
 		// Builds JSON shaped like the invite response: the sender's Facebook id as request and the
 		// quoted ids as the to array.
-		text = string.Format("{{\"request\": \"{0}\",\"to\": [{1}]}}", Singleton<FacebookHelper>.Instance.GetFacebookUserData().fbId, text2);
+		inviteJson = string.Format("{{\"request\": \"{0}\",\"to\": [{1}]}}", Singleton<FacebookHelper>.Instance.GetFacebookUserData().fbId, recipients);
 		ConsoleLog.LogFormat("GenerateTestInviteData >> result >> {0}", new object[]
 		{
-			text
+			inviteJson
 		});
-		return text;
+		return inviteJson;
 	}
 
 	private void OnInviteCallback(FBResult result)
 	{
-		var empty = string.Empty;
+		var response = string.Empty;
 		if (result.Error != null)
 		{
-			empty = "Error Response:\n" + result.Error;
+			response = "Error Response:\n" + result.Error;
 			ConsoleLog.LogErrorFormat("OnInviteCallback >> error: {0}", new object[]
 			{
-				empty
+				response
 			});
 		}
 		else
 		{
-			empty = result.Text;
+			response = result.Text;
 			ConsoleLog.LogFormat("OnInviteCallback >> result : {0}", new object[]
 			{
-				empty
+				response
 			});
 			// The response is expected to be JSON with request and to fields, matching
 			// InviteResult. The recipients in to get an in-game inbox message.
-			var inviteResult = JsonMapper.ToObject<InviteResult>(empty);
+			var inviteResult = JsonMapper.ToObject<InviteResult>(response);
 			var to = inviteResult.to;
 			if (to == null)
 			{
@@ -905,23 +904,23 @@ public class LondonFriendsDialog : TabBaseDialogClass
 
 	public void OnSendFacebookStaminaCallback(FBResult result)
 	{
-		var empty = string.Empty;
+		var response = string.Empty;
 		if (result.Error != null)
 		{
-			empty = "Error Response:\n" + result.Error;
+			response = "Error Response:\n" + result.Error;
 			ConsoleLog.LogErrorFormat("OnSendFacebookStaminaCallback >> error: {0}", new object[]
 			{
-				empty
+				response
 			});
 		}
 		else
 		{
-			empty = result.Text;
+			response = result.Text;
 			ConsoleLog.LogFormat("OnSendFacebookStaminaCallback >> result : {0}", new object[]
 			{
-				empty
+				response
 			});
-			var inviteResult = JsonMapper.ToObject<InviteResult>(empty);
+			var inviteResult = JsonMapper.ToObject<InviteResult>(response);
 			var to = inviteResult.to;
 			if (to == null)
 			{
