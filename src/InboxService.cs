@@ -100,13 +100,13 @@ public class InboxService : ApiHandleService<InboxService> {
             if(inboxDataList == null) {
                 return 0;
             }
-            int num = 0;
+            int unreadCount = 0;
             foreach(var entry in inboxDataList) {
                 if(entry.create_time > LastReadTime) {
-                    num++;
+                    unreadCount++;
                 }
             }
-            return num;
+            return unreadCount;
         }
     }
 

@@ -19,7 +19,7 @@ public abstract class InventoryGrid : BaseInventoryGridView
     /// <summary>
     /// Rebuilt on every read, so callers looping over it should keep one copy.
     /// </summary>
-    public List<SelectableItemTO> SelectedItems { get { return selectableItems.FindAll(i => { bool a = true; return i.isSelected == a; }); } }
+    public List<SelectableItemTO> SelectedItems { get { return selectableItems.FindAll(i => i.isSelected); } }
 
 
     public override int TotalItemCount
@@ -170,13 +170,12 @@ public abstract class InventoryGrid : BaseInventoryGridView
 
     private bool ItemIsSeparable(PlayerItemRO item)
     {
-        bool b = item.itemInfo.IsStackable() && item.amount > 1;
-        return b;
+        return item.itemInfo.IsStackable() && item.amount > 1;
     }
 
 	private void UnSelectAllItem()
 	{
-		List<SelectableItemTO> allSelectedItem = selectableItems.FindAll(i => { bool a = true; return i.isSelected == a; });
+		List<SelectableItemTO> allSelectedItem = selectableItems.FindAll(i => i.isSelected);
 		foreach(SelectableItemTO item in allSelectedItem)
 		{
 			UnSelectItem(item);
