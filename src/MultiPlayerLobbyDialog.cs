@@ -109,12 +109,7 @@ public class MultiPlayerLobbyDialog : LondonBaseDarkDialog {
 
     protected override void Showing() {
         base.Showing();
-        ApiHandleService<LobbyService>.Instance.OnLobbyJoinedEvent -= OnLobbyJoined;
-        ApiHandleService<LobbyService>.Instance.OnLobbyLeftEvent -= OnLobbyLeft;
-        ApiHandleService<LobbyService>.Instance.OnMessageReceivedEvent -= OnMessageReceived;
-        ApiHandleService<LobbyService>.Instance.OnLobbyDestroyedEvent -= OnLobbyDestroyed;
-        ApiHandleService<LobbyService>.Instance.OnReadyEvent -= OnReady;
-        ApiHandleService<LobbyService>.Instance.OnStartEvent -= OnStart;
+        RemoveLobbyHandlers();
         ApiHandleService<LobbyService>.Instance.OnLobbyJoinedEvent += OnLobbyJoined;
         ApiHandleService<LobbyService>.Instance.OnLobbyLeftEvent += OnLobbyLeft;
         ApiHandleService<LobbyService>.Instance.OnMessageReceivedEvent += OnMessageReceived;
@@ -354,15 +349,19 @@ public class MultiPlayerLobbyDialog : LondonBaseDarkDialog {
     void OnDestroy () {
         // The handlers are removed only on destroy, so they stay attached while the dialog is
         // hidden but still alive.
+        RemoveLobbyHandlers();
+        
+        if (LobbyDialogDestroyedEvent != null) {
+            LobbyDialogDestroyedEvent();
+        }
+    }
+
+    void RemoveLobbyHandlers () {
         ApiHandleService<LobbyService>.Instance.OnLobbyJoinedEvent -= OnLobbyJoined;
         ApiHandleService<LobbyService>.Instance.OnLobbyLeftEvent -= OnLobbyLeft;
         ApiHandleService<LobbyService>.Instance.OnMessageReceivedEvent -= OnMessageReceived;
         ApiHandleService<LobbyService>.Instance.OnLobbyDestroyedEvent -= OnLobbyDestroyed;
         ApiHandleService<LobbyService>.Instance.OnReadyEvent -= OnReady;
         ApiHandleService<LobbyService>.Instance.OnStartEvent -= OnStart;
-        
-        if (LobbyDialogDestroyedEvent != null) {
-            LobbyDialogDestroyedEvent();
-        }
     }
 }
