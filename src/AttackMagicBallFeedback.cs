@@ -26,11 +26,11 @@ public class AttackMagicBallFeedback : UnitAttackProjectileFeedback
         UpdatePositionVariables(false);
         // create projectile
         var projectile = CreateProjectile();
-        // The ready position is taken from where the projectile is spawned, before it is detached
-        // from its parent.
-        readyToThrowposition = projectile.transform.position + readyToThrowPositionOffset;
         if (projectile != null)
         {
+            // The ready position is taken from where the projectile is spawned, before it is
+            // detached from its parent.
+            readyToThrowposition = projectile.transform.position + readyToThrowPositionOffset;
             // Detaching with worldPositionStays keeps the ball in place while the unit goes on
             // moving.
             projectile.transform.SetParent(null, true);

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 public class AttackerPositioningAI : BasePositioningAI
 {
     GameplayMatchMaker gameplayMatchMaker;
+    // The hero being scored; GetAffectedSlots is called for it before its slots are scored.
+    PlayerCharacterUnit scoredTeamUnit;
 
     public AttackerPositioningAI(List<PlayerCharacterUnit> allTeamUnits, List<UnitSlot> enemySlots, TeamBoardController heroBoardController, GameplayMatchMaker gameplayMatchMaker) : base(allTeamUnits, enemySlots, heroBoardController)
     {
@@ -27,7 +29,7 @@ public class AttackerPositioningAI : BasePositioningAI
     protected override int GetStatisticValueAtAffectedSlot(BaseCharacterUnit charUnit, bool isDirectHit, AbilityGameplayTO ability)
     {
         AttackInfo info = new AttackInfo();
-        int damage = charUnit.GetAttackPower(charUnit, ref info, isDirectHit);
+        int damage = scoredTeamUnit.GetAttackPower(charUnit, ref info, isDirectHit);
         // Damage is capped at the target's current HP, so overkill doesn't raise a slot's score;
         // e.g. 120 damage on 80 HP counts as 80.
         if (damage > charUnit.CurrentHP)
@@ -41,6 +43,7 @@ public class AttackerPositioningAI : BasePositioningAI
     {
         // The target is redefined by the match maker first, so scoring uses the slot the attack
         // would really lock on to.
+        scoredTeamUnit = teamUnit;
         targetSlot = gameplayMatchMaker.RedefineLockedTargetSlot(teamUnit, targetSlot);
         return gameplayMatchMaker.GetAffectedSlots(teamUnit, targetSlot);
     }

@@ -367,6 +367,10 @@ public class FightResolver : MonoBehaviour
 			yield return StartCoroutine(WaitForBlockingUnitRoutineBody(unit));
 		}
 
+		// With no units to resolve, reporting null still advances the state.
+		if (units.Count == 0)
+			ReportUnitFightResolved(null);
+
 		yield return null;
 	}
 

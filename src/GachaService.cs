@@ -59,7 +59,7 @@ public class GachaEventService : Singleton<GachaEventService>
         // modulo below throw.
         int maxDay = allGachaEvents.Max(e => e.day + (e.duration / 86400));
 
-        for (int day = 0; day <= maxDay; day++)
+        for (int day = 0; day < maxDay; day++)
         {
             DateTime currentDate = firstDate.AddDays(day);
             // Maps each calendar date to a cycle day counted from the reference date, so the
@@ -68,8 +68,9 @@ public class GachaEventService : Singleton<GachaEventService>
 
             foreach (GachaEventVO gachaVO in allGachaEvents)
             {
-                // Later dates overwrite earlier ones, so the last matching date in the scan wins.
-                if (gachaVO.day == currentDay)
+                // The scan covers one cycle, so each cycle day matches one date; day maxDay is
+                // cycle day 0.
+                if (gachaVO.day % maxDay == currentDay)
                     gachaVO.StartDate = currentDate;
             }
         }
@@ -103,9 +104,8 @@ public class GachaEventService : Singleton<GachaEventService>
 					ConsoleLog.LogErrorFormat("start_time format is wrong '{0}', {1}", ex.Message, ex.StackTrace);
 				}
 				
-				// Only the hour is used; minutes in start_time are ignored, and a bad or missing
-				// value leaves hour 0.
-				gachaVO.StartDate = gachaVO.StartDate.AddHours(startTime.Hour);
+				// A bad or missing value leaves 00:00.
+				gachaVO.StartDate = gachaVO.StartDate.Add(startTime.TimeOfDay);
 			}
 			
 			// set end time
@@ -173,9 +173,9 @@ public class GachaEventService : Singleton<GachaEventService>
 
     public void ProcessGachaEventCharaData()
     {
-        // Matched entries are removed from this CMS list, so each character row is attached to one
-        // event only; running it again sees fewer rows.
-        gachaEventCharList = CSharpSingleton<CMSinfoService>.Instance.cmsInfo.gacha_events_char;
+        // Matched entries are removed from this copy of the CMS list, so each character row is
+        // attached to one event only.
+        gachaEventCharList = CSharpSingleton<CMSinfoService>.Instance.cmsInfo.gacha_events_char?.ToList();
 
         if (gachaEventCharList == null) return;
 

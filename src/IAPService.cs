@@ -106,11 +106,11 @@ public class IAPService : Singleton<IAPService> {
     /// </summary>
     private void Start()
     {
+        isStarted = true;
         if (isInitializing)
         {
             Init();
         }
-        isStarted = true;
     }
 
     /// <summary>

@@ -281,8 +281,9 @@ public class LondonCharacterDialog : LondonBaseDarkDialog, ITutorialUIComponent,
 	}
 	
 	public void SetElementalPattern() {
-		// Heroes without an element ability keep the pattern hidden and also keep whatever class
-		// sprite the image already had, since that assignment comes after this return.
+		charClassImage.sprite = playerCharacter.characterInfo.ClassSprite;
+
+		// Heroes without an element ability keep the pattern hidden.
 		if (playerCharacter.characterInfo.ElementAbility == null) return;
 		
 		elementalPattern.SetActive(true);
@@ -293,8 +294,6 @@ public class LondonCharacterDialog : LondonBaseDarkDialog, ITutorialUIComponent,
 		String name = playerCharacter.characterInfo.ElementAbility.Name;
 		elementalPatternButton.Init(bubble, name, string.Empty, ability);
 		elementalPatternText.text = name;
-
-        charClassImage.sprite = playerCharacter.characterInfo.ClassSprite;
 	}
 	
 	public void SetElement(ElementalTypes element) {

@@ -56,10 +56,10 @@ public class PromoService : ApiHandleService<PromoService>, ILoadingOperation {
 	}
 	
 	public void OnPromoCodeSent(APIRequestClass.BackendResult result, string resultData, APIRequestClass request){
-        JsonData json = JsonMapper.ToObject(resultData);
         switch (result) {
         case APIRequestClass.BackendResult.Success:
         {
+            JsonData json = JsonMapper.ToObject(resultData);
             ConsoleLog.Log("Answer \n" + resultData);
             if(json.Keys.Contains("reward")){
 				AISPromoCodeReward reward = JsonMapper.ToObject<AISPromoCodeReward>(json["reward"].ToJson());

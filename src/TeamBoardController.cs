@@ -321,9 +321,9 @@ public class TeamBoardController : MonoBehaviour
 
     /// <summary>
     /// Chooses at random among the available positions that tie for the smallest approximate
-    /// distance. With no available positions the list is empty when indexed.
+    /// distance. With no available positions it returns null.
     /// </summary>
-    public IntVector2 GetNearestPossibleSlot(BaseGameUnit unit, IntVector2 startPos)
+    public IntVector2? GetNearestPossibleSlot(BaseGameUnit unit, IntVector2 startPos)
     {
         List<IntVector2> possiblePositions = new List<IntVector2>();
         List<IntVector2> positions = GetAvailablePositions(unit, false);
@@ -343,6 +343,8 @@ public class TeamBoardController : MonoBehaviour
             }
         }
 
+        if (possiblePositions.Count == 0)
+            return null;
         int r = Util.GetRandomRange(0, possiblePositions.Count());
         return possiblePositions[r];
     }

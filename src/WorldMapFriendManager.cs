@@ -12,6 +12,7 @@ public class WorldMapFriendManager : MonoBehaviour
 	public bool isEnableFakeFriend;
 
 	List<GameObject> friendsIcon = new List<GameObject>();
+	List<System.Action> avatarHandlerRemovals = new List<System.Action>();
 	bool isExpanded = false;
 	LevelVO level;
 
@@ -37,9 +38,11 @@ public class WorldMapFriendManager : MonoBehaviour
 			GameObject GO = (GameObject) Instantiate(friendIcon);
 			FriendItemComponent friendIconComponent = GO.GetComponent<FriendItemComponent>();
 			GO.transform.position = transform.position + ApiHandleService<LevelService>.Instance.levelComponent.friendIconOffset;
-			// Covers avatars still downloading; the handler is never removed, so a rebuild leaves
-			// earlier icons subscribed.
-			fr.Value.player.user.FacebookPlayer.OnImageDownloadFinishedEvent += (avatar) => SetAvatar(friendIconComponent,avatar);
+			// Covers avatars still downloading; ClearAllIcons removes the handler with its icon.
+			FacebookPlayerRO facebookPlayer = fr.Value.player.user.FacebookPlayer;
+			SocialPlayerRO.OnImageDownloadFinishedHandler onAvatar = (avatar) => SetAvatar(friendIconComponent,avatar);
+			facebookPlayer.OnImageDownloadFinishedEvent += onAvatar;
+			avatarHandlerRemovals.Add(() => facebookPlayer.OnImageDownloadFinishedEvent -= onAvatar);
 			Sprite avatar = fr.Value.player.user.FacebookPlayer.Avatar;
 				
 			if (avatar != null)
@@ -100,6 +103,16 @@ public class WorldMapFriendManager : MonoBehaviour
 			}
 			friendsIcon.Clear();
 		}
+		foreach (System.Action removeHandler in avatarHandlerRemovals)
+		{
+			removeHandler();
+		}
+		avatarHandlerRemovals.Clear();
+	}
+
+	void OnDestroy()
+	{
+		ClearAllIcons();
 	}
 
 	void CreateFriendsIcon()

@@ -141,6 +141,30 @@ public class EconomyTests : IDisposable
 		EngineHost.Run(3f);
 		Assert.Equal("WorldMap", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void AnEventRunsOnItsCycleDayFromTheMinuteOfItsStartTime()
+	{
+		// Day 1 of a CMS of a server started for this test was five days ago: today is day 5 of a
+		// five-day cycle, when the day-5 event runs. The hidden event starts every day at 10:30.
+		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
+		cms["game_config"].AsArray().First(c => c["key"].ToString() == "GACHA_EVENT_DAY_1_REFERENCE_DATE")["value"] = DateTime.Now.Date.AddDays(-5).ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+		cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_day5\", \"day\": 5, \"duration\": 3600, \"everyday\": 0, \"allDay\": true, \"start_time\": \"00:00\", \"poster_url\": \"\"}"));
+		cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_hidden\", \"day\": 0, \"duration\": 3600, \"everyday\": 1, \"allDay\": false, \"start_time\": \"10:30\", \"poster_url\": \"\"}"));
+		string file = Path.Combine(Path.GetTempPath(), "london-gacha-cms.json");
+		File.WriteAllText(file, cms.ToJsonString());
+		ServerSettings settings = server.Settings;
+		server.Dispose();
+		settings.cmsFile = file;
+		using (GameServer cycleServer = GameServer.Start(settings))
+		{
+			Boot.Start(DataPath, cycleServer, Boot.PlayerWithTutorialDone(cycleServer));
+			RunUntilScene("WorldMap");
+
+			Assert.Equal(DateTime.Now.Date, GachaEventService.Instance.GetAvailableGachaEvent("gacha_day5")?.StartDate);
+			Assert.Equal(DateTime.Now.Date.AddHours(10).AddMinutes(30), GachaEventService.Instance.GetGachaEvent("gacha_hidden").StartDate);
+		}
+	}
 	#endregion
 
 	#region Purchases
@@ -603,6 +627,21 @@ public class EconomyTests : IDisposable
 		EngineHost.Run(2f);
 		Assert.Equal("Gacha", Application.loadedLevelName);
 		Assert.Equal(30, p.hard);
+	}
+
+	[Fact]
+	public void APromoCodeSentWithoutAConnectionCanBeSentAgain()
+	{
+		BootToWorldMap();
+		LondonAISPromoCodeDialog dialog = LondonAISPromoCodeDialog.Init(Utilities.GetDS(), "");
+		dialog.Show();
+		EngineHost.Run(1f);
+		Assert.True(EngineHost.Type(dialog.codeInput.gameObject, "welcome"));
+		server.Dispose();
+		Tap(dialog.yesButton);
+		EngineHost.Run(2f);
+
+		Assert.True(dialog.yesButton.interactable);
 	}
 	#endregion
 
