@@ -166,9 +166,9 @@ public class SpecialEventService : Singleton<SpecialEventService>
                 }
 
                 DateTime startTime = DateTime.ParseExact(specialVO.start_time, "HH:mm", CultureInfo.InvariantCulture);
-                // Only the hour of start_time is added. For example, "09:00" moves the start 9
-                // hours past start_date.
-                specialVO.start_date = specialVO.start_date.AddHours(startTime.Hour);
+                // The time of start_time is added. For example, "09:30" moves the start 9 hours
+                // and 30 minutes past start_date.
+                specialVO.start_date = specialVO.start_date.Add(startTime.TimeOfDay);
 
                 double duration = specialVO.duration;
                 // duration is in seconds. For example, 7200 ends the event 2 hours after its

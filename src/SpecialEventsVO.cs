@@ -105,7 +105,7 @@ public class SpecialEventsVO
 
 	/// <summary>
 	/// The end as SpecialEventService works it out: the next midnight for an all-day event, else
-	/// the start hour plus the duration.
+	/// the start time plus the duration.
 	/// </summary>
 	private static DateTime GetEnd(SpecialEventsRaw raw, DateTime day)
 	{
@@ -119,6 +119,6 @@ public class SpecialEventsVO
 		{
 			return day.AddDays(1);
 		}
-		return day.AddHours(startTime.Hour).AddSeconds(raw.duration);
+		return day.Add(startTime.TimeOfDay).AddSeconds(raw.duration);
 	}
 }

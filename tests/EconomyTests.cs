@@ -514,10 +514,11 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void AnUpcomingEventCanBeRemindedOfAndTheReminderIsKept()
 	{
-		// Tomorrow's event: the CMS of a server started for this test.
+		// Tomorrow's event at 21:30, shown two days ahead: the CMS of a server started for this test.
 		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
 		string tomorrow = DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd");
-		cms["special_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"level_id\": \"event_1\", \"difficulty\": \"easy\", \"start_date\": \"" + tomorrow + "\", \"start_time\": \"00:00\", \"duration\": 86400, \"all_day\": true, \"everyday\": 0}"));
+		cms["game_config"].AsArray().First(c => c["key"].ToString() == "SPECIAL_EVENTS_VISIBILITY_IN_DAYS_AHEAD")["value"] = 2;
+		cms["special_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"level_id\": \"event_1\", \"difficulty\": \"easy\", \"start_date\": \"" + tomorrow + "\", \"start_time\": \"21:30\", \"duration\": 7200, \"all_day\": false, \"everyday\": 0}"));
 		cms["special_events_name"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"en_us\": \"Night Raid\"}"));
 		string file = Path.Combine(Path.GetTempPath(), "london-economy-cms.json");
 		File.WriteAllText(file, cms.ToJsonString());
@@ -540,6 +541,7 @@ public class EconomyTests : IDisposable
 			EngineHost.Run(1f);
 			EventItemSchedule night = Assert.Single(Open<LondonSpecialEventsDialog>().list.GetComponentsInChildren<EventItemSchedule>());
 			Assert.Equal("Night Raid", night.eventTitle.text);
+			Assert.Equal("09:30 PM - 11:30 PM", night.eventStartTime.text);
 			Assert.False(night.notifyButton.isOn);
 			Tap(night.notifyButton);
 
