@@ -86,6 +86,19 @@ public class EconomyTests : IDisposable
 		foreach (string file in Directory.GetFiles(Util.GetDataPath(""), "LoginDays*")) File.Delete(file);
 	}
 
+	// Stops this test's server and starts one on its CMS as the change leaves it.
+	GameServer StartWithCms(Action<System.Text.Json.Nodes.JsonObject> change)
+	{
+		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
+		change(cms);
+		string file = Path.Combine(Path.GetTempPath(), "london-economy-cms.json");
+		File.WriteAllText(file, cms.ToJsonString());
+		ServerSettings settings = server.Settings;
+		server.Dispose();
+		settings.cmsFile = file;
+		return GameServer.Start(settings);
+	}
+
 	static UIManager UI { get { return GameObject.FindGameObjectWithTag("UIManager").GetComponent<UIManager>(); } }
 
 	static PlayerRO Player { get { return ApiHandleService<PlayerService>.Instance.player; } }
@@ -147,16 +160,12 @@ public class EconomyTests : IDisposable
 	{
 		// Day 1 of a CMS of a server started for this test was five days ago: today is day 5 of a
 		// five-day cycle, when the day-5 event runs. The hidden event starts every day at 10:30.
-		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
-		cms["game_config"].AsArray().First(c => c["key"].ToString() == "GACHA_EVENT_DAY_1_REFERENCE_DATE")["value"] = DateTime.Now.Date.AddDays(-5).ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
-		cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_day5\", \"day\": 5, \"duration\": 3600, \"everyday\": 0, \"allDay\": true, \"start_time\": \"00:00\", \"poster_url\": \"\"}"));
-		cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_hidden\", \"day\": 0, \"duration\": 3600, \"everyday\": 1, \"allDay\": false, \"start_time\": \"10:30\", \"poster_url\": \"\"}"));
-		string file = Path.Combine(Path.GetTempPath(), "london-gacha-cms.json");
-		File.WriteAllText(file, cms.ToJsonString());
-		ServerSettings settings = server.Settings;
-		server.Dispose();
-		settings.cmsFile = file;
-		using (GameServer cycleServer = GameServer.Start(settings))
+		using (GameServer cycleServer = StartWithCms(cms =>
+		{
+			cms["game_config"].AsArray().First(c => c["key"].ToString() == "GACHA_EVENT_DAY_1_REFERENCE_DATE")["value"] = DateTime.Now.Date.AddDays(-5).ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+			cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_day5\", \"day\": 5, \"duration\": 3600, \"everyday\": 0, \"allDay\": true, \"start_time\": \"00:00\", \"poster_url\": \"\"}"));
+			cms["gacha_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"event_id\": \"gacha_hidden\", \"day\": 0, \"duration\": 3600, \"everyday\": 1, \"allDay\": false, \"start_time\": \"10:30\", \"poster_url\": \"\"}"));
+		}))
 		{
 			Boot.Start(DataPath, cycleServer, Boot.PlayerWithTutorialDone(cycleServer));
 			RunUntilScene("WorldMap");
@@ -515,17 +524,13 @@ public class EconomyTests : IDisposable
 	public void AnUpcomingEventCanBeRemindedOfAndTheReminderIsKept()
 	{
 		// Tomorrow's event at 21:30, shown two days ahead: the CMS of a server started for this test.
-		System.Text.Json.Nodes.JsonObject cms = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.Settings.PathOf(server.Settings.cmsFile))).AsObject();
 		string tomorrow = DateTime.Now.Date.AddDays(1).ToString("yyyy-MM-dd");
-		cms["game_config"].AsArray().First(c => c["key"].ToString() == "SPECIAL_EVENTS_VISIBILITY_IN_DAYS_AHEAD")["value"] = 2;
-		cms["special_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"level_id\": \"event_1\", \"difficulty\": \"easy\", \"start_date\": \"" + tomorrow + "\", \"start_time\": \"21:30\", \"duration\": 7200, \"all_day\": false, \"everyday\": 0}"));
-		cms["special_events_name"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"en_us\": \"Night Raid\"}"));
-		string file = Path.Combine(Path.GetTempPath(), "london-economy-cms.json");
-		File.WriteAllText(file, cms.ToJsonString());
-		ServerSettings settings = server.Settings;
-		server.Dispose();
-		settings.cmsFile = file;
-		using (GameServer tomorrowServer = GameServer.Start(settings))
+		using (GameServer tomorrowServer = StartWithCms(cms =>
+		{
+			cms["game_config"].AsArray().First(c => c["key"].ToString() == "SPECIAL_EVENTS_VISIBILITY_IN_DAYS_AHEAD")["value"] = 2;
+			cms["special_events"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"level_id\": \"event_1\", \"difficulty\": \"easy\", \"start_date\": \"" + tomorrow + "\", \"start_time\": \"21:30\", \"duration\": 7200, \"all_day\": false, \"everyday\": 0}"));
+			cms["special_events_name"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": \"special_night\", \"en_us\": \"Night Raid\"}"));
+		}))
 		{
 			int uuid = Boot.PlayerWithTutorialDone(tomorrowServer);
 			Boot.Start(DataPath, tomorrowServer, uuid);
